@@ -1,0 +1,57 @@
+using Cysharp.Threading.Tasks;
+using UnityEngine;
+
+/// <summary>
+/// Scene-wide loader for downloaded mini-game bundles; only the first instance survives scene
+/// changes.
+/// </summary>
+public class BabiGameLoader : MonoBehaviour
+{
+    public static BabiGameLoader Instance;
+	public Material newMat2;
+	
+	private void Awake()
+	{
+		if (Instance == null)
+		{
+			Instance = this;
+			DontDestroyOnLoad(gameObject);
+		}
+		else
+		{
+			Destroy(gameObject);
+		}
+    }
+
+	/// <summary>
+	/// Instantiates the bundle's "IBabiGame" prefab under parent and hands the bundle to the game
+	/// so it can unload it later. Returns null if the file cannot be opened.
+	/// </summary>
+	public async UniTask<IBabiGame> LoadGame(string bundlePath, int gameId, eGamePlatform p, Transform parent)
+	{
+		AssetBundle b = AssetBundle.LoadFromFile(bundlePath);
+		if (b == null)
+		{
+			Debug.Log("Failed to load AssetBundle! : " + bundlePath);
+			return null;
+		}
+		var a = b.LoadAsset<GameObject>("IBabiGame");
+		var newGame = GameObject.Instantiate(a, parent);
+		IBabiGame i = newGame.GetComponent<IBabiGame>();
+		i.SetBundle(b);
+		
+		return i;
+	}
+
+	
+	private void OnDestroy()
+    {
+		newMat2 = null;
+        Instance = null;
+    }
+
+	public AssetBundle GetAssetBundle(string bundlePath)
+    {
+		return AssetBundle.LoadFromFile(bundlePath);
+	}
+}

@@ -1,0 +1,11 @@
+namespace Dichuyentimdo
+{
+    /// <summary>
+    /// Playing is 0 and the default.
+    /// </summary>
+    public enum GameState
+    {
+        Playing,
+        Pause
+    }
+}

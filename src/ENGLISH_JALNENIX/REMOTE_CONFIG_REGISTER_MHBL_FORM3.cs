@@ -1,0 +1,11 @@
+namespace ENGLISH_JALNENIX
+{
+    /// <summary>
+    /// TRUE is 0 and the default.
+    /// </summary>
+    public enum REMOTE_CONFIG_REGISTER_MHBL_FORM3
+    {
+        TRUE,
+        FALSE
+    }
+}

@@ -1,0 +1,12 @@
+namespace ENGLISH_JALNENIX
+{
+    /// <summary>
+    /// TRUE is 0 and the default; NONE is 2.
+    /// </summary>
+    public enum REMOTE_PART_1_L1_OVER_7
+    {
+        TRUE,
+        FALSE,
+        NONE
+    }
+}

@@ -1,0 +1,156 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.UI;
+
+namespace IxtaNix {
+    /// <summary>
+    /// Speaking result row: shows the score and plays either the child's recording or the model
+    /// audio, loading each clip once and caching it.
+    /// </summary>
+    public class LineSpeak : MonoBehaviour {
+        [SerializeField] private TextMeshProUGUI _txtName;
+        [SerializeField] private TextMeshProUGUI _txtScore;
+        [SerializeField] private GameObject speakAlert;
+        [SerializeField] private TMP_Text _txtAlert;
+        public string urlUser = string.Empty;
+        public string urlDefault = string.Empty;
+        public TYPE_SPEAK_AUDIO typeAudio = TYPE_SPEAK_AUDIO.NONE;
+        private AudioClip audioClipUser;
+        private AudioClip audioClipDefault;
+        private Action<AudioClip> _cb;
+
+        public void SetContent(string _content) {
+            if (!_txtName) {
+                return;
+            }
+
+            _txtName.text = _content;
+        }
+
+        /// <summary>
+        /// _point must parse as an integer. 30 or below tints score and name red, above 30 dark
+        /// grey.
+        /// </summary>
+        public void SetPoint(string _point) {
+            if (!_txtScore) {
+                return;
+            }
+
+            _txtScore.text = _point;
+            if (int.Parse(_point) <= 30) {
+                _txtScore.color = new Color32(255, 113, 105, 255);
+                _txtName.color = new Color32(255, 113, 105, 255);
+            }
+            else {
+                _txtScore.color = new Color32(53, 74, 84, 255);
+                _txtName.color = new Color32(53, 74, 84, 255);
+            }
+        }
+
+        public void SetURLAudio(string _urlUser, string _urlDefault) {
+            urlUser = _urlUser;
+            urlDefault = _urlDefault;
+        }
+
+        /// <summary>
+        /// Only one listener is kept; a later registration replaces the earlier one. It receives
+        /// the clip, or null when there is nothing to play.
+        /// </summary>
+        public void RegisterAction(Action<AudioClip> actionClick) {
+            _cb = actionClick;
+        }
+
+        /// <summary>
+        /// Only a failed load of the child's recording shows the error alert and sends null to the
+        /// listener.
+        /// </summary>
+        private void CallbackDownloadAudio(bool isDone, TYPE_SPEAK_AUDIO type) {
+            if (isDone) {
+                Debug.Log("download done");
+            }
+            else {
+                if (typeAudio == TYPE_SPEAK_AUDIO.USER && speakAlert) {
+                    _txtAlert.text = "Đã xảy ra lỗi. Vui lòng thử lại sau.";
+                    speakAlert.SetActive(true);
+                    _cb?.Invoke(null);
+                }
+            }
+        }
+
+        /// <summary>
+        /// An empty or null user URL shows the thirty-day replay notice and sends null, so the
+        /// listener is never left waiting.
+        /// </summary>
+        public void OnClickUSerSpeak() {
+            typeAudio = TYPE_SPEAK_AUDIO.USER;
+            if (!string.IsNullOrEmpty(urlUser)) {
+                // A cached clip is handed over at once; otherwise it is downloaded, and the cache
+                // is filled when the download finishes.
+                if (audioClipUser == null) {
+                    StartCoroutine(LoadAudioClip(urlUser, CallbackDownloadAudio));
+                }
+                else {
+                    _cb?.Invoke(audioClipUser);
+                }
+            }
+            else {
+                Debug.Log("url user null");
+                if (speakAlert) {
+                    _txtAlert.text = "Phát âm của bé chỉ nghe lại trong 30 ngày";
+                    speakAlert.SetActive(true);
+                    _cb?.Invoke(null);
+                }
+            }
+        }
+
+        public void OnClickDefaultSpeak() {
+            typeAudio = TYPE_SPEAK_AUDIO.DEFAULT;
+            // Only null is checked here, so an empty default URL still starts a request.
+            if (urlDefault != null) {
+                if (audioClipDefault == null) {
+                    StartCoroutine(LoadAudioClip(urlDefault, CallbackDownloadAudio));
+                }
+                else {
+                    _cb?.Invoke(audioClipDefault);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The audio type comes from the URL suffix: ".mp3" decodes as MPEG, anything else as WAV.
+        /// </summary>
+        private IEnumerator LoadAudioClip(string urlClip, Action<bool, TYPE_SPEAK_AUDIO> callback) {
+            var isMp3 = urlClip.EndsWith(".mp3");
+            var isWav = urlClip.EndsWith(".wav");
+            AudioType adioType = AudioType.WAV;
+
+            if (urlClip.EndsWith(".mp3")) {
+                adioType = AudioType.MPEG;
+            }
+
+            if (urlClip.EndsWith(".wav")) {
+                adioType = AudioType.WAV;
+            }
+
+            UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip(urlClip, adioType);
+            yield return www.SendWebRequest();
+            // The clip is stored according to typeAudio when the download ends, not when it
+            // starts. A click on the other button in between files the clip under the other type.
+            if (typeAudio == TYPE_SPEAK_AUDIO.USER) {
+                audioClipUser = DownloadHandlerAudioClip.GetContent(www);
+                _cb?.Invoke(audioClipUser);
+            }
+
+            if (typeAudio == TYPE_SPEAK_AUDIO.DEFAULT) {
+                audioClipDefault = DownloadHandlerAudioClip.GetContent(www);
+                _cb?.Invoke(audioClipDefault);
+            }
+
+            www.Dispose();
+        }
+    }
+}

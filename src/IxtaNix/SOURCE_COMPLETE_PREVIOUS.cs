@@ -1,0 +1,12 @@
+namespace IxtaNix
+{
+    /// <summary>
+    /// LESSON is 0 and the default.
+    /// </summary>
+    public enum SOURCE_COMPLETE_PREVIOUS
+    {
+        LESSON,
+        PART,
+        NONE
+    }
+}

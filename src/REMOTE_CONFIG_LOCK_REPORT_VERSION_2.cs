@@ -1,0 +1,8 @@
+/// <summary>
+/// Same layout as REMOTE_CONFIG_LOCK_REPORT: TRUE is 0 and the default.
+/// </summary>
+public enum REMOTE_CONFIG_LOCK_REPORT_VERSION_2
+{
+    TRUE,
+    FALSE,
+}

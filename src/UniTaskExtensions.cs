@@ -1,0 +1,24 @@
+using Cysharp.Threading.Tasks;
+using UnityEngine;
+
+public static class UniTaskExtensions {
+    /// <summary>
+    /// Fire-and-forget: the result is dropped and the caller cannot await completion.
+    /// </summary>
+    public static void RunTaskHandlingError<T>(this UniTask<T> task) {
+        task.RunTaskHandlingErrorAsync().Forget();
+    }
+
+    /// <summary>
+    /// On failure the same task is awaited a second time; a UniTask may not be awaited twice, so
+    /// this path does not retry the work.
+    /// </summary>
+    public static async UniTask<T> RunTaskHandlingErrorAsync<T>(this UniTask<T> task) {
+        try {
+            return await task;
+        } catch (System.Exception e) {
+            Debug.Log(e.Message);
+            return await task;
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+using Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
+using DG.Tweening;
+using Spin;
+using Spine.Unity;
+using Com.Spin.Global.Core;
+using static Spine.Unity.SkeletonPartPoke;
+using Sound;
+using UnityEngine.UI;
+using ZalleBex;
+
+namespace ZalleBex
+{
+    /// <summary>
+    /// POPUP is 0 and NONE is 2, so unset fields read POPUP.
+    /// </summary>
+    public enum TYPE_VIDEO
+    {
+        POPUP,
+        PELVAREX,
+        NONE
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// SHOW is 0 and the default.
+/// </summary>
+public enum eListViewStatus
+{
+    SHOW,
+    HIDE,
+    MOVING,
+}
