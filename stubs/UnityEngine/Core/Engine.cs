@@ -1,6 +1,9 @@
 // Stand-in for Unity: not a Unity API. The engine's own frame loop, which the host (host/) and the
 // tests drive in place of the Unity player. The package stand-ins (UniTask, DOTween) hook into it.
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -17,5 +20,155 @@ namespace UnityEngine
 
         /// <summary>Builds the named scene's root objects; set by the host or a test.</summary>
         public static Action<string> SceneBuilder;
+
+        /// <summary>Runs frames of the loop on the calling thread.</summary>
+        public static void Step(int frames = 1)
+        {
+            var prev = SynchronizationContext.Current;
+            if (!(prev is LoopContext)) SynchronizationContext.SetSynchronizationContext(s_Context);
+            s_LoopThread = Thread.CurrentThread;
+            try { for (int i = 0; i < frames; i++) Frame(); }
+            finally { if (!(prev is LoopContext)) SynchronizationContext.SetSynchronizationContext(prev); }
+        }
+
+        /// <summary>Runs frames until done() is true (checked before each frame); false if maxFrames ran out.</summary>
+        public static bool RunUntil(Func<bool> done, int maxFrames = 10000)
+        {
+            for (int i = 0; i < maxFrames; i++)
+            {
+                if (done()) return true;
+                Step();
+                Thread.Sleep(1);
+            }
+            return done();
+        }
+
+        /// <summary>Destroys all objects, clears the loop and points Application's folders under dataFolder.</summary>
+        public static void Reset(string dataFolder)
+        {
+            foreach (var go in GameObject.s_All.ToArray()) if (go && go.transform.parent == null) go.DestroyNow();
+            foreach (var go in GameObject.s_All.ToArray()) go.m_Destroyed = true;
+            GameObject.s_All.Clear();
+            foreach (var so in ScriptableObject.s_Live.ToArray()) so.m_Destroyed = true;
+            ScriptableObject.s_Live.Clear();
+            s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_Destroys.Clear(); s_Later.Clear();
+            lock (s_Posted) s_Posted.Clear();
+            Time.Reset();
+            QuitRequested = false;
+            Application.SetFolders(dataFolder);
+            PlayerPrefs.Unload();
+            UnityEngine.SceneManagement.SceneManager.ResetState();
+            Resources.ClearCache();
+        }
+
+        /// <summary>True once Application.Quit has been called.</summary>
+        public static bool QuitRequested { get; internal set; }
+
+        internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
+        internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
+        internal class InvokeEntry { public MonoBehaviour target; public string method; public float at, rate; }
+        internal static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
+        static readonly List<(Object obj, float at)> s_Destroys = new List<(Object, float)>();
+        static readonly Queue<(SendOrPostCallback, object)> s_Posted = new Queue<(SendOrPostCallback, object)>();
+        static readonly LoopContext s_Context = new LoopContext();
+        static Thread s_LoopThread;
+        internal static readonly List<(int frame, Action action)> s_Later = new List<(int, Action)>();
+
+        /// <summary>The scenes in build order (Build Settings); empty means any name loads.</summary>
+        public static readonly List<string> SceneNames = new List<string>();
+
+        /// <summary>Folder that Resources.Load reads (default: Resources next to the running assembly).</summary>
+        public static string ResourcesFolder = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
+
+        internal static void ScheduleDestroy(Object o, float t) => s_Destroys.Add((o, Time.time + Math.Max(0, t)));
+        internal static void AddInvoke(MonoBehaviour mb, string method, float time, float rate) =>
+            s_Invokes.Add(new InvokeEntry { target = mb, method = method, at = Time.time + Math.Max(0, time), rate = rate });
+
+        sealed class LoopContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) { lock (s_Posted) s_Posted.Enqueue((d, state)); }
+            public override void Send(SendOrPostCallback d, object state)
+            {
+                if (Thread.CurrentThread == s_LoopThread) d(state);
+                else { using (var ev = new ManualResetEventSlim()) { Post(_ => { try { d(state); } finally { ev.Set(); } }, null); ev.Wait(); } }
+            }
+            public override SynchronizationContext CreateCopy() => this;
+        }
+
+        static void Safe(Action a) { try { a(); } catch (Exception e) { Debug.LogException(e); } }
+
+        static void Frame()
+        {
+            Time.s_Delta = FrameStep * Time.timeScale; Time.s_UnscaledDelta = FrameStep;
+            Time.s_Time += Time.s_Delta; Time.s_Unscaled += FrameStep; Time.s_Fixed = Time.s_Time;
+            Time.s_Frame++;
+            RunPosted();
+            foreach (var l in s_Later.ToArray()) if (l.frame <= Time.s_Frame) { s_Later.Remove(l); Safe(l.action); }
+            UnityEngine.SceneManagement.SceneManager.ProcessPending();
+            if (BeforeUpdate != null) Safe(BeforeUpdate);
+            // Start
+            foreach (var b in s_Behaviours.ToArray())
+                if (!b.m_Started && b.isActiveAndEnabled) { b.m_Started = true; Messages.Call(b, "Start"); }
+            CallAll("FixedUpdate");
+            ResumeCoroutines(1);
+            CallAll("Update");
+            RunInvokes();
+            ResumeCoroutines(0);
+            CallAll("LateUpdate");
+            if (AfterUpdate != null) Safe(AfterUpdate);
+            ResumeCoroutines(2);
+            RunDestroys();
+            PlayerPrefs.SaveIfDirty();
+        }
+
+        static void CallAll(string message)
+        {
+            foreach (var b in s_Behaviours.ToArray())
+            {
+                if (!b.m_Started || !b.isActiveAndEnabled) continue;
+                var m = Messages.Find(b.GetType(), message);
+                if (m != null) Messages.Invoke(b, m, null);
+            }
+        }
+
+        static void ResumeCoroutines(int phase)
+        {
+            foreach (var c in s_Coroutines.ToArray())
+                if (c.Ready(phase)) c.Advance();
+        }
+
+        static void RunInvokes()
+        {
+            foreach (var e in s_Invokes.ToArray())
+            {
+                if (Time.time < e.at - 1e-5f || !s_Invokes.Contains(e)) continue;
+                if (!e.target) { s_Invokes.Remove(e); continue; }
+                if (e.rate > 0) e.at += Math.Max(e.rate, 1e-4f); else s_Invokes.Remove(e);
+                var m = Messages.Find(e.target.GetType(), e.method);
+                if (m == null) Debug.LogError("Trying to Invoke method: " + e.target.GetType().Name + "." + e.method + " couldn't be called.");
+                else Messages.Invoke(e.target, m, null);
+            }
+        }
+
+        static void RunDestroys()
+        {
+            var due = s_Destroys.Where(d => Time.time >= d.at - 1e-5f).ToList();
+            s_Destroys.RemoveAll(d => Time.time >= d.at - 1e-5f);
+            foreach (var d in due) if (d.obj) d.obj.DestroyNow();
+        }
+
+        internal static void RunPosted()
+        {
+            int n; lock (s_Posted) n = s_Posted.Count;
+            for (; n > 0; n--)
+            {
+                (SendOrPostCallback cb, object st) item;
+                lock (s_Posted) { if (s_Posted.Count == 0) return; item = s_Posted.Dequeue(); }
+                var prev = SynchronizationContext.Current;
+                if (!(prev is LoopContext)) SynchronizationContext.SetSynchronizationContext(s_Context);
+                try { item.cb(item.st); } catch (Exception e) { Debug.LogException(e); }
+                finally { if (!(prev is LoopContext)) SynchronizationContext.SetSynchronizationContext(prev); }
+            }
+        }
     }
 }
