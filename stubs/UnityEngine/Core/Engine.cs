@@ -24,11 +24,15 @@ namespace UnityEngine
         /// <summary>Runs frames of the loop on the calling thread.</summary>
         public static void Step(int frames = 1)
         {
-            var prev = SynchronizationContext.Current;
-            if (!(prev is LoopContext)) SynchronizationContext.SetSynchronizationContext(s_Context);
+            InstallContext();
+            for (int i = 0; i < frames; i++) Frame();
+        }
+
+        /// <summary>Installs the loop's SynchronizationContext on the calling thread (Step and Reset do it).</summary>
+        public static void InstallContext()
+        {
+            if (!(SynchronizationContext.Current is LoopContext)) SynchronizationContext.SetSynchronizationContext(s_Context);
             s_LoopThread = Thread.CurrentThread;
-            try { for (int i = 0; i < frames; i++) Frame(); }
-            finally { if (!(prev is LoopContext)) SynchronizationContext.SetSynchronizationContext(prev); }
         }
 
         /// <summary>Runs frames until done() is true (checked before each frame); false if maxFrames ran out.</summary>
@@ -55,11 +59,18 @@ namespace UnityEngine
             lock (s_Posted) s_Posted.Clear();
             Time.Reset();
             QuitRequested = false;
+            InstallContext();
             Application.SetFolders(dataFolder);
             PlayerPrefs.Unload();
             UnityEngine.SceneManagement.SceneManager.ResetState();
             Resources.ClearCache();
         }
+
+        /// <summary>Sends OnApplicationPause(paused) to every live script, as when the player is backgrounded.</summary>
+        public static void SetPaused(bool paused) { foreach (var b in s_Behaviours.ToArray()) if (b) Messages.Call(b, "OnApplicationPause", paused); }
+
+        /// <summary>Sends OnApplicationFocus(focus) to every live script and raises Application.focusChanged.</summary>
+        public static void SetFocus(bool focus) { foreach (var b in s_Behaviours.ToArray()) if (b) Messages.Call(b, "OnApplicationFocus", focus); Application.RaiseFocus(focus); }
 
         /// <summary>True once Application.Quit has been called.</summary>
         public static bool QuitRequested { get; internal set; }
@@ -164,10 +175,7 @@ namespace UnityEngine
             {
                 (SendOrPostCallback cb, object st) item;
                 lock (s_Posted) { if (s_Posted.Count == 0) return; item = s_Posted.Dequeue(); }
-                var prev = SynchronizationContext.Current;
-                if (!(prev is LoopContext)) SynchronizationContext.SetSynchronizationContext(s_Context);
                 try { item.cb(item.st); } catch (Exception e) { Debug.LogException(e); }
-                finally { if (!(prev is LoopContext)) SynchronizationContext.SetSynchronizationContext(prev); }
             }
         }
     }

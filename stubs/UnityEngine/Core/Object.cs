@@ -122,6 +122,7 @@ namespace UnityEngine
             return go;
         }
 
+        // Fields an Instantiate copies: Unity's serialized fields for scripts; every field of the engine stand-ins (UnityEngine.*, TMPro).
         static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
         internal static FieldInfo[] InstanceFields(Type t)
         {
@@ -131,17 +132,27 @@ namespace UnityEngine
                 var list = new List<FieldInfo>();
                 for (var x = t; x != null && x != typeof(Object) && x != typeof(object); x = x.BaseType)
                     if (x != typeof(Component) && x != typeof(Behaviour) && x != typeof(MonoBehaviour))
-                        list.AddRange(x.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly));
+                        foreach (var fi in x.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                            if (IsEngineType(x) || (!fi.IsDefined(typeof(NonSerializedAttribute), false) && (fi.IsPublic || fi.IsDefined(typeof(SerializeField), false) || fi.IsDefined(typeof(SerializeReference), false)) && Serializable(fi.FieldType, 0)))
+                                list.Add(fi);
                 return s_Fields[t] = list.ToArray();
             }
+        }
+        static bool IsEngineType(Type t) => t.Namespace != null && (t.Namespace.StartsWith("UnityEngine") || t.Namespace.StartsWith("TMPro"));
+        static bool Serializable(Type t, int depth)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+            if (typeof(Delegate).IsAssignableFrom(t) || t.IsPointer || depth > 2) return false;
+            if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType(), depth + 1);
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0], depth + 1);
+            if (t.IsGenericType && !typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(t)) return false;
+            return t.IsDefined(typeof(SerializableAttribute), false) || (t.IsValueType && IsEngineType(t));
         }
 
         static void CopyFields(object src, object dst, Dictionary<object, object> map)
         {
             foreach (var f in InstanceFields(src.GetType()))
-            {
                 f.SetValue(dst, Remap(f.GetValue(src), f.FieldType, map, 0));
-            }
         }
 
         static object Remap(object v, Type declared, Dictionary<object, object> map, int depth)
@@ -542,28 +553,27 @@ namespace UnityEngine
     /// <summary>Finds and calls Unity's message methods (Awake, Update, ...) by reflection, private or public.</summary>
     internal static class Messages
     {
-        static readonly Dictionary<(Type, string), MethodInfo> s_Cache = new Dictionary<(Type, string), MethodInfo>();
-        internal static MethodInfo Find(Type t, string name)
+        static readonly Dictionary<(Type, string, bool), MethodInfo> s_Cache = new Dictionary<(Type, string, bool), MethodInfo>();
+        internal static MethodInfo Find(Type t, string name, bool withArg = false)
         {
             lock (s_Cache)
             {
-                if (s_Cache.TryGetValue((t, name), out var m)) return m;
-                for (var x = t; x != null && x != typeof(MonoBehaviour) && x != typeof(ScriptableObject) && x != typeof(object); x = x.BaseType)
-                {
-                    m = x.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .Where(mi => mi.Name == name && !mi.IsGenericMethodDefinition && mi.GetParameters().Length <= 1)
-                        .OrderBy(mi => mi.GetParameters().Length).FirstOrDefault();
-                    if (m != null) break;
-                }
-                return s_Cache[(t, name)] = m;
+                if (s_Cache.TryGetValue((t, name, withArg), out var m)) return m;
+                for (var x = t; m == null && x != null && x != typeof(MonoBehaviour) && x != typeof(ScriptableObject) && x != typeof(object); x = x.BaseType)
+                    foreach (var mi in x.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (mi.Name != name || mi.IsGenericMethodDefinition) continue;
+                        int n = mi.GetParameters().Length;
+                        if (n == 0 && (m == null || withArg)) m = mi;
+                        if (n == 1 && withArg) { m = mi; break; }
+                    }
+                return s_Cache[(t, name, withArg)] = m;
             }
         }
-        internal static bool Has(object target, string name) => Find(target.GetType(), name) != null;
         internal static object Call(object target, string name, object arg = null)
         {
-            var m = Find(target.GetType(), name);
-            if (m == null) return null;
-            return Invoke(target, m, arg);
+            var m = Find(target.GetType(), name, arg != null);
+            return m == null ? null : Invoke(target, m, arg);
         }
         internal static object Invoke(object target, MethodInfo m, object arg)
         {
@@ -575,10 +585,11 @@ namespace UnityEngine
                 return r;
             }
             catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException ?? ex, target as Object); return null; }
+            catch (ArgumentException ex) { Debug.LogException(ex, target as Object); return null; }
         }
         internal static bool Send(object target, string name, object arg)
         {
-            var m = Find(target.GetType(), name);
+            var m = Find(target.GetType(), name, true);
             if (m == null) return false;
             Invoke(target, m, arg);
             return true;

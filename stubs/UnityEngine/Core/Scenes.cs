@@ -27,7 +27,7 @@ namespace UnityEngine.SceneManagement
         public bool isDirty => false;
         public bool IsValid() => I != null;
         public int rootCount => GetRootGameObjects().Length;
-        public GameObject[] GetRootGameObjects() => GameObject.s_All.Where(g => g && g.transform.parent == null && g.m_SceneHandle == m_Handle).ToArray();
+        public GameObject[] GetRootGameObjects() { int h = m_Handle; return GameObject.s_All.Where(g => g && g.transform.parent == null && g.m_SceneHandle == h).ToArray(); }
         public void GetRootGameObjects(List<GameObject> roots) { roots.Clear(); roots.AddRange(GetRootGameObjects()); }
         public bool Equals(Scene other) => m_Handle == other.m_Handle;
         public override bool Equals(object o) => o is Scene s && Equals(s);
