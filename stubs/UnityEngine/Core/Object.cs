@@ -13,7 +13,7 @@ namespace UnityEngine
     public class Object
     {
         static int s_nextId;
-        readonly int m_Id = ++s_nextId;
+        int m_Id = System.Threading.Interlocked.Increment(ref s_nextId);
         internal bool m_Destroyed;
         string m_Name = "";
         public virtual string name { get => m_Name; set => m_Name = value ?? ""; }
@@ -71,10 +71,11 @@ namespace UnityEngine
             GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
             if (srcGo == null)
             {
-                var copy = (Object)Activator.CreateInstance(original.GetType(), true);
+                var copy = Create(original.GetType());
                 var map0 = new Dictionary<object, object>();
                 CopyFields(original, copy, map0);
                 copy.name = original.name + "(Clone)";
+                if (copy is ScriptableObject so) ScriptableObject.s_Live.Add(so);
                 return copy;
             }
             var map = new Dictionary<object, object>();
@@ -98,6 +99,18 @@ namespace UnityEngine
             clone.Register();
             clone.RefreshActive();
             return original is GameObject ? clone : (Object)map[original];
+        }
+
+        internal static Object Create(Type t)
+        {
+            try { return (Object)Activator.CreateInstance(t, true); }
+            catch (MissingMethodException)
+            {
+                var o = (Object)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+                typeof(Object).GetField("m_Id", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, System.Threading.Interlocked.Increment(ref s_nextId));
+                o.name = "";
+                return o;
+            }
         }
 
         static GameObject CloneTree(GameObject src, Dictionary<object, object> map)

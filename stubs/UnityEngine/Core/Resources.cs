@@ -60,10 +60,10 @@ namespace UnityEngine
             string name = Path.GetFileName(path ?? "");
             if (type == typeof(TextAsset) || (type == typeof(Object) && file != null && s_TextExt.Contains(Path.GetExtension(file).ToLowerInvariant())))
                 return file == null ? null : new TextAsset(File.ReadAllBytes(file), name);
-            if (type == typeof(GameObject) || type == typeof(Object)) return new GameObject(name, false);
+            if (type == typeof(GameObject) || type == typeof(Object)) return Prefab(name);
             if (typeof(Component).IsAssignableFrom(type))
             {
-                var go = new GameObject(name, false);
+                var go = Prefab(name);
                 return type.IsAbstract ? null : go.AddComponent(type);
             }
             if (typeof(ScriptableObject).IsAssignableFrom(type))
@@ -72,14 +72,12 @@ namespace UnityEngine
                 if (file != null && s_TextExt.Contains(Path.GetExtension(file))) try { JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so); } catch (Exception e) { Debug.LogWarning(e.Message); }
                 return so;
             }
-            try
-            {
-                var o = (Object)Activator.CreateInstance(type, true);
-                o.name = name;
-                return o;
-            }
-            catch (MissingMethodException) { return null; }
+            if (type.IsAbstract) return null;
+            var o = Object.Create(type);
+            o.name = name;
+            return o;
         }
+        static GameObject Prefab(string name) { var go = new GameObject(name, false); go.ReplaceTransform(new RectTransform()); return go; }
 
         public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
