@@ -33,10 +33,9 @@ namespace UnityEngine.Networking
 
     public sealed class DownloadHandlerTexture : DownloadHandler
     {
-        readonly bool readable;
         Texture2D tex;
-        public DownloadHandlerTexture() : this(true) { }
-        public DownloadHandlerTexture(bool readable) { this.readable = readable; }
+        public DownloadHandlerTexture() { }
+        public DownloadHandlerTexture(bool readable) { }
 
         public Texture2D texture
         {

@@ -127,7 +127,8 @@ namespace UnityEngine.Networking
             Engine.BeforeUpdate += Pump;
             cts = new CancellationTokenSource();
             if (timeout > 0) cts.CancelAfter(TimeSpan.FromSeconds(timeout));
-            Task.Run(RunAsync);
+            if (Target(url, out _, out var failure) == null) Fail(Result.ConnectionError, failure);
+            else Task.Run(RunAsync);
             return op;
         }
 
@@ -221,7 +222,7 @@ namespace UnityEngine.Networking
                     body = ms.ToArray();
                 }
                 if ((int)resp.StatusCode >= 400)
-                    Finish(body, Result.ProtocolError, $"HTTP/{resp.Version.Major}.{resp.Version.Minor} {(int)resp.StatusCode} {resp.ReasonPhrase}".TrimEnd());
+                    Finish(body, Result.ProtocolError, $"HTTP/1.1 {(int)resp.StatusCode} {resp.ReasonPhrase}".TrimEnd());
                 else Finish(body, Result.Success, null);
             }
             catch (OperationCanceledException)
