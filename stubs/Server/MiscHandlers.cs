@@ -1,0 +1,64 @@
+// Stand-in for the app's own server: orders (recorded, never paid), tracking/log records, and the marketing/shop/category lists.
+using System;
+using Newtonsoft.Json.Linq;
+
+namespace Server
+{
+    public sealed partial class AppServer
+    {
+        void RegisterMisc()
+        {
+            // Orders are leads: recorded in State.Orders and answered with success. Nothing is ever marked paid;
+            // days_vip is whatever State holds (only a test's SetVipDays changes it).
+            Func<Req, object> order = r =>
+            {
+                ServerUser u;
+                var token = r.P("token");
+                if (!string.IsNullOrEmpty(token) || r.Bearer != null) { u = Auth(r); if (u == null) return Unauthorized(); }
+                else u = State.UserById(r.I("userid", r.I("accountid", r.I("profileid", r.I("profile_id")))));
+                if (u == null) return Fail("Sign-in required");
+                var rec = Record(State.Orders, r, "order");
+                rec.Fields["userid"] = u.Id.ToString();
+                var o = UserInfoJson(u, string.IsNullOrEmpty(token) ? null : token, "Order received");
+                o["days_vip"] = u.VipDays;
+                return o;
+            };
+            foreach (var route in new[] {
+                "orderPackage", "orderCyroTo", "orderCyroToFlashSale", "orderPackageTypeUser", "orderPackageMathInClass", "orderPackageMath", "orderPackageStory",
+                "orderPackageStep2", "orderCyroToStep2", "orderCyroToStep2FlashSale", "orderPackageStep2MathInClass", "orderPackageStep2Math", "orderPackageStep2Parent",
+                "orderPackageFlashSale", "orderPackageStep2FlashSale", "orderPackageFlashSalePackage", "orderPackageStep2FlashSalePackage", "orderRenreTec",
+                "saveOrderLiveClassOrPackage", "orderPackageAppLevel2", "orderCommonCampage", "orderPackageNonePhone", "orderPackageStep2NonePhone" })
+                Map(route, order);
+
+            Func<Req, object> log = r => { Record(State.Logs, r, "log"); return Ok(); };
+            foreach (var route in new[] {
+                "saveTracking", "saveLogReport", "saveNotifySchedule", "deleteNotifySchedule", "saveNotifyScheduleTracking", "saveUserFlow",
+                "saveStickerEventTet2024", "saveStickerEventTetCyroTo2025", "updateFlowMathBusiness", "upmp3", "upmp3test" })
+                Map(route, log);
+
+            Func<Req, object> banner = r => Ok("Success", new { dataBanner = new { dayEditBannerSmall = "", bannerSmall = new object[0], dayEditBannerBig = "", bannerBig = new object[0] } });
+            Map("getBannerCyroTo", banner);
+            Map("getBannerCyroToV3", banner);
+            Func<Req, object> shop = r => Ok("Success", new { dataShop = new { dayEditBannerShop = "", bannerShop = new object[0], dayEditItemShop = "", itemShop = new object[0] } });
+            Map("getShopCyroToV2", shop);
+            Map("getShopCyroToV3", shop);
+            Func<Req, object> popups = r => Ok("Success", new { data = new { popupList = new object[0] } });
+            Map("popupMKT", popups);
+            Map("popupMKTCyroTo", popups);
+            Map("notifyMKTCyroTo", r => Ok("Success", new { notifyListMKT = new { US_1 = new object[0] } }));
+            Map("assetTheme", r => Ok("Success", new { data = new { themeName = "", themeUrl = "" } }));
+            Map("package", r => Ok("Success", new { data = new object[0], campain = new object[0] }));
+            Func<Req, object> noBundle = r => Fail("No bundle");
+            Map("getBundleMHBL", noBundle);
+            Map("getBundleMHBLCyroto", noBundle);
+            Map("urlBundle", noBundle);
+
+            Map("categoryv2/list", r => Ok("Success", new { levelId = r.I("level", 1), data = new object[0] }));
+            Func<Req, object> emptyList = r => Ok("Success", new { data = new object[0] });
+            Map("category/list", emptyList);
+            Map("category/detail", emptyList);
+            Map("category/unit/detail", emptyList);
+            Map("supermarketgame/list", emptyList);
+        }
+    }
+}
