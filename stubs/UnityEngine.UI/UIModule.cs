@@ -1,4 +1,4 @@
-// Stand-in for Unity (UnityEngine): Font and the text enums used by UI Text, plus RectOffset for layout groups.
+// Stand-in for Unity (UnityEngine): the UI-module pieces outside UnityEngine.UI (Font and text enums, RectOffset, RectTransformUtility).
 namespace UnityEngine
 {
     public class Font : Object
@@ -27,5 +27,20 @@ namespace UnityEngine
         public Rect Add(Rect rect) => new Rect(rect.x - left, rect.y - bottom, rect.width + horizontal, rect.height + vertical);
         public Rect Remove(Rect rect) => new Rect(rect.x + left, rect.y + bottom, rect.width - horizontal, rect.height - vertical);
         public override string ToString() => $"RectOffset (l:{left} r:{right} t:{top} b:{bottom})";
+    }
+
+    public static class RectTransformUtility
+    {
+        /// <summary>Screen-space overlay maths: the point relative to the rect's world position, divided by its scale.</summary>
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+        {
+            localPoint = Vector2.zero;
+            if (rect == null) return false;
+            var p = rect.position; var s = rect.lossyScale;
+            localPoint = new Vector2((screenPoint.x - p.x) / (s.x == 0f ? 1f : s.x), (screenPoint.y - p.y) / (s.y == 0f ? 1f : s.y));
+            return true;
+        }
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam = null) =>
+            ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out var lp) && rect.rect.Contains(lp);
     }
 }
