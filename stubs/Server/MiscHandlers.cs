@@ -45,7 +45,9 @@ namespace Server
             Func<Req, object> popups = r => Ok("Success", new { data = new { popupList = new object[0] } });
             Map("popupMKT", popups);
             Map("popupMKTCyroTo", popups);
-            Map("notifyMKTCyroTo", r => Ok("Success", new { notifyListMKT = new { US_1 = new object[0] } }));
+            Func<Req, object> notify = r => Ok("Success", new { notifyListMKT = new { US_1 = new object[0] } });
+            Map("notifyMKTCyroTo", notify);
+            Map("notifyMKT", notify);
             Map("assetTheme", r => Ok("Success", new { data = new { themeName = "", themeUrl = "" } }));
             Map("package", r => Ok("Success", new { data = new object[0], campain = new object[0] }));
             Func<Req, object> noBundle = r => Fail("No bundle");
