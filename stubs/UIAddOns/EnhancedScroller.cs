@@ -112,7 +112,7 @@ namespace EnhancedUI.EnhancedScroller
             float view = ScrollRectSize, start = _scrollPosition, end = view > 0f ? _scrollPosition + view : float.MaxValue;
             int first = -1, last = -2;
             for (int i = 0; i < _offsets.Count; i++)
-                if (_offsets[i] + _sizes[i] >= start && _offsets[i] <= end) { if (first < 0) first = i; last = i; }
+                if (_offsets[i] + _sizes[i] > start && _offsets[i] < end) { if (first < 0) first = i; last = i; }
             if (first >= 0) { first = Mathf.Max(0, first - lookAheadBefore); last = Mathf.Min(_offsets.Count - 1, last + lookAheadAfter); }
             foreach (var c in _active.ToArray()) if (c.dataIndex < first || c.dataIndex > last) { _active.Remove(c); Recycle(c); }
             for (int i = first; i >= 0 && i <= last; i++)
