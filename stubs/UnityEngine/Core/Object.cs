@@ -152,7 +152,7 @@ namespace UnityEngine
             }
         }
         static bool IsEngineType(Type t) => t.Namespace != null && (t.Namespace.StartsWith("UnityEngine") || t.Namespace.StartsWith("TMPro"));
-        static bool Serializable(Type t, int depth)
+        internal static bool Serializable(Type t, int depth)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
             if (typeof(Delegate).IsAssignableFrom(t) || t.IsPointer || depth > 2) return false;

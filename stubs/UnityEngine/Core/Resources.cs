@@ -142,7 +142,7 @@ namespace UnityEngine
                     {
                         if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || f.Name.Contains("<")) continue;
                         if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true) && !f.IsDefined(typeof(SerializeReference), true)) continue;
-                        if (typeof(Object).IsAssignableFrom(f.FieldType) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                        if (typeof(Object).IsAssignableFrom(f.FieldType) || !Object.Serializable(f.FieldType, 0)) continue;
                         r.Add(f);
                     }
                 return r;
