@@ -1,0 +1,101 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Networking;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests.Support
+{
+    /// <summary>
+    /// One test's world: the engine stand-in reset into a fresh data folder, the app's hosts pointed
+    /// at the stand-in server (started once for the run), and helpers to build objects as a scene
+    /// would and to run frames until the job is done.
+    /// </summary>
+    public sealed class World : IDisposable
+    {
+        static Server.AppServer s_server;
+        static string s_url;
+
+        public static Server.AppServer Server
+        {
+            get
+            {
+                if (s_server == null) { s_server = new Server.AppServer(); s_url = s_server.Start(); }
+                return s_server;
+            }
+        }
+
+        public readonly string DataFolder;
+
+        public World(bool online = true)
+        {
+            DataFolder = Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(DataFolder);
+            Engine.Reset(DataFolder);
+            Engine.SceneBuilder = null;
+            UnityWebRequest.ServerOverride = online && Server != null ? s_url : null;
+        }
+
+        /// <summary>A new active object holding a T, as a scene's object would.</summary>
+        public T Add<T>(string name = null) where T : Component => new GameObject(name ?? typeof(T).Name).AddComponent<T>();
+
+        /// <summary>A child object of parent holding a T.</summary>
+        public static T Child<T>(Component parent, string name = null) where T : Component
+        {
+            var go = new GameObject(name ?? typeof(T).Name);
+            go.transform.SetParent(parent.transform);
+            return go.AddComponent<T>();
+        }
+
+        /// <summary>Sets a serialized (possibly private or inherited) field, as the scene file would.</summary>
+        public static T Set<T>(T target, string field, object value)
+        {
+            for (var t = target.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (f != null) { f.SetValue(target, value); return target; }
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        /// <summary>Reads a field, private or not.</summary>
+        public static object Get(object target, string field)
+        {
+            for (var t = target.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (f != null) return f.GetValue(target);
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        /// <summary>Calls a method, private or not.</summary>
+        public static object Call(object target, string method, params object[] args)
+        {
+            for (var t = target.GetType(); t != null; t = t.BaseType)
+            {
+                var m = t.GetMethod(method, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (m != null) return m.Invoke(target, args);
+            }
+            throw new MissingMethodException(target.GetType().Name, method);
+        }
+
+        public static void Frames(int n = 1) => Engine.Step(n);
+
+        /// <summary>Runs frames until done() holds; fails the test if it never does.</summary>
+        public static void RunUntil(Func<bool> done, int maxFrames = 3000, string what = "the job")
+        {
+            Assert.True(Engine.RunUntil(done, maxFrames), $"{what} did not finish within {maxFrames} frames");
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset(DataFolder);
+            UnityWebRequest.ServerOverride = null;
+            try { Directory.Delete(DataFolder, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+        }
+    }
+}
