@@ -259,7 +259,7 @@ namespace UnityEngine
         {
             this.name = name;
             Attach(new Transform());
-            if (live) { Register(); m_LastActive = true; }
+            if (live) { Register(); m_LastActive = s_Building == 0; }
             else m_IsAsset = true;
         }
         internal void Register()
@@ -295,7 +295,7 @@ namespace UnityEngine
 
         internal void RefreshActive()
         {
-            if (m_Destroyed) return;
+            if (m_Destroyed || s_Building > 0) return;
             bool now = activeInHierarchy;
             if (now != m_LastActive)
             {

@@ -159,9 +159,11 @@ namespace UnityEngine.SceneManagement
             Console.WriteLine("[scene] " + name);
             int prevBuilding = s_Building;
             s_Building = info.handle;
+            GameObject.s_Building++;
             try { Engine.SceneBuilder?.Invoke(name); }
             catch (Exception e) { Debug.LogException(e); }
-            finally { s_Building = prevBuilding; }
+            finally { s_Building = prevBuilding; GameObject.s_Building--; }
+            foreach (var g in new Scene(info.handle).GetRootGameObjects()) g.RefreshActive();
             info.loaded = true;
             var scene = new Scene(info.handle);
             sceneLoaded?.Invoke(scene, mode);
