@@ -17,7 +17,6 @@ namespace Firebase.Analytics
         public static void LogEvent(string name, params Parameter[] parameters) => Log(name);
         public static void LogEvent(string name, string parameterName, string parameterValue) => Log(name);
         public static void LogEvent(string name, string parameterName, long parameterValue) => Log(name);
-        public static void LogEvent(string name, string parameterName, int parameterValue) => Log(name);
         public static void LogEvent(string name, string parameterName, double parameterValue) => Log(name);
     }
 }
