@@ -223,8 +223,17 @@ namespace UnityEngine
         public static Object FindObjectOfType(Type type, bool includeInactive) => FindAll(type, includeInactive).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => FindAll(typeof(T), false).Cast<T>().ToArray();
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => FindAll(typeof(T), includeInactive).Cast<T>().ToArray();
-        public static Object[] FindObjectsOfType(Type type) => FindAll(type, false).ToArray();
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive) => FindAll(type, includeInactive).ToArray();
+        public static Object[] FindObjectsOfType(Type type) => Typed(type, FindAll(type, false));
+        public static Object[] FindObjectsOfType(Type type, bool includeInactive) => Typed(type, FindAll(type, includeInactive));
+        // Arrays typed as Unity returns them, so (Renderer[])FindObjectsOfTypeAll(typeof(Renderer)) works.
+        internal static Object[] Typed(Type type, IEnumerable<Object> items)
+        {
+            var l = items.ToList();
+            if (!typeof(Object).IsAssignableFrom(type)) return l.ToArray();
+            var a = (Object[])Array.CreateInstance(type, l.Count);
+            for (int i = 0; i < l.Count; i++) a[i] = l[i];
+            return a;
+        }
         public static T FindFirstObjectByType<T>() where T : Object => FindObjectOfType<T>();
         public static T FindAnyObjectByType<T>() where T : Object => FindObjectOfType<T>();
 
@@ -361,7 +370,8 @@ namespace UnityEngine
         public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null && (!(component is Object o) || IsAlive(o)); }
         public bool TryGetComponent(Type type, out Component component) { component = GetComponent(type); return component != null; }
         public T[] GetComponents<T>() => GetComponents(typeof(T)).Cast<T>().ToArray();
-        public Component[] GetComponents(Type type) => m_Components.Where(c => IsAlive(c) && type.IsInstanceOfType(c)).ToArray();
+        public Component[] GetComponents(Type type) => TypedC(type, m_Components.Where(c => IsAlive(c) && type.IsInstanceOfType(c)));
+        static Component[] TypedC(Type type, IEnumerable<Component> items) => typeof(Component).IsAssignableFrom(type) ? (Component[])Typed(type, items) : items.ToArray();
         public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
@@ -372,7 +382,7 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive) => GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
         public void GetComponentsInChildren<T>(List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>()); }
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Walk(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => TypedC(type, Walk(includeInactive).SelectMany(g => g.GetComponents(type)));
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
         public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
         public Component GetComponentInParent(Type type, bool includeInactive = false)

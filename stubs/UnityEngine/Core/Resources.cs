@@ -107,7 +107,7 @@ namespace UnityEngine
                     if (o != null && !r.Contains(o)) r.Add(o);
                 }
             else if (FindFile(path, false) != null) { var o = Load(path, systemTypeInstance); if (o != null) r.Add(o); }
-            return r.ToArray();
+            return Object.Typed(systemTypeInstance, r);
         }
         public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
         public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
@@ -124,7 +124,7 @@ namespace UnityEngine
             return op;
         }
         public static void UnloadAsset(Object assetToUnload) { }
-        public static Object[] FindObjectsOfTypeAll(Type type) => Object.FindAll(type, true).Concat(s_Cache.Values.Where(v => v && type.IsInstanceOfType(v))).Distinct().ToArray();
+        public static Object[] FindObjectsOfTypeAll(Type type) => Object.Typed(type, Object.FindAll(type, true).Concat(s_Cache.Values.Where(v => v && type.IsInstanceOfType(v))).Distinct());
         public static T[] FindObjectsOfTypeAll<T>() where T : Object => FindObjectsOfTypeAll(typeof(T)).Cast<T>().ToArray();
     }
 
