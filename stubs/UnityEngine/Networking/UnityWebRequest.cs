@@ -27,7 +27,7 @@ namespace UnityEngine.Networking
         public static string ServerOverride;
 
         static readonly CookieContainer cookies = new CookieContainer();
-        static readonly HttpClient client = new HttpClient(new HttpClientHandler { CookieContainer = cookies, UseCookies = true, AllowAutoRedirect = true })
+        static readonly HttpClient client = new HttpClient(new HttpClientHandler { CookieContainer = cookies, UseCookies = true, AllowAutoRedirect = true, AutomaticDecompression = DecompressionMethods.All })
         { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
         static readonly ConcurrentQueue<UnityWebRequestAsyncOperation> finished = new ConcurrentQueue<UnityWebRequestAsyncOperation>();
 
