@@ -2,19 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using IxtaNix;
-using BACKUPPART.CacheModules;
-using BACKUPPART.CacheModules.SaveDownloadStatus;
-using Code.CacheData;
-using Code.Download;
-using Code.HOME.DownLoadData;
-using Code.LuckySpin;
-using Code.MyDataResponse;
-using Code.ShopData.RewardWatchAds;
-using Code.SplashScreen;
-using Code.Survey;
-using Code.Utils;
-using Code.Utils.LocalizationJalnenix.Scripts;
-using Code.VipBenefitPackage;
 using Cysharp.Threading.Tasks;
 using Firebase.RemoteConfig;
 using GreenerGames;
@@ -105,7 +92,6 @@ public partial class APIRequest : MonoBehaviour
     bool isPartClassifyEnglish;
     bool isPartClassifyMath;
 
-    public Dictionary<string, Data> dicData;
 
     private void Awake()
     {
