@@ -16,7 +16,7 @@ using Cysharp.Threading.Tasks;
 
 public partial class APIRequest : MonoBehaviour
 {
-    private async UniTask<bool> GetPartDetail(int idPart, int gender)
+    public async UniTask<bool> GetPartDetail(int idPart, int gender)
     {
         // These flags are fields, so a part that is not in the classify list resets the flag to
         // false. When the subject check fails, the flag keeps its value from the previous call.
@@ -187,7 +187,7 @@ public partial class APIRequest : MonoBehaviour
         }
     }
 
-    private async UniTaskVoid PostNotifyTracking(Dictionary<string, string> data)
+    public async UniTaskVoid PostNotifyTracking(Dictionary<string, string> data)
     {
         WWWForm form = new WWWForm();
         using var request = UnityWebRequest.Post(LocalPathUtils.API_NOTIFY_TRACKING, form);

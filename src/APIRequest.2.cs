@@ -313,7 +313,7 @@ public partial class APIRequest : MonoBehaviour
     }
 
     /// <summary>
-    /// Posts to the URL that DataInfo.GetUrl builds for LoginWithEDUPIATH. This response uses
+    /// Posts to API_SOLLABEX_TH. This response uses
     /// result_code rather than resultCode, so it is read into SollaBexResponse instead of
     /// ResponseMessage.
     /// </summary>
@@ -324,18 +324,17 @@ public partial class APIRequest : MonoBehaviour
         form.AddField("phone", phoneNumbers);
         form.AddField("userId", userName);
         form.AddField("token", token);
-        form.AddField("version", DataInfo.API_VERSION);
+        form.AddField("version", Application.version);
         form.AddField("fullname", fullName);
         form.AddField("grade", grade);
         form.AddField("lang", GetLanguageString());
-        using (UnityWebRequest www = UnityWebRequest.Post(DataInfo.GetUrl((int)DataInfo.ApiAction.LoginWithEDUPIATH), form))
+        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_SOLLABEX_TH, form))
         {
             yield return www.SendWebRequest();
 
             if (www.isNetworkError || www.isHttpError)
             {
-                // The log names the offline-user path, though this request goes to the URL that
-                // GetUrl returns.
+                // The log names the offline-user path, though this request goes to API_SOLLABEX_TH.
                 Debug.Log(www.error + LocalPathUtils.API_LOGIN_OFFLINE_USER);
                 callback(0, www.error);
             }

@@ -494,11 +494,11 @@ public partial class APIRequest : MonoBehaviour
         }
         Debug.Log($"[VALIDATE]: userID = {userID}");
         var bodyForm = new WWWForm();
-        bodyForm.AddField("profileid",profileUser.data.profileid);
-        bodyForm.AddField("userid",profileUser.data.userid);
+        bodyForm.AddField("profileid",DataManager.Instance.jalnenixKeyProfile.profileid);
+        bodyForm.AddField("userid",DataManager.Instance.jalnenixKeyProfile.userId);
         bodyForm.AddField("token",token);
         bodyForm.AddField("product","ixtanix");
-        var task = new UnityWebRequest(LocalPathUtils.API_VALIDATE, "POST");
+        var task = new UnityWebRequest(LocalPathUtils.API_VALIDATE_TOKEN, "POST");
         task.uploadHandler = new UploadHandlerRaw(bodyForm.data);
         task.downloadHandler = new DownloadHandlerBuffer();
         task.timeout = 5;
@@ -519,7 +519,7 @@ public partial class APIRequest : MonoBehaviour
         if (response.resultCode == 0)
         {
             Debug.Log($"[VALIDATE]: login another device");
-            ActionLogout();
+            DataManager.Instance.ResetDataLogOut();
             return false;
         }
         Debug.Log($"[VALIDATE]: token is valid: {response.message}");
@@ -689,7 +689,7 @@ public partial class APIRequest : MonoBehaviour
         bodyForm.AddField("subtitle", subtitle);
         bodyForm.AddField("platform",platform);
         var task =
-            new UnityWebRequest(LocalPathUtils.API_CONFIG, "POST");
+            new UnityWebRequest(LocalPathUtils.API_GET_CONFIG, "POST");
         task.uploadHandler = new UploadHandlerRaw(bodyForm.data);
         task.downloadHandler = new DownloadHandlerBuffer();
         task.SetRequestHeader("Content-Type", "application/x-www-form-urlencoded");
@@ -759,11 +759,11 @@ public partial class APIRequest : MonoBehaviour
     public async UniTask<bool> TaskGetNotification()
     {
         var bodyForm = new WWWForm();
-        bodyForm.AddField("langid", PlayerPrefs.GetString(DataInfo.KEY_LANGUAGE, "1"));
-        bodyForm.AddField("userid", DataManager.Instance.jalnenixKeyProfile.userid);
+        bodyForm.AddField("langid", PlayerPrefs.GetString(DataInfo.KEY_SET_LANGUAGE_DONE, "1"));
+        bodyForm.AddField("userid", DataManager.Instance.jalnenixKeyProfile.userId);
         bodyForm.AddField("deviceid", deviceID);
         var task =
-            new UnityWebRequest(LocalPathUtils.API_NOTIFICATION, "POST");
+            new UnityWebRequest(LocalPathUtils.API_GET_NOTIFICATION_MKT, "POST");
         task.uploadHandler = new UploadHandlerRaw(bodyForm.data);
         task.downloadHandler = new DownloadHandlerBuffer();
         task.SetRequestHeader("Content-Type", "application/x-www-form-urlencoded");
@@ -779,6 +779,7 @@ public partial class APIRequest : MonoBehaviour
         }
         
         Debug.Log($"[GET NOTIFY]:{task.downloadHandler.text}");
+        notifyMKT = JsonConvert.DeserializeObject<NotifyMKT>(data);
         return true;
     }
     #endregion
@@ -786,10 +787,10 @@ public partial class APIRequest : MonoBehaviour
     public async UniTask<bool> TaskGetPopupMKT()
     {
         var bodyForm = new WWWForm();
-        bodyForm.AddField("langid", PlayerPrefs.GetString(DataInfo.KEY_LANGUAGE, "1"));
+        bodyForm.AddField("langid", PlayerPrefs.GetString(DataInfo.KEY_SET_LANGUAGE_DONE, "1"));
         bodyForm.AddField("product", "ixtanix");
         var task =
-            new UnityWebRequest(LocalPathUtils.API_POPUP_MKT, "POST");
+            new UnityWebRequest(LocalPathUtils.API_GET_MKT_POPUP, "POST");
         task.uploadHandler = new UploadHandlerRaw(bodyForm.data);
         task.downloadHandler = new DownloadHandlerBuffer();
         task.SetRequestHeader("Content-Type", "application/x-www-form-urlencoded");
@@ -805,6 +806,7 @@ public partial class APIRequest : MonoBehaviour
         }
         
         Debug.Log($"[GET POPUP MKT]:{task.downloadHandler.text}");
+        popupMKTList = JsonConvert.DeserializeObject<IxtaNix.PopupListRoot>(data).data;
         return true;
     }
     #endregion
@@ -814,7 +816,7 @@ public partial class APIRequest : MonoBehaviour
     public async UniTask<bool> TaskGetPopupMKTCyroTo()
     {
         var task =
-            new UnityWebRequest(LocalPathUtils.API_POPUP_MKT_CyroTo, "POST");
+            new UnityWebRequest(LocalPathUtils.API_GET_MKT_POPUP_LORRORIX_CLASS, "POST");
         task.downloadHandler = new DownloadHandlerBuffer();
         task.SetRequestHeader("lang",GetLanguageString());
         task.timeout = 20;
@@ -828,8 +830,25 @@ public partial class APIRequest : MonoBehaviour
         }
         
         Debug.Log($"[GET POPUP MKT BABI CLASS SUCCESS]:{task.downloadHandler.text}");
+        popupMKTListClass = JsonConvert.DeserializeObject<IxtaNix.PopupListRoot>(data).data;
         return true;
     }
 
     #endregion
+
+    /// <summary>
+    /// Awaits the request without throwing on a failed response; the callers read isNetworkError
+    /// and isHttpError afterwards.
+    /// </summary>
+    private async UniTask UnityWebRequestErrorAsync(UnityWebRequestAsyncOperation operation)
+    {
+        try
+        {
+            await operation;
+        }
+        catch (UnityWebRequestException ex)
+        {
+            Debug.Log(ex.Message);
+        }
+    }
 }

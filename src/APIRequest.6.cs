@@ -92,7 +92,7 @@ public partial class APIRequest : MonoBehaviour
         string accessToken = PlayerPrefs.GetString(DataInfo.KEY_TOKEN);
         int stateReset = -1;
         int profileId = PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID);
-        using (UnityWebRequest www = new UnityWebRequest(LocalPathUtils.API_VOICE_KIDS_V2, "POST"))
+        using (UnityWebRequest www = new UnityWebRequest(LocalPathUtils.API_VOICE_SERVICE_V2, "POST"))
         {
             {
                 var json = new
@@ -112,12 +112,12 @@ public partial class APIRequest : MonoBehaviour
                 await www.SendWebRequest();
                 if (www.isNetworkError || www.isHttpError)
                 {
-                    Debug.Log(www.error + LocalPathUtils.API_VOICE_KIDS_V2);
+                    Debug.Log(www.error + LocalPathUtils.API_VOICE_SERVICE_V2);
                 }
                 else
                 {
                     value = www.downloadHandler.text;
-                    Debug.Log($"{LocalPathUtils.API_VOICE_KIDS_V2} : Upload complete! " + value);
+                    Debug.Log($"{LocalPathUtils.API_VOICE_SERVICE_V2} : Upload complete! " + value);
                     await UniTask.SwitchToMainThread();
                 }
             }
@@ -220,14 +220,14 @@ public partial class APIRequest : MonoBehaviour
         PlayerPrefs.SetString(DataInfo.KEY_PHONE_NUMBER, phoneNumbers);
         UpdateNameProfile(fullName);
         using (UnityWebRequest www =
-               UnityWebRequest.Post(LocalPathUtils.apiOrderPackageLevel2MHBLRequest, form))
+               UnityWebRequest.Post(LocalPathUtils.API_ORDER_PACKAGE_LEVEL_2_MHBL, form))
         {
             www.SetRequestHeader(AuthConstants.AUTHORIZATION,$"Bearer {PlayerPrefs.GetString(DataInfo.KEY_TOKEN)}");
             await www.SendWebRequest();
 
             if (www.isNetworkError || www.isHttpError)
             {
-                Debug.Log(www.error + LocalPathUtils.apiUnitRequest);
+                Debug.Log(www.error + LocalPathUtils.API_ORDER_PACKAGE_LEVEL_2_MHBL);
                 callback?.Invoke(false, www.error);
             }
             else
@@ -332,7 +332,7 @@ public partial class APIRequest : MonoBehaviour
         form.AddField(IsOrderConstants.IS_ORDER, $"{(InApp.IsOrder()? 1 : 0)}");
         form.AddField(NetworkTimeManager.TYPE_ORDER, NetworkTimeManager.GetTypeOrder());
 
-        var apiName = LocalPathUtils.API_HOLD_POINT;
+        var apiName = LocalPathUtils.API_UP_POINT;
 
         var uri = new Uri(apiName);
         UnityWebRequest.ClearCookieCache(uri);
@@ -342,7 +342,7 @@ public partial class APIRequest : MonoBehaviour
 
         if (www.isNetworkError || www.isHttpError)
         {
-            Debug.Log(www.error + LocalPathUtils.API_HOLD_POINT);
+            Debug.Log(www.error + LocalPathUtils.API_UP_POINT);
             await LoadingManager.Instance.ActiveLoading(false);
             PopupManager.Instance.ShowPopup(PopupID.Popup_UrgentTips, false,
                 LeanLocalization.GetTranslationText(LocalizeConstants.TXT_POPUP_TITLE_NETWORK_ERROR),
@@ -383,7 +383,7 @@ public partial class APIRequest : MonoBehaviour
         form.AddField("token", PlayerPrefs.GetString(DataInfo.KEY_TOKEN));
         form.AddField("name", $"tet2024_{stickerId}");
         
-        var url = LocalPathUtils.API_SAVE_TRAKING;
+        var url = LocalPathUtils.API_SAVE_STICKER_TET_2024;
 
         UnityWebRequest.ClearCookieCache(new Uri(url));
         
@@ -395,7 +395,7 @@ public partial class APIRequest : MonoBehaviour
 
             if (www.isNetworkError || www.isHttpError)
             {
-                Debug.Log(www.error + LocalPathUtils.API_SAVE_TRAKING);
+                Debug.Log(www.error + LocalPathUtils.API_SAVE_STICKER_TET_2024);
             }
             else
             {
@@ -420,7 +420,7 @@ public partial class APIRequest : MonoBehaviour
         form.AddField(IsOrderConstants.IS_ORDER, $"{(InApp.IsOrder()? 1 : 0)}");
         form.AddField(NetworkTimeManager.TYPE_ORDER, NetworkTimeManager.GetTypeOrder());
 
-        var url = LocalPathUtils.API_SAVE_TRAKING;
+        var url = LocalPathUtils.API_SAVE_STICKER_TET_2025_IXTANIX;
 
         var uri = new Uri(url);
         UnityWebRequest.ClearCookieCache(uri);
@@ -433,7 +433,7 @@ public partial class APIRequest : MonoBehaviour
 
             if (www.isNetworkError || www.isHttpError)
             {
-                Debug.Log(www.error + LocalPathUtils.API_SAVE_TRAKING);
+                Debug.Log(www.error + LocalPathUtils.API_SAVE_STICKER_TET_2025_IXTANIX);
             }
             else
             {
@@ -448,18 +448,18 @@ public partial class APIRequest : MonoBehaviour
     
     public async UniTask<bool> TaskGetBundleMHBLClass()
     {
-        using (UnityWebRequest www = UnityWebRequest.Get($"{LocalPathUtils.apiGetBundleMHBLClass}"))
+        using (UnityWebRequest www = UnityWebRequest.Get($"{LocalPathUtils.API_GET_BUNDLE_MHBL_CLASS}"))
         { 
             www.timeout = 10;
             
-            var url = $"{LocalPathUtils.apiGetBundleMHBLClass}";
+            var url = $"{LocalPathUtils.API_GET_BUNDLE_MHBL_CLASS}";
             var uri = new Uri(url);
             UnityWebRequest.ClearCookieCache(uri);
             await www.SendWebRequest().ToUniTask();
             
             if (www.isNetworkError || www.isHttpError)
             {
-                Debug.Log(www.error + LocalPathUtils.apiGetBundleMHBLClass);
+                Debug.Log(www.error + LocalPathUtils.API_GET_BUNDLE_MHBL_CLASS);
             }
             else
             {
@@ -497,13 +497,13 @@ public partial class APIRequest : MonoBehaviour
     public async UniTask<bool> TaskGetBundleMHBL()
     {
         using (UnityWebRequest www =
-               UnityWebRequest.Get($"{LocalPathUtils.API_GET_VERSION_BUNDLE_MHBL}?subject={LocalPathUtils.CheckLevelParameter(LocalPathUtils.levelIdentify.TOPIC_LEVEL)}"))
+               UnityWebRequest.Get($"{LocalPathUtils.API_GET_BUNDLE_MHBL}?subject={LocalPathUtils.CheckLevelParameter(LocalPathUtils.levelIdentify.TOPIC_LEVEL)}"))
         {
             await www.SendWebRequest().ToUniTask();
             
             if (www.isNetworkError || www.isHttpError)
             {
-                Debug.Log(www.error + LocalPathUtils.API_GET_VERSION_BUNDLE_MHBL);
+                Debug.Log(www.error + LocalPathUtils.API_GET_BUNDLE_MHBL);
             }
             else
             {
@@ -859,14 +859,14 @@ public partial class APIRequest : MonoBehaviour
         form.AddField(GenderUsers.GENDER_PARAMS, gender);
         form.AddField("token", PlayerPrefs.GetString(DataInfo.KEY_TOKEN));
         form.AddField("flow", flow);
-        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_UPDATE_GENDER_L1, form))
+        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_UPDATE_GENDER_L1NEW, form))
         {
             www.timeout = 10;
             await www.SendWebRequest();
             
             if (www.isNetworkError || www.isHttpError)
             {
-                Debug.Log(www.error + LocalPathUtils.API_UPDATE_GENDER_L1);
+                Debug.Log(www.error + LocalPathUtils.API_UPDATE_GENDER_L1NEW);
             }
             else
             {
@@ -896,14 +896,14 @@ public partial class APIRequest : MonoBehaviour
     {
         WWWForm form = new WWWForm();
         form.AddField( ConfigTopicConstants.CONFIG_TOPIC ,JsonUtility.ToJson(ConfigTopic.Instance.Data));
-        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_GET_LESSON, form))
+        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_GET_LESSON_OVERVIEW, form))
         {
             www.timeout = 10;
             await www.SendWebRequest();
             
             if (www.isNetworkError || www.isHttpError)
             {
-                Debug.Log(www.error + LocalPathUtils.API_GET_LESSON);
+                Debug.Log(www.error + LocalPathUtils.API_GET_LESSON_OVERVIEW);
             }
             else
             {
@@ -983,10 +983,10 @@ public partial class APIRequest : MonoBehaviour
 
     public async UniTask<bool> TaskGetConfigSwapL1New()
     {
-        using (var req = UnityWebRequest.Get($"{LocalPathUtils.API_GET_CONFIG_SWAP_L1}"))
+        using (var req = UnityWebRequest.Get($"{LocalPathUtils.API_GET_CONFIG_SWAP_L1NEW}"))
         {
             req.timeout = 10;
-            Debug.Log($"api_config_swap {LocalPathUtils.API_GET_CONFIG_SWAP_L1}");
+            Debug.Log($"api_config_swap {LocalPathUtils.API_GET_CONFIG_SWAP_L1NEW}");
             await req.SendWebRequest();
 
             if (!req.isNetworkError && !req.isHttpError)
@@ -1018,20 +1018,20 @@ public partial class APIRequest : MonoBehaviour
             Debug.Log($"L1  {param.Key}  {param.Value}");
         }
 
-        using (UnityWebRequest www = UnityWebRequest.Post($"{LocalPathUtils.API_SAVE_TRACKING_NEW}", form))
+        using (UnityWebRequest www = UnityWebRequest.Post($"{LocalPathUtils.API_SAVE_TRACKING}", form))
         {
             www.timeout = 10;
             await www.SendWebRequest();
 
             if (www.isNetworkError || www.isHttpError)
             {
-                Debug.Log("tracking l1 err : " + www.error + LocalPathUtils.API_SAVE_TRACKING_NEW);
+                Debug.Log("tracking l1 err : " + www.error + LocalPathUtils.API_SAVE_TRACKING);
             }
             else
             {
                 var value = www.downloadHandler.text;
                 await UniTask.SwitchToMainThread();
-                Debug.Log("tracking l1 sucess :" +$"{LocalPathUtils.API_SAVE_TRACKING_NEW} {value}");
+                Debug.Log("tracking l1 sucess :" +$"{LocalPathUtils.API_SAVE_TRACKING} {value}");
             }
         }
     }
@@ -1095,7 +1095,7 @@ public partial class APIRequest : MonoBehaviour
         form.AddField("token", PlayerPrefs.GetString(DataInfo.KEY_TOKEN));
         form.AddField("phone", phone);
 
-        using (UnityWebRequest www = UnityWebRequest.Post($"{LocalPathUtils.API_GET_USER_NONE_PHONE}", form))
+        using (UnityWebRequest www = UnityWebRequest.Post($"{LocalPathUtils.API_UPDATE_PHONE_NONE_PHONE}", form))
         {
             www.timeout = 10;
             await www.SendWebRequest();
@@ -1126,14 +1126,14 @@ public partial class APIRequest : MonoBehaviour
         form.AddField("formregister", formRegister);
         form.AddField("campainname", campainname);
 
-        using (UnityWebRequest www = UnityWebRequest.Post($"{LocalPathUtils.API_BENEFIT_APIPACKAGE}", form))
+        using (UnityWebRequest www = UnityWebRequest.Post($"{LocalPathUtils.API_BENEFIT_BUY_PACKAGE}", form))
         {
             www.timeout = 10;
             await www.SendWebRequest();
 
             if (www.isNetworkError || www.isHttpError)
             {
-                Debug.Log("API_BENEFIT_APIPACKAGE flow l1 err : " + www.error + LocalPathUtils.API_BENEFIT_APIPACKAGE);
+                Debug.Log("API_BENEFIT_APIPACKAGE flow l1 err : " + www.error + LocalPathUtils.API_BENEFIT_BUY_PACKAGE);
             }
             else
             {
@@ -1150,14 +1150,14 @@ public partial class APIRequest : MonoBehaviour
         WWWForm form = new WWWForm();
         form.AddField(GenderUsers.GENDER, gender);
         form.AddField("id_part", idPart);
-        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_GET_LIST_GAME_L1, form))
+        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_LIST_GAME, form))
         {
             www.timeout = 10;
             await www.SendWebRequest();
             
             if (www.isNetworkError || www.isHttpError)
             {
-                Debug.Log(www.error + LocalPathUtils.API_GET_LIST_GAME_L1);
+                Debug.Log(www.error + LocalPathUtils.API_LIST_GAME);
             }
             else
             {
@@ -1243,14 +1243,14 @@ public partial class APIRequest : MonoBehaviour
     {
         WWWForm form = new WWWForm();
         form.AddField("type", groupName);
-        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_NOTIFY_SCHEDULE_LOCAL_USER, form))
+        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_SAVE_NOTIFY_SCHEDULE, form))
         {
             www.timeout = 10;
             await www.SendWebRequest();
             
             if (www.isNetworkError || www.isHttpError)
             {
-                Debug.Log(www.error + LocalPathUtils.API_NOTIFY_SCHEDULE_LOCAL_USER);
+                Debug.Log(www.error + LocalPathUtils.API_SAVE_NOTIFY_SCHEDULE);
             }
             else
             {
@@ -1267,14 +1267,14 @@ public partial class APIRequest : MonoBehaviour
         WWWForm form = new WWWForm();
         form.AddField("type", groupName);
         form.AddField("action", "cancel");
-        using (UnityWebRequest www = UnityWebRequest.Post($"{LocalPathUtils.API_NOTIFY_SCHEDULE_LOCAL_USER}", form))
+        using (UnityWebRequest www = UnityWebRequest.Post($"{LocalPathUtils.API_DELETE_NOTIFY_SCHEDULE}", form))
         {
             www.timeout = 10;
             await www.SendWebRequest();
             
             if (www.isNetworkError || www.isHttpError)
             {
-                Debug.Log(www.error + LocalPathUtils.API_NOTIFY_SCHEDULE_LOCAL_USER);
+                Debug.Log(www.error + LocalPathUtils.API_DELETE_NOTIFY_SCHEDULE);
             }
             else
             {
@@ -1297,14 +1297,14 @@ public partial class APIRequest : MonoBehaviour
             form.AddField(param.Key, param.Value);
         }
 
-        using (UnityWebRequest www = UnityWebRequest.Post($"{LocalPathUtils.API_NOTIFY_LEVEL1_TRACKING}", form))
+        using (UnityWebRequest www = UnityWebRequest.Post($"{LocalPathUtils.API_NOTIFY_TRACKING}", form))
         {
             www.timeout = 10;
             await www.SendWebRequest();
 
             if (www.isNetworkError || www.isHttpError)
             {
-                Debug.Log("tracking notify_lv1_tracking err : " + www.error + LocalPathUtils.API_NOTIFY_LEVEL1_TRACKING);
+                Debug.Log("tracking notify_lv1_tracking err : " + www.error + LocalPathUtils.API_NOTIFY_TRACKING);
             }
             else
             {
@@ -1342,14 +1342,14 @@ public partial class APIRequest : MonoBehaviour
         form.AddField(nameof(data.fname_daily_riddle_arithmetic_4), data.fname_daily_riddle_arithmetic_4);
         form.AddField(nameof(data.fname_daily_riddle_arithmetic_5), data.fname_daily_riddle_arithmetic_5);
 
-        using (UnityWebRequest www = UnityWebRequest.Post($"{LocalPathUtils.API_UPDATE_MATH_USER_FLOW}", form))
+        using (UnityWebRequest www = UnityWebRequest.Post($"{LocalPathUtils.API_UPDATE_FLOW_MATH_BUSINESS}", form))
         {
             www.timeout = 10;
             await www.SendWebRequest();
 
             if (www.isNetworkError || www.isHttpError)
             {
-                Debug.Log($"tracking {LocalPathUtils.API_UPDATE_MATH_USER_FLOW} {www.error}");
+                Debug.Log($"tracking {LocalPathUtils.API_UPDATE_FLOW_MATH_BUSINESS} {www.error}");
             }
             else
             {
@@ -1391,7 +1391,7 @@ public partial class APIRequest : MonoBehaviour
     
     public async UniTaskVoid GetTimeServer(Action<bool> callback)
     {
-        using (UnityWebRequest www = UnityWebRequest.Get(LocalPathUtils.API_GET_TIME_SERVER))
+        using (UnityWebRequest www = UnityWebRequest.Get(LocalPathUtils.API_GET_TIME_CURRENT_SERVER))
         { 
             www.timeout = 10;
             
@@ -1518,7 +1518,7 @@ public partial class APIRequest : MonoBehaviour
         WWWForm form = new WWWForm();
         form.AddField("token", PlayerPrefs.GetString(DataInfo.KEY_TOKEN));
         form.AddField("profileId", PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID));
-        var apiName = new StringBuilder(LocalPathUtils.API_GET_BANNER_IXTANIX_FLASH_SALE).ToString();
+        var apiName = new StringBuilder(LocalPathUtils.API_GET_BANNER_IXTANIX_FLASHSALE).ToString();
 
         using (UnityWebRequest www = UnityWebRequest.Post(apiName, form))
         {
@@ -1553,7 +1553,7 @@ public partial class APIRequest : MonoBehaviour
         form.AddField("token", PlayerPrefs.GetString(DataInfo.KEY_TOKEN));
         form.AddField("profileId", PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID));
 
-        var apiName = LocalPathUtils.API_GET_SHOP_IXTANIX_FLASH_SALE;
+        var apiName = LocalPathUtils.API_GET_SHOP_IXTANIX_FLASHSALE;
 
         using (UnityWebRequest www = UnityWebRequest.Post(apiName, form))
         {
@@ -1588,7 +1588,7 @@ public partial class APIRequest : MonoBehaviour
     {
         WWWForm form = new WWWForm();
         form.AddField("profileId", PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID));
-        var apiName = new StringBuilder(LocalPathUtils.API_GET_USER_CURRENT_WEEK).ToString();
+        var apiName = new StringBuilder(LocalPathUtils.API_GET_CURRENT_WEEK).ToString();
 
         using (UnityWebRequest www = UnityWebRequest.Post(apiName, form))
         {

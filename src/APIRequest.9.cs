@@ -20,10 +20,10 @@ public partial class APIRequest : MonoBehaviour
 		// so the response text must be read inside the block.
 		using (UnityWebRequest webRequest = new UnityWebRequest(LocalPathUtils.API_GET_CONFIG, "POST"))
 		{
-			webRequest.SetRequestHeader("deviceid", deviceid);
+			webRequest.SetRequestHeader("deviceid", deviceID);
 			webRequest.SetRequestHeader("product", "ixtanix");
-			webRequest.SetRequestHeader("gender", gender);
-			webRequest.SetRequestHeader("subtitle", subtitle);
+			webRequest.SetRequestHeader("gender", GetGenderString());
+			webRequest.SetRequestHeader("subtitle", GetSubTitleValue());
 
 			webRequest.SetRequestHeader("platformAction", platform);
 			webRequest.SetRequestHeader("version", Application.version);

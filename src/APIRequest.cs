@@ -428,7 +428,7 @@ public partial class APIRequest : MonoBehaviour
     {
         await UniTask.Yield();
         WWWForm form = new WWWForm();
-        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_GET_WEEKLY_CLASS, form))
+        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_LIST_WEEKLY, form))
         {
             www.SetRequestHeader("id", PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID).ToString());
 #if UNITY_EDITOR
@@ -437,7 +437,7 @@ public partial class APIRequest : MonoBehaviour
             await www.SendWebRequest();
             if (www.isNetworkError || www.isHttpError)
             {
-                Debug.Log(www.error + LocalPathUtils.API_GET_WEEKLY_CLASS);
+                Debug.Log(www.error + LocalPathUtils.API_LIST_WEEKLY);
                 return false;
             }
             else
@@ -446,7 +446,7 @@ public partial class APIRequest : MonoBehaviour
                 String json = www.downloadHandler.text;
                 currentLevelAndWeek = JsonConvert
                     .DeserializeObject<UserCurrentWeek>(json);
-                Debug.Log(LocalPathUtils.API_GET_WEEKLY_CLASS + "-" + json);
+                Debug.Log(LocalPathUtils.API_LIST_WEEKLY + "-" + json);
                 return true;
             }
         }
@@ -456,7 +456,7 @@ public partial class APIRequest : MonoBehaviour
     {
         await UniTask.Yield();
         WWWForm form = new WWWForm();
-        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_GET_WEEK_BY_INDEX, form))
+        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_LIST_WEEKLY_BY_INDEX, form))
         {
             www.SetRequestHeader("id", PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID).ToString());
 #if UNITY_EDITOR
@@ -465,7 +465,7 @@ public partial class APIRequest : MonoBehaviour
             await www.SendWebRequest();
             if (www.isNetworkError || www.isHttpError)
             {
-                Debug.Log(www.error + LocalPathUtils.API_GET_WEEK_BY_INDEX);
+                Debug.Log(www.error + LocalPathUtils.API_LIST_WEEKLY_BY_INDEX);
                 return false;
             }
             else
@@ -474,7 +474,7 @@ public partial class APIRequest : MonoBehaviour
                 String json = www.downloadHandler.text;
                 weekIndexByLevel = JsonConvert
                     .DeserializeObject<WeekIndexByLevel>(json);
-                Debug.Log(LocalPathUtils.API_GET_WEEK_BY_INDEX + "-" + json);
+                Debug.Log(LocalPathUtils.API_LIST_WEEKLY_BY_INDEX + "-" + json);
                 return true;
             }
         }
@@ -877,7 +877,7 @@ public partial class APIRequest : MonoBehaviour
     public async UniTask<bool> TaskGetListGame(int idPart)
     {
         WWWForm form = new WWWForm();
-        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_GET_DATA_GAMES, form))
+        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_LIST_GAME, form))
         {
             www.SetRequestHeader("id", idPart + "");
             www.SetRequestHeader("gender", GetGenderString());
@@ -890,7 +890,7 @@ public partial class APIRequest : MonoBehaviour
             await www.SendWebRequest();
             if (www.isNetworkError || www.isHttpError)
             {
-                Debug.Log(www.error + LocalPathUtils.API_GET_DATA_GAMES);
+                Debug.Log(www.error + LocalPathUtils.API_LIST_GAME);
                 return false;
             }
             else
@@ -899,7 +899,7 @@ public partial class APIRequest : MonoBehaviour
                 String json = www
                     .downloadHandler
                     .text;
-                Debug.Log(LocalPathUtils.API_GET_DATA_GAMES + "- data" + json);
+                Debug.Log(LocalPathUtils.API_LIST_GAME + "- data" + json);
                 dataListGame = JsonConvert
                     .DeserializeObject<DataPartDetail>(json);
                 return true;
@@ -910,7 +910,7 @@ public partial class APIRequest : MonoBehaviour
     public async UniTask<bool> TaskGetMathReport(string lessonId, string profileId, System.Action<bool> callback)
     {
         WWWForm form = new WWWForm();
-        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_GET_MATH_REPORT, form))
+        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_LESSON_REPORT_MATH, form))
         {
             www.SetRequestHeader("lessonId", lessonId);
             www.SetRequestHeader("profileId", profileId);
@@ -939,7 +939,7 @@ public partial class APIRequest : MonoBehaviour
     public async UniTask<bool> TaskGetListGameNgam(int idPart)
     {
         WWWForm form = new WWWForm();
-        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_GET_DATA_GAMES, form))
+        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_LIST_GAME, form))
         {
             www.SetRequestHeader("id", idPart + "");
             www.SetRequestHeader("gender", GetGenderString());
@@ -958,7 +958,7 @@ public partial class APIRequest : MonoBehaviour
             await www.SendWebRequest();
             if (www.isNetworkError || www.isHttpError)
             {
-                Debug.Log(www.error + LocalPathUtils.API_GET_DATA_GAMES);
+                Debug.Log(www.error + LocalPathUtils.API_LIST_GAME);
                 return false;
             }
             else

@@ -909,7 +909,7 @@ public class AnimtionStarRatingPart : MonoBehaviour
                     // L1U01B01 is finished.
                     if (indexPart >= 0 && indexPart == mathPartCount - 1)
                     {
-                        APIRequest.instance.TaskUpdateMathUserFlow().Forget();
+                        APIRequest.instance.UpdateFlowMathBusiness().Forget();
                     }
                 }
             }

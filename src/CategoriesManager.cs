@@ -177,12 +177,12 @@ public class CategoriesManager : MonoBehaviour
 
     void CallListUnitAPI()
     {
-        APIRequest.instance.TaskGetListUnitClass(DataManager.Instance.getIdLevel()).Forget();
+        APIRequest.instance.GetListUnitClass(DataManager.Instance.getIdLevel()).Forget();
     }
 
     void GetWeelIndexByIdLevel()
     {
-        APIRequest.instance.TaskGetWeekByLevelId(DataManager.Instance.getIdLevel()).Forget();
+        APIRequest.instance.GetWeekIndexByLevel(DataManager.Instance.getIdLevel()).Forget();
     }
 
     public void LoadGameData(int idGame)

@@ -406,7 +406,7 @@ public class DataManager : MonoBehaviour
         }
         if (FirebaseRemoteConfig.DefaultInstance.GetValue("IsUsingAVProVideoCall").BooleanValue == true)
         {
-            jalnenixRemoteConfig.typeVideoCall = TYPE_VIDEO_CALL.AVPRO;
+            jalnenixRemoteConfig.typeVideoCall = TYPE_VIDEO_CALL.MEDIA_PLAYER_AVPRO;
         }
         else
         {
@@ -1177,13 +1177,13 @@ public class DataManager : MonoBehaviour
         {
             jalnenixDictionary.dicTotalPart[package_code] = pointPart;
         }
-        APIRequest.instance.TaskUpPointWhenSkip(profile_id, token, level_id, unit_id, lesson_id, part_id, point, json, user_id, -1).Forget();
+        APIRequest.instance.update_point(profile_id, user_id, token, level_id, unit_id, lesson_id, part_id, point, json, -1).Forget();
     }
 
     public void SendLogToServer(Dictionary<string, string> data)
     {
         if (data != null && data.Count > 0)
-            APIRequest.instance.L1NewTrackingTask(data).Forget();
+            APIRequest.instance.SaveUserFlow(data).Forget();
     }
 
     public void SendNotifyLogToServer(Dictionary<string, string> data)
@@ -1192,6 +1192,6 @@ public class DataManager : MonoBehaviour
         if (data == null)
             return;
         if (data.Count > 0)
-            APIRequest.instance.NotifyL1NewTrackingTask(data).Forget();
+            APIRequest.instance.PostNotifyTracking(data).Forget();
     }
 }

@@ -89,7 +89,7 @@ public class DeactiveAccountPanel : MonoBehaviour
 #pragma warning disable 4014
         // The server request is not awaited; local data is wiped and the scene reloads whatever
         // the result.
-        APIRequest.instance.TaskSendDeactiveAccountInfo().Forget();
+        APIRequest.DeactiveAccount().Forget();
 #pragma warning restore 4014
         // Clears every saved preference, not only account keys.
         PlayerPrefs.DeleteAll();

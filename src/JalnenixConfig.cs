@@ -17,13 +17,13 @@ public class JalnenixRemoteConfig
     [Header("Remote Config Popup Limit")]
     public REMOTE_CONFIG_POPUPLIMIT remotePopupLimit;
     [Header("Remote Config Lock Report")]
-    public REMOTE_CONFIG_LOCK_REPORT remoteLockReport;
+    public ENGLISH_JALNENIX.REMOTE_CONFIG_LOCK_REPORT remoteLockReport;
     [Header("Remote Config MGM Account")]
-    public REMOTE_CONFIG_MGM_ACCOUNT remoteMGM;
+    public ENGLISH_JALNENIX.REMOTE_CONFIG_MGM_ACCOUNT remoteMGM;
     [Header("Remote Config Popup Full")]
     public REMOTE_CONFIG_POPUP_FULL remotePopupFull;
     [Header("Remote Config Popup Sticker")]
-    public REMOTE_CONFIG_POPUP_STICKER remotePopupSticker;
+    public ENGLISH_JALNENIX.REMOTE_CONFIG_POPUP_STICKER remotePopupSticker;
     [Header("Remote LDP")]
     public REMOTE_CONFIG_LDP remoteLDP;
     [Header("Is using Media of AVPro")]
@@ -73,6 +73,7 @@ public class IxtaNixConfig
     [Header("Config CMS")]
     public bool isOffMoney;
     public bool isReview;
+    public bool isHaveSign;
     public bool isDownloadBackgroundPartFirstInHome;
     public bool isLiveClassJoinImmediate;
     public bool isUsingMKTPopupAuto;    

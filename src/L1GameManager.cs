@@ -100,7 +100,7 @@ public class L1GameManager : StatusManagerWhilePlayingGame
 			}
 		});
 
-		APIRequest.instance.TaskGetAllFlow(mCurrentPartID).Forget();
+		APIRequest.instance.GetAllFlow(mCurrentPartID).Forget();
 		GetCurrentPartActions();
 
 		// The first part of L1U01B01 is passed through CheckFirstPartL1New before the mapper is
@@ -1271,7 +1271,7 @@ public class L1GameManager : StatusManagerWhilePlayingGame
 
 	private async UniTask<bool> SaveFlow(string saveFlow)
 	{
-		bool saveSuccess = await APIRequest.instance.TaskUpdateGenderL1New(-1, saveFlow);
+		bool saveSuccess = await APIRequest.instance.UpdateGender(0, -1, saveFlow);
 		if (saveSuccess)
 		{
 			APIRequest.instance.profileUser.gender_class_info.flow = saveFlow;

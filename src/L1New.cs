@@ -52,7 +52,7 @@ public class L1New
         // 1 is male and 0 is female, matching GENDER_PROFILE order; the cached profile changes
         // only after the server accepts the update.
         int tempVal = isMale ? 1 : 0;
-        bool response = await APIRequest.instance.TaskUpdateGenderL1New(tempVal);
+        bool response = await APIRequest.instance.UpdateGender(0, tempVal, "");
         if (response)
         {
             APIRequest.instance.profileUser.gender_class_info.gender = tempVal;

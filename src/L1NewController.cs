@@ -114,8 +114,8 @@ public class L1NewController : MonoBehaviour
             DataManager.Instance.GetRemoteConfigJalnenix();
         }
 
-        APIRequest.instance.TaskGetLessonOverview().Forget();
-        APIRequest.instance.TaskGetConfigSwapL1New().Forget();
+        APIRequest.instance.GetLessonOverview().Forget();
+        APIRequest.instance.GetConfigSwapPart().Forget();
 
         VideoCallDownloadCtrl.Instance.Init();
 
@@ -312,7 +312,7 @@ public class L1NewController : MonoBehaviour
                 // Fetches twice, first with variant 1 and then with the default. Each success
                 // starts its own background mapper, and the 500 ms delay spaces the two requests
                 // apart.
-                bool successL1 = await APIRequest.instance.TaskGetListGameL1New(temp.id, 1);
+                bool successL1 = await APIRequest.instance.GetPartDetail(temp.id, 1);
                 if (successL1)
                 {
                     DataGameMapper dataGameMapperL1 = new DataGameMapper();
@@ -321,7 +321,7 @@ public class L1NewController : MonoBehaviour
                     taskL1.Forget();
                 }
                 await UniTask.Delay(500);
-                bool success = await APIRequest.instance.TaskGetListGameL1New(temp.id);
+                bool success = await APIRequest.instance.GetPartDetail(temp.id, APIRequest.instance.GetGender());
                 if (success)
                 {
                     DataGameMapper dataGameMapper = new DataGameMapper();

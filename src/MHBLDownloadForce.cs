@@ -67,7 +67,7 @@ public class MHBLDownloadForce : MonoBehaviour
         {
             if (MHBLClass.bundleMHBL == null)
             {
-                bool isGetBundle = await APIRequest.instance.TaskGetBundleMHBL();
+                bool isGetBundle = await APIRequest.GetBundleCourseMHBL();
                 if (isGetBundle)
                 {
                     ReadDataBundle();
@@ -82,7 +82,7 @@ public class MHBLDownloadForce : MonoBehaviour
         {
             if (MHBLClass.bundleMHBLVersion3 == null)
             {
-                bool isGetBundle = await APIRequest.instance.TaskGetBundleMHBL();
+                bool isGetBundle = await APIRequest.GetBundleCourseMHBL();
                 if (isGetBundle)
                 {
                     ReadDataBundle();

@@ -66,7 +66,7 @@ public class MHBLFlashSaleSceneController : MonoBehaviour
     {
         if (FlashSale.bundleMHBL == null)
         {
-            bool isSuccess = await APIRequest.instance.TaskGetBundleMHBL();
+            bool isSuccess = await APIRequest.GetBundleCourseMHBL();
             if (isSuccess)
             {
                 ReadDataBundle();

@@ -422,7 +422,7 @@ public class PanelSticker : MonoBehaviour
     /// </summary>
     private async UniTaskVoid GetPosStickerHoliday2025()
     {
-        var result = await APIRequest.instance.TaskGetHolidayStickerPosition(
+        var result = await APIRequest.instance.GetUserSettings(
             DataManager.Instance.jalnenixKeyProfile.profileid,
             DataManager.Instance.jalnenixKeyProfile.token,
             Tet2024EventManager.KEY_GET_POSITION_STICKER_HOLIDAY_2025,

@@ -980,7 +980,7 @@ public class RegisterLoginController : MonoBehaviour
         if (CheckInternetConnection.CheckConnectionNow())
         {
             WaitingCycle.WaitingForResponse();
-            StartCoroutine(APIRequest.instance.SollabexTH_LoginService(username, phone, appToken, 4, fullName, grade, ResponseFromSollabexTHService));
+            StartCoroutine(APIRequest.instance.GetValidateToken(fullName, grade, username, phone, appToken, 4, ResponseFromSollabexTHService));
         }
         else
         {

@@ -143,7 +143,7 @@ public class RegisterPopupPackageLevel2View : RegisterPopupPackage {
         var phone = mInputPhone.text;
         // "PH" marks a verified parent and "HS" an unverified buyer; both go to the same order
         // request.
-        APIRequest.instance.ApiOrderPackageLevel2MHBLRequest(name, phone, isVerify ? "PH" : "HS",
+        APIRequest.instance.order_package_level2_MHBL(name, phone, isVerify ? "PH" : "HS",
             CallbackOrderPackageLevel2).Forget();
     }
 
@@ -168,7 +168,7 @@ public class RegisterPopupPackageLevel2View : RegisterPopupPackage {
     void SendAPICampNonVerify() {
         string name = mInputName.text;
         string phone = mInputPhone.text;
-        APIRequest.instance.ApiOrderPackageLevel2MHBLRequest(name, phone, "HS", CallbackOrderPackageLevel2NonVerify)
+        APIRequest.instance.order_package_level2_MHBL(name, phone, "HS", CallbackOrderPackageLevel2NonVerify)
             .Forget();
     }
 

@@ -196,8 +196,8 @@ public class RemindLessonsForFreeUser
                 unpinedSticker = l1ObjectUpPoint.stickerId;
             }
 
-            APIRequest.instance.TaskUpPointWhenSkip(profileid, token, levelid, unitid, lessonid, partid, point,
-                jsonListStart, userID, unpinedSticker).Forget();
+            APIRequest.instance.update_point(profileid, userID, token, levelid, unitid, lessonid, partid, point,
+                jsonListStart, unpinedSticker).Forget();
         }
     }
 

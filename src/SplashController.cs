@@ -63,7 +63,7 @@ public class SplashController : MonoBehaviour
             WaitingCycle.WaitingForResponse();
             // Sends the device id plus the saved gender and subscription flags, each defaulting to
             // "0" when never saved.
-            bool config = await APIRequest.instance.TaskGetConfig(SystemInfo.deviceUniqueIdentifier, PlayerPrefs.GetString("Gender", "0"), PlayerPrefs.GetString("Sub_UnSub", "0"), Application.platform.ToString());
+            bool config = await APIRequest.instance.RequestConfig();
             CallbackGetConfig(config);          
             DataManager.Instance.FetchNotifyMKT();
         }
@@ -102,7 +102,7 @@ public class SplashController : MonoBehaviour
         // non-empty token are saved; otherwise it goes straight to the first scene.
         if (userId >= 0 && !string.IsNullOrEmpty(token))
         {
-            bool res = await APIRequest.instance.TaskValidateToken(userId, token);
+            bool res = await APIRequest.instance.ValidateToken(userId, token);
             AfterRequest(res);
         }
         else

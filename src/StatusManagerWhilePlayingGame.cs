@@ -240,7 +240,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
                 CheckAndCreatePanelQuit((res) => { OnApplicationPause(res); });
             }
         });
-        APIRequest.instance.TaskGetAllFlow(mCurrentPartId).Forget();
+        APIRequest.instance.GetAllFlow(mCurrentPartId).Forget();
         GetCurrentPartActions();
         // When statusDoneResources is true, the bundles are already on disk. The mapper runs with
         // OnDownloadSuccess and the loading panel is not told about it. When false, the mapper is
@@ -1984,7 +1984,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
 
     private async UniTask<bool> SaveFlow(string saveFlow)
     {
-        bool isSaveSuccess = await APIRequest.instance.TaskUpdateGenderL1New(-1, saveFlow);
+        bool isSaveSuccess = await APIRequest.instance.UpdateGender(0, -1, saveFlow);
         if (isSaveSuccess)
         {
             APIRequest.instance.profileUser.gender_class_info.flow = saveFlow;

@@ -18,7 +18,7 @@ public class StickerTypeController : MonoBehaviour
     }
     private async UniTaskVoid GetPosStickerHoliday2025()
     {
-        string result = await APIRequest.instance.TaskGetHolidayStickerPosition(DataManager.Instance.jalnenixKeyProfile.profileid,
+        string result = await APIRequest.instance.GetUserSettings(DataManager.Instance.jalnenixKeyProfile.profileid,
             DataManager.Instance.jalnenixKeyProfile.token,
             Tet2024EventManager.KEY_GET_POSITION_STICKER_HOLIDAY_2025, "1");
         

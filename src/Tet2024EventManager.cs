@@ -183,7 +183,7 @@ public class Tet2024EventManager
     
     private static void SendStickerIDRequest(int stickerId)
     {
-        APIRequest.instance.TaskSaveStickerTet2025IxtaNix(stickerId).Forget();
+        APIRequest.SaveStickerCny2025IxtaNix(stickerId).Forget();
     }
 
     /// <summary>

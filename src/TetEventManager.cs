@@ -68,7 +68,7 @@ public class TetEventManager : MonoBehaviour
         string resultText = "";
         string profileId = DataManager.Instance.jalnenixKeyProfile.profileid;
         string token = DataManager.Instance.jalnenixKeyProfile.token;
-        resultText = await APIRequest.instance.TaskGetHolidayStickerPosition(profileId, token, Tet2024EventManager.KEY_GET_POSITION_STICKER_HOLIDAY_2025, "1");
+        resultText = await APIRequest.instance.GetUserSettings(profileId, token, Tet2024EventManager.KEY_GET_POSITION_STICKER_HOLIDAY_2025, "1");
         if (!string.IsNullOrEmpty(resultText))
         {
             mStickerCollection.DataSetting = JsonConvert.DeserializeObject<DataGetUserSeting>(resultText);

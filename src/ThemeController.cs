@@ -54,7 +54,7 @@ public class ThemeController
     {
         if (!receivedThemeAPI)
         {
-            var result = await APIRequest.instance.TaskGetTheme();
+            var result = await APIRequest.instance.GetTheme();
             receivedThemeAPI = result;
         }
         

@@ -155,7 +155,7 @@ namespace Benefit
 				string nameGoi = "1";
 				string position = "Inhouse_Jalnenix_App_Referral_Benefit";
 				APIRequest.instance
-					.TaskBenefitApipackage(name, phone, nameGoi, position, CallBackBuyPackage)
+					.Enroll(name, phone, nameGoi, position, CallBackBuyPackage)
 					.Forget();
 			}
 		}

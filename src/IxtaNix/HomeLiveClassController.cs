@@ -106,7 +106,7 @@ namespace IxtaNix
             });
             if (DataManager.Instance.ixtaNixConfig.sourceFrom == SOURCE_FROM.LIVECLASS)
             {
-                APIRequest.instance.GetTimeServer((isDone) =>
+                APIRequest.instance.GetTimeCurrentServer((isDone) =>
                 {
                     if (isDone)
                     {

@@ -141,7 +141,7 @@ namespace  IxtaNix
             CallListUnitAPI();
             CallAPICategoryV2();
             GetWeelIndexByIdLevel();
-            APIRequest.instance.TaskGetConfigSwapL1New().Forget();
+            APIRequest.instance.GetConfigSwapPart().Forget();
             // When arriving with no source or from the sticker screen, the current lesson opens at
             // once. This relies on _homeLessonCurrent already being set by the caller.
             if (DataManager.Instance.ixtaNixConfig.sourceDataFrom == SOURCE_DATA_FROM.NONE ||
@@ -371,7 +371,7 @@ namespace  IxtaNix
             await UniTask.Delay(TimeSpan.Zero, DelayType.DeltaTime,PlayerLoopTiming.Update,new System.Threading.CancellationToken());
             if (_isByIndex)
             {
-                if (await APIRequest.instance.ApiGetWeeklyClassByIndex())
+                if (await APIRequest.instance.GetDataWeeklyByIndex())
                 {
                     // The top banner is shown only on a plain home entry, not when reopening a
                     // lesson.
@@ -388,7 +388,7 @@ namespace  IxtaNix
             }
             else
             {
-                if (await APIRequest.instance.ApiGetWeeklyClass())
+                if (await APIRequest.instance.GetDataWeekly())
                 {
                     if (DataManager.Instance.jalnenixKeyInt.idPart==0 && DataManager.Instance.jalnenixKeyInt.idLesson==0)
                     {
@@ -2023,7 +2023,7 @@ namespace  IxtaNix
         
         private void CallCurrentWeekAPI()
         {
-            APIRequest.instance.TaskGetUserCurrentWeek((isDone) => { }).Forget();
+            APIRequest.instance.GetWeekByLevel((isDone) => { }).Forget();
         }
 
         private void CheckPushVipNotify()
@@ -2041,7 +2041,7 @@ namespace  IxtaNix
 
         private void CallListUnitAPI()
         {
-            APIRequest.instance.TaskGetListUnitClass(DataManager.Instance.getIdLevel()).Forget();
+            APIRequest.instance.GetListUnitClass(DataManager.Instance.getIdLevel()).Forget();
         }
 
         private void CallAPICategoryV2()
@@ -2053,7 +2053,7 @@ namespace  IxtaNix
 
         private void GetWeelIndexByIdLevel()
         {
-            APIRequest.instance.TaskGetWeekByLevelId(DataManager.Instance.getIdLevel()).Forget();
+            APIRequest.instance.GetWeekIndexByLevel(DataManager.Instance.getIdLevel()).Forget();
         }
         #endregion
 

@@ -26,7 +26,7 @@ namespace IxtaNix
         public void InitData()
         {
 
-            APIRequest.instance.TaskGetBannerIxtaNix(isDone =>
+            APIRequest.instance.GetIxtaNixBanner(isDone =>
             {
                 if (isDone)
                 {
@@ -225,7 +225,7 @@ namespace IxtaNix
         /// </summary>
         public void InitDataFlashSale()
         {
-            APIRequest.instance.TaskGetBannerIxtaNixFlashSale(isDone =>
+            APIRequest.instance.GetBannerIxtaNixFlashSale(isDone =>
             {
                 if (isDone)
                 {

@@ -27,7 +27,7 @@ namespace IxtaNix
                 // The package list is fetched only once, and a cached list is reused.
                 if (JalnenixMHBLClass.bundleMHBL == null)
                 {
-                    if (await APIRequest.instance.TaskGetBundleMHBLClass())
+                    if (await APIRequest.GetBundleCourseMHBLClass())
                     {
                         ReadData();
                     }

@@ -704,7 +704,7 @@ namespace IxtaNix{
                 
                     if (currentTrialIndex >= 0 && currentTrialIndex == (totalTrialPart - 1))
                     {
-                        APIRequest.instance.TaskUpdateMathUserFlow().Forget();
+                        APIRequest.instance.UpdateFlowMathBusiness().Forget();
                     }
                 }
             }

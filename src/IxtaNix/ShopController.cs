@@ -51,7 +51,7 @@ namespace IxtaNix {
             // otherwise it is fetched, and a failed fetch shows the network error popup.
             if (Flashsale.isON()) {
                 if (APIRequest.instance.shopIxtaNixFlashSale == null) {
-                    APIRequest.instance.TaskGetShopIxtaNixFlashSale((isDone) => {
+                    APIRequest.instance.GetShopIxtaNixFlashSale((isDone) => {
                         if (isDone) {
                             InitDataBannerFlashSale();
                         }
@@ -66,7 +66,7 @@ namespace IxtaNix {
             }
             else {
                 if (APIRequest.instance.shopIxtaNix == null) {
-                    APIRequest.instance.TaskGetShopIxtaNix((isDone) => {
+                    APIRequest.instance.GetShopIxtaNix((isDone) => {
                         if (isDone) {
                             InitDataBanner();
                         }

@@ -135,7 +135,7 @@ namespace MHBLNormalNew
             {
                 if (MHBLClass.bundleMHBL == null)
                 {
-                    bool isSuccessBundle = await APIRequest.instance.TaskGetBundleMHBL();
+                    bool isSuccessBundle = await APIRequest.GetBundleCourseMHBL();
 
                     if (isSuccessBundle)
                     {
@@ -155,7 +155,7 @@ namespace MHBLNormalNew
             {
                 if (MHBLClass.bundleMHBLVersion3 == null)
                 {
-                    bool isSuccessBundle = await APIRequest.instance.TaskGetBundleMHBL();
+                    bool isSuccessBundle = await APIRequest.GetBundleCourseMHBL();
 
                     if (isSuccessBundle)
                     {

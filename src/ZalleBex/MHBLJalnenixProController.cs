@@ -73,7 +73,7 @@ namespace ZalleBex
             {
                 if (MHBLClass.bundleMHBL == null)
                 {
-                    if (await APIRequest.instance.TaskGetBundleMHBL())
+                    if (await APIRequest.GetBundleCourseMHBL())
                     {
                         ReadDataBundle();
                     }
@@ -92,7 +92,7 @@ namespace ZalleBex
             {
                 if (MHBLClass.bundleMHBLVersion3 == null)
                 {
-                    if (await APIRequest.instance.TaskGetBundleMHBL())
+                    if (await APIRequest.GetBundleCourseMHBL())
                     {
                         ReadDataBundle();
                     }
