@@ -163,7 +163,7 @@ public partial class APIRequest : MonoBehaviour
                 {
                     var value = www.downloadHandler.text;
                     await UniTask.SwitchToMainThread();
-                    UpdateDataUserInfo();
+                    UserInfoService.Instance.GetUserInfo();
                 }
             }
         }
@@ -216,8 +216,8 @@ public partial class APIRequest : MonoBehaviour
         form.AddField("typeUser", typeUser);
 
         
-        PlayerPrefs.SetString(DataInfo.KEY_NAME, fullName);
-        PlayerPrefs.SetString(DataInfo.KEY_PHONE_NUMBER, phoneNumbers);
+        PlayerPrefs.SetString(DataInfo.NAME_MHBL, fullName);
+        PlayerPrefs.SetString(DataInfo.PHONE_MHBL, phoneNumbers);
         UpdateNameProfile(fullName);
         using (UnityWebRequest www =
                UnityWebRequest.Post(LocalPathUtils.API_ORDER_PACKAGE_LEVEL_2_MHBL, form))
@@ -256,8 +256,8 @@ public partial class APIRequest : MonoBehaviour
 
     public async UniTask<bool> TaskGetTheme()
     {
-        var username =  PlayerPrefs.GetString(DataInfo.KEY_NAME);
-        var phone = PlayerPrefs.GetString(DataInfo.KEY_PHONE_NUMBER);
+        var username =  PlayerPrefs.GetString(DataInfo.NAME_MHBL);
+        var phone = PlayerPrefs.GetString(DataInfo.PHONE_MHBL);
         var email = PlayerPrefs.GetString(DataInfo.KEY_EMAIL);
         var password = PlayerPrefs.GetString(DataInfo.KEY_PASSWORD_EMAIL);
         var param = $"username={username}&phone={phone}&email={email}&password={password}";
@@ -289,11 +289,11 @@ public partial class APIRequest : MonoBehaviour
 
     public async UniTask<bool> TaskSendDeactiveAccountInfo()
     {
-        var username =  PlayerPrefs.GetString(DataInfo.KEY_NAME);
-        var phone = PlayerPrefs.GetString(DataInfo.KEY_PHONE_NUMBER);
+        var username =  PlayerPrefs.GetString(DataInfo.NAME_MHBL);
+        var phone = PlayerPrefs.GetString(DataInfo.PHONE_MHBL);
         var email = PlayerPrefs.GetString(DataInfo.KEY_EMAIL);
         var param = $"username={username}&phone={phone}&email={email}";
-        var apiName = $"{Ultilities.API_DEACTIVE_ACCOUNT}?{param}";
+        var apiName = $"{LocalPathUtils.API_DEACTIVE_ACCOUNT}?{param}";
         
         UnityWebRequest.ClearCookieCache(new Uri(apiName));
         
