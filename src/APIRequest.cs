@@ -2,19 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using IxtaNix;
-using BACKUPPART.CacheModules;
-using BACKUPPART.CacheModules.SaveDownloadStatus;
-using Code.CacheData;
-using Code.Download;
-using Code.HOME.DownLoadData;
-using Code.LuckySpin;
-using Code.MyDataResponse;
-using Code.ShopData.RewardWatchAds;
-using Code.SplashScreen;
-using Code.Survey;
-using Code.Utils;
-using Code.Utils.LocalizationJalnenix.Scripts;
-using Code.VipBenefitPackage;
 using Cysharp.Threading.Tasks;
 using Firebase.RemoteConfig;
 using GreenerGames;
@@ -105,7 +92,6 @@ public partial class APIRequest : MonoBehaviour
     bool isPartClassifyEnglish;
     bool isPartClassifyMath;
 
-    public Dictionary<string, Data> dicData;
 
     private void Awake()
     {
@@ -442,7 +428,7 @@ public partial class APIRequest : MonoBehaviour
     {
         await UniTask.Yield();
         WWWForm form = new WWWForm();
-        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_GET_WEEKLY_CLASS, form))
+        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_LIST_WEEKLY, form))
         {
             www.SetRequestHeader("id", PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID).ToString());
 #if UNITY_EDITOR
@@ -451,7 +437,7 @@ public partial class APIRequest : MonoBehaviour
             await www.SendWebRequest();
             if (www.isNetworkError || www.isHttpError)
             {
-                Debug.Log(www.error + LocalPathUtils.API_GET_WEEKLY_CLASS);
+                Debug.Log(www.error + LocalPathUtils.API_LIST_WEEKLY);
                 return false;
             }
             else
@@ -460,7 +446,7 @@ public partial class APIRequest : MonoBehaviour
                 String json = www.downloadHandler.text;
                 currentLevelAndWeek = JsonConvert
                     .DeserializeObject<UserCurrentWeek>(json);
-                Debug.Log(LocalPathUtils.API_GET_WEEKLY_CLASS + "-" + json);
+                Debug.Log(LocalPathUtils.API_LIST_WEEKLY + "-" + json);
                 return true;
             }
         }
@@ -470,7 +456,7 @@ public partial class APIRequest : MonoBehaviour
     {
         await UniTask.Yield();
         WWWForm form = new WWWForm();
-        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_GET_WEEK_BY_INDEX, form))
+        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_LIST_WEEKLY_BY_INDEX, form))
         {
             www.SetRequestHeader("id", PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID).ToString());
 #if UNITY_EDITOR
@@ -479,7 +465,7 @@ public partial class APIRequest : MonoBehaviour
             await www.SendWebRequest();
             if (www.isNetworkError || www.isHttpError)
             {
-                Debug.Log(www.error + LocalPathUtils.API_GET_WEEK_BY_INDEX);
+                Debug.Log(www.error + LocalPathUtils.API_LIST_WEEKLY_BY_INDEX);
                 return false;
             }
             else
@@ -488,7 +474,7 @@ public partial class APIRequest : MonoBehaviour
                 String json = www.downloadHandler.text;
                 weekIndexByLevel = JsonConvert
                     .DeserializeObject<WeekIndexByLevel>(json);
-                Debug.Log(LocalPathUtils.API_GET_WEEK_BY_INDEX + "-" + json);
+                Debug.Log(LocalPathUtils.API_LIST_WEEKLY_BY_INDEX + "-" + json);
                 return true;
             }
         }
@@ -891,7 +877,7 @@ public partial class APIRequest : MonoBehaviour
     public async UniTask<bool> TaskGetListGame(int idPart)
     {
         WWWForm form = new WWWForm();
-        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_GET_DATA_GAMES, form))
+        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_LIST_GAME, form))
         {
             www.SetRequestHeader("id", idPart + "");
             www.SetRequestHeader("gender", GetGenderString());
@@ -904,7 +890,7 @@ public partial class APIRequest : MonoBehaviour
             await www.SendWebRequest();
             if (www.isNetworkError || www.isHttpError)
             {
-                Debug.Log(www.error + LocalPathUtils.API_GET_DATA_GAMES);
+                Debug.Log(www.error + LocalPathUtils.API_LIST_GAME);
                 return false;
             }
             else
@@ -913,7 +899,7 @@ public partial class APIRequest : MonoBehaviour
                 String json = www
                     .downloadHandler
                     .text;
-                Debug.Log(LocalPathUtils.API_GET_DATA_GAMES + "- data" + json);
+                Debug.Log(LocalPathUtils.API_LIST_GAME + "- data" + json);
                 dataListGame = JsonConvert
                     .DeserializeObject<DataPartDetail>(json);
                 return true;
@@ -924,7 +910,7 @@ public partial class APIRequest : MonoBehaviour
     public async UniTask<bool> TaskGetMathReport(string lessonId, string profileId, System.Action<bool> callback)
     {
         WWWForm form = new WWWForm();
-        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_GET_MATH_REPORT, form))
+        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_LESSON_REPORT_MATH, form))
         {
             www.SetRequestHeader("lessonId", lessonId);
             www.SetRequestHeader("profileId", profileId);
@@ -953,7 +939,7 @@ public partial class APIRequest : MonoBehaviour
     public async UniTask<bool> TaskGetListGameNgam(int idPart)
     {
         WWWForm form = new WWWForm();
-        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_GET_DATA_GAMES, form))
+        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_LIST_GAME, form))
         {
             www.SetRequestHeader("id", idPart + "");
             www.SetRequestHeader("gender", GetGenderString());
@@ -972,7 +958,7 @@ public partial class APIRequest : MonoBehaviour
             await www.SendWebRequest();
             if (www.isNetworkError || www.isHttpError)
             {
-                Debug.Log(www.error + LocalPathUtils.API_GET_DATA_GAMES);
+                Debug.Log(www.error + LocalPathUtils.API_LIST_GAME);
                 return false;
             }
             else
