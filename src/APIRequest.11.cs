@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
 using Newtonsoft.Json;
-using Jalnenix_Global;
 using Cysharp.Threading.Tasks;
 using UnityEngine.SceneManagement;
 

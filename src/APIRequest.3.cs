@@ -1,4 +1,3 @@
-using Historyx;
 using Newtonsoft.Json;
 using System.Collections;
 using System.Text;

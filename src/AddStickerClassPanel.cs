@@ -7,9 +7,6 @@ using UnityEngine.UI;
 using System;
 using System.Runtime.InteropServices;
 using IxtaNix;
-using IxtaNix.Define;
-using IxtaNix.Define.UI;
-using Puzzle.Audio;
 
 /// <summary>
 /// Sticker reveal screen: a box-break animation, then the sticker image and confetti, then the

@@ -8,7 +8,7 @@ using System.Linq;
 using UnityEngine;
 using static APIRequest;
 using static DataInfo;
-using static MATH_JALNENIX;
+using MATH_JALNENIX;
 
 public class DataManager : MonoBehaviour
 {

@@ -1,5 +1,3 @@
-using Common.Utils;
-using CustomBase.UI;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using UnityEngine.SceneManagement;
-using JalnenixNamespace;
 
 /// <summary>
 /// Roadmap node for one lesson. Set up with InitData, then SetLessonStatus, ChangeUIByStatus,

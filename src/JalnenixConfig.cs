@@ -3,8 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using static IxtaNix;
-using static CategoryDefine;
+using IxtaNix;
 
 
 [Serializable]

@@ -1,5 +1,4 @@
 using Cysharp.Threading.Tasks;
-using Dranorix;
 using UnityEngine;
 
 /// <summary>

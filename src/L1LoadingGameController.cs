@@ -1,4 +1,3 @@
-using Controllers;
 using Firebase.Analytics;
 using Lean.Localization;
 using Newtonsoft.Json;

@@ -1,6 +1,4 @@
 using Cysharp.Threading.Tasks;
-using DataDefine;
-using Recommend;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

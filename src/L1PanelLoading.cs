@@ -1,4 +1,3 @@
-using Controllers;
 using DG.Tweening;
 using Spine.Unity;
 using System.Collections;

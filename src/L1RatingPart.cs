@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Cysharp.Threading.Tasks;
-using DataDefine;
 using DG.Tweening;
 using Firebase;
 using FIRLogging;

@@ -11,19 +11,12 @@ using UnityEngine;
 using UnityEngine.Video;
 using Debug = UnityEngine.Debug;
 using Game_1_Demo;
-using Game_2_Demo;
-using Game_3_Demo;
-using Game_4_Demo;
-using Game_5_Demo;
-using Game_VA1;
-using GameVA1;
 using MiniGameFrameWork;
 using Newtonsoft.Json.Linq;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using static Define;
 using Coffee.UIEffects;
-using VelneRen;
 
 public class LiveClassControler : MonoBehaviour
 {

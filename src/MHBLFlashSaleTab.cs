@@ -1,6 +1,6 @@
 using System;
 using DG.Tweening;
-using FlashSale;
+using static FlashSale;
 using UnityEngine;
 using UnityEngine.UI;
 

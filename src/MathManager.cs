@@ -3,7 +3,6 @@ using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using IxtaNix;
-using MHBLClass;
 using MATH_JALNENIX;
 using ZalleBex;
 using UnityEngine.Networking;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using IxtaNix;
-using IxtaNix.Define.UI;
 using Cysharp.Threading.Tasks;
-using Puzzle.Audio;
 /// <summary>
 /// Shown when free plays run out; sends the child back to their unfinished lesson on the home
 /// scene.

@@ -1,11 +1,7 @@
 using System.Collections.Generic;
-using Obribex;
-using Helper;
-using Library;
 using L1;
 using NaughtyAttributes;
 using ReferralSocial;
-using Scenes.Scripts.Common;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using JALNENIX;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ObdeFen.Utility;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;

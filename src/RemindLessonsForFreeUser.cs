@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using System.Text;
 using Cysharp.Threading.Tasks;
-using DataDefine;
 using Firebase.RemoteConfig;
 using Lean.Localization;
 using Newtonsoft.Json;
-using Recommend;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

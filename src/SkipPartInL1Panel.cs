@@ -1,4 +1,3 @@
-using Dranorix;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using Jalnenix.Storage;
 using Cysharp.Threading.Tasks;
 using DG.Tweening;
 using Newtonsoft.Json;

@@ -1,4 +1,3 @@
-using Jalnenix.Storage;
 using BraveSDK.Core;
 using Cysharp.Threading.Tasks;
 using DG.Tweening;

@@ -1,4 +1,3 @@
-using Jalnenix.Storage;
 using Cysharp.Threading.Tasks;
 using Newtonsoft.Json;
 using UnityEngine;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using IxtaNix;
-using IxtaNix.Define.UI;
 using Cysharp.Threading.Tasks;
-using Puzzle.Audio;
 /// <summary>
 /// Same flow as OutOfNumberGamePanel, but offered as a suggestion to study rather than because
 /// plays ran out.

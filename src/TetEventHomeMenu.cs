@@ -1,5 +1,4 @@
 using IxtaNix;
-using IxtaNix.ClassData;
 using Cysharp.Threading.Tasks;
 using DG.Tweening;
 using Newtonsoft.Json;

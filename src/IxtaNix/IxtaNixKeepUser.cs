@@ -1,4 +1,3 @@
-using MHBLClass;
 using System;
 using UnityEngine;
 using Cysharp.Threading.Tasks;

@@ -1,4 +1,4 @@
-using MHBLClass;
+using static MHBLClass;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using MHBLClass;
 using Newtonsoft.Json;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using IxtaNix.Utility;
 using Lean.Localization;
 using ExtensionMethod;
 using DG.Tweening;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using IxtaNix.Utility;
 
 namespace IxtaNix
 {

@@ -1,6 +1,5 @@
 using TMPro;
 using UnityEngine;
-using IxtaNix.Utility;
 
 namespace IxtaNix
 {

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI.Extensions;
-using IxtaNix.Utility;
 
 namespace IxtaNix
 {

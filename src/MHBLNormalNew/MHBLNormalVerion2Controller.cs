@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using static IxtaNix;
+using IxtaNix;
 
 namespace MHBLNormalNew
 {

@@ -1,4 +1,3 @@
-using Com.Spin.Global.Core;
 using Newtonsoft.Json.Linq;
 using Spine.Unity;
 using TMPro;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using Firebase.Analytics;
 using System.IO;
-using ComStruct;
 using System.Collections;
 
 namespace ReferralSocial

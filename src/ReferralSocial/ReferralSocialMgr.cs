@@ -1,5 +1,4 @@
 using UnityEngine;
-using Com.Spin.Global.Core;
 using UnityEngine.UI;
 using TMPro;
 

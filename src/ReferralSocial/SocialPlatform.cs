@@ -1,4 +1,3 @@
-using Fensatra.Type;
 using System;
 using UnityEngine;
 

@@ -3,9 +3,7 @@ using UnityEngine.UI;
 using TMPro;
 using Newtonsoft.Json.Linq;
 using Spine.Unity;
-using Com.Spin.Global.Core;
 using Debug = UnityEngine.Debug;
-using Sound;
 using DG.Tweening;
 using AVProWindowsMediaDemo;
 

@@ -3,7 +3,6 @@ using DG.Tweening;
 using ZalleBex;
 using UnityEngine;
 using UnityEngine.UI;
-using static MHBLJalnenixProFormRegisterController;
 
 namespace ZalleBex
 {

@@ -1,5 +1,4 @@
 using Firebase.Analytics;
-using UI.Common;
 using UnityEngine;
 namespace ZalleBex
 {

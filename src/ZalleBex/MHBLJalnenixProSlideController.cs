@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
-using Extension;
 using Newtonsoft.Json;
-using UI.AbilityAssessment;
-using UI.Common;
-using UI.Extensions;
+using UnityEngine.UI.Extensions;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Profiling;

@@ -1,15 +1,10 @@
 using System.Collections;
-using Extension;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using ChromeExtension.File;
-using Extension.Attribute;
 using Firebase.Analytics;
 using UnityEngine.Video;
-using RenderExtension = Extension.RenderExtension;
-using UI.AbilityAssessment;
-using UI.Common;
 
 namespace ZalleBex
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RenderExtension = Extension.RenderExtension;
 
 namespace ZalleBex
 {

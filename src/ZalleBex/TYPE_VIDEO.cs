@@ -4,9 +4,7 @@ using Newtonsoft.Json;
 using DG.Tweening;
 using Spin;
 using Spine.Unity;
-using Com.Spin.Global.Core;
 using static Spine.Unity.SkeletonPartPoke;
-using Sound;
 using UnityEngine.UI;
 using ZalleBex;
 
