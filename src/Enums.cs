@@ -106,7 +106,8 @@ public enum EventID
     OnTurnWrong,
     OnTurnTimeOut,
     OnPause,
-    OnUnPause
+    OnUnPause,
+    GENDER_UPDATE
 }
 
 public enum EventISpeakID

@@ -277,7 +277,7 @@ public class LoadingPanelController : MonoBehaviour
 
     public void ShowMessageLostInternetConnection()
     {
-        this.PostEvent(EventID.SHOW_NETWORK_DISCONNECT, true);
+        this.PostEvent(IxtaNix.EventID.SHOW_NETWORK_DISCONNECT, true);
     }
 
     private void ShowPanelQuitOrContinueWaiting()

@@ -71,11 +71,11 @@ public class MathLevel : MonoBehaviour
             // to leave page 1.
             if (level <= 4)
             {
-                EventDispatcherExtension.PostEvent(this, EventID.LEVEL_PAGE_1, true);
+                MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.LEVEL_PAGE_1, true);
             }
             else
             {
-                EventDispatcherExtension.PostEvent(this, EventID.LEVEL_PAGE_1, false);
+                MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.LEVEL_PAGE_1, false);
             }
         }
     }

@@ -1911,9 +1911,9 @@ public class MathManager : MonoBehaviour
         WaitingCycle.WaitingForResponse(canvasPopup);
         // Listeners are cleared before the scene load, so events posted during the one second
         // delay do not reach handlers of this scene.
-        if (EventDispatcher.Instance != null)
+        if (MATH_JALNENIX.EventDispatcher.Instance != null)
         {
-            EventDispatcher.Instance.ClearAllListener();
+            MATH_JALNENIX.EventDispatcher.Instance.ClearAllListener();
         }
         TaskUtil.Delay(this, () =>
         {
@@ -1939,16 +1939,16 @@ public class MathManager : MonoBehaviour
             return;
         }
 
-        if (EventDispatcher.Instance != null)
+        if (MATH_JALNENIX.EventDispatcher.Instance != null)
         {
-            EventDispatcher.Instance.ClearAllListener();
+            MATH_JALNENIX.EventDispatcher.Instance.ClearAllListener();
         }
         PostEventShowLoadingMath(true);
         // The portrait switch happens halfway, and the scene load a full second later, so the
         // loading screen covers the rotation.
         TaskUtil.Delay(this, () =>
         {
-            EventDispatcherExtension.PostEvent(this, EventID.SHOW_ICON_LOADDING_MATH, false);
+            MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_ICON_LOADDING_MATH, false);
             FullScreen.instance.ShowPortraid();
         }, 0.5f);
         TaskUtil.Delay(this, () =>
@@ -2317,7 +2317,7 @@ public class MathManager : MonoBehaviour
                  if (DataManager.Instance.isRemoteMathFreetrialMHBL())
                  {
                      FullScreen.instance.ShowPortraid();
-                     EventDispatcherExtension.PostEvent(this, EventID.SHOW_ICON_LOADDING_MATH, false);
+                     MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_ICON_LOADDING_MATH, false);
                      Define.loadScene(Define.SCENE_MATH_MHBL);
                  }
                  else
@@ -2325,7 +2325,7 @@ public class MathManager : MonoBehaviour
                      if (Define.isUserVip())
                      {
                          FullScreen.instance.ShowPortraid();
-                         EventDispatcherExtension.PostEvent(this, EventID.SHOW_ICON_LOADDING_MATH, false);
+                         MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_ICON_LOADDING_MATH, false);
                          Define.loadScene(Define.SCENE_MATH_MHBL);
                      }
                      else
@@ -2366,7 +2366,7 @@ public class MathManager : MonoBehaviour
                          else
                          {
                              FullScreen.instance.ShowPortraid();
-                             EventDispatcherExtension.PostEvent(this, EventID.SHOW_ICON_LOADDING_MATH, false);
+                             MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_ICON_LOADDING_MATH, false);
                              MHBLClass.MoveMHBL();
                          }
                      }
@@ -2406,7 +2406,7 @@ public class MathManager : MonoBehaviour
                     DataManager.Instance.ResetDataMath();
                 }
                 FullScreen.instance.ShowPortraid();
-                EventDispatcherExtension.PostEvent(this, EventID.SHOW_ICON_LOADDING_MATH, false);
+                MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_ICON_LOADDING_MATH, false);
                 MHBLClass.MoveMHBL();
             }, 1f);
         }
@@ -2484,7 +2484,7 @@ public class MathManager : MonoBehaviour
         TaskUtil.Delay(this, () =>
         {
             FullScreen.instance.ShowPortraid();
-            EventDispatcherExtension.PostEvent(this, EventID.SHOW_ICON_LOADDING_MATH, false);
+            MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_ICON_LOADDING_MATH, false);
         }, 0.5f);
         TaskUtil.Delay(this, () =>
         {
@@ -2700,7 +2700,7 @@ public class MathManager : MonoBehaviour
     {
         if (Benefit.BenefitClass.isON_Math())
         {
-            EventDispatcherExtension.PostEvent(this, EventID.SHOW_BENEFIT);
+            MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_BENEFIT);
         }
     }
     void CheckEventJalnenixPro()
@@ -2708,66 +2708,66 @@ public class MathManager : MonoBehaviour
         if (MHBLJalnenixPro.isShowPopup())
         {
             MHBLJalnenixPro.popupFrom = POPUP_FROM.NORMAL;
-            EventDispatcherExtension.PostEvent(this, EventID.SHOW_JALNENIX_PRO);
+            MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_JALNENIX_PRO);
         }
     }
     public void CheckEventJalnenixProFromLineAlert()
     {
         MHBLJalnenixPro.popupFrom = POPUP_FROM.LINE_ALERT;
-        EventDispatcherExtension.PostEvent(this, EventID.SHOW_JALNENIX_PRO);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_JALNENIX_PRO);
     }
     void PostEventShowButton(bool _iSShow)
     {
-        EventDispatcherExtension.PostEvent(this, EventID.SHOW_BUTTON, _iSShow);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_BUTTON, _iSShow);
     }
     void PostEventShowButtonDefault(bool _iSShow)
     {
-        EventDispatcherExtension.PostEvent(this, EventID.SHOW_BUTTON_DEFAULT, _iSShow);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_BUTTON_DEFAULT, _iSShow);
     }
     void PostEventShowGift(bool _isShow)
     {
-        EventDispatcherExtension.PostEvent(this, EventID.SHOW_GIFT, _isShow);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_GIFT, _isShow);
     }
     void PostEventShowButtonVAS(bool _isShow)
     {
-        EventDispatcherExtension.PostEvent(this, EventID.SHOW_BUTTON_VAS, _isShow);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_BUTTON_VAS, _isShow);
     }
 
     void PostEventShowMHBLEnglish(bool _isShow)
     {
-        EventDispatcherExtension.PostEvent(this, EventID.SHOW_MHBL_SUGGEST_ENGLISH, _isShow);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_MHBL_SUGGEST_ENGLISH, _isShow);
     }
     void PostEventLockLessonPerWeek()
     {
-        EventDispatcherExtension.PostEvent(this, EventID.LIMIT_LESSON_PER_WEEK);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.LIMIT_LESSON_PER_WEEK);
     }
     void PostEventLockLessonPerWeekVip()
     {
-        EventDispatcherExtension.PostEvent(this, EventID.LIMIT_LESSON_PER_WEEK_VIP);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.LIMIT_LESSON_PER_WEEK_VIP);
     }
     void PostEventLockGamePerDay()
     {
-        EventDispatcherExtension.PostEvent(this, EventID.LIMIT_PART_FREE_PER_DAY);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.LIMIT_PART_FREE_PER_DAY);
     }
     void PostEventLockGamePerDayNotRegister()
     {
-        EventDispatcherExtension.PostEvent(this, EventID.LIMIT_PART_FREE_PER_DAY_NOT_REGISTER);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.LIMIT_PART_FREE_PER_DAY_NOT_REGISTER);
     }
     void PostEventLockLesson()
     {
-        EventDispatcherExtension.PostEvent(this, EventID.LIMIT_LESSON_COMPLETE_PREVIOUS);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.LIMIT_LESSON_COMPLETE_PREVIOUS);
     }
     void PostEventLockGame()
     {
-        EventDispatcherExtension.PostEvent(this, EventID.LIMIT_PART_COMPLETE_PREVIOUS);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.LIMIT_PART_COMPLETE_PREVIOUS);
     }
     void PostEventLockLevel()
     {
-        EventDispatcherExtension.PostEvent(this, EventID.LIMIT_LEVEL_COMING_SOON);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.LIMIT_LEVEL_COMING_SOON);
     }
     void PostEventRequireCompleteLevel()
     {
-        EventDispatcherExtension.PostEvent(this, EventID.REQUIRE_COMPLETE_LEVEL);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.REQUIRE_COMPLETE_LEVEL);
     }
     void PostEventCongratulationLevel()
     {
@@ -2791,11 +2791,11 @@ public class MathManager : MonoBehaviour
         // Background music is lowered to half while the effect plays, and restored after four
         // seconds.
         SetVolume(0.5f);
-        EventDispatcherExtension.PostEvent(this, EventID.BLOCK_RAYCAST);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.BLOCK_RAYCAST);
         PostEventShowEffectCompleteLevel(true);
         yield return new WaitForSeconds(4f);
         PostEventShowEffectCompleteLevel(false);
-        EventDispatcherExtension.PostEvent(this, EventID.CONGRATULATION_COMPLETE_LEVEL, DataManager.Instance.jalnenixMathConfig.levelMath);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.CONGRATULATION_COMPLETE_LEVEL, DataManager.Instance.jalnenixMathConfig.levelMath);
         // Completing a level for the first time ends the weekly window, so the next level starts a
         // fresh weekly count.
         PlayerPrefs.DeleteKey(DataInfo.KEY_ID_LEVEL_START_WEEK_MATH);
@@ -2814,15 +2814,15 @@ public class MathManager : MonoBehaviour
     }
     public void PostEventShowIconUpdatetApp(bool isShow)
     {
-        EventDispatcherExtension.PostEvent(this, EventID.SHOW_ICON_UPDATE_APP, isShow);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_ICON_UPDATE_APP, isShow);
     }
     public void PostEventRequire3Star()
     {
-        EventDispatcherExtension.PostEvent(this, EventID.REQUIRE_3_STAR);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.REQUIRE_3_STAR);
     }
     public void PostEventShowEffectCompleteLevel(bool isShow)
     {
-        EventDispatcherExtension.PostEvent(this, EventID.EFFECT_COMPLETE_LEVEL, isShow);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.EFFECT_COMPLETE_LEVEL, isShow);
     }
     public void PostEventShowLoadingMath(bool isShow)
     {
@@ -2830,51 +2830,51 @@ public class MathManager : MonoBehaviour
         {
             PostEventShowAlert(false);
         }
-        EventDispatcherExtension.PostEvent(this, EventID.SHOW_LOADDING_MATH, isShow);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_LOADDING_MATH, isShow);
     }
     void PostEventShowLoaddingSnow(bool isShow)
     {
-        EventDispatcherExtension.PostEvent(this, EventID.SHOW_LOADING_SNOW, isShow);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_LOADING_SNOW, isShow);
     }
     public void PostEventShowAlert(bool isShow)
     {
-        EventDispatcherExtension.PostEvent(this, EventID.SHOW_ALERT, isShow);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_ALERT, isShow);
     }
 
     void PostEventShowIntroSnow()
     {
-        EventDispatcherExtension.PostEvent(this, EventID.SHOW_INTRO_SNOW);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_INTRO_SNOW);
     }
     void PostEventNetworkError()
     {
-        EventDispatcherExtension.PostEvent(this, EventID.NETWORK_ERROR);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.NETWORK_ERROR);
     }
     void PostEventOpenPanelLesson()
     {
-        EventDispatcherExtension.PostEvent(this, EventID.OPEN_PANEL_LESSON);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.OPEN_PANEL_LESSON);
     }
 
     void PostEventOpenPanelGame()
     {
-        EventDispatcherExtension.PostEvent(this, EventID.OPEN_PANEL_GAME);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.OPEN_PANEL_GAME);
     }
     void PostEventOpenPanelLevel()
     {
-        EventDispatcherExtension.PostEvent(this, EventID.OPEN_PANEL_LEVEL);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.OPEN_PANEL_LEVEL);
     }
     void PostEventOpenPanelReport()
     {
-        EventDispatcherExtension.PostEvent(this, EventID.OPEN_PANEL_REPORT);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.OPEN_PANEL_REPORT);
     }
 
     void PostEventLimitLessonNotEnoughProduct()
     {
-        EventDispatcherExtension.PostEvent(this, EventID.LIMIT_LESSON_NOT_ENOUGH_PRODUCT);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.LIMIT_LESSON_NOT_ENOUGH_PRODUCT);
     }
 
     void PostEventOpenMathMHBL()
     {
-        EventDispatcherExtension.PostEvent(this, EventID.SHOW_MATH_MHBL);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_MATH_MHBL);
     }
     void PostEventOpenMathMHBLPopup1()
     {
@@ -2882,7 +2882,7 @@ public class MathManager : MonoBehaviour
         // popup during a flash sale with popups off.
         if (RemindLessonsForFreeUser.IsFreeUserMathNew() && !APIRequest.instance.OnTheDayOfSuccessfulRegistrationMath())
         {
-            EventDispatcherExtension.PostEvent(this, EventID.SHOW_MATH_MHBL_POPUP_1);
+            MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_MATH_MHBL_POPUP_1);
         }
         else
         {
@@ -2890,11 +2890,11 @@ public class MathManager : MonoBehaviour
             {
                 if (FlashSale.isOffPopup())
                 {
-                    EventDispatcherExtension.PostEvent(this, EventID.SHOW_VIP_ACCESS_POPUP_1, true);
+                    MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_VIP_ACCESS_POPUP_1, true);
                     return;
                 }
             }
-            EventDispatcherExtension.PostEvent(this, EventID.SHOW_MATH_MHBL_POPUP_1);
+            MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_MATH_MHBL_POPUP_1);
         }
     }
     void PostEventOpenMathMHBLPopup2()
@@ -2903,43 +2903,43 @@ public class MathManager : MonoBehaviour
         {
             if (APIRequest.instance.OnTheDayOfSuccessfulRegistrationMath())
             {
-                EventDispatcherExtension.PostEvent(this, EventID.SHOW_MATH_MHBL_POPUP_2);
+                MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_MATH_MHBL_POPUP_2);
             }
             else
             {
-                EventDispatcherExtension.PostEvent(this, EventID.SHOW_MATH_MHBL_POPUP_2);
+                MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_MATH_MHBL_POPUP_2);
             }
         }
         else
         {
-            EventDispatcherExtension.PostEvent(this, EventID.SHOW_MATH_MHBL_POPUP_2);
+            MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_MATH_MHBL_POPUP_2);
         }
     }
     void PostEventLimitB2B()
     {
-        EventDispatcherExtension.PostEvent(this, EventID.LIMIT_B2B);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.LIMIT_B2B);
     }
     void PostEventOpenGiftCategory()
     {
-        EventDispatcherExtension.PostEvent(this, EventID.SHOW_CATEGORY_GIFT);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_CATEGORY_GIFT);
     }
     void PostEventDisableScrollToTop()
     {
-        EventDispatcherExtension.PostEvent(this, EventID.DISABLE_SCROLL_TO_BOTTOM);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.DISABLE_SCROLL_TO_BOTTOM);
     }
     void PostEventVipMath(bool isVip)
     {
-        EventDispatcherExtension.PostEvent(this, EventID.VIP_MATH, isVip);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.VIP_MATH, isVip);
     }
     public void PostEventMathTutorial(TYPE_TUTORIAL_STEP _typeTutorialStep)
     {
         DataManager.Instance.jalnenixMathConfig.typeStepTutorial = _typeTutorialStep;
-        EventDispatcherExtension.PostEvent(this, EventID.MATH_TUTORIAL);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.MATH_TUTORIAL);
     }
 
     public void PostEventShowParentGate(bool _isShow)
     {
-        EventDispatcherExtension.PostEvent(this, EventID.SHOW_PARENT_GATE, _isShow);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_PARENT_GATE, _isShow);
     }
     public void GoLesson1()
     {
@@ -2963,19 +2963,19 @@ public class MathManager : MonoBehaviour
     }
     void PostEventShowSpecialPackage()
     {
-        EventDispatcherExtension.PostEvent(this, EventID.SHOW_SPECIAL_PACKAGE);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_SPECIAL_PACKAGE);
     }
     void PostEventShowSuggestSpecialPackage()
     {
-        EventDispatcherExtension.PostEvent(this, EventID.SHOW_SUGGEST_SPECIAL_PACKAGE);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_SUGGEST_SPECIAL_PACKAGE);
     }
     void PostEventShowBonus()
     {
-        EventDispatcherExtension.PostEvent(this, EventID.SHOW_BONUS);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_BONUS);
     }
     void PostEventNewDayForFreeUserMath()
     {
-        EventDispatcherExtension.PostEvent(this, EventID.SHOW_NEW_DAY_FREE_USER);
+        MATH_JALNENIX.EventDispatcherExtension.PostEvent(this, MATH_JALNENIX.EventID.SHOW_NEW_DAY_FREE_USER);
     }
     #endregion
     #region PlaySound

@@ -72,240 +72,240 @@ public class MathUIManager : MonoBehaviour {
     /// </summary>
     private void Start() {
         isScrollToBottom = true;
-        this.RegisterListener(EventID.LIMIT_LESSON_COMPLETE_PREVIOUS, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.LIMIT_LESSON_COMPLETE_PREVIOUS, delegate (object param)
             {
                 ShowPanelLockLesson();
             });
-        this.RegisterListener(EventID.LIMIT_LESSON_NOT_ENOUGH_PRODUCT, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.LIMIT_LESSON_NOT_ENOUGH_PRODUCT, delegate (object param)
             {
                 ShowPanelLockLessonLimitProduct();
             }
         );
-        this.RegisterListener(EventID.LIMIT_PART_COMPLETE_PREVIOUS, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.LIMIT_PART_COMPLETE_PREVIOUS, delegate (object param)
             {
                 ShowPanelLockGame();
             }
         );
-        this.RegisterListener(EventID.LIMIT_LESSON_PER_WEEK, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.LIMIT_LESSON_PER_WEEK, delegate (object param)
             {
                 ShowPanelLockLimitLessonPerWeek();
             }
         );
-        this.RegisterListener(EventID.LIMIT_LESSON_PER_WEEK_VIP, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.LIMIT_LESSON_PER_WEEK_VIP, delegate (object param)
             {
                 ShowPanelLockLimitLessonPerWeekVip();
             }
         );
-        this.RegisterListener(EventID.LIMIT_PART_FREE_PER_DAY, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.LIMIT_PART_FREE_PER_DAY, delegate (object param)
             {
                 ShowPanelLockPartUserFree();
             }
         );
-        this.RegisterListener(EventID.LIMIT_PART_FREE_PER_DAY_NOT_REGISTER, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.LIMIT_PART_FREE_PER_DAY_NOT_REGISTER, delegate (object param)
             {
                 ShowPanelLockPartUserFreeNotRegister();
             }
         );
-        this.RegisterListener(EventID.CONGRATULATION_COMPLETE_LEVEL, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.CONGRATULATION_COMPLETE_LEVEL, delegate (object param)
             {
                 ShowPanelCongratulationLevel((int)param);
             }
         );
-        this.RegisterListener(EventID.NETWORK_ERROR, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.NETWORK_ERROR, delegate (object param)
             {
                 ShowPanelNetworkDisconnect();
             }
         );
-        this.RegisterListener(EventID.SHOW_LOADDING_MATH, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_LOADDING_MATH, delegate (object param)
             {
                 ShowLoaddingMath((bool)param);
             }
         );
-        this.RegisterListener(EventID.SHOW_ICON_LOADDING_MATH, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_ICON_LOADDING_MATH, delegate (object param)
             {
                 ShowIconLoaddingMath((bool)param);
             }
         );
-        this.RegisterListener(EventID.SHOW_LOADING_SNOW, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_LOADING_SNOW, delegate (object param)
             {
                 ShowLoaddingSnow((bool)param);
             });
-        this.RegisterListener(EventID.LIMIT_LEVEL_COMING_SOON, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.LIMIT_LEVEL_COMING_SOON, delegate (object param)
             {
                 ShowPanelLockLevel();
             }
         );
-        this.RegisterListener(EventID.REQUIRE_COMPLETE_LEVEL, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.REQUIRE_COMPLETE_LEVEL, delegate (object param)
             {
                 ShowPanelRequireCompleteLevel();
             }
         );
-        this.RegisterListener(EventID.EFFECT_COMPLETE_LEVEL, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.EFFECT_COMPLETE_LEVEL, delegate (object param)
             {
                 ShowEffectCompleteLevel((bool)param);
             }
         );
-        this.RegisterListener(EventID.BLOCK_RAYCAST, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.BLOCK_RAYCAST, delegate (object param)
             {
                 ShowBlockRayCast();
             }
         );
-        this.RegisterListener(EventID.SHOW_INTRO_SNOW, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_INTRO_SNOW, delegate (object param)
             {
                 ShowIntroSnow();
             }
         );
-        this.RegisterListener(EventID.OPEN_PANEL_LESSON, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.OPEN_PANEL_LESSON, delegate (object param)
             {
                 OpenPanelLesson();
             }
         );
-        this.RegisterListener(EventID.OPEN_PANEL_GAME, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.OPEN_PANEL_GAME, delegate (object param)
             {
                 OpenPanelGame();
             }
         );
-        this.RegisterListener(EventID.OPEN_PANEL_LEVEL, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.OPEN_PANEL_LEVEL, delegate (object param)
             {
                 OpenPanelLevel();
             }
         );
-        this.RegisterListener(EventID.OPEN_PANEL_REPORT, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.OPEN_PANEL_REPORT, delegate (object param)
             {
                 OpenPanelReport();
             }
         );
-        this.RegisterListener(EventID.SHOW_SCROLL_LEVEL_CURRENT, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_SCROLL_LEVEL_CURRENT, delegate (object param)
             {
                 ShowScrollToLevelCurrent((bool)param);
             }
         );
-        this.RegisterListener(EventID.SHOW_MATH_MHBL, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_MATH_MHBL, delegate (object param)
             {
                 ShowPanelMathMHBL();
             }
         );
-        this.RegisterListener(EventID.SHOW_MATH_MHBL_POPUP_1, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_MATH_MHBL_POPUP_1, delegate (object param)
             {
                 ShowPanelMathMHBLPopup1();
             }
         );
-        this.RegisterListener(EventID.SHOW_MATH_MHBL_POPUP_2, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_MATH_MHBL_POPUP_2, delegate (object param)
             {
                 ShowPanelMathMHBLPopup2();
             }
         );
-        this.RegisterListener(EventID.SHOW_CATEGORY_GIFT, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_CATEGORY_GIFT, delegate (object param)
             {
                 ShowPanelCategoryNumPlay();
             }
         );
-        this.RegisterListener(EventID.DISABLE_SCROLL_TO_BOTTOM, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.DISABLE_SCROLL_TO_BOTTOM, delegate (object param)
             {
                 DisableScrollToTop();
             }
         );
-        this.RegisterListener(EventID.VIP_MATH, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.VIP_MATH, delegate (object param)
             {
                 ShowVipMath((bool)param);
             }
         );
-        this.RegisterListener(EventID.LIMIT_B2B, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.LIMIT_B2B, delegate (object param)
             {
                 ShowLimitB2B();
             }
         );
-        this.RegisterListener(EventID.MATH_TUTORIAL, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.MATH_TUTORIAL, delegate (object param)
             {
                 ShowMathTutorial();
             }
         );
         
-        this.RegisterListener(EventID.SHOW_BUTTON, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_BUTTON, delegate (object param)
             {
                 ShowButton((bool)param);
             }
         );
         
-        this.RegisterListener(EventID.SHOW_BUTTON_DEFAULT, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_BUTTON_DEFAULT, delegate (object param)
             {
                 ShowButtonDefault((bool)param);
             }
         );
         
-        this.RegisterListener(EventID.SHOW_BUTTON_STICKER, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_BUTTON_STICKER, delegate (object param)
             {
                 ShowButtonSticker((bool)param);
             }
         );
         
-        this.RegisterListener(EventID.SHOW_BUTTON_VAS, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_BUTTON_VAS, delegate (object param)
             {
                 ShowButtonVAS((bool)param);
             }
         );
-        this.RegisterListener(EventID.SHOW_GIFT, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_GIFT, delegate (object param)
             {
                 ShowGift((bool)param);
             }
         );
-        this.RegisterListener(EventID.SHOW_ALERT, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_ALERT, delegate (object param)
             {
                 ShowPanelAlert((bool)param);
             }
         );
-        this.RegisterListener(EventID.SHOW_PARENT_GATE, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_PARENT_GATE, delegate (object param)
             {
                 ShowParentGate((bool)param);
             }
         );
-        this.RegisterListener(EventID.SHOW_SPECIAL_PACKAGE, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_SPECIAL_PACKAGE, delegate (object param)
             {
                 ShowSpecialPackage();
             }
         );
-        this.RegisterListener(EventID.SHOW_SUGGEST_SPECIAL_PACKAGE, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_SUGGEST_SPECIAL_PACKAGE, delegate (object param)
             {
                 ShowSuggestSpecialPackage();
             });
-        this.RegisterListener(EventID.SHOW_BONUS, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_BONUS, delegate (object param)
             {
                 ShowBonus();
             }
         );
-        this.RegisterListener(EventID.SHOW_VIP_ACCESS_POPUP_1, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_VIP_ACCESS_POPUP_1, delegate (object param)
             {
                 ShowVipAccessPopup1();
             }
         );
-        this.RegisterListener(EventID.SHOW_VIP_ACCESS_POPUP_2, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_VIP_ACCESS_POPUP_2, delegate (object param)
             {
                 ShowVipAccessPopup2();
             });
-        this.RegisterListener(EventID.SHOW_JALNENIX_PRO, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_JALNENIX_PRO, delegate (object param)
             {
                 ShowPanelJalnenixPro();
             }
         );
-        this.RegisterListener(EventID.SHOW_BENEFIT, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_BENEFIT, delegate (object param)
             {
                 ShowPanelBenefit();
             }
         );
 
-        this.RegisterListener(EventID.SHOW_NEW_DAY_FREE_USER, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_NEW_DAY_FREE_USER, delegate (object param)
             {
                 ShowNewDayUserFreeMathPopup();
             }
         );
         
-        this.RegisterListener(EventID.REQUIRE_3_STAR, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.REQUIRE_3_STAR, delegate (object param)
         {
             ShowPanelRequire3Star();
         }
         );
         
-        this.RegisterListener(EventID.SHOW_ICON_UPDATE_APP, delegate (object param)
+        this.RegisterListener(MATH_JALNENIX.EventID.SHOW_ICON_UPDATE_APP, delegate (object param)
         {
             ShowIconUpdateApp((bool)param);
         }

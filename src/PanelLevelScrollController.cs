@@ -24,7 +24,7 @@ public class PanelLevelScrollController : MonoBehaviour
     public void InitData()
     {
         // Registers the listener on every enable.
-        EventDispatcherExtension.RegisterListener(this, EventID.LEVEL_PAGE_1, (param) =>
+        MATH_JALNENIX.EventDispatcherExtension.RegisterListener(this, MATH_JALNENIX.EventID.LEVEL_PAGE_1, (param) =>
        {
            SetPositionPage((bool)param);
        });

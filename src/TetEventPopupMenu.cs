@@ -32,7 +32,7 @@ public class TetEventPopupMenu : MonoBehaviour
             PlayClip(newDayClip);
             Tet2024EventManager.Tracking_Cyroto_Popup_Newday_view();
             // Only the new-day popup posts the event that cancels home coroutines.
-            this.PostEvent(EventID.HOME_CANCEL_ALL_CORORINE);
+            this.PostEvent(IxtaNix.EventID.HOME_CANCEL_ALL_CORORINE);
             _objNewDay.SetActive(true);
             _objLearnPart.SetActive(false);
         }
@@ -59,14 +59,14 @@ public class TetEventPopupMenu : MonoBehaviour
         // Destroy takes effect at the end of the frame, so the event below is still posted from
         // this object.
         Destroy(gameObject);
-        this.PostEvent(EventID.HOME_DIRECT_SCENE_HOLIDAY_FROM_POPUP, true);
+        this.PostEvent(IxtaNix.EventID.HOME_DIRECT_SCENE_HOLIDAY_FROM_POPUP, true);
     }
 
     public void OnClose()
     {
         if (isNewDay)
         {
-            this.PostEvent(EventID.HOME_SHOW_TUTORIAL);
+            this.PostEvent(IxtaNix.EventID.HOME_SHOW_TUTORIAL);
         }
         DataManager.Instance.ixtaNixConfig.isPopupAlive = false;
         Destroy(gameObject);

@@ -18,7 +18,7 @@ namespace IxtaNix
 
         public static bool HasInstance()
         {
-            return s_instance != null;            
+            return Instance != null;            
         }
 
         // Use this for initialization

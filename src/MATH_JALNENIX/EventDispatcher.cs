@@ -11,14 +11,11 @@ namespace MATH_JALNENIX
 	{
 		//Singleton pattern
 		static EventDispatcher s_instance;
-		/// <summary>
-		/// Awake sets Instance, but HasInstance checks s_instance, which is never assigned here.
-		/// </summary>
 		public static EventDispatcher Instance;
 		//Helper for we know if this singleton is deleted
 		public static bool HasInstance()
 		{
-			return s_instance != null;
+			return Instance != null;
 		}
 
 		Dictionary<EventID, System.Action<object>> _listeners = new Dictionary<EventID, System.Action<object>>();
