@@ -30,7 +30,7 @@ public class ActiveCodeController : MonoBehaviour
 
     public void OnClickBack()
     {
-        if (DataManager.Instance.jalnenixState.typeAtiveCode == TYPE_ACTIVE_CODE.KID)
+        if (DataManager.Instance.jalnenixState.typeAtiveCode == TYPE_ACTIVE_CODE.ENGLISH)
         {
             if (PanelAccountDetail.instance != null)
             {
@@ -187,7 +187,7 @@ public class ActiveCodeController : MonoBehaviour
     {
         if (callback)
         {
-            if (DataManager.Instance.jalnenixState.typeAtiveCode == TYPE_ACTIVE_CODE.KID)
+            if (DataManager.Instance.jalnenixState.typeAtiveCode == TYPE_ACTIVE_CODE.ENGLISH)
             {
                 WaitingCycle.HideCycle();
                 Destroy(this.gameObject);
@@ -231,7 +231,7 @@ public class ActiveCodeController : MonoBehaviour
                 updatePhoneThai.gameObject.SetActive(true);
                 successPanel.gameObject.SetActive(false);
             }
-            else if (DataManager.Instance.jalnenixState.typeAtiveCode == TYPE_ACTIVE_CODE.KID)
+            else if (DataManager.Instance.jalnenixState.typeAtiveCode == TYPE_ACTIVE_CODE.ENGLISH)
             {
                 GameObject confirmInfo = Instantiate(ConfirmInfoPrefab, this.transform.parent);
                 confirmInfo.GetComponent<ConfirmInfomation>().GoToConfirmUserPanel();

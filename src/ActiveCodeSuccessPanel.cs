@@ -21,7 +21,7 @@ public class ActiveCodeSuccessPanel : MonoBehaviour
 
     private void ShowTitleClose()
     {
-        if (DataManager.Instance.jalnenixState.typeAtiveCode == TYPE_ACTIVE_CODE.KID)
+        if (DataManager.Instance.jalnenixState.typeAtiveCode == TYPE_ACTIVE_CODE.ENGLISH)
         {
             btnLabel.text = LeanLocalization.GetTranslationText("common/check");
         }

@@ -406,7 +406,7 @@ public class DataManager : MonoBehaviour
         }
         if (FirebaseRemoteConfig.DefaultInstance.GetValue("IsUsingAVProVideoCall").BooleanValue == true)
         {
-            jalnenixRemoteConfig.typeVideoCall = TYPE_VIDEO_CALL.AVPRO;
+            jalnenixRemoteConfig.typeVideoCall = TYPE_VIDEO_CALL.MEDIA_PLAYER_AVPRO;
         }
         else
         {

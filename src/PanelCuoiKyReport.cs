@@ -644,7 +644,7 @@ public class PanelCuoikyReport : MonoBehaviour
         EServerDefine eServerDefine = AppConfig.GetInstance().mServer;
         string pathHealth = "";
         // The Exp server opens the report host, and every other server value opens the app host.
-        if (eServerDefine== EServerDefine.Exp)
+        if (eServerDefine== EServerDefine.E_SERVER_LAP)
         {
             pathHealth = "https://report.example/";
         }
@@ -667,7 +667,7 @@ public class PanelCuoikyReport : MonoBehaviour
         UsingFirebaseAnalytic.instance.LessonReportShare("L" + DataManager.Instance.getLevel().ToString() + "U" + DataManager.Instance.jalnenixKeyInt.idUnit.ToString() + "B" + lessonID);
         EServerDefine eServerDefine = AppConfig.GetInstance().mServer;
         string pathHealth = "";
-        if (eServerDefine== EServerDefine.Exp)
+        if (eServerDefine== EServerDefine.E_SERVER_LAP)
         {
             pathHealth = "https://report.example/";
         }

@@ -48,7 +48,7 @@ public class SplashController : MonoBehaviour
     }
     private void SetURL()
     {
-        if (AppConfig.GetInstance().mServer == AppConfig.ServerMode.Lab)
+        if (AppConfig.GetInstance().mServer == EServerDefine.E_SERVER_LAP)
         {
             LocalPathUtils.SetAPIForServerLab(true);
         }

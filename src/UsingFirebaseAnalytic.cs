@@ -4391,7 +4391,7 @@ public class UsingFirebaseAnalytic : MonoBehaviour
 	/// </summary>
 	public void TrackingFlashSale_View_Popup()
 	{
-		if (FlashSale.channel == FLASH_SALE_CHANNEL.None || FlashSale.channel == FLASH_SALE_CHANNEL.none)
+		if (FlashSale.channel == FLASH_SALE_CHANNEL.None)
 			return;
 
 		if (UsingFirebaseAuth.instance.isAvailable)
@@ -4410,7 +4410,7 @@ public class UsingFirebaseAnalytic : MonoBehaviour
 
 	public void TrackingFlashSale_View_FlashSale_L1_Vip()
 	{
-		if (FlashSale.channel == FLASH_SALE_CHANNEL.None || FlashSale.channel == FLASH_SALE_CHANNEL.none)
+		if (FlashSale.channel == FLASH_SALE_CHANNEL.None)
 			return;
 
 		if (UsingFirebaseAuth.instance.isAvailable)

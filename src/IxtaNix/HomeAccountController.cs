@@ -38,7 +38,7 @@ namespace IxtaNix
         {
             // The waiting spinner is shown only for the NONE case; the scene load below runs after
             // DEFINE.TIME_LOADING either way.
-            if (DataManager.Instance.jalnenixState.typeAtiveCode == TYPE_ACTIVE_CODE.NONE)
+            if (DataManager.Instance.jalnenixState.typeAtiveCode == TYPE_ACTIVE_CODE.ENGLISH)
             {
                 WaitingCycle.WaitingForResponse(null);
             }

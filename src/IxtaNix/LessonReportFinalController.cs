@@ -718,7 +718,7 @@ namespace IxtaNix
 
             EServerDefine _server = AppConfig.GetInstance().mServer;
             string _urlDomain = "";
-            if (_server == EServerDefine.SANDBOX)
+            if (_server == EServerDefine.E_SERVER_LAP)
             {
                 _urlDomain = "https://report.lessonhub.example/";
             }
@@ -742,7 +742,7 @@ namespace IxtaNix
             UsingFirebaseAnalytic.instance.LessonReportShare("L" + DataManager.Instance.getLevel() + "U" + DataManager.Instance.jalnenixKeyInt.idUnit + "B" + _lessonId);
             EServerDefine _server = AppConfig.GetInstance().mServer;
             string _urlDomain = "";
-            if (_server == EServerDefine.SANDBOX)
+            if (_server == EServerDefine.E_SERVER_LAP)
             {
                 _urlDomain = "https://report.lessonhub.example/";
             }

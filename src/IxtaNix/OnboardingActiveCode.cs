@@ -35,7 +35,7 @@ namespace IxtaNix
 
             // Class mode was opened as an overlay, so it is destroyed. Maths mode leaves to the
             // current maths level, and any other mode only hides the panel.
-            if (DataManager.Instance.jalnenixState.typeAtiveCode == TYPE_ACTIVE_CODE.CLASS)
+            if (DataManager.Instance.jalnenixState.typeAtiveCode == TYPE_ACTIVE_CODE.ENGLISH)
             {
                 Destroy(gameObject);
             }
@@ -70,7 +70,7 @@ namespace IxtaNix
                     // -1 is sent when no user id has been stored.
                     int uid = PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1);
                     WaitingCycle.WaitingForResponse(null);
-                    if (DataManager.Instance.jalnenixState.typeAtiveCode == TYPE_ACTIVE_CODE.CLASS)
+                    if (DataManager.Instance.jalnenixState.typeAtiveCode == TYPE_ACTIVE_CODE.ENGLISH)
                     {
                         StartCoroutine(APIRequest.instance.ApiLoginByActiveCode(_ipfCode.text, uid, CallbackActiveCode));
                     }
@@ -186,7 +186,7 @@ namespace IxtaNix
                                 if (isDone)
                                 {
                                     //---login success
-                                    if (DataManager.Instance.jalnenixState.typeAtiveCode == TYPE_ACTIVE_CODE.CLASS)
+                                    if (DataManager.Instance.jalnenixState.typeAtiveCode == TYPE_ACTIVE_CODE.ENGLISH)
                                     {
                                         WaitingCycle.HideCycle();
                                         Destroy(gameObject);
@@ -219,7 +219,7 @@ namespace IxtaNix
                 {
                     // A non-zero state in maths mode does nothing here, so the flow stops with the
                     // success panel hidden.
-                    if (DataManager.Instance.jalnenixState.typeAtiveCode == TYPE_ACTIVE_CODE.CLASS)
+                    if (DataManager.Instance.jalnenixState.typeAtiveCode == TYPE_ACTIVE_CODE.ENGLISH)
                     {
                         //-- goto confirm info
                         _panelConfirmPhone.SetActive(true);
@@ -248,7 +248,7 @@ namespace IxtaNix
             {
                 _panelActiveSuccess.SetActive(false);
                 //---login success
-                if (DataManager.Instance.jalnenixState.typeAtiveCode == TYPE_ACTIVE_CODE.CLASS)
+                if (DataManager.Instance.jalnenixState.typeAtiveCode == TYPE_ACTIVE_CODE.ENGLISH)
                 {
                     WaitingCycle.HideCycle();
                     Destroy(gameObject);
