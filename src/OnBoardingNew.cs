@@ -54,7 +54,7 @@ public class OnBoardingNew : MonoBehaviour
         {
             if (this.isShowGuiding)
                 this.guiding.SetActive(isShow);
-        }, duration: 3);
+        }, time: 3);
     }
 
     // Show lại hiệu ứng guiding + trang tự động qua trang khác
@@ -142,7 +142,7 @@ public class OnBoardingNew : MonoBehaviour
                     this.HScr.GoToScreen(0);
                     InvokeRepeating(nameof(NextPage), 4, 4);
                 }
-            }, duration: 5);
+            }, time: 5);
         }
     }
 

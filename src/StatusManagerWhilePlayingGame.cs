@@ -374,7 +374,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
     /// </summary>
     public virtual void HideSkipVideoButton()
     {
-        if (!Define.getNameScene().Equals(Define.SCENE_GAME))
+        if (!Define.getNameScene().Equals(IxtaNix.DEFINE.SCENE_GAME))
         {
             return;
         }

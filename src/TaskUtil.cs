@@ -2,12 +2,12 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class TaskUtil
+public static class TaskUtil
 {
     /// <summary>
     /// The action runs after time seconds on mon's coroutine; a null action is skipped.
     /// </summary>
-    public static Coroutine Delay(MonoBehaviour mon, System.Action action, float time)
+    public static Coroutine Delay(this MonoBehaviour mon, System.Action action, float time)
     {
         return mon.StartCoroutine(IEDelay(time, action));
     }

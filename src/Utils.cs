@@ -527,7 +527,7 @@ public class Define
 
     public static bool isSceneHomeEnglish()
     {
-        return getNameScene().Equals("Home");
+        return getNameScene().Equals(SCENE_HOME);
     }
 
     public static bool isSceneHomeMath()
