@@ -3868,7 +3868,7 @@ public class HomeManager : MonoBehaviour
                     {
                         for (int j = 0; j < APIRequest.instance.dataUnit.data[i].lessons.Count; j++)
                         {
-                            if (APIRequest.instance.dataUnit.data[i].lessons[j].type == (int)TYPE_LESSON.CAR)
+                            if (APIRequest.instance.dataUnit.data[i].lessons[j].type == (int)ENGLISH_JALNENIX.TYPE_LESSION.CAR)
                             {
                                 // Keeps the last finished car lesson in unit/lesson order, not the
                                 // most recently finished one.

@@ -838,7 +838,7 @@ public class LiveClassControler : MonoBehaviour
         else
         {
             DataManager.Instance.ResetDataPart();
-            AsyncOperation async = SceneManager.LoadSceneAsync(DataManager.Instance.ixtaNixConfig.sourceDataFrom == SOURCE_FROM.Package ? DEFINE.SCENE_TOPIC : DEFINE.SCENE_HOME);
+            AsyncOperation async = SceneManager.LoadSceneAsync(DataManager.Instance.ixtaNixConfig.sourceDataFrom == SOURCE_DATA_FROM.CHOOSE_LESSON_FROM_ALL_LESSON ? DEFINE.SCENE_TOPIC : DEFINE.SCENE_HOME);
             async.completed += UnloadSceneGameCompleted;
         }
     }
@@ -948,7 +948,7 @@ public class LiveClassControler : MonoBehaviour
 
             TaskUtil.Delay(this, () =>
             {
-                if(DataManager.Instance.ixtaNixConfig.sourceFrom == SOURCE_FROM.Home)
+                if(DataManager.Instance.ixtaNixConfig.sourceFrom == SOURCE_FROM.COURSE)
                 {
                     DataManager.Instance.ResetDataPart();
                     mStepGameIndex = 0;

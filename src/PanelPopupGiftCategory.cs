@@ -148,7 +148,7 @@ public class PanelPopupGiftCategory : MonoBehaviour
             // it.
             WaitingCycle.WaitingForResponse(MathManager.instance.canvasPopup.transform);
             DataManager.Instance.jalnenixState.JalnenixEdu = JALNENIX_EDU_FOR.ENGLISH;
-            if (DataManager.Instance.jalnenixState.typeGiftCategoryMath == TYPE_GIFT_CATEGORY_MATH.DAILY)
+            if (DataManager.Instance.jalnenixState.typeGiftCategoryMath == TYPE_GIFT_CATEGORY_MATH.LESSON_CONTENT_LIMIT)
             {
                 PlayerPrefs.SetString(DataInfo.KEY_SHOW_GIFT_DAILY_MATH_LESSON_CONTENT_LIMIT, DataInfo.YES);
             }
@@ -181,7 +181,7 @@ public class PanelPopupGiftCategory : MonoBehaviour
         }
         else if (DataManager.Instance.jalnenixState.JalnenixEdu == JALNENIX_EDU_FOR.MATH)
         {
-            if (DataManager.Instance.jalnenixState.typeGiftCategoryMath == TYPE_GIFT_CATEGORY_MATH.DAILY)
+            if (DataManager.Instance.jalnenixState.typeGiftCategoryMath == TYPE_GIFT_CATEGORY_MATH.LESSON_CONTENT_LIMIT)
             {
                 PlayerPrefs.SetString(DataInfo.KEY_SHOW_GIFT_DAILY_MATH_LESSON_CONTENT_LIMIT, DataInfo.YES);
             }

@@ -141,7 +141,7 @@ namespace IxtaNix
                 DataManager.Instance.ixtaNixConfig.sourceFrom = SOURCE_FROM.COURSE; //dong vai tro thanh khoa hoc dang giang day
                 // Came from a topic's lesson list, so return there and reset the source; otherwise
                 // go home.
-                if (DataManager.Instance.ixtaNixConfig.sourceDataFrom == SOURCE_DATA_FROM.TYPE_LIVE_CLASS)
+                if (DataManager.Instance.ixtaNixConfig.sourceDataFrom == SOURCE_DATA_FROM.CHOOSE_LESSON_FROM_ALL_LESSON)
                 {
                     DataManager.Instance.ixtaNixConfig.sourceDataFrom = SOURCE_DATA_FROM.NONE;
                     DEFINE.LoadScene(DEFINE.SCENE_TOPIC);
@@ -408,7 +408,7 @@ namespace IxtaNix
             string weekIndex = null;
 
             // A lesson opened from a topic list uses its own week index.
-            if (DataManager.Instance.ixtaNixConfig.sourceDataFrom == SOURCE_DATA_FROM.TYPE_LIVE_CLASS)
+            if (DataManager.Instance.ixtaNixConfig.sourceDataFrom == SOURCE_DATA_FROM.CHOOSE_LESSON_FROM_ALL_LESSON)
             {
                 weekIndex = DataManager.Instance._liveClassInfo._weekIndexFromLesson + "";
             }

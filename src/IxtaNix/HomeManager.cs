@@ -2198,7 +2198,7 @@ namespace  IxtaNix
         IEnumerator AutoOpenLessonL1()
         {
             yield return new WaitForSeconds(timeAutoOpenL1);
-            if (DEFINE._currentMenu == MENU.HOME)
+            if (DEFINE._currentMenu == BottomMenu.HOME)
             {
                 _lessonList[0].GetComponent<LessonClass>().OnClickLesson();
                 DataManager.Instance._homeLessonCurrent = _lessonList[0].GetComponent<LessonClass>()._lessonData;

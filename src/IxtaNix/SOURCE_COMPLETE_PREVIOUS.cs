@@ -7,6 +7,7 @@ namespace IxtaNix
     {
         LESSON,
         PART,
+        DISPLAY_TUTORIAL_FREETRIAL,
         NONE
     }
 }

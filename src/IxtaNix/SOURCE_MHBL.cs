@@ -33,6 +33,7 @@ namespace IxtaNix
         Shop_6month,
         Shop_3month,
         Home_Complete_Previous,
+        HOME_SHOW_TUTORIAL,
         /// <summary>
         /// NONE is 23 here but 23 in the flash sale list is Home_Complete_Previous_FS.
         /// </summary>

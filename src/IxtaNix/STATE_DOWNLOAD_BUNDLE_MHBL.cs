@@ -8,5 +8,6 @@ namespace IxtaNix
         NONE,
         DOWNLOADING,
         DONE,
+        ERR,
     }
 }
