@@ -11,19 +11,12 @@ using UnityEngine;
 using UnityEngine.Video;
 using Debug = UnityEngine.Debug;
 using Game_1_Demo;
-using Game_2_Demo;
-using Game_3_Demo;
-using Game_4_Demo;
-using Game_5_Demo;
-using Game_VA1;
-using GameVA1;
 using MiniGameFrameWork;
 using Newtonsoft.Json.Linq;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using static Define;
 using Coffee.UIEffects;
-using VelneRen;
 
 public class LiveClassControler : MonoBehaviour
 {
@@ -845,7 +838,7 @@ public class LiveClassControler : MonoBehaviour
         else
         {
             DataManager.Instance.ResetDataPart();
-            AsyncOperation async = SceneManager.LoadSceneAsync(DataManager.Instance.ixtaNixConfig.sourceDataFrom == SOURCE_FROM.Package ? DEFINE.SCENE_TOPIC : DEFINE.SCENE_HOME);
+            AsyncOperation async = SceneManager.LoadSceneAsync(DataManager.Instance.ixtaNixConfig.sourceDataFrom == SOURCE_DATA_FROM.CHOOSE_LESSON_FROM_ALL_LESSON ? DEFINE.SCENE_TOPIC : DEFINE.SCENE_HOME);
             async.completed += UnloadSceneGameCompleted;
         }
     }
@@ -955,7 +948,7 @@ public class LiveClassControler : MonoBehaviour
 
             TaskUtil.Delay(this, () =>
             {
-                if(DataManager.Instance.ixtaNixConfig.sourceFrom == SOURCE_FROM.Home)
+                if(DataManager.Instance.ixtaNixConfig.sourceFrom == SOURCE_FROM.COURSE)
                 {
                     DataManager.Instance.ResetDataPart();
                     mStepGameIndex = 0;

@@ -8,7 +8,6 @@ using Spine.Unity;
 using JalnenixGame;
 using GoogleMobileAds;
 using JalnenixBaseGame;
-using JalnenixPopup.Ex;
 using Cysharp.Threading.Tasks;
 using System.Collections.Generic;
 using MiniGameFrameWork;
@@ -18,7 +17,6 @@ using TracingGame;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using JalnenixPopup.Popups;
 using Firebase.RemoteConfig;
 using Newtonsoft.Json;
 using  UnityEngine.Video;
@@ -376,7 +374,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
     /// </summary>
     public virtual void HideSkipVideoButton()
     {
-        if (!Define.getNameScene().Equals(Define.SCENE_GAME))
+        if (!Define.getNameScene().Equals(IxtaNix.DEFINE.SCENE_GAME))
         {
             return;
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using IxtaNix;
-using IxtaNix.Utility;
 
 namespace IxtaNix
 {
@@ -19,7 +18,7 @@ namespace IxtaNix
 
         public static bool HasInstance()
         {
-            return s_instance != null;            
+            return Instance != null;            
         }
 
         // Use this for initialization
