@@ -413,7 +413,7 @@ namespace DinosourRun
                         {
                             if (col.gameObject.GetComponent<ObjGroundController>().myObj != null)
                             {
-                                if (col.gameObject.GetComponent<ObjGroundController>().myObj.groundType == GroundType.Stone)
+                                if (col.gameObject.GetComponent<ObjGroundController>().myObj.groundType == ObjGround.GroundType.Cactus)
                                 {
                                     col.enabled = false;
                                     col.gameObject.GetComponent<ObjGroundController>().myObj.gameObject.GetComponent<Collider2D>().enabled = false;

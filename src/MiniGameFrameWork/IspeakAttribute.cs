@@ -29,7 +29,7 @@ namespace MiniGameFrameWork
         public GameObject mIspeakPanel;
 
         private Coroutine mSpeechSesion;
-        private BabiSmartTeacherCtrl mIspeakHandler;
+        private LorrorixSmartTeacherCtrl mIspeakHandler;
         private bool mIsTimeout = false, isUsingVoiceKidsAPI = true;
         private int mScore = 0;
         private int mNumOfRetry;

@@ -74,7 +74,7 @@ namespace PaintingGame
 
                 // Brush and eraser use looping sources that play while the button is held.
                 // Mouse-up stops both, whichever mode was active.
-                if (mobilePaint.drawMode == DrawMode.Brush)
+                if (mobilePaint.drawMode == DrawMode.Default)
                 {
                     drawAudioSource.Play();
                 }

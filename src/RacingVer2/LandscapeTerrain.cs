@@ -5,16 +5,6 @@ using PathCreation;
 namespace RacingVer2
 {   
     /// <summary>
-    /// Unity serialises these fields by name, so renaming one loses assigned prefabs.
-    /// </summary>
-    [System.Serializable]
-    public struct MapPrefab
-    {
-        public string name;
-        public GameObject prefab;
-    }
-
-    /// <summary>
     /// NORMAL is 0, so an unset field reads NORMAL rather than STOP.
     /// </summary>
     public enum RunAllTerrainMoveType
