@@ -34,12 +34,12 @@ public class GameKeoThaNewController : MonoBehaviour
 
     private void Start()
     {
-
+        PlayGame(cauHoiHienTai);
     }
 
 
 
-    void PlayGame(int cauHoiHienTai)
+    protected void PlayGame(int cauHoiHienTai)
     {
         StartCoroutine(_playGame(cauHoiHienTai));
     }

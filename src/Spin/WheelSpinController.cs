@@ -5,7 +5,7 @@ using Newtonsoft.Json.Linq;
 using Spine.Unity;
 using Com.Spin.Global.Core;
 using Debug = UnityEngine.Debug;
-using Sound;
+using static Sound;
 using DG.Tweening;
 using AVProWindowsMediaDemo;
 

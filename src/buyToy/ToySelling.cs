@@ -1,6 +1,7 @@
 using DG.Tweening;
 using System.Collections;
 using UnityEngine;
+using ToyConfig = BuyItemConfig;
 using UnityEngine.UI;
 
 namespace buyToy
