@@ -30,7 +30,7 @@ namespace Game_1_Demo
 
         public FillBar_1 fillbar;
 
-        public GameHelper helper;
+        public TracingGame.GameHelper helper;
 
         public List<Image> image;
 
