@@ -91,7 +91,7 @@ public class FortuneWheelManager : MonoBehaviour
         {
             sectorsAngles[i - 1] = 360 / Sectors.Length * i;
         }
-        var maximum = UnityEngine.Random.Range(1, Sectors.Sum(sector => sector.Probability));
+        var maximum = UnityEngine.Random.Range(1, Sectors.Sum(sector => sector.Probability) + 1);
         var cumulative = 0;
         var result = sectorsAngles[0];
         _finalSector = Sectors[0];
