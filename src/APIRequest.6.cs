@@ -278,8 +278,8 @@ public partial class APIRequest : MonoBehaviour
             {
                 var json = www.downloadHandler.text;
                 Debug.Log(json);
-                var data = JsonConvert.DeserializeObject<ThemeData>(json);
-                ThemeManager.instance.ParseLocalFileJsonToDictionary();
+                var data = JsonConvert.DeserializeObject<ThemeResponse>(json);
+                themeInApp = data;
                 return true;
             }
         }
@@ -343,11 +343,11 @@ public partial class APIRequest : MonoBehaviour
         if (www.isNetworkError || www.isHttpError)
         {
             Debug.Log(www.error + LocalPathUtils.API_UP_POINT);
-            await LoadingManager.Instance.ActiveLoading(false);
-            PopupManager.Instance.ShowPopup(PopupID.Popup_UrgentTips, false,
+            WaitingCycle.HideCycle();
+            PopupManager.PopUpDialog(
                 LeanLocalization.GetTranslationText(LocalizeConstants.TXT_POPUP_TITLE_NETWORK_ERROR),
-                    LeanLocalization.GetTranslationText(LocalizeConstants.TXT_POPUP_MESSAGE_NETWORK_ERROR),null,
-                () =>
+                    LeanLocalization.GetTranslationText(LocalizeConstants.TXT_POPUP_MESSAGE_NETWORK_ERROR),
+                _dialogAnswer: () =>
                 {
                     TaskUpPointWhenSkip(profileid, token, levelid, unitid, lessonid,
                         partid, point, json, userid, stickerId).Forget();
@@ -541,6 +541,16 @@ public partial class APIRequest : MonoBehaviour
     }
     
     
+    /// <summary>Folder of the MHBL bundles the old bundle job extracts, under persistentDataPath.</summary>
+    private string _URLBundle => $"{Application.persistentDataPath}/{DataConfig.STRING_AB}";
+    private string _PathBundleMHBL => LocalPathUtils.PATH_SAVE_ASSETS_MHBL;
+
+    /// <summary>The name given in the order form becomes the profile name kept in userInfo.</summary>
+    private void UpdateNameProfile(string fullName)
+    {
+        if (userInfo?.users != null && userInfo.users.Count > 0) userInfo.users[0].profile_name = fullName;
+    }
+
     private void SaveUserInfoToPlayerPref(string data, bool cancelSaveToken = false)
     {
         if (!string.IsNullOrEmpty(data))
@@ -993,14 +1003,14 @@ public partial class APIRequest : MonoBehaviour
             {
                 var valueJson = req.downloadHandler.text;
                 await UniTask.SwitchToMainThread();
-                ConfigSwapL1New.Instance.SetJsonData(valueJson);
+                swapPartConfig = JsonConvert.DeserializeObject<SwapPartConfig>(valueJson);
                 
                 Debug.Log($"api_config_swap {valueJson}");
                 
                 return true;
             }
             
-            ConfigSwapL1New.Instance.InitDefaultData();
+            swapPartConfig = new SwapPartConfig();
         }
 
         return false;
@@ -1604,7 +1614,7 @@ public partial class APIRequest : MonoBehaviour
                 var value = www.downloadHandler.text;
                 var result = JsonConvert.DeserializeObject<UserCurrentWeek>(value);
                 
-                UserCurrentWeekManager.Instance.UpdateUserCurrentWeekManager(result);
+                currentLevelAndWeek = result;
                 
                 callback?.Invoke(true);
 
@@ -1669,8 +1679,8 @@ public partial class APIRequest : MonoBehaviour
             {
                 var json = www.downloadHandler.text;
                 Debug.Log(json);
-                var data = JsonConvert.DeserializeObject<DataWeekSongNgu>(json);
-                SongNguWeekManager.Instance.SetWeekData(data);
+                var data = JsonConvert.DeserializeObject<WeekIndexByLevel>(json);
+                weekIndexByLevel = data;
 
                 await UniTask.SwitchToMainThread();
                 

@@ -5,6 +5,8 @@ using System.Collections.Generic;
 /// </summary>
 public class DataConfig
 {
+    /// <summary>Folder under persistentDataPath that holds downloaded asset bundles.</summary>
+    public const string STRING_AB = "AB";
     public NodeDataConfig data { get; set; }
 }
 

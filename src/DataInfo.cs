@@ -181,4 +181,8 @@ public class DataInfo
 
     //ShowDailyLesson
     public static string KEY_SHOW_DAILY_LESSONS = "KEY_SHOW_DAILY_LESSONS";
+    public static string KEY_EMAIL = "KEY_EMAIL";
+    public static string KEY_PASSWORD_EMAIL = "KEY_PASSWORD_EMAIL";
+    public static string KEY_VERSION_BUNDLE_MHBL = "KEY_VERSION_BUNDLE_MHBL";
+    public static string KEY_GET_TIME_TODAY = "KEY_GET_TIME_TODAY";
 }

@@ -107,7 +107,8 @@ public enum EventID
     OnTurnTimeOut,
     OnPause,
     OnUnPause,
-    GENDER_UPDATE
+    GENDER_UPDATE,
+    ON_DATA_LEVEL_MATH_READY
 }
 
 public enum EventISpeakID

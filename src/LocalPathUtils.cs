@@ -1,4 +1,5 @@
 using UnityEngine;
+using Cysharp.Threading.Tasks;
 
 /// <summary>
 /// Every member is static and holds global state, so a change made by SetAPIForServerLab is seen by
@@ -520,6 +521,54 @@ public class LocalPathUtils
 
             API_GET_CURRENT_WEEK = $"{mainURL}getCurrentLevelAndWeekOfUser";
             API_GET_WEEK_BY_LEVEL_ID = $"{mainURL}getWeekOfUserByLevelId";
+        }
+    }
+    #endregion
+
+    #region MHBL bundle paths
+    /// <summary>Token kept for the Zalo info update once a level 2 MHBL order went through.</summary>
+    public static string TOKEN_UPDATE_INFO_ZALO = "";
+    /// <summary>Folders under persistentDataPath/AB where the MHBL bundles are extracted.</summary>
+    public static string PATH_SAVE_ASSETS_MHBL = "mhbl";
+    public static string PATH_SAVE_ASSETS_MHBL_UNIT = "mhbl_unit";
+
+    public enum levelIdentify
+    {
+        TOPIC_LEVEL
+    }
+
+    /// <summary>The value of the subject parameter for a level kind, e.g. "TOPIC_LEVEL".</summary>
+    public static string CheckLevelParameter(levelIdentify level)
+    {
+        return level.ToString();
+    }
+
+    public static bool IsExistPath(string path)
+    {
+        return System.IO.Directory.Exists(path) || System.IO.File.Exists(path);
+    }
+
+    /// <summary>
+    /// Downloads a zip and extracts it into persistentDataPath/AB/folder; totalBytes is the size the
+    /// server announced for the whole bundle set, logged with the progress.
+    /// </summary>
+    public static async Cysharp.Threading.Tasks.UniTask DownloadAndExtractToDataPath(string url, string folder, long totalBytes)
+    {
+        var dir = $"{Application.persistentDataPath}/{DataConfig.STRING_AB}/{folder}";
+        System.IO.Directory.CreateDirectory(dir);
+        using (var www = UnityEngine.Networking.UnityWebRequest.Get(url))
+        {
+            await www.SendWebRequest();
+            if (www.isNetworkError || www.isHttpError)
+            {
+                Debug.Log(www.error + url);
+                return;
+            }
+            Debug.Log($"bundle {url}: {www.downloadHandler.data.Length}/{totalBytes}");
+            using (var zip = new System.IO.Compression.ZipArchive(new System.IO.MemoryStream(www.downloadHandler.data)))
+            {
+                System.IO.Compression.ZipFileExtensions.ExtractToDirectory(zip, dir, true);
+            }
         }
     }
     #endregion

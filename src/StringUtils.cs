@@ -10,4 +10,10 @@ public static class StringUtils
     {
         return Convert.ToString(value, CultureInfo.InvariantCulture) ?? "";
     }
+
+    /// <summary>A whole number such as a Content-Length header; 0 when absent or not a number.</summary>
+    public static long Parse(this string value)
+    {
+        return long.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) ? n : 0;
+    }
 }

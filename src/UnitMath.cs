@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using System.Collections.Generic;
+using UnityEngine;
 
 #region List Unit_Math DTO
 /// <summary>
@@ -104,6 +105,15 @@ public class PartMath
     public int? spSentences { get; set; }
     public int position { get; set; }
     public LessonMathPart lesson { get; set; }
+    public string BG_OFF { get; set; }
+    public string BG_ON { get; set; }
+    public string LINE { get; set; }
+    public string BG_OFF_PATH { get; set; }
+    public string BG_ON_PATH { get; set; }
+    public string LINE_PATH { get; set; }
+    public Sprite BG_OFF_SPRITE { get; set; }
+    public Sprite BG_ON_SPRITE { get; set; }
+    public Sprite LINE_SPRITE { get; set; }
 }
 
 public class DataPartMath
@@ -131,6 +141,34 @@ public class LevelMath
     public object createdAt { get; set; }
     public object updatedAt { get; set; }
     public int courseId { get; set; }
+    public int freeToPlay { get; set; }
+    public bool FreeToPlay { get; set; }
+    public int wifi { get; set; }
+    public bool isWifiOnly { get; set; }
+    public int levelNumber { get; set; }
+    public List<CheckListMath> viewChecklist { get; set; }
+    public List<CheckListMath> ListCheckListMath { get; set; } = new List<CheckListMath>();
+    public List<PartMath> listPartMath { get; set; } = new List<PartMath>();
+}
+
+/// <summary>A step of a math level's checklist: image names in the MHBL bundle, their paths and sprites.</summary>
+public class CheckListMath
+{
+    public string BG_HINT_OFF { get; set; }
+    public string BG_HINT_ON { get; set; }
+    public string BG { get; set; }
+    public string LOCK { get; set; }
+    public string LINE { get; set; }
+    public string BG_HINT_OFF_PATH { get; set; }
+    public string BG_HINT_ON_PATH { get; set; }
+    public string BG_PATH { get; set; }
+    public string LOCK_PATH { get; set; }
+    public string LINE_PATH { get; set; }
+    public Sprite HINT_BG_CHECKLIST_OFF { get; set; }
+    public Sprite HINT_BG_CHECKLIST_ON { get; set; }
+    public Sprite BG_CHECKLIST { get; set; }
+    public Sprite LOCK_CHECKLIST { get; set; }
+    public Sprite LINE_CHECKLIST { get; set; }
 }
 
 public class DataLevelMath

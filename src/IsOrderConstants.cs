@@ -1,0 +1,5 @@
+/// <summary>Form field telling the server whether the user has placed a package order.</summary>
+public static class IsOrderConstants
+{
+    public const string IS_ORDER = "is_order";
+}
