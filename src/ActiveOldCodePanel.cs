@@ -57,7 +57,7 @@ public class ActiveOldCodePanel : MonoBehaviour
     /// "0912***678". The input needs at least 6 characters, or the index goes below zero and
     /// throws.
     /// </summary>
-    private string ReplaceNumberToSpecialCharacter(string origin)
+    public static string ReplaceNumberToSpecialCharacter(string origin)
     {
         var charArray = origin.ToCharArray();
         for (int i = charArray.Length - 4; i > charArray.Length - 7; i--)

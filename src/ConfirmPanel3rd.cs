@@ -62,7 +62,7 @@ public class ConfirmPanel3rd : MonoBehaviour
 
     public void SetTextToPhoneNumbers(string input)
     {
-        var convertedNumber = PhoneNumberFormat.ConvertPhoneNumberToString(input);
+        var convertedNumber = PhoneForm.PhoneNumberFormatter(input);
         content.text = $"{LeanLocalization.GetTranslationText("OTP_content")} " +
                        $"<b>{convertedNumber}</b>.";
     }

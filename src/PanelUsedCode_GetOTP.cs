@@ -57,7 +57,7 @@ public class PanelUsedCode_GetOTP : MonoBehaviour
 
     public void SetTextToPhoneNumbers(string input) {
         
-        var convertedNumber = PhoneNumberFormat.ConvertPhoneNumberToString(input);
+        var convertedNumber = PhoneForm.PhoneNumberFormatter(input);
         content.text = $"{LeanLocalization.GetTranslationText("OTP_content")} " +
                               $"<b>{convertedNumber}</b>.";
     }

@@ -204,10 +204,10 @@ public class PhoneForm : MonoBehaviour
         }
     }
 
-    public string PhoneNumberFormatter(string value)
+    public static string PhoneNumberFormatter(string value)
     {
-        value = new Regex("\\D").Replace(value, string.Empty);
-        // Strips every non-digit first, so re-formatting already formatted text is stable. Digits
+        value = new Regex("[^\\d*]").Replace(value, string.Empty);
+        // Strips every character but digits and the mask '*' first, so re-formatting already formatted text is stable. Digits
         // group as 3, 3-3-rest up to nine digits, 4-3-3 at ten, and 5-3-rest from eleven:
         // "01234567890" (11 digits) becomes "01234-567-890".
         value = ((value.Length != 0) ? ((value.Length < 4) ? string.Format("{0}", value.Substring(0, value.Length)) : ((value.Length < 7) ? string.Format("{0}-{1}", value.Substring(0, 3), value.Substring(3, value.Length - 3)) : ((value.Length <= 9) ? string.Format("{0}-{1}-{2}", value.Substring(0, 3), value.Substring(3, 3), value.Substring(6)) : ((value.Length == 10) ? string.Format("{0}-{1}-{2}", value.Substring(0, 4), value.Substring(4, 3), value.Substring(7)) : ((value.Length <= 10) ? value : string.Format("{0}-{1}-{2}", value.Substring(0, 5), value.Substring(5, 3), value.Substring(8))))))) : string.Empty);
@@ -285,7 +285,7 @@ public class PhoneForm : MonoBehaviour
 
     public void SetTextToPhoneNumbers(string input)
     {
-        string text = PhoneNumberFormat.ConvertPhoneNumberToString(input);
+        string text = PhoneForm.PhoneNumberFormatter(input);
         toPhoneNumbers.text = string.Format("{0} <b>{1}</b>.", LeanLocalization.GetTranslationText("OTP_content"), text);
     }
 

@@ -79,7 +79,7 @@ public class PhoneNumbersController : MonoBehaviour
 
     public void SetTextToPhoneNumbers(string input) {
         
-        var convertedNumber = PhoneNumberFormat.ConvertPhoneNumberToString(input);
+        var convertedNumber = PhoneForm.PhoneNumberFormatter(input);
         toPhoneNumbers.text = $"{LeanLocalization.GetTranslationText("OTP_content")} " +
                               $"<b>{convertedNumber}</b>.";
     }

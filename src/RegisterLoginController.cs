@@ -846,7 +846,7 @@ public class RegisterLoginController : MonoBehaviour
         var phoneForm = form.profile.phone;
         form.login.gameObject.SetActive(false);
         form.profile.gameObject.SetActive(true);
-        phoneForm?.OpenPanelPress();
+        phoneForm?.OpenPanelPress(false);
         phoneForm?.SetActiveInputPhone();
     }
 

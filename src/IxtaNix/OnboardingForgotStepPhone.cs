@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using IxtaNix.Utility;
 using Lean.Localization;
 
 namespace IxtaNix

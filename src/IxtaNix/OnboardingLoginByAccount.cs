@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using IxtaNix.Utility;
 
 namespace IxtaNix
 {

@@ -40,10 +40,9 @@ namespace IxtaNix
 
         public void SetTextToPhoneNumbers(string input)
         {
-            string phoneConvert = PhoneNumberFormat.ConvertPhoneNumberToString(input);
-            phoneConvert = PhoneNumberFormat.Hide3CharactersLast(phoneConvert);
-            // The number is formatted and its last three characters hidden before it is shown in
-            // bold.
+            string phoneConvert = PhoneForm.PhoneNumberFormatter(ActiveOldCodePanel.ReplaceNumberToSpecialCharacter(input));
+            // Three digits before the last three are hidden, then the number is formatted and
+            // shown in bold.
             toPhoneNumbers.text = string.Format("{0} <b>{1}</b>.", "Nhập mã xác thực gồm  4 chữ số đã được gửi đến\n số điện thoại", phoneConvert);
         }
         
