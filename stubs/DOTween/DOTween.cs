@@ -225,13 +225,18 @@ namespace DG.Tweening
         internal static void Add(Tween t)
         {
             if (!hooked) { hooked = true; Engine.BeforeUpdate += Update; }
+            CheckReset();
             tweens.Add(t);
         }
+        // Engine.Reset sets Time.frameCount back to 0: tweens from before it are dropped.
+        static int lastFrame;
+        static void CheckReset() { int f = Time.frameCount; if (f < lastFrame) Clear(); lastFrame = f; }
         internal static void Remove(Tween t) => tweens.Remove(t);
-        internal static void Watch(Func<bool> done) { if (!hooked) { hooked = true; Engine.BeforeUpdate += Update; } watchers.Add(done); }
+        internal static void Watch(Func<bool> done) { if (!hooked) { hooked = true; Engine.BeforeUpdate += Update; } CheckReset(); watchers.Add(done); }
 
         internal static void Update()
         {
+            CheckReset();
             float dt = Time.deltaTime * DOTween.timeScale, udt = Time.unscaledDeltaTime * DOTween.timeScale;
             foreach (var t in tweens.ToArray())
             {

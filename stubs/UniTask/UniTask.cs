@@ -71,6 +71,7 @@ namespace Cysharp.Threading.Tasks
         internal UniTask(UniTaskPromise<AsyncUnit> p) { promise = p; }
         public UniTaskStatus Status => promise?.Status ?? UniTaskStatus.Succeeded;
         public Awaiter GetAwaiter() => new Awaiter(this);
+        public void Forget() { var aw = GetAwaiter(); aw.OnCompleted(() => { try { aw.GetResult(); } catch (Exception e) { UniTaskExtensions.Report(e); } }); }
         public UniTask<bool> SuppressCancellationThrow()
         {
             var src = this;
@@ -163,6 +164,7 @@ namespace Cysharp.Threading.Tasks
         internal UniTask(UniTaskPromise<T> p) { promise = p; result = default; }
         public UniTaskStatus Status => promise?.Status ?? UniTaskStatus.Succeeded;
         public Awaiter GetAwaiter() => new Awaiter(this);
+        public void Forget() { var aw = GetAwaiter(); aw.OnCompleted(() => { try { aw.GetResult(); } catch (Exception e) { UniTaskExtensions.Report(e); } }); }
         public UniTask AsUniTask()
         {
             if (promise == null) return UniTask.CompletedTask;
@@ -224,16 +226,6 @@ namespace Cysharp.Threading.Tasks
         internal static bool IsCancel(Exception e) => e is OperationCanceledException;
         internal static void Report(Exception e) { if (!IsCancel(e)) UnityEngine.Debug.LogException(e); }
 
-        public static void Forget(this UniTask task)
-        {
-            var aw = task.GetAwaiter();
-            aw.OnCompleted(() => { try { aw.GetResult(); } catch (Exception e) { Report(e); } });
-        }
-        public static void Forget<T>(this UniTask<T> task)
-        {
-            var aw = task.GetAwaiter();
-            aw.OnCompleted(() => { try { aw.GetResult(); } catch (Exception e) { Report(e); } });
-        }
         public static void Forget(this UniTask task, Action<Exception> handler, bool handleExceptionOnMainThread = true)
         {
             var aw = task.GetAwaiter();

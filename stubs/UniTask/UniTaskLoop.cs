@@ -32,7 +32,16 @@ namespace Cysharp.Threading.Tasks
 
         public static void Add(Func<bool> item, bool endOfFrame = false)
         {
-            lock (gate) { Hook(); (endOfFrame ? endPending : pending).Add(item); }
+            lock (gate) { Hook(); CheckReset(); (endOfFrame ? endPending : pending).Add(item); }
+        }
+
+        // Engine.Reset sets Time.frameCount back to 0: work queued before it is dropped.
+        static int lastFrame;
+        static void CheckReset()
+        {
+            int f = Time.frameCount;
+            if (f < lastFrame) { running.Clear(); pending.Clear(); endRunning.Clear(); endPending.Clear(); }
+            lastFrame = f;
         }
 
         public static void Post(Action action) => Add(() => { action(); return true; });
@@ -43,7 +52,7 @@ namespace Cysharp.Threading.Tasks
         static void Run(ref List<Func<bool>> list, ref List<Func<bool>> add)
         {
             mainThreadId = Thread.CurrentThread.ManagedThreadId;
-            lock (gate) { list.AddRange(add); add.Clear(); }
+            lock (gate) { CheckReset(); list.AddRange(add); add.Clear(); }
             var items = list;
             int keep = 0;
             for (int i = 0; i < items.Count; i++)
