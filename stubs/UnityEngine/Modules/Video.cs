@@ -42,8 +42,8 @@ namespace UnityEngine.Video
         VideoSource m_Source; string m_Url = ""; VideoClip m_Clip;
         bool m_Prepared, m_Preparing, m_Playing, m_Paused, m_PlayWhenPrepared, m_StartedSent; double m_Time, m_Len, m_Fps; uint m_W, m_H; int m_Gen;
         public VideoSource source { get => m_Source; set { if (m_Source != value) { m_Source = value; Unprepare(); } } }
-        public string url { get => m_Url; set { value ??= ""; if (m_Url != value) { m_Url = value; Unprepare(); } } }
-        public VideoClip clip { get => m_Clip; set { if (m_Clip != value) { m_Clip = value; Unprepare(); } } }
+        public string url { get => m_Url; set { value ??= ""; m_Source = VideoSource.Url; if (m_Url != value) { m_Url = value; Unprepare(); } } }
+        public VideoClip clip { get => m_Clip; set { m_Source = VideoSource.VideoClip; if (m_Clip != value) { m_Clip = value; Unprepare(); } } }
         public bool isPrepared => m_Prepared;
         public bool isPlaying => m_Playing && !m_Paused;
         public bool isPaused => m_Paused;
