@@ -41,12 +41,21 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        readonly Dictionary<int, float> m_F = new Dictionary<int, float>();
-        readonly Dictionary<int, int> m_I = new Dictionary<int, int>();
-        readonly Dictionary<int, bool> m_B = new Dictionary<int, bool>();
-        readonly HashSet<int> m_T = new HashSet<int>();
-        readonly Dictionary<int, (int state, float start, float offset)> m_Layers = new Dictionary<int, (int, float, float)>();
-        readonly Dictionary<int, float> m_Weights = new Dictionary<int, float>();
+        // State lives in one holder owned by this component; an Instantiate'd copy takes its own copy on first use.
+        sealed class St
+        {
+            public object o; public Dictionary<int, float> F = new(), W = new(); public Dictionary<int, int> I = new(); public Dictionary<int, bool> B = new(); public HashSet<int> T = new();
+            public Dictionary<int, (int state, float start, float offset)> L = new();
+            public St Copy(object owner) => new St { o = owner, F = new(F), W = new(W), I = new(I), B = new(B), T = new(T), L = new(L) };
+        }
+        St m_S;
+        St S => m_S == null ? (m_S = new St { o = this }) : m_S.o == this ? m_S : (m_S = m_S.Copy(this));
+        Dictionary<int, float> m_F => S.F;
+        Dictionary<int, int> m_I => S.I;
+        Dictionary<int, bool> m_B => S.B;
+        HashSet<int> m_T => S.T;
+        Dictionary<int, (int state, float start, float offset)> m_Layers => S.L;
+        Dictionary<int, float> m_Weights => S.W;
         public static int StringToHash(string name)
         {
             if (name == null) return 0; uint h = 0xFFFFFFFF;
@@ -148,6 +157,7 @@ namespace UnityEngine
     public sealed class AnimationState
     {
         internal float m_Start; internal bool m_Playing;
+        internal AnimationState Copy() => (AnimationState)MemberwiseClone();
         public AnimationClip clip { get; internal set; }
         public string name { get; set; }
         public float speed { get; set; } = 1f;
@@ -162,7 +172,9 @@ namespace UnityEngine
 
     public sealed class Animation : Behaviour, IEnumerable<AnimationState>
     {
-        readonly List<AnimationState> m_States = new List<AnimationState>();
+        sealed class St { public object o; public List<AnimationState> L = new(); }
+        St m_S;
+        List<AnimationState> m_States { get { if (m_S == null) m_S = new St { o = this }; else if (m_S.o != this) m_S = new St { o = this, L = m_S.L.ConvertAll(x => x.Copy()) }; return m_S.L; } }
         AnimationClip m_Clip;
         public AnimationClip clip { get => m_Clip; set { m_Clip = value; if (value != null && this[value.name] == null) AddClip(value, value.name); } }
         public bool playAutomatically { get; set; } = true;
@@ -248,9 +260,11 @@ namespace UnityEngine
             public float duration = 5, simSpeed = 1, gravity, maxParticles = 1000; public bool loop = true, playOnAwake = true, prewarm;
             public MinMaxCurve startLifetime = 5, startSpeed = 5, startSize = 1, startDelay = 0, startRotation = 0; public MinMaxGradient startColor = Color.white;
             public ParticleSystemSimulationSpace space; public bool emissionEnabled = true; public MinMaxCurve rateOverTime = 10, rateOverDistance = 0;
-            public readonly List<Burst> bursts = new List<Burst>();
+            public List<Burst> bursts = new List<Burst>(); public object o;
+            public Data Copy(object owner) { var c = (Data)MemberwiseClone(); c.o = owner; c.bursts = new List<Burst>(bursts); return c; }
         }
-        internal readonly Data d = new Data();
+        Data m_D;
+        internal Data d => m_D == null ? (m_D = new Data { o = this }) : m_D.o == this ? m_D : (m_D = m_D.Copy(this));
         public struct MainModule
         {
             readonly Data d; internal MainModule(Data d) { this.d = d; }
