@@ -15,12 +15,11 @@ namespace Cysharp.Threading.Tasks
         static readonly object gate = new object();
         static List<Func<bool>> running = new List<Func<bool>>(), pending = new List<Func<bool>>();
         static List<Func<bool>> endRunning = new List<Func<bool>>(), endPending = new List<Func<bool>>();
-        static volatile int mainThreadId;
+        static volatile int mainThreadId = -1;
         static bool hooked;
 
-        static UniTaskLoop() { mainThreadId = Thread.CurrentThread.ManagedThreadId; }
-
-        public static bool IsMainThread => Thread.CurrentThread.ManagedThreadId == mainThreadId;
+        // The loop thread is the one that last ran a frame (before any frame: the thread holding the engine's context).
+        public static bool IsMainThread => mainThreadId >= 0 ? Thread.CurrentThread.ManagedThreadId == mainThreadId : SynchronizationContext.Current?.GetType().DeclaringType == typeof(Engine);
 
         static void Hook()
         {
