@@ -49,7 +49,7 @@ namespace UnityEngine
             public St Copy(object owner) => new St { o = owner, F = new(F), W = new(W), I = new(I), B = new(B), T = new(T), L = new(L) };
         }
         St m_S;
-        St S => m_S == null ? (m_S = new St { o = this }) : m_S.o == this ? m_S : (m_S = m_S.Copy(this));
+        St S => m_S == null ? (m_S = new St { o = this }) : ReferenceEquals(m_S.o, this) ? m_S : (m_S = m_S.Copy(this));
         Dictionary<int, float> m_F => S.F;
         Dictionary<int, int> m_I => S.I;
         Dictionary<int, bool> m_B => S.B;
@@ -174,7 +174,7 @@ namespace UnityEngine
     {
         sealed class St { public object o; public List<AnimationState> L = new(); }
         St m_S;
-        List<AnimationState> m_States { get { if (m_S == null) m_S = new St { o = this }; else if (m_S.o != this) m_S = new St { o = this, L = m_S.L.ConvertAll(x => x.Copy()) }; return m_S.L; } }
+        List<AnimationState> m_States { get { if (m_S == null) m_S = new St { o = this }; else if (!ReferenceEquals(m_S.o, this)) m_S = new St { o = this, L = m_S.L.ConvertAll(x => x.Copy()) }; return m_S.L; } }
         AnimationClip m_Clip;
         public AnimationClip clip { get => m_Clip; set { m_Clip = value; if (value != null && this[value.name] == null) AddClip(value, value.name); } }
         public bool playAutomatically { get; set; } = true;
@@ -264,7 +264,7 @@ namespace UnityEngine
             public Data Copy(object owner) { var c = (Data)MemberwiseClone(); c.o = owner; c.bursts = new List<Burst>(bursts); return c; }
         }
         Data m_D;
-        internal Data d => m_D == null ? (m_D = new Data { o = this }) : m_D.o == this ? m_D : (m_D = m_D.Copy(this));
+        internal Data d => m_D == null ? (m_D = new Data { o = this }) : ReferenceEquals(m_D.o, this) ? m_D : (m_D = m_D.Copy(this));
         public struct MainModule
         {
             readonly Data d; internal MainModule(Data d) { this.d = d; }

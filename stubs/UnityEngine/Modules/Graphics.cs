@@ -236,7 +236,7 @@ namespace UnityEngine
     {
         sealed class St { public object o; public Dictionary<string, object> P = new(); public HashSet<string> K = new(); }
         St m_S;
-        St S => m_S == null ? (m_S = new St { o = this }) : m_S.o == this ? m_S : (m_S = new St { o = this, P = new(m_S.P), K = new(m_S.K) });
+        St S => m_S == null ? (m_S = new St { o = this }) : ReferenceEquals(m_S.o, this) ? m_S : (m_S = new St { o = this, P = new(m_S.P), K = new(m_S.K) });
         Dictionary<string, object> m_P => S.P;
         HashSet<string> m_K => S.K;
         int m_Queue = -1;
