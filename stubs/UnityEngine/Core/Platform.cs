@@ -284,3 +284,9 @@ namespace UnityEngine
         public static string[] names => new[] { "Low", "Medium", "High" };
     }
 }
+
+namespace UnityEngine.Device
+{
+    /// <summary>The device-simulator alias of Screen; src/ only names it in a using alias.</summary>
+    public static class Screen { }
+}
