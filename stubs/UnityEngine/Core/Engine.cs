@@ -21,6 +21,9 @@ namespace UnityEngine
         /// <summary>Builds the named scene's root objects; set by the host or a test.</summary>
         public static Action<string> SceneBuilder;
 
+        /// <summary>The components of a prefab that Resources.Load asks for by name (null: a blank placeholder); set by the host or a test.</summary>
+        public static Func<string, Type[]> PrefabComponents;
+
         /// <summary>Runs frames of the loop on the calling thread.</summary>
         public static void Step(int frames = 1)
         {
