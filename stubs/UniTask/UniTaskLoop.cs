@@ -15,12 +15,11 @@ namespace Cysharp.Threading.Tasks
         static readonly object gate = new object();
         static List<Func<bool>> running = new List<Func<bool>>(), pending = new List<Func<bool>>();
         static List<Func<bool>> endRunning = new List<Func<bool>>(), endPending = new List<Func<bool>>();
-        static volatile int mainThreadId;
+        static volatile int mainThreadId = -1;
         static bool hooked;
 
-        static UniTaskLoop() { mainThreadId = Thread.CurrentThread.ManagedThreadId; }
-
-        public static bool IsMainThread => Thread.CurrentThread.ManagedThreadId == mainThreadId;
+        // The loop thread is the one that last ran a frame (before any frame: the thread holding the engine's context).
+        public static bool IsMainThread => mainThreadId >= 0 ? Thread.CurrentThread.ManagedThreadId == mainThreadId : SynchronizationContext.Current?.GetType().DeclaringType == typeof(Engine);
 
         static void Hook()
         {
@@ -32,7 +31,16 @@ namespace Cysharp.Threading.Tasks
 
         public static void Add(Func<bool> item, bool endOfFrame = false)
         {
-            lock (gate) { Hook(); (endOfFrame ? endPending : pending).Add(item); }
+            lock (gate) { Hook(); CheckReset(); (endOfFrame ? endPending : pending).Add(item); }
+        }
+
+        // Engine.Reset sets Time.frameCount back to 0: work queued before it is dropped.
+        static int lastFrame;
+        static void CheckReset()
+        {
+            int f = Time.frameCount;
+            if (f < lastFrame) { running.Clear(); pending.Clear(); endRunning.Clear(); endPending.Clear(); }
+            lastFrame = f;
         }
 
         public static void Post(Action action) => Add(() => { action(); return true; });
@@ -43,7 +51,7 @@ namespace Cysharp.Threading.Tasks
         static void Run(ref List<Func<bool>> list, ref List<Func<bool>> add)
         {
             mainThreadId = Thread.CurrentThread.ManagedThreadId;
-            lock (gate) { list.AddRange(add); add.Clear(); }
+            lock (gate) { CheckReset(); list.AddRange(add); add.Clear(); }
             var items = list;
             int keep = 0;
             for (int i = 0; i < items.Count; i++)
