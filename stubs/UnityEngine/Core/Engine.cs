@@ -21,8 +21,8 @@ namespace UnityEngine
         /// <summary>Builds the named scene's root objects; set by the host or a test.</summary>
         public static Action<string> SceneBuilder;
 
-        /// <summary>The components of a prefab that Resources.Load asks for by name (null: a blank placeholder); set by the host or a test.</summary>
-        public static Func<string, Type[]> PrefabComponents;
+        /// <summary>Gives a prefab that Resources.Load asks for by name its components (unset: a blank placeholder); set by the host or a test.</summary>
+        public static Action<string, GameObject> PrefabBuilder;
 
         /// <summary>Runs frames of the loop on the calling thread.</summary>
         public static void Step(int frames = 1)

@@ -77,7 +77,7 @@ namespace UnityEngine
             o.name = name;
             return o;
         }
-        static GameObject Prefab(string name) { var go = new GameObject(name, false); go.ReplaceTransform(new RectTransform()); foreach (var t in Engine.PrefabComponents?.Invoke(name) ?? Type.EmptyTypes) go.AddComponent(t); return go; }
+        static GameObject Prefab(string name) { var go = new GameObject(name, false); go.ReplaceTransform(new RectTransform()); Engine.PrefabBuilder?.Invoke(name, go); return go; }
 
         public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
