@@ -1,0 +1,71 @@
+using System;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    /// <summary>
+    /// The start: plays the Unity player's part. Starts the stand-in server unless PROGRAM_SERVER
+    /// already points at one, points the app's hosts at it, loads the splash scene and runs the
+    /// frame loop until the app quits, the --until scene loads, or the frame limit is reached.
+    /// </summary>
+    public static class Start
+    {
+        public static int Main(string[] args)
+        {
+            int frames = 3000;
+            string data = Path.Combine(Directory.GetCurrentDirectory(), ".data"), scene = "SplashScene", until = null;
+            for (int i = 0; i + 1 < args.Length; i += 2)
+            {
+                switch (args[i])
+                {
+                    case "--frames": frames = int.Parse(args[i + 1]); break;
+                    case "--data": data = args[i + 1]; break;
+                    case "--scene": scene = args[i + 1]; break;
+                    case "--until": until = args[i + 1]; break;
+                    default: Console.Error.WriteLine($"unknown option {args[i]}"); return 2;
+                }
+            }
+
+            Server.AppServer server = null;
+            string url = Environment.GetEnvironmentVariable("PROGRAM_SERVER");
+            if (string.IsNullOrEmpty(url))
+            {
+                server = new Server.AppServer();
+                url = server.Start();
+                Console.WriteLine($"[host] stand-in server on {url}");
+            }
+            try
+            {
+                Run(data, url, scene, until, frames);
+            }
+            finally
+            {
+                server?.Stop();
+            }
+            return 0;
+        }
+
+        /// <summary>Loads the first scene and runs the loop; true if the --until scene loaded.</summary>
+        public static bool Run(string dataFolder, string serverUrl, string firstScene, string untilScene, int frames)
+        {
+            Directory.CreateDirectory(dataFolder);
+            Engine.Reset(dataFolder);
+            UnityWebRequest.ServerOverride = serverUrl;
+            Engine.SceneBuilder = SceneBuilder.Build;
+            Engine.PrefabBuilder = SceneBuilder.BuildPrefab;
+            bool reached = false;
+            SceneManager.sceneLoaded += (s, mode) => reached |= s.name == untilScene;
+            SceneManager.LoadScene(firstScene);
+            for (int i = 0; i < frames && !reached && !Engine.QuitRequested; i++)
+            {
+                Engine.Step();
+                Thread.Sleep(1);
+            }
+            return reached;
+        }
+    }
+}
