@@ -1,0 +1,118 @@
+using System.Text.RegularExpressions;
+using Home.ParentGade;
+using Tests.Support;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.Accounts
+{
+    public class AccountFormTests
+    {
+        static ParentGateView Gate(World w)
+        {
+            var go = new GameObject("ParentGate");
+            go.SetActive(false);
+            go.AddComponent<AudioSource>();
+            var gate = go.AddComponent<ParentGateView>();
+            World.Set(gate, "txtEquation", World.Child<TextMeshProUGUI>(gate, "Equation"));
+            World.Set(gate, "txtResult", World.Child<TextMeshProUGUI>(gate, "Result"));
+            World.Set(gate, "txtErrMsg", World.Child<TextMeshProUGUI>(gate, "Error"));
+            World.Set(gate, "goBtnSkip", new GameObject("Skip"));
+            World.Set(gate, "dotView", new GameObject("Dot"));
+            ((GameObject)World.Get(gate, "goBtnSkip")).SetActive(false);
+            go.SetActive(true);
+            World.Frames();
+            return gate;
+        }
+
+        static int Answer(ParentGateView gate)
+        {
+            var m = Regex.Match(((TMP_Text)World.Get(gate, "txtEquation")).text, @"^(\d) x (\d) \+ (\d) =$");
+            Assert.True(m.Success);
+            return int.Parse(m.Groups[1].Value) * int.Parse(m.Groups[2].Value) + int.Parse(m.Groups[3].Value);
+        }
+
+        [Fact]
+        public void ParentGate_TheRightAnswerOpensTheGate()
+        {
+            using var w = new World(online: false);
+            var gate = Gate(w);
+            bool? result = null;
+            gate.CallbackResultEquation = ok => result = ok;
+            var answer = Answer(gate).ToString();
+            Assert.Equal(2, answer.Length);
+
+            gate.OnValueChangeClicked(answer.Substring(0, 1));
+            Assert.Null(result);
+            gate.OnValueChangeClicked(answer.Substring(1));
+
+            Assert.True(result);
+            Assert.Equal(answer, ((TMP_Text)World.Get(gate, "txtResult")).text);
+        }
+
+        [Fact]
+        public void ParentGate_AWrongAnswerClearsShowsTheErrorAndFails()
+        {
+            using var w = new World(online: false);
+            var gate = Gate(w);
+            bool? result = null;
+            gate.CallbackResultEquation = ok => result = ok;
+            var wrong = (Answer(gate) == 99 ? 98 : 99).ToString();
+
+            gate.OnValueChangeClicked(wrong.Substring(0, 1));
+            Assert.Null(result);
+            Assert.Equal("9", gate.ResultBuilder.ToString());
+            gate.OnValueChangeClicked(wrong.Substring(1));
+
+            Assert.False(result);
+            Assert.Equal("", gate.ResultBuilder.ToString());
+            Assert.True(((TMP_Text)World.Get(gate, "txtErrMsg")).gameObject.activeSelf);
+            Assert.True(((GameObject)World.Get(gate, "goBtnSkip")).activeSelf);
+        }
+
+        [Fact]
+        public void BirthdayInput_ShowsDigitsAsADateAndRefusesANinthDigit()
+        {
+            using var w = new World(online: false);
+            var go = new GameObject("Birthday");
+            go.SetActive(false);
+            var date = go.AddComponent<DateInput>();
+            date.inputField = World.Child<InputField>(date, "Input");
+            date.displayText = World.Child<Text>(date, "Display");
+            go.SetActive(true);
+            World.Frames();
+
+            date.inputField.text = "010";
+            Assert.Equal("01/0", date.displayText.text);
+            date.inputField.text = "01022015";
+            Assert.Equal("01/02/2015", date.displayText.text);
+            date.inputField.text = "010220159";
+            Assert.Equal("01022015", date.inputField.text);
+            Assert.Equal("01/02/2015", date.displayText.text);
+        }
+
+        [Fact]
+        public void UsedCodePanel_MasksThePhoneThatHoldsTheCode()
+        {
+            using var w = new World(online: false);
+            var go = new GameObject("UsedCode");
+            go.SetActive(false);
+            var panel = go.AddComponent<ActiveOldCodePanel>();
+            var content = World.Child<TextMeshProUGUI>(panel, "Content");
+            var next = new GameObject("Next");
+            next.transform.SetParent(panel.transform);
+            var label = World.Child<TextMeshProUGUI>(next.transform, "Label");
+            panel.content = content;
+            panel._btnNext = next;
+            go.SetActive(true);
+
+            panel.SetupPhoneTextInContent(false, "0912345678");
+
+            Assert.Contains("0912***678", content.text);
+            Assert.DoesNotContain("345", content.text);
+            Assert.Equal("Đăng nhập", label.text);
+        }
+    }
+}
