@@ -3,6 +3,7 @@ using System.Diagnostics;
 
 using UnityEngine;
 using Object = UnityEngine.Object;
+using Debug = UnityEngine.Debug;
 
 namespace IxtaNix
 {
