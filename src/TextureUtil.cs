@@ -18,6 +18,14 @@ public static class TextureUtil
         return texture;
     }
 
+    /// <summary>
+    /// A sprite over the whole texture, pivot at the centre (as the report panels build it inline).
+    /// </summary>
+    public static Sprite ToSprite(this Texture2D texture)
+    {
+        return Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), Vector2.one / 2f);
+    }
+
     static Color Premultiply(Color color)
     {
         // Example: (1, 0.5, 0, 0.5) becomes (0.5, 0.25, 0, 0.5).

@@ -76,7 +76,7 @@ public class UsingFirebaseAnalytic : MonoBehaviour
 	/// sends the event with no parameters instead of an empty array. Parameter order follows the
 	/// dictionary's enumeration order.
 	/// </summary>
-	public void TriggerEvents(string eventName, Dictionary<string, string> paramaterList)
+	public void TriggerEvents(string eventName, Dictionary<string, string> paramaterList = null)
 	{
 		if (UsingFirebaseAuth.instance.isAvailable)
 		{
