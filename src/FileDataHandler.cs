@@ -197,6 +197,7 @@ public class FileDataHandler
         taskObj.mNumOfRetry = RETRY_DOWNLOAD_TIMES;
         taskObj.fileBasedPrefsSaveName = fileBasedPrefsSaveName;
         Debug.Log("[FileDataHandler]: Create new Task: ==== " + url);
+        mListDownloadTask.Add(taskObj);
         return await taskObj.DoTask();
     }
 }

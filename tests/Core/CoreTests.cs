@@ -60,6 +60,27 @@ namespace Tests.Core
             World.RunUntil(() => ran, 60, "the delayed action");
         }
 
+        // Screens download images and bundles through FileDataHandler; a second request for a URL
+        // already downloading joins that download instead of starting another.
+        [Fact]
+        public void SameUrlDownloadsOnceForBothCallers()
+        {
+            using var w = new World();
+            string url = "https://static.example/img/lesson.png";
+            string path = System.IO.Path.Combine(w.DataFolder, "img", "lesson.png");
+            var results = new System.Collections.Generic.List<bool>();
+            FileDataHandler.DownloadFileCallback cb = (ok, file, id) => results.Add(ok);
+            var first = FileDataHandler.Instance.RequestDownloadFile(url, path, null, new System.Threading.CancellationTokenSource(), cb, 1);
+            var second = FileDataHandler.Instance.RequestDownloadFile(url, path, null, new System.Threading.CancellationTokenSource(), cb, 1);
+            Assert.Equal(Cysharp.Threading.Tasks.UniTaskStatus.Succeeded, second.Status);
+            Assert.False(second.GetAwaiter().GetResult());
+
+            World.RunUntil(() => first.Status != Cysharp.Threading.Tasks.UniTaskStatus.Pending, 600, "the download");
+            Assert.True(first.GetAwaiter().GetResult());
+            Assert.Equal(new[] { true, true }, results);
+            Assert.True(new System.IO.FileInfo(path).Length > 0);
+        }
+
         static PopupManager Popups(World w)
         {
             var pm = w.Add<PopupManager>();
