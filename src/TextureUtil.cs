@@ -19,7 +19,7 @@ public static class TextureUtil
     }
 
     /// <summary>
-    /// A sprite over the whole texture, pivot at the centre (as the report panels build it inline).
+    /// A sprite over the whole texture, pivot at the centre.
     /// </summary>
     public static Sprite ToSprite(this Texture2D texture)
     {
