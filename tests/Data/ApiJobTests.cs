@@ -1,0 +1,155 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Cysharp.Threading.Tasks;
+using Tests.Support;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Data
+{
+    /// <summary>
+    /// The data layer's jobs, each through APIRequest as the splash and the screens call it, with
+    /// DataManager beside it as the splash scene holds them, against the stand-in server.
+    /// </summary>
+    public class ApiJobTests
+    {
+        /// <summary>The splash scene's APIRequest and DataManager, their serialized config objects filled as the scene's are.</summary>
+        internal static (APIRequest api, DataManager dm) Scene(World w)
+        {
+            var go = new GameObject("Managers");
+            var dm = go.AddComponent<DataManager>();
+            foreach (var f in typeof(DataManager).GetFields(BindingFlags.Instance | BindingFlags.Public))
+                if (f.GetValue(dm) == null && f.FieldType.IsClass && f.FieldType.IsDefined(typeof(SerializableAttribute), false) && f.FieldType.GetConstructor(Type.EmptyTypes) != null)
+                    f.SetValue(dm, Activator.CreateInstance(f.FieldType));
+            var api = go.AddComponent<APIRequest>();
+            World.Frames();
+            return (api, dm);
+        }
+
+        internal static T Await<T>(UniTask<T> task, string what)
+        {
+            World.RunUntil(() => task.Status != UniTaskStatus.Pending, 3000, what);
+            return task.GetAwaiter().GetResult();
+        }
+
+        internal static Server.ServerUser User(string name, string password = "secret1")
+        {
+            var s = World.Server.State;
+            return s.UserByName(name) ?? s.CreateUser(name, password, "09" + Math.Abs(name.GetHashCode() % 100000000).ToString("D8"));
+        }
+
+        [Fact]
+        public void SplashConfig_IsParsedIntoDataManagerConfigs()
+        {
+            using var w = new World();
+            var (api, dm) = Scene(w);
+            dm.jalnenixCategoryConfig.categoryGameLogin = 0;
+
+            Assert.True(Await(api.RequestConfig(), "the config request"));
+
+            Assert.NotEmpty(api.dataConfig.data.configs);
+            Assert.Equal(3, dm.jalnenixCategoryConfig.categoryGameLogin);
+            Assert.Equal(2, dm.jalnenixCategoryConfig.categoryGameCompleteLesson);
+            Assert.Equal(3, dm.jalnenixMathConfig.mathGameLimitContent);
+        }
+
+        [Fact]
+        public void Token_ValidIsAcceptedAndStored_WrongIsRefused()
+        {
+            using var w = new World();
+            var (api, dm) = Scene(w);
+            var u = User("token-kid");
+            var token = World.Server.State.IssueToken(u);
+
+            Assert.True(Await(api.ValidateToken(u.Id, token), "validating the token"));
+            Assert.Equal(u.Id, PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1));
+            Assert.Equal(u.ProfileId, PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID, -1));
+            Assert.Equal(token, PlayerPrefs.GetString(DataInfo.KEY_TOKEN, ""));
+            Assert.Equal(u.Id.ToString(), dm.jalnenixKeyProfile.userId);
+            Assert.False(api.isFailedValidateToken);
+
+            Assert.False(Await(api.ValidateToken(u.Id, token + "x"), "validating a wrong token"));
+            Assert.True(api.isFailedValidateToken);
+        }
+
+        [Fact]
+        public void Login_StoresUserIdProfileIdAndToken_WrongPasswordStoresNothing()
+        {
+            using var w = new World();
+            var (api, dm) = Scene(w);
+            var u = User("login-kid", "pw-123456");
+
+            int status = -1;
+            api.StartCoroutine(api.ApiLoginByUserNameAndPassword("login-kid", "wrong", (s, m, n, e) => status = s));
+            World.RunUntil(() => status != -1, 3000, "the refused login");
+            Assert.Equal(0, status);
+            Assert.False(PlayerPrefs.HasKey(DataInfo.KEY_TOKEN));
+
+            status = -1;
+            api.StartCoroutine(api.ApiLoginByUserNameAndPassword("login-kid", "pw-123456", (s, m, n, e) => status = s));
+            World.RunUntil(() => status != -1, 3000, "the login");
+            Assert.Equal(1, status);
+            Assert.Equal(u.Id, PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1));
+            Assert.Equal(u.ProfileId, PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID, -1));
+            Assert.Equal(u.Id, World.Server.State.UserByToken(PlayerPrefs.GetString(DataInfo.KEY_TOKEN))?.Id);
+        }
+
+        [Fact]
+        public void Points_UploadedAreRecordedByTheServer()
+        {
+            using var w = new World();
+            var (api, _) = Scene(w);
+            var u = User("points-kid");
+            var token = World.Server.State.IssueToken(u);
+
+            bool? ok = null;
+            api.StartCoroutine(api.ApiUpPoint(u.ProfileId.ToString(), token, "1", "2", "3", "45", "80", "[{\"step\":1}]", u.Id.ToString(), 7, (r, m) => ok = r));
+            World.RunUntil(() => ok != null, 3000, "the point upload");
+
+            Assert.True(ok);
+            var rec = World.Server.State.PointsOf(u.ProfileId).Last();
+            Assert.Equal("45", rec["partid"]);
+            Assert.Equal("80", rec["point"]);
+            Assert.Contains("7", u.UnlockedStickers);
+        }
+
+        [Fact]
+        public void PackageOrder_IsRecordedAndLeftUnpaid()
+        {
+            using var w = new World();
+            var (api, _) = Scene(w);
+            var u = User("order-kid");
+            var token = World.Server.State.IssueToken(u);
+            api.profileUser = new ProfileUser();
+            int before = World.Server.State.Orders.Count;
+
+            bool? ok = null;
+            api.StartCoroutine(api.ApiBuyPackage("Parent", "0912345678", "", "1", "1", u.Id.ToString(), token, "", "", "", "", r => ok = r));
+            World.RunUntil(() => ok != null, 3000, "the order");
+
+            Assert.True(ok);
+            var order = World.Server.State.Orders.Skip(before).Single();
+            Assert.Equal("0912345678", order["phone"]);
+            Assert.Equal(0, api.buyPackage.days_vip);
+            Assert.Equal(0, u.VipDays);
+        }
+
+        [Fact]
+        public void ActivationCode_IsRefusedAndNothingIsStored()
+        {
+            using var w = new World();
+            var (api, _) = Scene(w);
+            int before = World.Server.State.ActivationAttempts.Count;
+
+            int status = -1;
+            api.StartCoroutine(api.ApiLoginByActiveCode("ABCD-1234", -1, (s, m, p) => status = s));
+            World.RunUntil(() => status != -1, 3000, "the activation");
+
+            Assert.Equal(0, status);
+            Assert.Equal(before + 1, World.Server.State.ActivationAttempts.Count);
+            Assert.Equal(-1, PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1));
+            Assert.False(PlayerPrefs.HasKey(DataInfo.KEY_TOKEN));
+        }
+    }
+}
