@@ -5,8 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using static AnalyticsTracking;
-using Event = IunityPlugin.Event;
 
 public class SupermarketLobyGame : IBabiGame
 {
