@@ -122,9 +122,9 @@ public class AnimtionStarRatingPart : MonoBehaviour
             DataManager.Instance.jalnenixMathConfig.isShowAlertTutorial = false; // Tránh hiện tượng đã bị tắt thông báo từ lần đăng nhập trước.
         }
 
-        if (PELVAREXJalnenixPro.isON())
+        if (ZalleBex.MHBLJalnenixPro.isON())
         {
-            PELVAREXJalnenixPro.SaveData();
+            ZalleBex.MHBLJalnenixPro.SaveData();
         }
     }
     IEnumerator DelayShowTrialPanel()
@@ -679,7 +679,7 @@ public class AnimtionStarRatingPart : MonoBehaviour
         {
             // When the game list cannot be fetched, closing the dialog quits the app.
             PopupManager.PopUpDialog(LeanLocalization.GetTranslationText("common/notification"), LeanLocalization.GetTranslationText("message/unknownError"), LeanLocalization.GetTranslationText("common/close"), "", "",
-                PopupManager.DialogType.OkDialog, panelNextTrialPart.transform.parent, okDialogCallback: () =>
+                PopupManager.DialogType.OkDialog, panelNextTrialPart.transform.parent, _dialogAnswer: () =>
                 {
                     Application.Quit();
                 });
@@ -867,7 +867,7 @@ public class AnimtionStarRatingPart : MonoBehaviour
         else
         {
             PopupManager.PopUpDialog(LeanLocalization.GetTranslationText("common/notification"), LeanLocalization.GetTranslationText("message/unknownError"), LeanLocalization.GetTranslationText("common/close"), "", "",
-                PopupManager.DialogType.OkDialog, panelNextPartMath.transform.parent, okDialogCallback: () =>
+                PopupManager.DialogType.OkDialog, panelNextPartMath.transform.parent, _dialogAnswer: () =>
                 {
                     Application.Quit();
                 });

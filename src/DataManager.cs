@@ -12,6 +12,35 @@ using MATH_JALNENIX;
 
 public class DataManager : MonoBehaviour
 {
+    /// <summary>
+    /// Values of jalnenixKeyInt.mTypeLesson (the lesson's type from the server) for the review and
+    /// test lessons that unlock no sticker.
+    /// </summary>
+    public enum TYPE_LESSON
+    {
+        HP_8W_LESSON_L3 = 2,
+        HP_8W_LESSON_L4 = 3,
+        HP_8W_LESSON_L6 = 5
+    }
+
+    /// <summary>
+    /// Sections of the math lesson report, in their order under its content parent.
+    /// </summary>
+    public enum CONTENT_PART_REPORT_MATH
+    {
+        PartInfo,
+        Vocabulary,
+        TeacherComment
+    }
+
+    /// <summary>
+    /// jalnenixKeyInt.idInfoParent values: 1 opens the offer (see PanelAccountDetail).
+    /// </summary>
+    public static class INFO_PARENT_COMMON
+    {
+        public const int MATH_UPDATE_FREE = 1;
+    }
+
     public static DataManager Instance;
     public IxtaNixConfig ixtaNixConfig;
     public JalnenixState jalnenixState;

@@ -891,7 +891,7 @@ public class Home_Lesson : MonoBehaviour
 
         if (DataManager.Instance.jalnenixMathConfig.isOffEnglishForVipMath())
         {
-            HomeManager.instance.CheckShowPopupVipAccessFlashSale();
+            HomeManager.instance.CheckShowPopupVipAccessFlashSale(FLASH_SALE_CHANNEL.None);
             return;
         }
 
@@ -918,7 +918,7 @@ public class Home_Lesson : MonoBehaviour
                     if (Define.isCompleteFreeTrialLesson())
                     {
                         //Check flash sale
-                        HomeManager.instance.CheckShowPopupVipAccessFlashSale();
+                        HomeManager.instance.CheckShowPopupVipAccessFlashSale(FLASH_SALE_CHANNEL.None);
                     }
                     else
                     {

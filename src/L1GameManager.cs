@@ -67,9 +67,9 @@ public class L1GameManager : StatusManagerWhilePlayingGame
 
 	protected override IEnumerator ChangeStatePauseBtn(bool isVideoState = false)
 	{
-		// This runs only from OPAQUE_AND_BLOCK: the button stays opaque for 3 seconds, then fades
+		// This runs only from ALMOST_TRANSPARENT: the button stays opaque for 3 seconds, then fades
 		// to almost transparent.
-		if (!isVideoState && PauseBtnStatus == PAUSE_BTN_TRANSPARENCY.OPAQUE_AND_BLOCK)
+		if (!isVideoState && PauseBtnStatus == PAUSE_BTN_TRANSPARENCY.ALMOST_TRANSPARENT)
 		{
 			PauseBtnStatus = PAUSE_BTN_TRANSPARENCY.OPAQUE;
 			yield return new WaitForSeconds(3f);
@@ -87,7 +87,7 @@ public class L1GameManager : StatusManagerWhilePlayingGame
 		{
 			// The first tap on a blocking-state pause button only makes it opaque for 3 seconds; a
 			// second tap inside that window opens the quit panel.
-			if (PauseBtnStatus == PAUSE_BTN_TRANSPARENCY.OPAQUE_AND_BLOCK)
+			if (PauseBtnStatus == PAUSE_BTN_TRANSPARENCY.ALMOST_TRANSPARENT)
 			{
 				autoChangeStatePauseBtn = StartCoroutine(ChangeStatePauseBtn());
 			}
@@ -604,16 +604,17 @@ public class L1GameManager : StatusManagerWhilePlayingGame
 				}
 				else if (gameType >= 200)
 				{
-					AssetBundle myLoadedAssetBundle = GameLoader.Instance.GetAssetBundle(bundleDatapath);
-					IBigGame myLoadedGame = GameLoader.Instance.LoadGame(myLoadedAssetBundle, (eGamePlatform)gameType, gameRoot.transform);
-					myLoadedGame.SetGameID(currentPartAllStep.listStepsId[i]);
-					myLoadedGame.SetAssetBundle(myLoadedAssetBundle);
-					myLoadedGame.RegisterEndgame(NextStep);
-					myLoadedGame.RegisterUpPointHandler(SetGamePointObject);
-					myLoadedGame.RegisterUpFinalPointHandler(SetFinalGameScore);
-					myLoadedGame.SetupGame();
-					myLoadedGame.gameObject.SetActive(false);
-					listGame.Add(myLoadedGame.gameObject);
+					// BabiGameLoader hands the bundle to the game; IBabiGame uploads its own points.
+					IBabiGame myLoadedGame = null;
+					yield return BabiGameLoader.Instance.LoadGame(bundleDatapath, currentPartAllStep.listStepsId[i], (eGamePlatform)gameType, gameRoot.transform).ToCoroutine(g => myLoadedGame = g);
+					if (myLoadedGame != null)
+					{
+						myLoadedGame._gameId = currentPartAllStep.listStepsId[i];
+						myLoadedGame.BindEndGameCallback((id, playTime, isDone) => NextStep(id));
+						myLoadedGame.InitGame(0).Forget();
+						myLoadedGame.gameObject.SetActive(false);
+						listGame.Add(myLoadedGame.gameObject);
+					}
 				}
 				else
 				{

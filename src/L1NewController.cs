@@ -316,7 +316,7 @@ public class L1NewController : MonoBehaviour
                 if (successL1)
                 {
                     DataGameMapper dataGameMapperL1 = new DataGameMapper();
-                    DataGameMapper.AddInstance(dataGameMapperL1);
+                    dataGameMapperL1.AddInstance(dataGameMapperL1);
                     UniTaskVoid taskL1 = dataGameMapperL1.StartNewDataOnBackground(temp.id, false, true, 1, APIRequest.instance.GetCurrentFlow(), "L1U01B01P01");
                     taskL1.Forget();
                 }
@@ -325,7 +325,7 @@ public class L1NewController : MonoBehaviour
                 if (success)
                 {
                     DataGameMapper dataGameMapper = new DataGameMapper();
-                    DataGameMapper.AddInstance(dataGameMapper);
+                    dataGameMapper.AddInstance(dataGameMapper);
                     UniTaskVoid task = dataGameMapper.StartNewDataOnBackground(temp.id, false, true, 0, APIRequest.instance.GetCurrentFlow(), "L1U01B01P01");
                     task.Forget();
                 }

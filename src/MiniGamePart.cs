@@ -6,15 +6,6 @@ using Unity.Jobs;
 using UnityEngine;
 using UnityEngine.Networking;
 
-public interface ILessionPart
-{
-    void OnInit(string dataUrl, string dataPath);
-    void OnStart();
-    void OnPlay();
-    void OnResult();
-    void OnDestroied();
-}
-
 /// <summary>
 /// Copies ASCII bytes from inStr to outStr; outStr must have the same length as inStr or CopyFrom
 /// throws.

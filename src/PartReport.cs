@@ -104,7 +104,7 @@ public class PartReport : MonoBehaviour
             }
 
             NonVipInstall.isNone();
-            HomeManager.instance.CheckShowPopupPanelThongBao();
+            HomeManager.instance.CheckShowPopupPanelThongBao(true);
         }
     }
 

@@ -5,9 +5,7 @@ using IxtaNix;
 using System.Linq;
 using System.Text;
 using Spine.Unity;
-using JalnenixGame;
 using GoogleMobileAds;
-using JalnenixBaseGame;
 using Cysharp.Threading.Tasks;
 using System.Collections.Generic;
 using MiniGameFrameWork;
@@ -250,7 +248,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
             dataGameMapper.AddInstance(dataGameMapper);
             dataGameMapper.RegisterDownloadError(OnDownloadError);
             dataGameMapper.RegisterDownloadSuccess(OnDownloadSuccess);
-            dataGameMapper.StartNewData(mCurrentPartId).Forget();
+            dataGameMapper.StartNewData(mCurrentPartId, false).Forget();
             if (!_isLiveClass)
             {
                 switch (DataManager.Instance.jalnenixState.stateGameThread)
@@ -290,7 +288,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
             dataGameMapper2.AddInstance(dataGameMapper2);
             dataGameMapper2.RegisterDownloadError(OnDownloadError);
             dataGameMapper2.RegisterDownloadSuccess(OnDownloadFirstSuccess);
-            dataGameMapper2.StartNewData(mCurrentPartId).Forget();
+            dataGameMapper2.StartNewData(mCurrentPartId, false).Forget();
             loadingPanelController.SetCurrentDownloadGames(dataGameMapper2);
             loadingPanelController.isStartGetResourcesGame = true;
             if (!_isLiveClass)
@@ -919,16 +917,17 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
                 }
                 else if (GameTypeId >= 200)
                 {
-                    AssetBundle bundle = GameLoader.Instance.GetAssetBundle(assetBundleName);
-                    IBigGame game = GameLoader.Instance.LoadGame(bundle, (eGamePlatform)GameTypeId, gameRoot);
-                    game.SetGameID(partResouces.listStepsId[i]);
-                    game.SetAssetBundle(bundle);
-                    game.RegisterEndgame(NextStep);
-                    game.RegisterUpPointHandler(SetGamePointObject);
-                    game.RegisterUpFinalPointHandler(SetFinalGameScore);
-                    game.SetupGame();
-                    game.gameObject.SetActive(false);
-                    listGame.Add(game.gameObject);
+                    // BabiGameLoader hands the bundle to the game; IBabiGame uploads its own points.
+                    IBabiGame game = null;
+                    yield return BabiGameLoader.Instance.LoadGame(assetBundleName, partResouces.listStepsId[i], (eGamePlatform)GameTypeId, gameRoot).ToCoroutine(g => game = g);
+                    if (game != null)
+                    {
+                        game._gameId = partResouces.listStepsId[i];
+                        game.BindEndGameCallback((id, playTime, isDone) => NextStep(id));
+                        game.InitGame(0).Forget();
+                        game.gameObject.SetActive(false);
+                        listGame.Add(game.gameObject);
+                    }
                 }
                 else
                 {
@@ -961,7 +960,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
                 // the GameType prefab list, so that list has to cover every such id.
                 if (GameTypeId == 6)
                 {
-                    temp = Instantiate(Resources.Load<GameObject>(DataInfo.NAME_BUNDLE_GAMVIETCHU_RESOURCE), gameRoot);
+                    temp = Instantiate(Resources.Load<GameObject>("GameVietChuNew_Resource"), gameRoot);
                 }
                 else
                 {
@@ -1006,7 +1005,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
                         temp.GetComponent<VideoGame>().typeVideo = 1;
                         // Video type 0 is forced when remote config says "default" and for one
                         // fixed part code. In every other case it is type 1.
-                        if ("default".Equals(DataManager.Instance.jalnenixRemoteconfig.VIDEONAMETYPE)
+                        if ("default".Equals(FirebaseRemoteConfig.DefaultInstance.GetValue("VIDEONAMETYPE").StringValue)
                                 || "L1U01B01P01".Equals(DataManager.Instance.jalnenixKeyString.part_Code))
                         {
                             temp.GetComponent<VideoGame>().typeVideo = 0;
@@ -1380,7 +1379,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
                 DataGameMapper dataGameMapper = new DataGameMapper();
                 dataGameMapper.AddInstance(dataGameMapper);
                 dataGameMapper.RegisterDownloadError(OnDownloadError);
-                dataGameMapper.StartNewDataNgam(idLession, partId, downForCurrentLevel).Forget();
+                dataGameMapper.StartNewDataNgam(idLession, partId, downForCurrentLevel, false).Forget();
             }
         }
     }
@@ -1545,7 +1544,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
         {
             IxtaNix.DEFINE.LoadScene(DataManager.Instance.getMathLevelCurrent());
         }
-        else if (DataManager.Instance.ixtaNixConfig.sourceFrom == CONNECT_SOURCE.HOME)
+        else if (DataManager.Instance.ixtaNixConfig.sourceFrom == IxtaNix.SOURCE_FROM.COURSE)
         {
             IxtaNix.DEFINE.LoadScene(IxtaNix.DEFINE.SCENE_HOME);
         }
@@ -1889,7 +1888,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
     {
         Time.timeScale = 1f;
         AudioListener.volume = 1f;
-        SoundManager.instance.PauseIsPlayMusicBackGround();
+        SoundManager.instance.PauseIsPlayMusicBackGround(false);
         yield return new WaitForSeconds(0.1f);
         OnClickQuitGame();
     }
