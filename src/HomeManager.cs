@@ -868,7 +868,7 @@ public class HomeManager : MonoBehaviour
             }
         }
 
-        StartCoroutine(APIRequest.instance.ApiSaveLogReport(DataManager.Instance.jalnenixKeyProfile.deviceId, DataManager.Instance.jalnenixKeyProfile.userId, DataManager.Instance.jalnenixKeyInt.idLesson.ToString()));
+        StartCoroutine(APIRequest.instance.ApiSaveLogReport(DataManager.Instance.jalnenixKeyProfile.userId, DataManager.Instance.jalnenixKeyProfile.deviceId, DataManager.Instance.jalnenixKeyInt.idLesson.ToString()));
     }
 
     public void ShowPopupForUserFreeForeign()

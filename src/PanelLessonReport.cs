@@ -577,7 +577,7 @@ public class PanelLessonReport : MonoBehaviour
             btnBatDauKhoaHoc.SetActive(value: false);
             return;
         }
-        string text = DataInfo.SHOW_LOCK_REPORT_LESSON + DataManager.Instance.jalnenixKeyInt.idLesson;
+        string text = keyLockReport = DataInfo.SHOW_LOCK_REPORT_LESSON + DataManager.Instance.jalnenixKeyInt.idLesson;
         string key = PlayerPrefs.GetString(text, DataInfo.NO);
         // A completed version-3 registration form counts as already shown for every lesson, so the
         // overlay never appears for that user.
