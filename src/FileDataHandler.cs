@@ -67,7 +67,7 @@ internal class DownloadFileTaskObj
                 if (RetryCount < mNumOfRetry)
                 {
                     RetryCount++;
-                    await DoTask();
+                    return await DoTask();
                 }
                 else
                 {
@@ -87,7 +87,7 @@ internal class DownloadFileTaskObj
                 if (RetryCount < mNumOfRetry)
                 {
                     RetryCount++;
-                    await DoTask();
+                    return await DoTask();
                 }
                 else
                 {
