@@ -1512,7 +1512,7 @@ public class HomeManager : MonoBehaviour
                 go = Instantiate(PanelCuoikyReportPrefab, canvas2.transform);
                 if (typeShow == 2)
                 {
-                    go.GetComponent<PanelCuoikyReport>().IsTutorReport = true;
+                    go.GetComponent<PanelCuoiKyReport>().IsTutorReport = true;
                 }
                 int levelIdCurrent = DataManager.Instance.getLevel();
                 int lession = DataManager.Instance.jalnenixKeyInt.idLesson;

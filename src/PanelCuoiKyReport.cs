@@ -10,7 +10,7 @@ using System;
 /// Builds the end-of-term report panel once in Start from APIRequest.instance.lessonReport and
 /// teacherComment, which must already be loaded when this panel is enabled.
 /// </summary>
-public class PanelCuoikyReport : MonoBehaviour
+public class PanelCuoiKyReport : MonoBehaviour
 {
 
     public GameObject panelRightDefault;
