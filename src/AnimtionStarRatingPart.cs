@@ -122,9 +122,9 @@ public class AnimtionStarRatingPart : MonoBehaviour
             DataManager.Instance.jalnenixMathConfig.isShowAlertTutorial = false; // Tránh hiện tượng đã bị tắt thông báo từ lần đăng nhập trước.
         }
 
-        if (ZalleBex.MHBLJalnenixPro.isON())
+        if (MHBLJalnenixPro.isON())
         {
-            ZalleBex.MHBLJalnenixPro.SaveData();
+            MHBLJalnenixPro.SaveData();
         }
     }
     IEnumerator DelayShowTrialPanel()
