@@ -247,7 +247,7 @@ public class VideoCallDownloadCtrl
         sFilePath = string.Format("{0}/{1}/{2}", Application.persistentDataPath, DataFolder, sFileName);
 
         bool result = false;
-        result = await FileDataHandler.Instance.RequestDownloadFile(url, sFilePath, sFileName, cancleToken);
+        result = await FileDataHandler.Instance.RequestDownloadFile(url, sFilePath, sFileName, cancleToken, null, lessonId);
         
         if(cb != null)
         {
