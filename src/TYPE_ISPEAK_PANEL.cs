@@ -6,4 +6,5 @@ public enum TYPE_ISPEAK_PANEL
     IS_SHOW,
     IS_DISBALE,
     NONE,
+    LAB_LYNGS,
 }

@@ -5,5 +5,6 @@ public enum TYPE_SPEAK_VOICE_START
 {
     IS_SPEAK_VOICE,
     NOT_SPEAK_VOICE,
-    NONE
+    NONE,
+    SHOT_PACKAGE
 }
