@@ -95,9 +95,6 @@ public class CasePushNotificationCtrls : MonoBehaviour
         GetTrackingData();
     }
 
-    /// <summary>
-    /// The channel objects are built but not registered with the manager here.
-    /// </summary>
     void InitGameNotificationChanel()
     {
         //Chanel Local Noti
@@ -111,6 +108,8 @@ public class CasePushNotificationCtrls : MonoBehaviour
 
         //Chanel Firebase Noti
         var channel8 = new GameNotificationChannel("firebase_channel_1", "Firebase Notification Channel 1", "Your channel description");
+
+        manager.Initialize(channel, channel2, channel3, channel4, channel5, channel6, channel7, channel8);
     }
 
     /// <summary>

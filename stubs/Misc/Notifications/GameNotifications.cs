@@ -48,11 +48,16 @@ namespace NotificationSamples
         int nextId = 1;
         public List<PendingNotification> PendingNotifications { get; } = new List<PendingNotification>();
 
+        public List<GameNotificationChannel> Channels { get; } = new List<GameNotificationChannel>();
+        public bool Initialized { get; private set; }
+        public void Initialize(params GameNotificationChannel[] channels) { Channels.AddRange(channels); Initialized = true; }
+
         public IGameNotification CreateNotification() => new RecordedNotification();
 
         public PendingNotification ScheduleNotification(IGameNotification notification)
         {
             if (notification == null) throw new ArgumentNullException(nameof(notification));
+            if (!Initialized) throw new InvalidOperationException("Must call Initialize() first.");
             if (!notification.Id.HasValue) notification.Id = nextId++;
             PendingNotifications.RemoveAll(p => p.Notification.Id == notification.Id);
             var pending = new PendingNotification(notification);
