@@ -48,7 +48,7 @@ namespace Server
             Func<Req, object> notify = r => Ok("Success", new { notifyListMKT = new { US_1 = new object[0] } });
             Map("notifyMKTCyroTo", notify);
             Map("notifyMKT", notify);
-            Map("assetTheme", r => Ok("Success", new { data = new { themeName = "", themeUrl = "" } }));
+            Map("assetTheme", r => { lock (State.Lock) return Ok("Success", new { data = new { themeName = State.ThemeName, themeUrl = State.ThemeUrl } }); });
             Map("package", r => Ok("Success", new { data = new object[0], campain = new object[0] }));
             Func<Req, object> noBundle = r => Fail("No bundle");
             Map("getBundleMHBL", noBundle);

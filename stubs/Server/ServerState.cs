@@ -44,6 +44,8 @@ namespace Server
         public readonly List<ServerRecord> ActivationAttempts = new List<ServerRecord>();
         /// <summary>When set, the next voice scoring answers this score (0..1) instead of the fixed rule.</summary>
         public float? NextVoiceScore;
+        /// <summary>The seasonal theme assetTheme answers (url relative to the static host, e.g. "/theme/tet.bundle"); empty: no theme.</summary>
+        public string ThemeName = "", ThemeUrl = "";
 
         public object Lock => gate;
 
