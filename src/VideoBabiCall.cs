@@ -516,6 +516,7 @@ public class VideoBabiCall : MonoBehaviour
 
     IEnumerator UpPointVideoCall()
     {
+        CalculateUnlockLessons();
         // Missing profile or user ids are sent as -1 and a missing token as an empty string.
         string childId = PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID, -1).ToString();
         string token = PlayerPrefs.GetString(DataInfo.KEY_TOKEN, "");
