@@ -1,5 +1,7 @@
+using System.Collections;
 using System.IO;
 using UnityEngine;
+using UnityEngine.Networking;
 
 /// <summary>
 /// Copies, saves and wraps picked images (the profile avatar).
@@ -26,5 +28,23 @@ public static class ImagePersistor
     public static Sprite SpriteFromTexture(Texture2D texture)
     {
         return texture.ToSprite();
+    }
+
+    /// <summary>
+    /// Downloads an image, keeps it at path (so the next time it is read from disk) and shows it
+    /// in img. A failed download leaves img as it was.
+    /// </summary>
+    public static IEnumerator DownloadImage(string url, string path, UnityEngine.UI.Image img)
+    {
+        using (UnityWebRequest www = UnityWebRequestTexture.GetTexture(url))
+        {
+            yield return www.SendWebRequest();
+            if (www.isNetworkError || www.isHttpError)
+                yield break;
+            Texture2D texture = DownloadHandlerTexture.GetContent(www);
+            SaveTextureToFile(texture, path);
+            if (img != null)
+                img.sprite = texture.ToSprite();
+        }
     }
 }
