@@ -122,9 +122,9 @@ public class AnimtionStarRatingPart : MonoBehaviour
             DataManager.Instance.jalnenixMathConfig.isShowAlertTutorial = false; // Tránh hiện tượng đã bị tắt thông báo từ lần đăng nhập trước.
         }
 
-        if (PELVAREXJalnenixPro.isON())
+        if (MHBLJalnenixPro.isON())
         {
-            PELVAREXJalnenixPro.SaveData();
+            MHBLJalnenixPro.SaveData();
         }
     }
     IEnumerator DelayShowTrialPanel()

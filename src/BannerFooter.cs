@@ -14,6 +14,6 @@ public class BannerFooter : MarketingPopup
 
     private void InitData()
     {
-        FetchDataPopup("BannerFooter", imgBackground, imgClose, audioSource).Forget();
+        FetchDataPopup("BannerFooter", imgBackground, imgClose, audioSource, null).Forget();
     }
 }

@@ -135,11 +135,11 @@ public class MHBLFlashSaleController : MonoBehaviour
         {
             if (i == this._idTabSelected)
             {
-                tabs[i].InitTab(isOn: true);
+                tabs[i].InitTab(true);
             }
             else
             {
-                tabs[i].InitTab(isOn: false);
+                tabs[i].InitTab(false);
             }
         }
     }

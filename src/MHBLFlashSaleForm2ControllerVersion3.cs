@@ -37,7 +37,7 @@ public class MHBLFlashSaleForm2ControllerVersion3 : MonoBehaviour
     {
         // The remote range must have the form "from-to"; with no dash the second index throws, and
         // a part that fails to parse sets its bound to zero.
-        string[] _ageRange = FlashSale.FlashSale.FLASHSALE_REMOTE_AGE_FORM_3.Split('-');
+        string[] _ageRange = FlashSale.FLASHSALE_REMOTE_AGE_FORM_3.Split('-');
         int.TryParse(_ageRange[0], out ageFrom);
         int.TryParse(_ageRange[1], out ageTo);
         PopupSuccess.SetActive(false);
@@ -51,19 +51,19 @@ public class MHBLFlashSaleForm2ControllerVersion3 : MonoBehaviour
 
     void TrackingViewForm2()
     {
-        FlashSale.FlashSale.mhblForm23 = FlashSale.FlashSale.MHBLFlashSale_FORM23.Form2_showup;
-        FlashSale.FlashSale.Tracking_FlashSale_MHBL2_Form23();
+        FlashSale.mhblForm23 = FlashSale.MHBLFlashSale_FORM23.Form2_showup;
+        FlashSale.Tracking_FlashSale_MHBL2_Form23();
     }
 
     void TrackingViewForm3()
     {
-        FlashSale.FlashSale.mhblForm23 = FlashSale.FlashSale.MHBLFlashSale_FORM23.Form3_showup;
-        FlashSale.FlashSale.Tracking_FlashSale_MHBL2_Form23();
+        FlashSale.mhblForm23 = FlashSale.MHBLFlashSale_FORM23.Form3_showup;
+        FlashSale.Tracking_FlashSale_MHBL2_Form23();
     }
 
     void TrackingCTAFooter()
     {
-        FlashSale.FlashSale.Tracking_FlashSale_MHBL2_CTA_Form2();
+        FlashSale.Tracking_FlashSale_MHBL2_CTA_Form2();
     }
 
     /// <summary>
@@ -114,9 +114,9 @@ public class MHBLFlashSaleForm2ControllerVersion3 : MonoBehaviour
         NavigateStep(false, true, false, true);
         TrackingCTAFooter();
         ///tracking
-        FlashSale.FlashSale.Tracking_FlashSale_MHBL_Ver2_Form2();
-        FlashSale.FlashSale.mhblForm23 = FlashSale.FlashSale.MHBLFlashSale_FORM23.Form2_clickPH;
-        FlashSale.FlashSale.Tracking_FlashSale_MHBL2_Form23();
+        FlashSale.Tracking_FlashSale_MHBL_Ver2_Form2();
+        FlashSale.mhblForm23 = FlashSale.MHBLFlashSale_FORM23.Form2_clickPH;
+        FlashSale.Tracking_FlashSale_MHBL2_Form23();
         
         string _nameUser = PlayerPrefs.GetString(DataInfo.NAME_MHBL);
         string _phoneUser = PlayerPrefs.GetString(DataInfo.PHONE_MHBL);
@@ -142,8 +142,8 @@ public class MHBLFlashSaleForm2ControllerVersion3 : MonoBehaviour
     {
         NavigateStep(true, false, false, false);
         TrackingCTAFooter();
-        FlashSale.FlashSale.mhblForm23 = FlashSale.FlashSale.MHBLFlashSale_FORM23.Form2_clickTE;
-        FlashSale.FlashSale.Tracking_FlashSale_MHBL2_Form23();
+        FlashSale.mhblForm23 = FlashSale.MHBLFlashSale_FORM23.Form2_clickTE;
+        FlashSale.Tracking_FlashSale_MHBL2_Form23();
         
         string _nameUser = PlayerPrefs.GetString(DataInfo.NAME_MHBL);
         string _phoneUser = PlayerPrefs.GetString(DataInfo.PHONE_MHBL);
@@ -172,8 +172,8 @@ public class MHBLFlashSaleForm2ControllerVersion3 : MonoBehaviour
 
     public void CloseForm()
     {
-        FlashSale.FlashSale.mhblForm23 = FlashSale.FlashSale.MHBLFlashSale_FORM23.Form2_close;
-        FlashSale.FlashSale.Tracking_FlashSale_MHBL2_Form23();
+        FlashSale.mhblForm23 = FlashSale.MHBLFlashSale_FORM23.Form2_close;
+        FlashSale.Tracking_FlashSale_MHBL2_Form23();
         Error.SetActive(false);
         NavigateStep(true, false, false, false);
         gameObject.SetActive(false);
@@ -190,8 +190,8 @@ public class MHBLFlashSaleForm2ControllerVersion3 : MonoBehaviour
     {
         Error.SetActive(false);
         NavigateStep(true, false, false, false);
-        FlashSale.FlashSale.mhblForm23 = FlashSale.FlashSale.MHBLFlashSale_FORM23.Form3_close;
-        FlashSale.FlashSale.Tracking_FlashSale_MHBL2_Form23();
+        FlashSale.mhblForm23 = FlashSale.MHBLFlashSale_FORM23.Form3_close;
+        FlashSale.Tracking_FlashSale_MHBL2_Form23();
         gameObject.SetActive(false);
     }
     
@@ -242,8 +242,8 @@ public class MHBLFlashSaleForm2ControllerVersion3 : MonoBehaviour
                 // Blocks further input during the check and the half-second delay.
                 this.BlockInput.SetActive(true);
                 //nhap du
-                FlashSale.FlashSale.mhblForm23 = FlashSale.FlashSale.MHBLFlashSale_FORM23.Form3_finish;
-                FlashSale.FlashSale.Tracking_FlashSale_MHBL2_Form23();
+                FlashSale.mhblForm23 = FlashSale.MHBLFlashSale_FORM23.Form3_finish;
+                FlashSale.Tracking_FlashSale_MHBL2_Form23();
 
                 int _age = 0;
                 // The year comes from the server config time, not the device clock.
@@ -288,10 +288,10 @@ public class MHBLFlashSaleForm2ControllerVersion3 : MonoBehaviour
         int.TryParse(ageInput, out _userAge);
         if (_curYear - _userAge >= ageFrom && _curYear - _userAge <= ageTo)
         {
-            FlashSale.FlashSale.mhblForm23 = FlashSale.FlashSale.MHBLFlashSale_FORM23.Form3_PH_verify;
-            FlashSale.FlashSale.Tracking_FlashSale_MHBL2_Form23();
+            FlashSale.mhblForm23 = FlashSale.MHBLFlashSale_FORM23.Form3_PH_verify;
+            FlashSale.Tracking_FlashSale_MHBL2_Form23();
             
-            FlashSale.FlashSale.Tracking_FlashSale_MHBL_Ver2_Form3();
+            FlashSale.Tracking_FlashSale_MHBL_Ver2_Form3();
             WaitingCycle.WaitingForResponse();
             string _nameUser = PlayerPrefs.GetString(DataInfo.NAME_MHBL);
             string _phoneUser = PlayerPrefs.GetString(DataInfo.PHONE_MHBL);
@@ -306,8 +306,8 @@ public class MHBLFlashSaleForm2ControllerVersion3 : MonoBehaviour
         }
         else
         {
-            FlashSale.FlashSale.mhblForm23 = FlashSale.FlashSale.MHBLFlashSale_FORM23.Form3_PH_nonverify;
-            FlashSale.FlashSale.Tracking_FlashSale_MHBL2_Form23();
+            FlashSale.mhblForm23 = FlashSale.MHBLFlashSale_FORM23.Form3_PH_nonverify;
+            FlashSale.Tracking_FlashSale_MHBL2_Form23();
         }
     }
 
@@ -318,8 +318,8 @@ public class MHBLFlashSaleForm2ControllerVersion3 : MonoBehaviour
     {
         if (isSuccess)
         {
-            FlashSale.FlashSale.Tracking_FlashSale_MHBL2_CTA_Footer_Form3();
-            FlashSale.FlashSale.Tracking_FlashSale_MHBL2_CTA_KeepUser_Form3();
+            FlashSale.Tracking_FlashSale_MHBL2_CTA_Footer_Form3();
+            FlashSale.Tracking_FlashSale_MHBL2_CTA_KeepUser_Form3();
 
             // Marks the form-3 registration as done in PlayerPrefs.
             PlayerPrefs.SetString(DataInfo.REGISTER_FORM_V3_SUCCESS, DataInfo.YES);

@@ -28,13 +28,13 @@ public class MHBLFlashSaleTab : MonoBehaviour
     {
         // Records which tab was clicked before the tracking call, so the click event is sent for
         // this tab.
-        FlashSale.FlashSale.mhblFlashSaleTab = tab;
-        FlashSale.FlashSale.Tracking_FlashSale_MHBL2_MenuBar_Click();
+        FlashSale.mhblFlashSaleTab = tab;
+        FlashSale.Tracking_FlashSale_MHBL2_MenuBar_Click();
 
         // When the form-1 address flag is off, the scroll target is 150 units less; e.g. a stored
         // position of 900 becomes 750.
         onClickTabCallBack?.Invoke(_idTab,
-            FlashSale.FlashSale.IS_ON_MHBL_FLASHSALE2_FORM1_ADDRESS ?
+            FlashSale.IS_ON_MHBL_FLASHSALE2_FORM1_ADDRESS ?
                 _positionToScroll :
                 (_positionToScroll - 150));
     }

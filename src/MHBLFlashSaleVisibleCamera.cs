@@ -39,7 +39,7 @@ public class MHBLFlashSaleVisibleCamera : MonoBehaviour
         {
             MHBLFlashSaleController.instance._idTabSelected = _idTab;
             //chong view spam
-            FlashSale.FlashSale.mhblFlashSaleFooterSession = typeSession;
+            FlashSale.mhblFlashSaleFooterSession = typeSession;
         }
     }
 }

@@ -36,7 +36,7 @@ public class PanelPopUpThongBaoUnLock : MarketingPopup
 
         UsingFirebaseAnalytic.instance.UnlockPopupOpen();
         UsingFirebaseAnalytic.instance.TrackingShowUpPopupLimit();
-        UsingFirebaseAnalytic.instance.TrackingPopupViewClose_Unlock(showAndHide: true);
+        UsingFirebaseAnalytic.instance.TrackingPopupViewClose_Unlock(true);
 
         // Remote marketing content is fetched only for non-VIP users.
         if (!Define.isUserVip())

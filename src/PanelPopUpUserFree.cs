@@ -29,7 +29,7 @@ public class PanelPopUpUserFree : MarketingPopup
         NonVipInstall.typePopupNormal = NonVipInstall.TYPE_POPUP_NORMAL.PopupLimit;
         DataManager.Instance.jalnenixKeyBool.isPopupUserFreeLive = true;
         UsingFirebaseAnalytic.instance.TrackingShowUpPopupLimit();
-        UsingFirebaseAnalytic.instance.TrackingPopupViewClose_Limit(showAndHide: true);
+        UsingFirebaseAnalytic.instance.TrackingPopupViewClose_Limit(true);
 
         NonVipInstall.typePopupNormalView = NonVipInstall.TYPE_POPUP_NORMAL_VIEW.PopupLimit_View;
         NonVipInstall.Tracking_Popup_Normal_View();
@@ -91,7 +91,7 @@ public class PanelPopUpUserFree : MarketingPopup
         NonVipInstall.typePopupNormal = NonVipInstall.TYPE_POPUP_NORMAL.None;
         NonVipInstall.typePopupNormalX = NonVipInstall.TYPE_POPUP_NORMAL_X.PopupLimit_X;
         NonVipInstall.Tracking_Popup_Normal_Close();
-        UsingFirebaseAnalytic.instance.TrackingPopupViewClose_Limit(showAndHide: false);
+        UsingFirebaseAnalytic.instance.TrackingPopupViewClose_Limit(false);
         DataManager.Instance.jalnenixKeyBool.isPopupUserFreeLive = false;
         Destroy(gameObject);
     }

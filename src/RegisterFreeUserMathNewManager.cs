@@ -19,7 +19,7 @@ public class RegisterFreeUserMathNewManager : RegisterVipMathManager
         InitTab();
         // Re-applies the tab highlight from _idTabSelected every second, so SetIdTabSelectedValue
         // takes effect within about a second.
-        InvokeRepeating("UpdateTabSelected", delay: 1f, repeatRate: 1f);
+        InvokeRepeating("UpdateTabSelected", 1f, 1f);
 
         UsingFirebaseAnalytic.instance.OpenMathFreeUserMHBLScene(DataManager.Instance.jalnenixMathConfig.sourceToMathMHBL.ToString());
     }

@@ -41,7 +41,7 @@ namespace AdjustMKTPopup
                     ShowDefault(); 
                     return;
                 }
-                PopupInfo marketingPopupInfo = null;
+                IxtaNix.PopupInfo marketingPopupInfo = APIRequest.instance.popupMKTList.popupList.Find(x => x.type.Equals(typePopup));
                 if (marketingPopupInfo != null)
                 {
                     ShowLoading(true);
@@ -97,9 +97,9 @@ namespace AdjustMKTPopup
                     // download close
                     var pathImgClose =
                         $"{Application.persistentDataPath}/{"MKTPopup"}/{typePopup}/{dateTimeFolder}/close.png";
-                    if (!string.IsNullOrEmpty(marketingPopupInfo.url_button))
+                    if (!string.IsNullOrEmpty(marketingPopupInfo.url_btn_close))
                     {
-                        await JalnenixTask.TaskDownloadImage(marketingPopupInfo.url_button, pathImgClose, true,
+                        await JalnenixTask.TaskDownloadImage(marketingPopupInfo.url_btn_close, pathImgClose, true,
                             new Action<Sprite>((sprite) =>
                             {
                                 if (imgClose)

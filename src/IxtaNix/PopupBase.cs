@@ -128,7 +128,7 @@ namespace IxtaNix
 					{
 						// The voice is only stored here; it is played later by the background or
 						// icon callback, so it has to finish before those downloads.
-						await JalnenixTask.TaskDownloadAudioClip(marketingPopupInfo.url_voice, pathVoice, needCache: true, delegate(AudioClip audioClip)
+						await JalnenixTask.TaskDownloadAudioClip(marketingPopupInfo.url_voice, pathVoice, true, delegate(AudioClip audioClip)
 						{
 							_clipDownloaded = audioClip;
 						}, delegate
@@ -141,7 +141,7 @@ namespace IxtaNix
 					string pathCTA = $"{Application.persistentDataPath}/{"MKTPopup"}/{typePopup}/{dateTimeFolder}/{"cta.png"}";
 					if (!string.IsNullOrEmpty(marketingPopupInfo.url_btn_cta) && imgCTA != null)
 					{
-						await JalnenixTask.TaskDownloadImage(marketingPopupInfo.url_btn_cta, pathCTA, needCache: true, delegate(Sprite sprite)
+						await JalnenixTask.TaskDownloadImage(marketingPopupInfo.url_btn_cta, pathCTA, true, delegate(Sprite sprite)
 						{
 							if ((bool)imgCTA)
 							{
@@ -155,7 +155,7 @@ namespace IxtaNix
 					string pathClose = $"{Application.persistentDataPath}/{"MKTPopup"}/{typePopup}/{dateTimeFolder}/{"close.png"}";
 					if (!string.IsNullOrEmpty(marketingPopupInfo.url_btn_close) && imgClose != null)
 					{
-						await JalnenixTask.TaskDownloadImage(marketingPopupInfo.url_btn_close, pathClose, needCache: true, delegate(Sprite sprite)
+						await JalnenixTask.TaskDownloadImage(marketingPopupInfo.url_btn_close, pathClose, true, delegate(Sprite sprite)
 						{
 							if ((bool)imgClose)
 							{
@@ -169,7 +169,7 @@ namespace IxtaNix
 					string pathBackground = $"{Application.persistentDataPath}/{"MKTPopup"}/{typePopup}/{dateTimeFolder}/{"background.png"}";
 					if (!string.IsNullOrEmpty(marketingPopupInfo.url_background) && imgBackground != null)
 					{
-						await JalnenixTask.TaskDownloadImage(marketingPopupInfo.url_background, pathBackground, needCache: true, delegate(Sprite sprite)
+						await JalnenixTask.TaskDownloadImage(marketingPopupInfo.url_background, pathBackground, true, delegate(Sprite sprite)
 						{
 							if ((bool)imgBackground)
 							{
@@ -190,7 +190,7 @@ namespace IxtaNix
 						// Only the icon result decides the fallback: if its download fails, or
 						// there is no icon URL or image, the default look replaces whatever loaded
 						// earlier.
-						await JalnenixTask.TaskDownloadImage(marketingPopupInfo.url_icon, pathIcon, needCache: true, delegate(Sprite sprite)
+						await JalnenixTask.TaskDownloadImage(marketingPopupInfo.url_icon, pathIcon, true, delegate(Sprite sprite)
 						{
 							if ((bool)imgIcon)
 							{

@@ -37,9 +37,9 @@ namespace MHBLNormalNew
             bundleVersion = string.IsNullOrEmpty(MHBLClass.versionForce) ? bundleVersion : MHBLClass.versionForce;
             ShowLoading(true);
 
-            // State FAIL goes straight to the backup; any other state tries the cached file, and
+            // State ERROR goes straight to the backup; any other state tries the cached file, and
             // an unlisted state leaves the loading screen up.
-            if(MHBLClass.stateDownload == MHBLClass.MHBL_STATE_DOWNLOAD.FAIL)
+            if(MHBLClass.stateDownload == MHBLClass.MHBL_STATE_DOWNLOAD.ERROR)
             {
                 LoadBackUpFromLocal();
             }

@@ -10,7 +10,7 @@ namespace ZalleBex
     /// Members without explicit values are numbered from 0 in order, so a zero-initialised field
     /// reads CTA_Form1, not None.
     /// </summary>
-    public enum PELVAREX_JALNENIX_PRO_CTA_SESSION
+    public enum MHBL_JALNENIX_PRO_CTA_SESSION
     {
         CTA_Form1,
         CTA_Footer_Section2,

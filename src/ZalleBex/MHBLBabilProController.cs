@@ -93,9 +93,9 @@ public class MHBLBabilProController : MonoBehaviour
     void OnClickTabDetect() {
         for (int i = 0 ; i < tabs.Count; i ++) {
             if (i == _idTabSelected) {
-                tabs[i].InitTab(_isSelected: true);
+                tabs[i].InitTab(true);
             } else {
-                tabs[i].InitTab(_isSelected: false);
+                tabs[i].InitTab(false);
             }
         }
     }

@@ -99,7 +99,7 @@ namespace ZalleBex
                 PlayerPrefs.SetInt(DataInfo.KEY_SHOW_MATH_JALNENIX_PRO, -1);
 
             // A popup from any other source keeps its prefab scale and has no tab chosen here.
-            if (MHBLJalnenixPro.popupFrom == POPUP_FROM.HOME)
+            if (MHBLJalnenixPro.popupFrom == POPUP_FROM.NORMAL)
             {
                 transform.localScale = Vector3.one;
                 OnChooseTab(true);
@@ -310,14 +310,14 @@ namespace ZalleBex
                 // "Math".
                 if (Define.getNameScene().Equals(Define.SCENE_HOME))
                 {
-                    if (MHBLJalnenixPro.popupFrom == POPUP_FROM.HOME)
+                    if (MHBLJalnenixPro.popupFrom == POPUP_FROM.NORMAL)
                         MHBLJalnenixPro.popupSource = POPUP_SOURCE.PopUpHome_Eng;
                     else if (MHBLJalnenixPro.popupFrom == POPUP_FROM.LINE_ALERT)
                         MHBLJalnenixPro.popupSource = POPUP_SOURCE.LineAlert_Slide_Eng;
                 }
                 if (Define.getNameScene().StartsWith("Math_"))
                 {
-                    if (MHBLJalnenixPro.popupFrom == POPUP_FROM.HOME)
+                    if (MHBLJalnenixPro.popupFrom == POPUP_FROM.NORMAL)
                         MHBLJalnenixPro.popupSource = POPUP_SOURCE.PopUpHome_Math;
                     else if (MHBLJalnenixPro.popupFrom == POPUP_FROM.LINE_ALERT)
                         MHBLJalnenixPro.popupSource = POPUP_SOURCE.LineAlert_Slide_Math;
@@ -338,14 +338,14 @@ namespace ZalleBex
                 
                 if (Define.getNameScene().Equals(Define.SCENE_HOME))
                 {
-                    if (MHBLJalnenixPro.popupFrom == POPUP_FROM.HOME)
+                    if (MHBLJalnenixPro.popupFrom == POPUP_FROM.NORMAL)
                         MHBLJalnenixPro.popupSource = POPUP_SOURCE.PopUpVideo_Eng;
                     else if (MHBLJalnenixPro.popupFrom == POPUP_FROM.LINE_ALERT)
                         MHBLJalnenixPro.popupSource = POPUP_SOURCE.LineAlert_Video_Eng;
                 }
                 if (Define.getNameScene().StartsWith("Math_"))
                 {
-                    if (MHBLJalnenixPro.popupFrom == POPUP_FROM.HOME)
+                    if (MHBLJalnenixPro.popupFrom == POPUP_FROM.NORMAL)
                         MHBLJalnenixPro.popupSource = POPUP_SOURCE.PopUpVideo_Math;
                     else if (MHBLJalnenixPro.popupFrom == POPUP_FROM.LINE_ALERT)
                         MHBLJalnenixPro.popupSource = POPUP_SOURCE.LineAlert_Video_Math;

@@ -16,7 +16,7 @@ namespace ZalleBex
     public enum TYPE_VIDEO
     {
         POPUP,
-        PELVAREX,
+        MHBL,
         NONE
     }
 }
