@@ -38,9 +38,8 @@ namespace Benefit
 
         void OnEnable()
         {
-            // Splitting an empty string gives one element, so arrNum[1] throws here, and the steps
-            // below never run.
-            string[] arrNum = "".Split('-');
+            // The range comes from config as "from-to", such as "18-100", as on the normal form 2.
+            string[] arrNum = DataManager.Instance.jalnenixConfigAPI.rangeVerifyAgeForm3Normal.Split('-');
             int.TryParse(arrNum[0], out this.ageFrom);
             int.TryParse(arrNum[1], out this.ageTo);
 
