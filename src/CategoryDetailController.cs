@@ -123,7 +123,7 @@ public class CategoryDetailController : StatusManagerWhilePlayingGame
             else
             {
                 GameObject gamePlayHolder = null;
-                if (exerciseType == (int)eGamePlatform.STORY_LVL_3)
+                if (exerciseType == (int)eGamePlatform.G_PLATFORM_STORY_LVL3)
                 {
                     gamePlayHolder = LoadStoryLvl3Game((eGamePlatform)exerciseType, exercisesId, bundleDataPath, gameRoot.transform);
                     listGame.Add(gamePlayHolder);
@@ -152,13 +152,13 @@ public class CategoryDetailController : StatusManagerWhilePlayingGame
         else //Instantiate games with old flow.
         {
             GameObject gameObj = null;
-            if (exerciseType == (int)eGamePlatform.QUIZ_SPEECH_2)
+            if (exerciseType == (int)eGamePlatform.G_PLATFORM_DRAW_CHAR)
                 gameObj = Instantiate(Resources.Load<GameObject>("GameVietChuNew_Resource"), gameRoot.transform);
             else
                 gameObj = Instantiate(GameType[exerciseType], gameRoot.transform);
 
 
-            if (exerciseType == (int)eGamePlatform.VIDEO)
+            if (exerciseType == (int)eGamePlatform.G_PLATFORM_VIDEO_GAME)
             {
                 VideoGame videoGame = gameObj.GetComponent<VideoGame>();
                 videoGame.gameId = exercisesId;
@@ -271,7 +271,7 @@ public class CategoryDetailController : StatusManagerWhilePlayingGame
     {
         DeleteCategoryFolder();
 
-        if (DataManager.Instance.jalnenixState.typeCategoryGameOn == TYPE_CATEGORY_GAME_ON.MAIN_VIDEO)
+        if (DataManager.Instance.jalnenixState.typeCategoryGameOn == TYPE_CATEGORY_GAME_ON.STORY)
             IxtaNix.DEFINE.LoadScene(IxtaNix.DEFINE.SCENE_CATEGORY_STORY_DETAIL);
         else
             StartCoroutine(DelayBackToCategoryMain());
@@ -349,7 +349,7 @@ public class CategoryDetailController : StatusManagerWhilePlayingGame
                 // Without a pack file only video exercises get pool data; other types keep the
                 // empty entry.
                 int exerciseType = int.Parse(currentData.platform_code.Split('.')[0]);
-                if (exerciseType == (int)eGamePlatform.VIDEO)
+                if (exerciseType == (int)eGamePlatform.G_PLATFORM_VIDEO_GAME)
                     GetDataGameVideo(keyDict);
                 else
                     Debug.Log("[Category] Do something with the old games.");

@@ -36,7 +36,7 @@ public class PanelAddSticker : MonoBehaviour
 
 		int id = LocalStickerProfile.Instance.mUnpinedSticker;
 		
-		StickerDefinition def = StickerManager.Instance.GetStickerDefById(id);
+		StickerDef def = StickerManager.Instance.GetStickerDefById(id);
 		// An id of -1 means no sticker, so the image stays visible without a loaded sprite.
 		if (id != -1)
 		{

@@ -443,8 +443,7 @@ public class PanelStickerDetail : MonoBehaviour
 
     void GetPosSticker()
     {
-        // Positions are read from a settings key different from the one used to save them.
-        StartCoroutine(APIRequest.instance.ApiGetUserSetting("SETTING_STICKER_POSITION", id.ToString(), CallbackApiGetPosSticker));
+        StartCoroutine(APIRequest.instance.ApiGetUserSetting(Tet2024EventManager.KEY_SAVE_STICKER_CYROTO, id.ToString(), CallbackApiGetPosSticker));
     }
    
     /// <summary>

@@ -144,7 +144,7 @@ public class PanelStickerDetailMath : MonoBehaviour
 
     private void GetPosSticker()
     {
-        StartCoroutine(APIRequest.instance.ApiGetUserSetting("SETTING_STICKER_POSITION", id.ToString(), CallbackApiGetPosSticker));
+        StartCoroutine(APIRequest.instance.ApiGetUserSetting(Tet2024EventManager.KEY_SAVE_STICKER_CYROTO, id.ToString(), CallbackApiGetPosSticker));
     }
 
     /// <summary>

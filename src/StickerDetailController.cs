@@ -441,9 +441,7 @@ public class StickerDetailController : MonoBehaviour
 
     private void GetPosSticker()
     {
-        // Reads the key "SETTING_STICKER_POSITION", while OnClickBack writes with
-        // Tet2024EventManager.KEY_SAVE_STICKER_CYROTO.
-        StartCoroutine(APIRequest.instance.ApiGetUserSetting("SETTING_STICKER_POSITION", detailData.id.ToString(), CallbackApiGetPosSticker));
+        StartCoroutine(APIRequest.instance.ApiGetUserSetting(Tet2024EventManager.KEY_SAVE_STICKER_CYROTO, detailData.id.ToString(), CallbackApiGetPosSticker));
     }
 
     private void CallbackApiGetPosSticker(bool callback)

@@ -119,7 +119,7 @@ public class Tet2024ListLixiMenu : MonoBehaviour
         tempArray = new Vector3[animPositions.Length];
         for (int i = 0; i < animPositions.Length; i++)
         {
-            tempArray.Add(animPositions[i]);
+            tempArray[i] = animPositions[i];
         }
 
 

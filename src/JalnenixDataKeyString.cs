@@ -1,0 +1,7 @@
+/// <summary>
+/// PlayerPrefs keys of strings, used through ToString().
+/// </summary>
+public enum JalnenixDataKeyString
+{
+    TextLevel,
+}
