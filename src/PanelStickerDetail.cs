@@ -267,11 +267,13 @@ public class PanelStickerDetail : MonoBehaviour
     {
         DateTime today = DateTime.Now;
         // The weekly counter resets only on the first pick made on a Monday. If the app is not
-        // used on a Monday, the week carries over, and the weekStarted flag is never cleared here.
+        // used on a Monday, the week carries over; the weekStarted flag is cleared on other days.
         if (today.DayOfWeek == DayOfWeek.Monday && PlayerPrefs.GetInt(JalnenixDataKeyInt.weekStarted.ToString(), 0) == 0){
             PlayerPrefs.SetInt(JalnenixDataKeyInt.weekStarted.ToString(), 1);
             PlayerPrefs.SetInt(JalnenixDataKeyInt.WeeklyStickerCount.ToString(), 0);
         }
+        else if (today.DayOfWeek != DayOfWeek.Monday)
+            PlayerPrefs.SetInt(JalnenixDataKeyInt.weekStarted.ToString(), 0);
 
         int WeeklyStickerCount = PlayerPrefs.GetInt(JalnenixDataKeyInt.WeeklyStickerCount.ToString(), 0);
         if (WeeklyStickerCount < 8)

@@ -297,8 +297,8 @@ public class StickerDetailController : MonoBehaviour
     public void OnUserChooseSticker(int id, Sprite s)
     {
        
-        // The weekly count resets only when the user chooses a sticker on a Monday while
-        // "weekStarted" is 0. Nothing shown here sets "weekStarted" back to 0.
+        // The weekly count resets on the first choice made on a Monday; "weekStarted" marks that
+        // Monday's reset as done and is cleared on any other day.
         DateTime now = DateTime.Now;
         if (now.DayOfWeek == System.DayOfWeek.Monday && PlayerPrefs.GetInt("weekStarted", 0) == 0)
         {
@@ -306,6 +306,8 @@ public class StickerDetailController : MonoBehaviour
             PlayerPrefs.SetInt("weekStarted", 1);
             PlayerPrefs.SetInt("WeeklyStickerCount", 0);
         }
+        else if (now.DayOfWeek != System.DayOfWeek.Monday)
+            PlayerPrefs.SetInt("weekStarted", 0);
         // The weekly limit is 8 and is checked before the daily limit.
         if (PlayerPrefs.GetInt("WeeklyStickerCount", 0) < 8)
         {

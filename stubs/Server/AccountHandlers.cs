@@ -271,21 +271,23 @@ namespace Server
             {
                 var u = Auth(r);
                 if (u == null) return Unauthorized();
-                lock (State.Lock) u.Settings[r.P("key") ?? ""] = r.P("value") ?? "";
+                lock (State.Lock) u.Settings[(r.P("hash") ?? "") + "/" + (r.P("key") ?? "")] = r.P("value") ?? "";
                 return Ok();
             });
             Map("getUserSetting", r =>
             {
                 var u = Auth(r);
                 if (u == null) return Unauthorized();
-                var key = r.P("key") ?? "";
+                // A setting is saved under (hash, key); its value is the map of id -> numbers that the app reads back as data.
                 var data = new JObject();
                 lock (State.Lock)
-                    foreach (var kv in u.Settings.Where(kv => key == "" || kv.Key == key))
+                    if (u.Settings.TryGetValue((r.P("hash") ?? "") + "/" + (r.P("key") ?? ""), out var saved))
                     {
                         JToken val;
-                        try { val = JToken.Parse(kv.Value); } catch { val = null; }
-                        data[kv.Key] = val is JArray a && a.All(x => x.Type == JTokenType.Integer || x.Type == JTokenType.Float) ? a : new JArray();
+                        try { val = JToken.Parse(saved); } catch { val = null; }
+                        if (val is JObject o)
+                            foreach (var p in o.Properties())
+                                if (p.Value is JArray a && a.All(x => x.Type == JTokenType.Integer || x.Type == JTokenType.Float)) data[p.Name] = a;
                     }
                 return new JObject { ["resultCode"] = "1", ["message"] = "Success", ["data"] = data };
             });
