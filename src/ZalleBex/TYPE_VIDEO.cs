@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using DG.Tweening;
 using Spin;
 using Spine.Unity;
-using static Spine.Unity.SkeletonPartPoke;
 using UnityEngine.UI;
 using ZalleBex;
 
