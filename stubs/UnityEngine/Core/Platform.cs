@@ -290,3 +290,21 @@ namespace UnityEngine.Device
     /// <summary>The device-simulator alias of Screen; src/ only names it in a using alias.</summary>
     public static class Screen { }
 }
+
+namespace UnityEngine
+{
+    /// <summary>The clipboard, as GUIUtility holds it.</summary>
+    public static class GUIUtility
+    {
+        public static string systemCopyBuffer { get; set; } = "";
+    }
+
+    /// <summary>The text editor that src/ uses only to copy text to the clipboard.</summary>
+    public class TextEditor
+    {
+        public string text = "";
+        int m_SelectStart, m_SelectEnd;
+        public void SelectAll() { m_SelectStart = 0; m_SelectEnd = text.Length; }
+        public void Copy() { if (m_SelectEnd > m_SelectStart) GUIUtility.systemCopyBuffer = text.Substring(m_SelectStart, m_SelectEnd - m_SelectStart); }
+    }
+}
