@@ -152,7 +152,7 @@ public class CategoryDetailController : StatusManagerWhilePlayingGame
         else //Instantiate games with old flow.
         {
             GameObject gameObj = null;
-            if (exerciseType == (int)eGamePlatform.QUIZ_SPEECH_2)
+            if (exerciseType == (int)eGamePlatform.G_PLATFORM_DRAW_CHAR)
                 gameObj = Instantiate(Resources.Load<GameObject>("GameVietChuNew_Resource"), gameRoot.transform);
             else
                 gameObj = Instantiate(GameType[exerciseType], gameRoot.transform);
@@ -271,7 +271,7 @@ public class CategoryDetailController : StatusManagerWhilePlayingGame
     {
         DeleteCategoryFolder();
 
-        if (DataManager.Instance.jalnenixState.typeCategoryGameOn == TYPE_CATEGORY_GAME_ON.VIDEO)
+        if (DataManager.Instance.jalnenixState.typeCategoryGameOn == TYPE_CATEGORY_GAME_ON.STORY)
             IxtaNix.DEFINE.LoadScene(IxtaNix.DEFINE.SCENE_CATEGORY_STORY_DETAIL);
         else
             StartCoroutine(DelayBackToCategoryMain());

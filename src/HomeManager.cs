@@ -868,7 +868,7 @@ public class HomeManager : MonoBehaviour
             }
         }
 
-        StartCoroutine(APIRequest.instance.ApiSaveLogReport(DataManager.Instance.jalnenixKeyProfile.deviceId, DataManager.Instance.jalnenixKeyProfile.userId, DataManager.Instance.jalnenixKeyInt.idLesson.ToString()));
+        StartCoroutine(APIRequest.instance.ApiSaveLogReport(DataManager.Instance.jalnenixKeyProfile.userId, DataManager.Instance.jalnenixKeyProfile.deviceId, DataManager.Instance.jalnenixKeyInt.idLesson.ToString()));
     }
 
     public void ShowPopupForUserFreeForeign()
@@ -1512,7 +1512,7 @@ public class HomeManager : MonoBehaviour
                 go = Instantiate(PanelCuoikyReportPrefab, canvas2.transform);
                 if (typeShow == 2)
                 {
-                    go.GetComponent<PanelCuoikyReport>().IsTutorReport = true;
+                    go.GetComponent<PanelCuoiKyReport>().IsTutorReport = true;
                 }
                 int levelIdCurrent = DataManager.Instance.getLevel();
                 int lession = DataManager.Instance.jalnenixKeyInt.idLesson;
