@@ -142,9 +142,9 @@ namespace  IxtaNix
             CallAPICategoryV2();
             GetWeelIndexByIdLevel();
             APIRequest.instance.GetConfigSwapPart().Forget();
-            // When arriving with no source or from the sticker screen, the current lesson opens at
-            // once. This relies on _homeLessonCurrent already being set by the caller.
-            if (DataManager.Instance.ixtaNixConfig.sourceDataFrom == SOURCE_DATA_FROM.NONE ||
+            // When arriving with a lesson chosen from all lessons or from the sticker screen, that
+            // lesson opens at once. This relies on _homeLessonCurrent already being set by the caller.
+            if (DataManager.Instance.ixtaNixConfig.sourceDataFrom == SOURCE_DATA_FROM.CHOOSE_LESSON_FROM_ALL_LESSON ||
                 DataManager.Instance.ixtaNixConfig.sourceDataFrom == SOURCE_DATA_FROM.CHOOSE_STICKER)
             {
                 RegisterOnClickLesson();

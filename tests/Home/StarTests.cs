@@ -1,5 +1,3 @@
-// Held as .pending (not compiled) until PointToStarPanel, DataManager and APIRequest compile:
-// rename to StarTests.cs then, and run it.
 using Newtonsoft.Json;
 using Tests.Support;
 using TMPro;
