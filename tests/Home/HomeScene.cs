@@ -33,6 +33,7 @@ namespace Tests.Home
             Api = Fill(go.AddComponent<APIRequest>());
             Fill(go.AddComponent<SoundManager>());
             Fill(go.AddComponent<CasePushNotificationCtrls>());
+            Fill(go.AddComponent<UsingFirebaseAnalytic>());
             World.Frames();
             var s = World.Server.State;
             User = s.UserByName(name) ?? s.CreateUser(name, "secret1", "09" + Math.Abs(name.GetHashCode() % 100000000).ToString("D8"));
@@ -40,6 +41,15 @@ namespace Tests.Home
             Dm.jalnenixState.JalnenixEdu = JALNENIX_EDU_FOR.ENGLISH;
             Dm.ixtaNixConfig.currentLevel = Dm.jalnenixKeyInt.idLevel = User.CurrentLevel;
             Dm.ixtaNixConfig.week = Dm.ixtaNixConfig.weekIndex = User.WeekIndex;
+        }
+
+        /// <summary>The profile as the home's loader fetched it before a lesson starts.</summary>
+        public void LoadProfile()
+        {
+            bool? ok = null;
+            Api.StartCoroutine(Api.ApiProfileUser(r => ok = r));
+            World.RunUntil(() => ok != null, 300, "the profile");
+            Assert.True(ok);
         }
 
         void OnLog(string msg, string stack, LogType type)
