@@ -90,8 +90,9 @@ namespace Tests.Home
                         go.transform.SetParent(c.transform);
                         f.SetValue(c, ft == typeof(GameObject) ? go : (object)go.transform);
                     }
-                    else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
+                    else if (typeof(Component).IsAssignableFrom(ft) && (!ft.IsAbstract || ft == typeof(TMPro.TMP_Text)))
                     {
+                        if (ft == typeof(TMPro.TMP_Text)) ft = typeof(TMPro.TextMeshProUGUI);
                         var go = new GameObject(f.Name, typeof(RectTransform));
                         go.transform.SetParent(c.transform);
                         if (ft.Assembly == typeof(DataManager).Assembly && ft.Namespace?.StartsWith("UnityEngine") != true && ft.Namespace != "TMPro") go.SetActive(false);
