@@ -34,6 +34,7 @@ namespace Tests.Home
             Fill(go.AddComponent<SoundManager>());
             Fill(go.AddComponent<CasePushNotificationCtrls>());
             Fill(go.AddComponent<UsingFirebaseAnalytic>());
+            Fill(go.AddComponent<UsingFirebaseAuth>());
             World.Frames();
             var s = World.Server.State;
             User = s.UserByName(name) ?? s.CreateUser(name, "secret1", "09" + Math.Abs(name.GetHashCode() % 100000000).ToString("D8"));

@@ -1,3 +1,4 @@
+using System.Linq;
 using Newtonsoft.Json;
 using Tests.Support;
 using TMPro;
@@ -29,6 +30,18 @@ namespace Tests.Home
             // 1 + 2 + 2 + 3; part 15 is not a trial part and part 16 has no score yet.
             Assert.Equal("8", stars.text);
             TrialPartID.ClearL1ListParts();
+        }
+
+        /// <summary>The part's stars (rating scene) and a lesson's stars (home card, report) at the band edges; an unscored lesson has none.</summary>
+        [Fact]
+        public void PartAndLessonStars_FollowTheBandEdges()
+        {
+            using var w = new World(online: false);
+            var data = w.Add<DataManager>();
+            data.jalnenixKeyInt = new JalnenixKeyInt();
+            int Part(float p) { data.ShowPartRatingScene(p); return data.jalnenixKeyInt.numberStar; }
+            Assert.Equal(new[] { 1, 1, 2, 2, 3 }, new[] { 0f, 30f, 30.5f, 79.9f, 80f }.Select(Part));
+            Assert.Equal(new[] { 0, 1, 1, 2, 2, 3 }, new[] { 0, 1, 30, 31, 79, 80 }.Select(Define.getStarByPoint));
         }
     }
 }
