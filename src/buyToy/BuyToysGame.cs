@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using ToyConfig = BuyItemConfig;
 
@@ -19,7 +20,10 @@ namespace buyToy
 
         [SerializeField] private List<ToyConfig> toyConfigList = new List<ToyConfig>();
         [SerializeField] private ToyController toyController;
+        [SerializeField] private ToyCart toyCart;
+        [SerializeField] private ProgressBar progressBar;
         private bool isDone;
+        private int boughtCount;
 
         private void Awake()
         {
@@ -46,8 +50,34 @@ namespace buyToy
             return IsGameDone();
         }
 
+        /// <summary>
+        /// A picked shelf toy named as the current goal is bought: the goal is ticked, the toy jumps
+        /// into the cart and the bar grows. Every pick leaves the selection, right or wrong.
+        /// </summary>
+        private void CheckToyToBuy(GameObject toy)
+        {
+            GameObject goal = toyController.GetListBuyToys().LastOrDefault();
+            if (goal != null && !goal.GetComponent<ToyBuy>().IsBought() && toy.name == goal.name)
+            {
+                toyController.ResetTimeRemainHint();
+                toyController.SetToyBought(goal);
+                toy.GetComponent<ToySelling>().DoBuySuccess(toyCart.transform.position);
+                toyCart.AddBoughtItem(toy);
+                progressBar.SetVaLue(++boughtCount);
+                progressBar.PlayProgressBarIncreaseAnimation();
+            }
+            toyController.CancelSelectItem(toy);
+        }
+
         private void LateUpdate()
         {
+            if (!isDone && toyController != null)
+            {
+                foreach (GameObject toy in toyController.GetListToySelected().ToArray())
+                {
+                    CheckToyToBuy(toy);
+                }
+            }
             if (!isDone && IsGameDone())
             {
                 isDone = true;

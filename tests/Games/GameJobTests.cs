@@ -1,0 +1,112 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using buyToy;
+using Tests.Support;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.Games
+{
+    public class GameJobTests
+    {
+        static Sprite Pic(string name) { var s = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero); s.name = name; return s; }
+
+        static GameObject Under(Transform parent, string name, params System.Type[] components)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent);
+            foreach (var c in components) go.AddComponent(c);
+            return go;
+        }
+
+        /// <summary>The toy shop's "IBabiGame" prefab as its bundle holds it: shelves of two rows, the note, the cart and the bar.</summary>
+        static GameObject ToyShopPrefab(Transform prefabs)
+        {
+            var root = Under(prefabs, "IBabiGame", typeof(BuyToysGame));
+            var game = root.GetComponent<BuyToysGame>();
+            game.maxToyBuy = 2; game.maxToySellInRow = 2;
+            World.Set(game, "toyConfigList", new List<BuyItemConfig> { new BuyItemConfig { itemName = "ball", sprite = Pic("ball") }, new BuyItemConfig { itemName = "doll", sprite = Pic("doll") } });
+            var note = Under(Under(root.transform, "NoteBox").transform, "ToyBuy");
+            var buy = Under(prefabs, "ToyBuyPrefab", typeof(ToyBuy), typeof(Image));
+            Under(buy.transform, "txt_name", typeof(Text));
+            var sell = Under(prefabs, "ToySellPrefab", typeof(ToySelling), typeof(Image), typeof(Canvas));
+            var shelves = Under(root.transform, "Shelves", typeof(ToyController)).GetComponent<ToyController>();
+            World.Set(shelves, "toyBuyPrefabs", buy);
+            World.Set(shelves, "toySellPrefabs", sell);
+            World.Set(shelves, "screenLeft", Under(root.transform, "Left"));
+            World.Set(shelves, "screenRight", Under(root.transform, "Right"));
+            ((GameObject)World.Get(shelves, "screenLeft")).transform.position = new Vector3(-10, 0);
+            ((GameObject)World.Get(shelves, "screenRight")).transform.position = new Vector3(10, 0);
+            Under(shelves.transform, "Row1").transform.position = new Vector3(-5, 1);
+            Under(shelves.transform, "Row2").transform.position = new Vector3(5, -1);
+            var cart = Under(root.transform, "Cart", typeof(ToyCart), typeof(Canvas));
+            var bar = Under(root.transform, "Bar", typeof(ProgressBar));
+            World.Set(bar.GetComponent<ProgressBar>(), "fill", bar.AddComponent<Image>());
+            Under(bar.transform, "Effect", typeof(RectTransform), typeof(ParticleSystem), typeof(ParticleSystemRenderer));
+            World.Set(game, "toyController", shelves);
+            World.Set(game, "toyCart", cart.GetComponent<ToyCart>());
+            World.Set(game, "progressBar", bar.GetComponent<ProgressBar>());
+            return root;
+        }
+
+        static ToySelling OnShelf(System.Func<string, bool> which)
+            => Object.FindObjectsOfType<ToySelling>().FirstOrDefault(t => t.transform.parent.parent == ToyController.Instance.transform && which(t.name));
+
+        [Fact]
+        public void ToyShop_LoadedAsALessonStep_BuysTheListAndReportsTheEndAndPoints()
+        {
+            using var w = new World();
+            var state = World.Server.State;
+            var user = state.CreateUser("toys" + System.Guid.NewGuid().ToString("N").Substring(0, 6));
+            PlayerPrefs.SetString(DataInfo.KEY_TOKEN, state.IssueToken(user));
+            PlayerPrefs.SetInt(DataInfo.KEY_PROFILE_ID, user.ProfileId);
+            w.Add<APIRequest>();
+            var loader = w.Add<BabiGameLoader>();
+            var prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            var prefab = ToyShopPrefab(prefabs.transform);
+            var bundle = Path.Combine(w.DataFolder, "toyshop");
+            Directory.CreateDirectory(bundle);
+            AssetBundle.AssetBuilder = (b, name, type) => name == "IBabiGame" ? prefab : null;
+            IBabiGame game;
+            try { game = loader.LoadGame(bundle, 77, (eGamePlatform)200, new GameObject("GameRoot").transform).GetAwaiter().GetResult(); }
+            finally { AssetBundle.AssetBuilder = null; }
+
+            // As the lesson player does: id, end callback, init, hidden until its step comes.
+            int? ended = null;
+            game._gameId = 77;
+            game.BindEndGameCallback((id, playTime, isDone) => { if (isDone) ended = id; });
+            game.InitGame(0).Forget();
+            game.gameObject.SetActive(false);
+            World.Frames();
+            game.gameObject.SetActive(true);
+            World.Frames();
+
+            var goal = ToyController.Instance.GetListBuyToys().Last();
+            ToySelling pick = null;
+            World.RunUntil(() => (pick = OnShelf(n => n != goal.name)) != null, 900, "a wrong toy on the shelf");
+            pick.OnButtonReleased();
+            World.Frames(2);
+            Assert.False(goal.GetComponent<ToyBuy>().IsBought());
+            Assert.Empty(ToyController.Instance.GetListToySelected());
+
+            for (int bought = 1; bought <= 2; bought++)
+            {
+                goal = ToyController.Instance.GetListBuyToys().Last();
+                World.RunUntil(() => (pick = OnShelf(n => n == goal.name)) != null, 900, "the goal toy on the shelf");
+                pick.OnButtonReleased();
+                World.Frames(2);
+                Assert.True(goal.GetComponent<ToyBuy>().IsBought());
+                Assert.True(pick.isSold);
+                Assert.Equal(bought / 2f, ((Image)World.Get(Object.FindObjectOfType<ProgressBar>(), "fill")).fillAmount);
+            }
+            World.RunUntil(() => ended != null, 60, "the end of the shop");
+            Assert.Equal(77, ended);
+            Server.ServerRecord sent = null;
+            World.RunUntil(() => { lock (state.Lock) sent = state.PointsOf(user.ProfileId).LastOrDefault(p => p.Kind == "category"); return sent != null; }, 300, "the point upload");
+            Assert.Equal("100", sent["point"]);
+        }
+    }
+}
