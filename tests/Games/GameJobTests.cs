@@ -108,5 +108,88 @@ namespace Tests.Games
             World.RunUntil(() => { lock (state.Lock) sent = state.PointsOf(user.ProfileId).LastOrDefault(p => p.Kind == "category"); return sent != null; }, 300, "the point upload");
             Assert.Equal("100", sent["point"]);
         }
+    
+        /// <summary>The arrange-letters turn as its scene holds it: one slot and one letter button per letter.</summary>
+        static ArrangeLettersManager Arrange(World w, string answer, string letters)
+        {
+            EventDispatcher.Instance = null;
+            var m = w.Add<ArrangeLettersManager>();
+            m.correctString = answer;
+            m.doesHavePlayQuestionButton = true;
+            m.turnDuration = 3; m.timeCountDown = 1; m.repeatSoundTurnOnAfter = 5;
+            m.submitButton = new GameObject("Submit"); m.blockInput = new GameObject("Block"); m.pressButtonGuilding = new GameObject("Finger");
+            m.sendTrue = new GameObject("SendTrue"); m.sendFalse = new GameObject("SendFalse"); m.choicesBox = new GameObject("Choices");
+            var flicker = Under(m.transform, "SlotsBox", typeof(AudioSource), typeof(FlickerOrScale)).GetComponent<FlickerOrScale>();
+            flicker.text = new Text[0]; flicker.congratSound = new AudioClip[3];
+            m.SlotsBox = flicker.gameObject;
+            m.turnTimeOut = Under(m.transform, "TimeOut", typeof(GameTimeOut)).GetComponent<GameTimeOut>();
+            m.countDownSlider = Under(m.transform, "CountDown", typeof(GameCountDown)).GetComponent<GameCountDown>();
+            m.turnTimeOut.gameObject.SetActive(false); m.countDownSlider.gameObject.SetActive(false);
+            m.isFull = new bool[answer.Length];
+            m.slots = new Slot[answer.Length];
+            for (int i = 0; i < answer.Length; i++)
+            {
+                var slot = m.slots[i] = Under(m.transform, "Slot" + i, typeof(Slot)).GetComponent<Slot>();
+                slot.image = new GameObject("Dark"); slot.showText = new GameObject("Shown");
+                slot.text = Under(slot.transform, "Text", typeof(Text)).GetComponent<Text>();
+                slot.slotImage = Under(slot.transform, "Image", typeof(Image), typeof(SlotImage)).GetComponent<SlotImage>();
+                slot.slotImage.targetImage = slot.slotImage.GetComponent<Image>();
+            }
+            m.optionButtons = new GameObject[letters.Length];
+            for (int i = 0; i < letters.Length; i++)
+            {
+                var b = Under(m.transform, "Letter" + i, typeof(AudioSource), typeof(LetterButton)).GetComponent<LetterButton>();
+                b.gameManager = m; b.buttonIndex = i;
+                b.text = Under(b.transform, "Text", typeof(Text)).GetComponent<Text>();
+                b.text.text = letters[i].ToString();
+                m.optionButtons[i] = b.gameObject;
+            }
+            World.Frames(40);
+            return m;
+        }
+
+        static void Tap(ArrangeLettersManager m, int letter) => m.optionButtons[letter].GetComponent<LetterButton>().OnClick();
+
+        [Fact]
+        public void ArrangeLetters_LettersPutBackAndPlacedInOrderAreSentAsRight()
+        {
+            using var w = new World(online: false);
+            var m = Arrange(w, "at", "ta");
+            var back = Under(m.transform, "SlotTap", typeof(AudioSource), typeof(SlotButton)).GetComponent<SlotButton>();
+            back.gameManager = m; back.submitButton = m.submitButton;
+            World.Frames();
+
+            Tap(m, 0);
+            Assert.Equal("t", m.slots[0].text.text);
+            back.OnClick();
+            Assert.Equal((0, "", false), (m.index, m.slots[0].text.text, m.isFull[0]));
+            Tap(m, 1); Tap(m, 0);
+            Assert.True(m.submitButton.activeSelf);
+            m.CheckSubmit();
+            Assert.Equal(STATE_CHOOSE.CORRECT, m.stateChoose);
+            Assert.True(m.sendTrue.activeSelf && !m.sendFalse.activeSelf);
+        }
+
+        [Fact]
+        public void ArrangeLetters_WrongOrderAndRunningOutOfTimeAreSentAsWrong()
+        {
+            using (var w = new World(online: false))
+            {
+                var m = Arrange(w, "at", "ta");
+                Tap(m, 0); Tap(m, 1);
+                m.CheckSubmit();
+                Assert.Equal(STATE_CHOOSE.WRONG, m.stateChoose);
+                Assert.True(m.sendFalse.activeSelf && !m.sendTrue.activeSelf);
+            }
+            using (var w = new World(online: false))
+            {
+                var m = Arrange(w, "at", "ta");
+                World.RunUntil(() => m.turnTimeOut.gameObject.activeSelf, 90, "the countdown");
+                Assert.False(m.sendFalse.activeSelf);
+                World.RunUntil(() => m.sendFalse.activeSelf, 60, "the turn's time limit");
+                Assert.True(m.blockInput.activeSelf);
+                Assert.False(m.sendTrue.activeSelf);
+            }
+        }
     }
 }
