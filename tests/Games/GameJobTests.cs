@@ -191,5 +191,82 @@ namespace Tests.Games
                 Assert.False(m.sendTrue.activeSelf);
             }
         }
+    
+        /// <summary>The fork question as the racing map's game manager spawns it: two Read rounds "question,correct,wrong".</summary>
+        static RacingVer2.Tap1In2 ForkQuestionPrefab(Transform prefabs)
+        {
+            var q = Under(prefabs, "Tap1In2", typeof(RectTransform), typeof(AudioSource), typeof(RacingVer2.Tap1In2)).GetComponent<RacingVer2.Tap1In2>();
+            q.gameType = RacingVer2.TapIn2Type.Read;
+            World.Set(q, "UIGroup", Under(q.transform, "UI", typeof(RectTransform)));
+            foreach (var f in new[] { "leftAnswerImage", "rightAnswerImage" }) World.Set(q, f, Under(q.transform, f, typeof(Image)));
+            foreach (var f in new[] { "leftWhiteBox", "rightWhiteBox" })
+            {
+                var box = Under(q.transform, f, typeof(Image));
+                Under(box.transform, "Stars", typeof(ParticleSystem));
+                World.Set(q, f, box);
+            }
+            foreach (var f in new[] { "blockQuestionUIGroupInput", "replayQuestionHand", "leftGuildingHand", "rightGuildingHand" }) World.Set(q, f, Under(q.transform, f));
+            var slider = Under(q.transform, "CountDown");
+            Under(slider.transform, "L", typeof(Slider)); Under(slider.transform, "R", typeof(Slider));
+            World.Set(q, "countDownSlider", slider);
+            World.Set(q, "questionText", Under(q.transform, "Question", typeof(Text)).GetComponent<Text>());
+            World.Set(q, "replayQuestionButton", Under(q.transform, "Replay", typeof(Button)).GetComponent<Button>());
+            World.Set(q, "timeOut", 15); World.Set(q, "timeGuildingAnswer", 10); World.Set(q, "timeGuildingReplayQuestion", 5); World.Set(q, "timeStartCountDown", 10);
+            World.Set(q, "questionTextList", new List<string> { "Which is a cat?,cat,dog", "Which is a dog?,dog,cat" });
+            World.Set(q, "answerImageList", new List<Sprite> { Pic("cat"), Pic("dog") });
+            World.Set(q, "answerVoiceList", new List<AudioClip> { AudioClip.Create("cat", 10, 1, 1000, false), AudioClip.Create("dog", 10, 1, 1000, false) });
+            return q;
+        }
+
+        [Fact]
+        public void RacingFork_TheChildsSideIsCheckedAndScoredAndTheLastRoundWaitsForTheFinish()
+        {
+            using var w = new World(online: false);
+            var prefabs = new GameObject("Prefabs").transform;
+            prefabs.gameObject.SetActive(false);
+            var lesson = w.Add<MiniGameFrameWork.EduMiniGame>("MiniGame");
+            lesson.mListTurnContents = new List<string> { "cat", "dog" };
+            var points = new List<(int turn, string content, int score)>();
+            lesson.RegisterUpPointHandler((id, turn, content, score, time, type, rate) => points.Add((turn, content, score)));
+            lesson.StartIntro();
+
+            var runner = Under(prefabs, "Runner", typeof(Animator), typeof(AudioSource), typeof(RacingVer2.Player));
+            World.Set(runner.GetComponent<RacingVer2.Player>(), "runAudioSource", runner.GetComponent<AudioSource>());
+            var map = Under(prefabs, "Map", typeof(AudioSource), typeof(RacingVer2.GameManager));
+            var race = map.GetComponent<RacingVer2.GameManager>();
+            World.Set(race, "canvas", Under(map.transform, "Canvas", typeof(Canvas)).GetComponent<Canvas>());
+            World.Set(race, "BGMAudioSource", Under(map.transform, "Music", typeof(AudioSource)).GetComponent<AudioSource>());
+            foreach (var f in new[] { "runAllTerrain", "blockDriveButton", "correctTerrain", "wrongTerrain", "endGameTerrain" }) World.Set(race, f, Under(map.transform, f));
+            World.Set(race, "terrainList", new List<GameObject> { Under(prefabs, "Road"), Under(prefabs, "Fork") });
+            var question = ForkQuestionPrefab(prefabs);
+            race = Object.Instantiate(map).GetComponent<RacingVer2.GameManager>();
+            race.SetEduMiniGame(lesson);
+            race.SetGamePlayPrefab(question);
+            race.SetPlayer(Object.Instantiate(runner));
+            World.RunUntil(() => !((GameObject)World.Get(race, "blockDriveButton")).activeSelf, 120, "the start countdown");
+            var fork = Object.FindObjectOfType<RacingVer2.Tap1In2>();
+            var block = (GameObject)World.Get(fork, "blockQuestionUIGroupInput");
+
+            race.QuestionTime();
+            Assert.Equal("Which is a cat?", ((Text)World.Get(fork, "questionText")).text);
+            World.RunUntil(() => !block.activeSelf, 150, "the question");
+            bool right = (bool)World.Get(fork, "rightButtonIsCorrectAnswer");
+            var correctSide = (GameObject)World.Get(fork, right ? "rightAnswerImage" : "leftAnswerImage");
+            Assert.Equal("cat", correctSide.GetComponent<Image>().sprite.name);
+            fork.ClickAnswerButton(!right);
+            World.Frames();
+            Assert.True(block.activeSelf);
+            Assert.Equal(new[] { (0, "cat", 0) }, points);
+            Assert.Same(World.Get(race, "wrongTerrain"), ((List<GameObject>)World.Get(race, "terrainList"))[1]);
+
+            World.Frames(150);
+            race.QuestionTime();
+            World.RunUntil(() => !block.activeSelf, 150, "the second question");
+            fork.ClickAnswerButton((bool)World.Get(fork, "rightButtonIsCorrectAnswer"));
+            World.Frames();
+            Assert.Single(points);
+            Assert.True((bool)World.Get(race, "answerLastRound"));
+            Assert.Same(World.Get(race, "endGameTerrain"), ((List<GameObject>)World.Get(race, "terrainList")).Last());
+        }
     }
 }
