@@ -2023,7 +2023,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
 
     private async UniTaskVoid CallApiListGame()
     {
-        bool isGetDetailPartSuccess = await APIRequest.instance.TaskGetListGame(mCurrentPartId);
+        bool isGetDetailPartSuccess = await APIRequest.instance.DoRequestDataListGame(mCurrentPartId);
         if (isGetDetailPartSuccess)
         {
             ReloadGame();

@@ -1473,7 +1473,7 @@ namespace  IxtaNix
         private async UniTaskVoid CallApiListGame(int idPart, Action<bool> callback)
         {
             EventDispatcher.Instance.PostEvent(EventID.HOME_SHOW_BLOCK_INPUT, true);
-            var _result = await APIRequest.instance.TaskGetListGame(idPart);
+            var _result = await APIRequest.instance.DoRequestDataListGame(idPart);
             callback.Invoke(_result);
         }
         

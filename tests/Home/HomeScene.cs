@@ -29,6 +29,7 @@ namespace Tests.Home
             new GameObject("IxtaNix.EventDispatcher").AddComponent<IxtaNix.EventDispatcher>();
             new GameObject("Math.EventDispatcher").AddComponent<MATH_JALNENIX.EventDispatcher>();
             var go = new GameObject("Managers");
+            Fill(go.AddComponent<AppConfig>()).mLogConfig = ElogConfig.LOG_ON;
             Dm = Fill(go.AddComponent<DataManager>());
             Api = Fill(go.AddComponent<APIRequest>());
             Fill(go.AddComponent<SoundManager>());
@@ -99,10 +100,27 @@ namespace Tests.Home
                         if (ft.Assembly == typeof(DataManager).Assembly && ft.Namespace?.StartsWith("UnityEngine") != true && ft.Namespace != "TMPro") go.SetActive(false);
                         f.SetValue(c, go.AddComponent(ft));
                     }
-                    else if (ft.IsClass && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null)
-                        f.SetValue(c, Activator.CreateInstance(ft));
+                    else if (Plain(ft))
+                        f.SetValue(c, FillPlain(Activator.CreateInstance(ft), 4));
                 }
             return c;
+        }
+
+        static bool Plain(Type t) => t.IsClass && !typeof(UnityEngine.Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null;
+
+        /// <summary>A serializable class as Unity's loader makes it: its own strings, lists and nested serializable classes are set too.</summary>
+        static object FillPlain(object o, int depth)
+        {
+            foreach (var f in o.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                if (f.IsInitOnly || f.GetValue(o) != null) continue;
+                var ft = f.FieldType;
+                if (ft == typeof(string)) f.SetValue(o, "");
+                else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
+                else if (depth > 0 && Plain(ft)) f.SetValue(o, FillPlain(Activator.CreateInstance(ft), depth - 1));
+            }
+            return o;
         }
 
         /// <summary>A prefab: an inactive-free object holding a filled T, as Resources or a serialized reference holds it.</summary>

@@ -19,7 +19,7 @@ namespace Tests.Home
             s.Dm.ShowPartRatingScene(s.Dm.CalAvgPoint());
         }
 
-        static IxtaNix.PartResultController RatingScene()
+        internal static IxtaNix.PartResultController RatingScene()
         {
             var c = HomeScene.Fill(new GameObject("PartResult", typeof(RectTransform)).AddComponent<IxtaNix.PartResultController>());
             ((GameObject)World.Get(c, "AnimationStar")).AddComponent<starFxController>();
