@@ -17,7 +17,7 @@ namespace Host
         public static int Main(string[] args)
         {
             int frames = 3000;
-            string data = Path.Combine(Directory.GetCurrentDirectory(), ".data"), scene = "SplashScene", until = null;
+            string data = Path.Combine(Directory.GetCurrentDirectory(), ".data"), scene = "SplashScene", until = null, login = null;
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 switch (args[i])
@@ -26,6 +26,7 @@ namespace Host
                     case "--data": data = args[i + 1]; break;
                     case "--scene": scene = args[i + 1]; break;
                     case "--until": until = args[i + 1]; break;
+                    case "--login": login = args[i + 1]; break;
                     default: Console.Error.WriteLine($"unknown option {args[i]}"); return 2;
                 }
             }
@@ -40,6 +41,7 @@ namespace Host
             }
             try
             {
+                if (login != null && !SaveLogin(server, login, data)) return 2;
                 Run(data, url, scene, until, frames);
             }
             finally
@@ -47,6 +49,28 @@ namespace Host
                 server?.Stop();
             }
             return 0;
+        }
+
+        /// <summary>
+        /// --login NAME: a login saved as the app saves one after signing in (user id, profile id and
+        /// a token that the stand-in server issues for NAME), so the splash finds it and validates it.
+        /// </summary>
+        static bool SaveLogin(Server.AppServer server, string name, string dataFolder)
+        {
+            var user = server?.State.UserByName(name);
+            if (user == null)
+            {
+                Console.Error.WriteLine(server == null ? "--login needs the host's own server (PROGRAM_SERVER unset)" : $"the server holds no user {name}");
+                return false;
+            }
+            Directory.CreateDirectory(dataFolder);
+            Engine.Reset(dataFolder);
+            PlayerPrefs.SetInt(DataInfo.KEY_USER_ID, user.Id);
+            PlayerPrefs.SetInt(DataInfo.KEY_PROFILE_ID, user.ProfileId);
+            PlayerPrefs.SetString(DataInfo.KEY_TOKEN, server.State.IssueToken(user));
+            PlayerPrefs.Save();
+            Console.WriteLine($"[host] saved login of {name}");
+            return true;
         }
 
         /// <summary>Loads the first scene and runs the loop; true if the --until scene loaded.</summary>
@@ -60,11 +84,16 @@ namespace Host
             bool reached = false;
             SceneManager.sceneLoaded += (s, mode) => reached |= s.name == untilScene;
             SceneManager.LoadScene(firstScene);
-            for (int i = 0; i < frames && !reached && !Engine.QuitRequested; i++)
+            int frame = 0;
+            for (; frame < frames && !reached && !Engine.QuitRequested; frame++)
             {
                 Engine.Step();
                 Thread.Sleep(1);
             }
+            // What the player sees at the end: the scene, and the dialog if one is open (its button's label).
+            var popup = UnityEngine.Object.FindObjectOfType<PopupManager>();
+            string dialog = popup && popup.background && popup.background.activeSelf ? $"; dialog open: \"{popup.okLabel?.text}\"" : "";
+            Console.WriteLine($"[host] ended in {SceneManager.GetActiveScene().name} after {frame} frames{dialog}");
             return reached;
         }
     }

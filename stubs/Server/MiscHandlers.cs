@@ -6,6 +6,9 @@ namespace Server
 {
     public sealed partial class AppServer
     {
+        /// <summary>The banner and shop lists' edit date (the app names its cache folder after it).</summary>
+        const string Edited = "2024-01-01 00:00:00";
+
         void RegisterMisc()
         {
             // Orders are leads: recorded in State.Orders and answered with success. Nothing is ever marked paid;
@@ -36,10 +39,10 @@ namespace Server
                 "saveStickerEventTet2024", "saveStickerEventTetCyroTo2025", "updateFlowMathBusiness", "upmp3", "upmp3test" })
                 Map(route, log);
 
-            Func<Req, object> banner = r => Ok("Success", new { dataBanner = new { dayEditBannerSmall = "", bannerSmall = new object[0], dayEditBannerBig = "", bannerBig = new object[0] } });
+            Func<Req, object> banner = r => Ok("Success", new { dataBanner = new { dayEditBannerSmall = Edited, bannerSmall = new object[0], dayEditBannerBig = Edited, bannerBig = new object[0] } });
             Map("getBannerCyroTo", banner);
             Map("getBannerCyroToV3", banner);
-            Func<Req, object> shop = r => Ok("Success", new { dataShop = new { dayEditBannerShop = "", bannerShop = new object[0], dayEditItemShop = "", itemShop = new object[0] } });
+            Func<Req, object> shop = r => Ok("Success", new { dataShop = new { dayEditBannerShop = Edited, bannerShop = new object[0], dayEditItemShop = Edited, itemShop = new object[0] } });
             Map("getShopCyroToV2", shop);
             Map("getShopCyroToV3", shop);
             Func<Req, object> popups = r => Ok("Success", new { data = new { popupList = new object[0] } });
