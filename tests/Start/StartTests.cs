@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using Tests.Support;
@@ -15,14 +16,32 @@ namespace Tests.Start
     public class StartTests : IDisposable
     {
         readonly World w = new World();
+        readonly List<string> exceptions = new List<string>();
 
-        bool Run(string until, string server = null, int frames = 3000) =>
-            Host.Start.Run(w.DataFolder, server ?? World.Server.BaseUrl, "SplashScene", until, frames);
+        public StartTests()
+        {
+            // Each test is a fresh start of the app: the theme singleton is created once per process.
+            ThemeController.Instance = (ThemeController)Activator.CreateInstance(typeof(ThemeController), true);
+            Application.logMessageReceived += Logged;
+        }
+
+        void Logged(string message, string stack, LogType type)
+        {
+            if (type == LogType.Exception) exceptions.Add(message);
+        }
+
+        /// <summary>Runs the splash until the scene loads, then a few frames of that scene's Start; nothing may throw.</summary>
+        void Route(string scene)
+        {
+            Assert.True(Host.Start.Run(w.DataFolder, World.Server.BaseUrl, "SplashScene", scene, 3000));
+            World.Frames(30);
+            Assert.Empty(exceptions);
+        }
 
         [Fact]
         public void Splash_WithNoSavedLogin_OpensTheFirstScene()
         {
-            Assert.True(Run("Class_FirstScene"));
+            Route("Class_FirstScene");
         }
 
         [Theory]
@@ -38,7 +57,7 @@ namespace Tests.Start
             PlayerPrefs.SetString(DataInfo.KEY_TOKEN, token);
             PlayerPrefs.Save();
 
-            Assert.True(Run(scene));
+            Route(scene);
         }
 
         [Fact]
@@ -49,7 +68,7 @@ namespace Tests.Start
             string closed = $"http://127.0.0.1:{((IPEndPoint)port.LocalEndpoint).Port}/";
             port.Stop();
 
-            Assert.False(Run("Class_FirstScene", closed, 1500));
+            Assert.False(Host.Start.Run(w.DataFolder, closed, "SplashScene", "Class_FirstScene", 1500));
             var popup = UnityEngine.Object.FindObjectOfType<PopupManager>();
             Assert.Equal("SplashScene", SceneManager.GetActiveScene().name);
             Assert.True(popup && popup.background.activeSelf && popup.okDialogObject.activeSelf);
@@ -58,6 +77,7 @@ namespace Tests.Start
 
         public void Dispose()
         {
+            Application.logMessageReceived -= Logged;
             Engine.SceneBuilder = null;
             Engine.PrefabBuilder = null;
             w.Dispose();
