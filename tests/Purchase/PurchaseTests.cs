@@ -1,4 +1,3 @@
-// Pending: the purchase screens, APIRequest and DataManager are still in LeftOut.props. Rename to .cs once they compile.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -127,6 +126,7 @@ namespace Tests.Purchase
             BenefitClass.source = BenefitClass.BENEFIT_SOUCRE.None;
             Assert.False(BenefitClass.isON_English());
             PlayerPrefs.SetString(BenefitClass.KEY_TIME_SHOW_POPUP_BENEFIT, DateTime.Now.AddDays(-8).ToShortDateString());
+            BenefitClass.isShowBenefitOnHomeEnglish = true; // the home asks again, as HomeManager's callers do
             Assert.True(BenefitClass.isON_English());
             Assert.Equal(DataInfo.NO, PlayerPrefs.GetString(BenefitClass.KEY_SHOW_CATEGORIES_BENEFIT));
 
@@ -152,31 +152,40 @@ namespace Tests.Purchase
             World.Frames(2);
             Assert.False(freeButton.interactable);
         }
-        // Quit counter: each confirmed exit from the keep-user panel counts; after two the offer's join buttons hide.
+        // Quit counter: each confirmed exit from the keep-user panel counts (and leaves the scene); after two
+        // the offer popup opens with its join buttons hidden.
         [Fact]
         public void TwoQuitsFromTheOfferHideItsJoinButtons()
         {
             using var w = new World();
             SignIn(w);
             APIRequest.instance.profileUser = new ProfileUser();
-            var buttons = new List<GameObject> { Obj(), Obj() };
-            var offer = new GameObject(); offer.SetActive(false);
-            var c = offer.AddComponent<SpecialPackageController>();
-            World.Set(c, "btnJoinMHBL", buttons);
-            var keep = w.Add<KeepUserPackageSpecial>();
-            World.Set(keep, "Canvas2", new GameObject());
+            List<GameObject> OpenOffer()
+            {
+                var buttons = new List<GameObject> { Obj(), Obj() };
+                var offer = new GameObject(); offer.SetActive(false);
+                var c = offer.AddComponent<SpecialPackageController>();
+                World.Set(c, "btnJoinMHBL", buttons); World.Set(c, "points", new List<Image>());
+                World.Set(c, "btnNext", Obj()); World.Set(c, "btnPreview", Obj());
+                World.Set(c, "horizontalScroll", Obj().AddComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>());
+                offer.SetActive(true);
+                World.Frames(2);
+                return buttons;
+            }
+            void Quit(int count)
+            {
+                w.Add<WaitingCycle>().load = Obj(); // the scene's spinner (CircleLoading)
+                var keep = w.Add<KeepUserPackageSpecial>();
+                World.Set(keep, "Canvas2", Obj());
+                keep.OnExit();
+                World.RunUntil(() => PlayerPrefs.GetInt(SpecialPackage.KEY_NUM_TOTAL_QUIT_PACKAGE_MHBL, 0) == count, what: "the quit");
+                World.Frames(3); // the home scene loads
+            }
 
-            keep.OnExit();
-            World.RunUntil(() => PlayerPrefs.GetInt(SpecialPackage.KEY_NUM_TOTAL_QUIT_PACKAGE_MHBL, 0) == 1, what: "the first quit");
-            World.Call(c, "ShowJoinMHBL");
-            Assert.True(buttons.All(b => b.activeSelf));
-
-            keep = w.Add<KeepUserPackageSpecial>();
-            World.Set(keep, "Canvas2", new GameObject());
-            keep.OnExit();
-            World.RunUntil(() => PlayerPrefs.GetInt(SpecialPackage.KEY_NUM_TOTAL_QUIT_PACKAGE_MHBL, 0) == 2, what: "the second quit");
-            World.Call(c, "ShowJoinMHBL");
-            Assert.True(buttons.All(b => !b.activeSelf));
+            Quit(1);
+            Assert.True(OpenOffer().All(b => b.activeSelf));
+            Quit(2);
+            Assert.True(OpenOffer().All(b => !b.activeSelf));
         }
     }
 }
