@@ -31,6 +31,11 @@ namespace IxtaNix
                     {
                         ReadData();
                     }
+                    else
+                    {
+                        // No list: the sales page builds from its built-in copy instead of waiting.
+                        DataManager.Instance.ixtaNixConfig.stateDownloadMHBL = STATE_DOWNLOAD_BUNDLE_MHBL.ERR;
+                    }
                 }
                 else
                 {
