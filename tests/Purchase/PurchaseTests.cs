@@ -30,7 +30,7 @@ namespace Tests.Purchase
             PlayerPrefs.SetString(DataInfo.KEY_TOKEN, token);
             var api = w.Add<APIRequest>();
             APIRequest.instance = api;
-            api.userInfo = new UserInfo { info = new MainInfo { id = u.Id, phone = u.Phone } };
+            api.userInfo = new UserInfo { info = new MainInfo { id = u.Id, phone = u.Phone }, access_token = new List<Profile> { new Profile { profileid = u.ProfileId.ToString(), token = token } } };
             api.dataConfig = new DataConfig { data = new NodeDataConfig { configs = new List<NodeConfig>(), current_time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") } };
             UsingFirebaseAuth.instance = w.Add<UsingFirebaseAuth>();
             UsingFirebaseAnalytic.instance = w.Add<UsingFirebaseAnalytic>();
@@ -39,6 +39,35 @@ namespace Tests.Purchase
 
         static GameObject Obj() => new GameObject();
         static InputField Field(string text) { var f = new GameObject().AddComponent<InputField>(); f.text = text; return f; }
+
+        // A screen's component as its scene holds it: built inactive, the references set() leaves unset filled the way
+        // the scene loader leaves none null (blank objects; the project's own panels inactive), then opened.
+        static T Screen<T>(Action<T> set = null, bool open = true) where T : Component
+        {
+            var go = new GameObject(typeof(T).Name); go.SetActive(false);
+            var c = go.AddComponent<T>();
+            set?.Invoke(c);
+            for (var t = typeof(T); t != null && t.Assembly == typeof(DataManager).Assembly; t = t.BaseType)
+                foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    if (!f.IsPublic && !Attribute.IsDefined(f, typeof(SerializeField))) continue;
+                    var v = f.GetValue(c); if (v != null && !(v is UnityEngine.Object o && !o)) continue;
+                    var ft = f.FieldType; object value = null;
+                    if (ft == typeof(string)) value = "";
+                    else if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
+                    else if (ft == typeof(GameObject)) { var b = new GameObject(f.Name); b.transform.SetParent(go.transform); value = b; }
+                    else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
+                    {
+                        var b = new GameObject(f.Name); b.transform.SetParent(go.transform);
+                        if (ft.Assembly == t.Assembly && typeof(MonoBehaviour).IsAssignableFrom(ft)) b.SetActive(false);
+                        value = ft == typeof(Transform) ? b.transform : b.AddComponent(ft);
+                    }
+                    if (value != null) f.SetValue(c, value);
+                }
+            if (open) go.SetActive(true);
+            return c;
+        }
 
         [Fact]
         public void OrderFormSendsTheTypedFieldsAndRecordsSuccess()
@@ -186,6 +215,137 @@ namespace Tests.Purchase
             Assert.True(OpenOffer().All(b => b.activeSelf));
             Quit(2);
             Assert.True(OpenOffer().All(b => !b.activeSelf));
+        }
+
+        // The sales page: the boot asks the server for the page's bundle list; the stand-in refuses it, so the page
+        // opened afterwards builds from its built-in copy and drops its loading view.
+        [Fact]
+        public void SalesPageOpensFromItsBackupWhenTheBundleIsRefused()
+        {
+            using var w = new World();
+            SignIn(w);
+            DataManager.Instance.ixtaNixConfig = new IxtaNixConfig();
+            IxtaNix.JalnenixMHBLClass.bundleMHBL = null;
+            DataManager.Instance.gameObject.AddComponent<IxtaNix.IxtaNixDownloadMHBLForce>().InitData();
+            World.RunUntil(() => DataManager.Instance.ixtaNixConfig.stateDownloadMHBL != IxtaNix.STATE_DOWNLOAD_BUNDLE_MHBL.NONE, what: "the bundle list");
+
+            var backup = Obj(); backup.name = "MHBLBackup";
+            var page = Screen<IxtaNix.IxtaNixMHBLTotal>(c => World.Set(c, "_mhblBackup", backup));
+            var parent = (Transform)World.Get(page, "_transParent");
+            World.RunUntil(() => parent.childCount == 1 && !((GameObject)World.Get(page, "_loading")).activeSelf, what: "the page");
+            Assert.StartsWith("MHBLBackup", parent.GetChild(0).name);
+        }
+
+        // The story order form: a phone of the wrong length is refused before any request; a good one is ordered
+        // with the typed fields, the app keeps the success flag and the user stays unpaid.
+        [Fact]
+        public void StoryOrderRefusesABadPhoneThenReachesTheServerUnpaid()
+        {
+            using var w = new World();
+            var u = SignIn(w);
+            var vip = Screen<RegisterVipStoryManager>();
+            var panel = Obj(); panel.SetActive(false); World.Set(vip, "PanelPopupSuccess", panel);
+            var form = Screen<RegisterPopupStoryManager>();
+            World.Frames(2);
+            int before = World.Server.State.Orders.Count;
+
+            form.mInputName.text = "Tran Thi B";
+            form.mInputPhone.text = "09123";
+            form.OnRegister();
+            World.Frames(10);
+            Assert.True(form.errorPhone.activeSelf);
+            Assert.Equal(before, World.Server.State.Orders.Count);
+
+            form.mInputPhone.text = "0912345679";
+            form.OnRegister();
+            World.RunUntil(() => panel.activeSelf, what: "the story order");
+            var order = World.Server.State.Orders.Skip(before).Single();
+            Assert.EndsWith("orderPackageStory", order.Route);
+            Assert.Equal("Tran Thi B", order["name"]);
+            Assert.Equal("0912345679", order["phone"]);
+            Assert.Equal(DataInfo.YES, PlayerPrefs.GetString(DataInfo.REGISTER_STORY_SUCCESS));
+            Assert.Equal(0, World.Server.State.UserById(u.Id).VipDays);
+        }
+
+        // The special (VAS) offer page and its form, as the scene holds them.
+        static (PackageMHBLController page, RegisterPopupPackage form) OfferPage<TForm>(World w) where TForm : RegisterPopupPackage
+        {
+            FullScreen.instance = w.Add<FullScreen>();
+            var form = Screen<TForm>(open: false);
+            var page = Screen<PackageMHBLController>(c => World.Set(c, "registerPopupPackage", form));
+            World.Set(form, "packageMHBLController", page);
+            form.gameObject.SetActive(true);
+            World.Frames(2);
+            return (page, form);
+        }
+
+        [Fact]
+        public void SpecialPackageOrderReachesTheServerUnpaid()
+        {
+            using var w = new World();
+            var u = SignIn(w);
+            var (page, form) = OfferPage<RegisterPopupPackage>(w);
+            var success = (GameObject)World.Get(page, "PanelPopupSuccess"); success.SetActive(false);
+            int before = World.Server.State.Orders.Count;
+
+            form.mInputName.text = "Le Van C";
+            form.mInputPhone.text = "0933333333";
+            form.OnRegister();
+            World.RunUntil(() => success.activeSelf, what: "the VAS order");
+            var order = World.Server.State.Orders.Skip(before).Single();
+            Assert.EndsWith("saveOrderLiveClassOrPackage", order.Route);
+            Assert.Equal(("Le Van C", "0933333333", u.Id.ToString(), "package"), (order["fullName"], order["phone"], order["accountid"], order["order"]));
+            Assert.Equal(DataInfo.YES, PlayerPrefs.GetString(SpecialPackage.KEY_REGISTER_PACKAGE_MHBL_ONE_TIMES));
+            Assert.Equal(0, World.Server.State.UserById(u.Id).VipDays);
+        }
+
+        // Level 2: a parent who passed the gate orders as verified ("PH") with the signed-in user's token.
+        [Fact]
+        public void Level2PackageOrderReachesTheServerUnpaid()
+        {
+            using var w = new World();
+            var u = SignIn(w);
+            SpecialPackageLevel2.IsCompleteParentGate = true;
+            var (page, form) = OfferPage<RegisterPopupPackageLevel2View>(w);
+            var success = (GameObject)World.Get(page, "PanelPopupSuccess"); success.SetActive(false);
+            int before = World.Server.State.Orders.Count;
+
+            form.mInputName.text = "Pham D";
+            form.mInputPhone.text = "0944444444";
+            form.OnRegister();
+            World.RunUntil(() => success.activeSelf, what: "the level-2 order");
+            SpecialPackageLevel2.IsCompleteParentGate = false;
+            var order = World.Server.State.Orders.Skip(before).Single();
+            Assert.EndsWith("orderPackageAppLevel2", order.Route);
+            Assert.Equal(("Pham D", "0944444444", "PH", u.Id.ToString()), (order["name"], order["phone"], order["typeuser"], order["userid"]));
+            Assert.Equal(0, World.Server.State.UserById(u.Id).VipDays);
+        }
+
+        // Leaving the offer: the first tap shows the keep-user panel and stays; the second leaves and counts a quit.
+        // A parent who already registered leaves on the first tap.
+        [Fact]
+        public void LeavingTheOfferFirstShowsTheKeepUserPanel()
+        {
+            using var w = new World();
+            SignIn(w);
+            var (page, _) = OfferPage<RegisterPopupPackage>(w);
+            page.gameObject.AddComponent<WaitingCycle>().load = Obj();
+            var keep = (GameObject)World.Get(page, "PanelKeepUser"); keep.SetActive(false);
+
+            page.OnExit();
+            Assert.True(keep.activeSelf);
+            Assert.Equal(0, PlayerPrefs.GetInt(SpecialPackage.KEY_NUM_TOTAL_QUIT_PACKAGE_MHBL, 0));
+            page.OnExit();
+            Assert.Equal(1, PlayerPrefs.GetInt(SpecialPackage.KEY_NUM_TOTAL_QUIT_PACKAGE_MHBL, 0));
+
+            World.Frames(60);
+            (page, _) = OfferPage<RegisterPopupPackage>(w);
+            page.gameObject.AddComponent<WaitingCycle>().load = Obj();
+            keep = (GameObject)World.Get(page, "PanelKeepUser"); keep.SetActive(false);
+            PlayerPrefs.SetString(SpecialPackage.KEY_REGISTER_PACKAGE_MHBL_ONE_TIMES, DataInfo.YES);
+            page.OnExit();
+            Assert.False(keep.activeSelf);
+            Assert.Equal(2, PlayerPrefs.GetInt(SpecialPackage.KEY_NUM_TOTAL_QUIT_PACKAGE_MHBL, 0));
         }
     }
 }
