@@ -22,6 +22,7 @@ namespace Tests.Purchase
             dm.jalnenixKeyProfile ??= new JalnenixKeyProfile();
             dm.jalnenixConfigAPI ??= new JalnenixConfigAPI();
             dm.jalnenixState ??= new JalnenixState();
+            dm.jalnenixKeyInt ??= new JalnenixKeyInt();
             dm.jalnenixKeyProfile.userId = u.Id.ToString();
             dm.jalnenixKeyProfile.token = token;
             dm.jalnenixKeyProfile.profileid = u.ProfileId.ToString();
@@ -34,6 +35,7 @@ namespace Tests.Purchase
             api.dataConfig = new DataConfig { data = new NodeDataConfig { configs = new List<NodeConfig>(), current_time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") } };
             UsingFirebaseAuth.instance = w.Add<UsingFirebaseAuth>();
             UsingFirebaseAnalytic.instance = w.Add<UsingFirebaseAnalytic>();
+            FullScreen.instance = Screen<FullScreen>(c => c.gameObject.AddComponent<Camera>()); // on the scene's camera
             return u;
         }
 
@@ -270,7 +272,6 @@ namespace Tests.Purchase
         // The special (VAS) offer page and its form, as the scene holds them.
         static (PackageMHBLController page, RegisterPopupPackage form) OfferPage<TForm>(World w) where TForm : RegisterPopupPackage
         {
-            FullScreen.instance = w.Add<FullScreen>();
             var form = Screen<TForm>(open: false);
             var page = Screen<PackageMHBLController>(c => World.Set(c, "registerPopupPackage", form));
             World.Set(form, "packageMHBLController", page);
