@@ -46,6 +46,8 @@ namespace Server
         public float? NextVoiceScore;
         /// <summary>The seasonal theme assetTheme answers (url relative to the static host, e.g. "/theme/tet.bundle"); empty: no theme.</summary>
         public string ThemeName = "", ThemeUrl = "";
+        /// <summary>The marketing popups popupMKT/popupMKTCyroTo answer (type, url_background, url_btn_close, url_voice, date_time...); empty by default.</summary>
+        public readonly List<Dictionary<string, string>> MarketingPopups = new List<Dictionary<string, string>>();
 
         public object Lock => gate;
 

@@ -348,5 +348,36 @@ namespace Tests.Purchase
             Assert.False(keep.activeSelf);
             Assert.Equal(2, PlayerPrefs.GetInt(SpecialPackage.KEY_NUM_TOTAL_QUIT_PACKAGE_MHBL, 0));
         }
+
+        // Marketing art: the splash fetches the popup list; an offer popup of its type downloads its art into today's
+        // folder (an older day's folder is dropped) and shows it; opened again the same day, offline, it shows the cache.
+        [Fact]
+        public void OfferPopupArtIsCachedForTheDay()
+        {
+            using var w = new World();
+            SignIn(w);
+            DataManager.Instance.ixtaNixConfig = new IxtaNixConfig { isUsingMKTPopupAuto = true, sourceMHBL = IxtaNix.SOURCE_MHBL.Home_Popup_Limit };
+            lock (World.Server.State.Lock)
+                World.Server.State.MarketingPopups.Add(new Dictionary<string, string> { ["type"] = "Home_Popup_Limit", ["url_background"] = "http://static.kidsclass.example/img/lesson.png" });
+            try
+            {
+                APIRequest.instance.TaskGetPopupMKTCyroTo().Forget();
+                World.RunUntil(() => APIRequest.instance.popupMKTListClass != null, what: "the popup list");
+            }
+            finally { lock (World.Server.State.Lock) World.Server.State.MarketingPopups.Clear(); }
+            var root = Application.persistentDataPath + "/MKTPopup/Home_Popup_Limit";
+            System.IO.Directory.CreateDirectory(root + "/2000_1_1");
+            var today = $"{root}/{DateTime.Now.Year}_{DateTime.Now.Month}_{DateTime.Now.Day}/background.png";
+
+            for (int open = 0; open < 2; open++)
+            {
+                if (open == 1) UnityEngine.Networking.UnityWebRequest.ServerOverride = null;
+                var popup = Screen<IxtaNix.PanelOpenVip>();
+                World.RunUntil(() => popup.imgBackground.sprite != null && !popup.loading.activeSelf, what: "the popup's art");
+                Assert.True(System.IO.File.Exists(today));
+                Assert.False(System.IO.Directory.Exists(root + "/2000_1_1"));
+                UnityEngine.Object.Destroy(popup.gameObject);
+            }
+        }
     }
 }
