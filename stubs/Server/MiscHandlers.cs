@@ -39,7 +39,9 @@ namespace Server
             Func<Req, object> banner = r => Ok("Success", new { dataBanner = new { dayEditBannerSmall = "", bannerSmall = new object[0], dayEditBannerBig = "", bannerBig = new object[0] } });
             Map("getBannerCyroTo", banner);
             Map("getBannerCyroToV3", banner);
-            Func<Req, object> shop = r => Ok("Success", new { dataShop = new { dayEditBannerShop = "", bannerShop = new object[0], dayEditItemShop = "", itemShop = new object[0] } });
+            // The app parses the edit days as dates (its cache folders are named by them); one offer, its art on the static host.
+            Func<Req, object> shop = r => Ok("Success", new { dataShop = new { dayEditBannerShop = DateTime.Today.ToString("yyyy-MM-dd"), bannerShop = new object[0], dayEditItemShop = DateTime.Today.ToString("yyyy-MM-dd"),
+                itemShop = new[] { new { id = 1, package = "shop_1year", url = "/img/lesson.png", text_sale = "-40%", text_time = "12 months", text_description = "1 year" } } } });
             Map("getShopCyroToV2", shop);
             Map("getShopCyroToV3", shop);
             Func<Req, object> popups = r => { lock (State.Lock) return Ok("Success", new { data = new { popupList = State.MarketingPopups.ToArray() } }); };

@@ -228,6 +228,7 @@ namespace Tests.Purchase
             SignIn(w);
             DataManager.Instance.ixtaNixConfig = new IxtaNixConfig();
             IxtaNix.JalnenixMHBLClass.bundleMHBL = null;
+            IxtaNix.JalnenixMHBLClass.CYROTO_USING_BUNDLE_MHBL_NORMAL = true; // the config's default: the page uses a bundle
             DataManager.Instance.gameObject.AddComponent<IxtaNix.IxtaNixDownloadMHBLForce>().InitData();
             World.RunUntil(() => DataManager.Instance.ixtaNixConfig.stateDownloadMHBL != IxtaNix.STATE_DOWNLOAD_BUNDLE_MHBL.NONE, what: "the bundle list");
 
@@ -378,6 +379,33 @@ namespace Tests.Purchase
                 Assert.False(System.IO.Directory.Exists(root + "/2000_1_1"));
                 UnityEngine.Object.Destroy(popup.gameObject);
             }
+        }
+
+        // The shop: its offers come from the server, each card shows its texts and caches its art under the edit day;
+        // a card leads to the sales page with the offer as the source.
+        [Fact]
+        public void ShopListsTheServersOffersAndACardLeadsToTheSalesPage()
+        {
+            using var w = new World();
+            SignIn(w);
+            DataManager.Instance.ixtaNixConfig = new IxtaNixConfig();
+            APIRequest.instance.shopIxtaNix = null;
+            w.Add<WaitingCycle>().load = Obj();
+            w.Add<IxtaNix.EventDispatcher>(); // the scene's event hub
+            var prefab = new GameObject("ShopItem").AddComponent<IxtaNix.ShopItem>();
+            World.Set(prefab, "_imageItem", World.Child<Image>(prefab));
+            foreach (var f in new[] { "_txtTime", "_txtSale", "_txtDescription" }) World.Set(prefab, f, World.Child<TMPro.TextMeshProUGUI>(prefab));
+            var shop = Screen<IxtaNix.ShopController>(c => World.Set(c, "_shopItemPrefab", prefab.gameObject));
+            var list = (Transform)World.Get(shop, "_transParent");
+            var art = $"{Application.persistentDataPath}/ItemShop/{DateTime.Today.Year}-{DateTime.Today.Month}-{DateTime.Today.Day}/1.png";
+            World.RunUntil(() => list.GetComponentInChildren<IxtaNix.ShopItem>() != null && System.IO.File.Exists(art), what: "the shop");
+
+            var card = list.GetComponentInChildren<IxtaNix.ShopItem>();
+            Assert.Equal("12 MONTHS", ((TMPro.TMP_Text)World.Get(card, "_txtTime")).text);
+            Assert.False(((GameObject)World.Get(shop, "_loading")).activeSelf);
+            card.OnClickShop();
+            World.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == IxtaNix.DEFINE.SCENE_MHBL, what: "the sales page");
+            Assert.Equal(IxtaNix.SOURCE_MHBL.Shop_1year, DataManager.Instance.ixtaNixConfig.sourceMHBL);
         }
     }
 }
