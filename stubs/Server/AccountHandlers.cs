@@ -206,6 +206,8 @@ namespace Server
                 var phone = r.P("phone");
                 if (!ValidPhone(phone)) return Fail("Invalid phone number");
                 var owner = State.UserByPhone(phone);
+                // A phone of another account that the OTP just proved is this device's: it signs in to that account.
+                lock (verifiedPhones) if (owner != null && owner != u && verifiedPhones.Remove(phone)) { owner.PhoneValidated = 1; return SignIn(owner, r, "Phone updated"); }
                 if (owner != null && owner != u) return Fail("Phone number used by another account");
                 u.Phone = phone;
                 lock (verifiedPhones) if (verifiedPhones.Remove(phone)) u.PhoneValidated = 1;

@@ -22,6 +22,7 @@ namespace Tests.Accounts
         {
             SceneManager.LoadScene(scene);
             World.Frames(2);
+            w.Add<EventDispatcher>(); w.Add<IxtaNix.EventDispatcher>(); w.Add<MATH_JALNENIX.EventDispatcher>();
             var go = new GameObject("Managers");
             var dm = go.AddComponent<DataManager>();
             foreach (var f in typeof(DataManager).GetFields(BindingFlags.Instance | BindingFlags.Public))
@@ -60,24 +61,32 @@ namespace Tests.Accounts
             go.SetActive(false);
             if (parent != null) go.transform.SetParent(parent);
             var c = go.AddComponent<T>();
-            for (var t = typeof(T); t != null && t.Assembly == typeof(APIRequest).Assembly; t = t.BaseType)
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || (f.GetValue(c) is UnityEngine.Object o && o)) continue;
-                    if (f.FieldType == typeof(GameObject)) { var g = new GameObject(f.Name); g.SetActive(false); g.transform.SetParent(go.transform); f.SetValue(c, g); }
-                    else if (typeof(Component).IsAssignableFrom(f.FieldType) && (!f.FieldType.IsAbstract || f.FieldType == typeof(TMP_Text)))
-                    {
-                        var child = new GameObject(f.Name, typeof(RectTransform));
-                        child.transform.SetParent(go.transform);
-                        var part = child.AddComponent(f.FieldType == typeof(TMP_Text) ? typeof(TextMeshProUGUI) : f.FieldType);
-                        if (part is Selectable s) s.targetGraphic = child.AddComponent<Image>();
-                        if (part is TMP_InputField ipf) ipf.placeholder = World.Child<TextMeshProUGUI>(ipf, "Placeholder");
-                        f.SetValue(c, part);
-                    }
-                }
+            Fill(c, 0);
             go.SetActive(true);
             World.Frames();
             return c;
+        }
+
+        /// <summary>Sets what Unity's loader never leaves null: lists empty, references to objects of the scene (a project's own parts filled in turn).</summary>
+        static void Fill(Component c, int depth)
+        {
+            for (var t = c.GetType(); t != null && t.Assembly == typeof(APIRequest).Assembly; t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    var ft = f.FieldType;
+                    if ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.IsStatic || (f.GetValue(c) is object v && !(v is UnityEngine.Object o && !o))) continue;
+                    if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)) { f.SetValue(c, Activator.CreateInstance(ft)); continue; }
+                    if (ft.IsArray) { f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
+                    if (depth > 1 || !(ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) || (ft.IsAbstract && ft != typeof(TMP_Text))) continue;
+                    var child = new GameObject(f.Name, typeof(RectTransform));
+                    child.transform.SetParent(c.transform);
+                    if (ft == typeof(GameObject)) { child.SetActive(false); f.SetValue(c, child); continue; }
+                    var part = child.AddComponent(ft == typeof(TMP_Text) ? typeof(TextMeshProUGUI) : ft);
+                    if (part is Selectable s) s.targetGraphic = child.AddComponent<Image>();
+                    if (part is TMP_InputField ipf) ipf.placeholder = World.Child<TextMeshProUGUI>(ipf, "Placeholder");
+                    if (ft.Assembly == typeof(APIRequest).Assembly) Fill(part, depth + 1);
+                    f.SetValue(c, part);
+                }
         }
 
         static string Field(Component c, string field) => ((TMP_Text)World.Get(c, field)).text;
@@ -131,6 +140,48 @@ namespace Tests.Accounts
 
             Assert.Equal(u.Id, PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1));
             Assert.Equal(u.ProfileId, PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID, -1));
+        }
+
+        [Fact]
+        public void TrialSignUp_APhoneOfAnAccountAsksTheOtpThenSignsInToIt()
+        {
+            using var w = new World();
+            var api = Managers(w);
+            var trial = SignedIn(api);
+            var owner = World.Server.State.CreateUser(phone: NewPhone());
+            var form = Screen<TrialPhoneInputValidateController>();
+
+            Enter(form, "inputPhone", owner.Phone);
+            form.OnClickVaoHoc();
+            World.RunUntil(() => Shown(form, "verifyPhonePanel"), what: "the phone check");
+            form.OnClickVerifyPhone();
+            World.RunUntil(() => Shown(form, "inputOTPStep"), what: "the OTP request");
+            Enter(form, "inputOTP", LastOtp(owner.Phone));
+            form.OnVerifyOTP();
+            World.RunUntil(() => Scene() == DEFINE.SCENE_HOME, what: "the sign-up");
+
+            Assert.Equal(owner.Id, PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1));
+            Assert.Equal(1, World.Server.State.UserById(owner.Id).PhoneValidated);
+            Assert.Equal("", trial.Phone);
+            Assert.True(DataManager.Instance.ixtaNixConfig.isPlayVoiceIntro);
+        }
+
+        [Fact]
+        public void TrialSignUp_ANewPhoneIsSavedOnTheTrialAccountWithoutOtp()
+        {
+            using var w = new World();
+            var api = Managers(w);
+            var trial = SignedIn(api);
+            var phone = NewPhone();
+            var form = Screen<TrialPhoneInputValidateController>();
+
+            Enter(form, "inputPhone", phone);
+            form.OnClickVaoHoc();
+            World.RunUntil(() => Scene() == DEFINE.SCENE_HOME, what: "the sign-up");
+
+            Assert.Equal(phone, trial.Phone);
+            Assert.Equal(trial.Id, PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1));
+            lock (World.Server.State.Lock) Assert.DoesNotContain(World.Server.State.SentOtps, o => o.Phone == phone);
         }
     }
 }
