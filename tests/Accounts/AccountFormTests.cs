@@ -27,7 +27,7 @@ namespace Tests.Accounts
             return gate;
         }
 
-        static int Answer(ParentGateView gate)
+        internal static int Answer(ParentGateView gate)
         {
             var m = Regex.Match(((TMP_Text)World.Get(gate, "txtEquation")).text, @"^(\d) x (\d) \+ (\d) =$");
             Assert.True(m.Success);

@@ -30,6 +30,8 @@ namespace Tests.Accounts
                     f.SetValue(dm, Activator.CreateInstance(f.FieldType));
             var api = go.AddComponent<APIRequest>();
             go.AddComponent<UsingFirebaseAnalytic>();
+            go.AddComponent<UsingFirebaseAuth>();
+            Screen<AppConfig>();
             var spinner = w.Add<WaitingCycle>();
             spinner.load = new GameObject("load");
             spinner.load.transform.SetParent(spinner.transform);
@@ -55,19 +57,20 @@ namespace Tests.Accounts
         }
 
         /// <summary>A screen's component as the scene holds it: every serialized reference set to an object of the scene.</summary>
-        internal static T Screen<T>(Transform parent = null) where T : Component
+        internal static T Screen<T>(Transform parent = null, Action<T> scene = null) where T : Component
         {
             var go = new GameObject(typeof(T).Name, typeof(RectTransform));
             go.SetActive(false);
             if (parent != null) go.transform.SetParent(parent);
             var c = go.AddComponent<T>();
             Fill(c, 0);
+            scene?.Invoke(c);
             go.SetActive(true);
             World.Frames();
             return c;
         }
 
-        /// <summary>Sets what Unity's loader never leaves null: lists empty, references to objects of the scene (a project's own parts filled in turn).</summary>
+        /// <summary>Sets what Unity's loader never leaves null: lists empty, references to objects of the scene (the screen's own parts filled in turn, one level).</summary>
         static void Fill(Component c, int depth)
         {
             for (var t = c.GetType(); t != null && t.Assembly == typeof(APIRequest).Assembly; t = t.BaseType)
@@ -77,14 +80,15 @@ namespace Tests.Accounts
                     if ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.IsStatic || (f.GetValue(c) is object v && !(v is UnityEngine.Object o && !o))) continue;
                     if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)) { f.SetValue(c, Activator.CreateInstance(ft)); continue; }
                     if (ft.IsArray) { f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
-                    if (depth > 1 || !(ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) || (ft.IsAbstract && ft != typeof(TMP_Text))) continue;
+                    bool own = ft.Assembly == typeof(APIRequest).Assembly && ft.Namespace?.StartsWith("UnityEngine") != true && ft.Namespace != "TMPro";
+                    if ((depth > 0 && own) || !(ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) || (ft.IsAbstract && ft != typeof(TMP_Text))) continue;
                     var child = new GameObject(f.Name, typeof(RectTransform));
                     child.transform.SetParent(c.transform);
                     if (ft == typeof(GameObject)) { child.SetActive(false); f.SetValue(c, child); continue; }
                     var part = child.AddComponent(ft == typeof(TMP_Text) ? typeof(TextMeshProUGUI) : ft);
                     if (part is Selectable s) s.targetGraphic = child.AddComponent<Image>();
                     if (part is TMP_InputField ipf) ipf.placeholder = World.Child<TextMeshProUGUI>(ipf, "Placeholder");
-                    if (ft.Assembly == typeof(APIRequest).Assembly) Fill(part, depth + 1);
+                    if (own) Fill(part, depth + 1);
                     f.SetValue(c, part);
                 }
         }
@@ -182,6 +186,199 @@ namespace Tests.Accounts
             Assert.Equal(phone, trial.Phone);
             Assert.Equal(trial.Id, PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1));
             lock (World.Server.State.Lock) Assert.DoesNotContain(World.Server.State.SentOtps, o => o.Phone == phone);
+        }
+
+        [Fact]
+        public void ActivationCode_TheServerRefusesItAndTheFailurePanelShows()
+        {
+            using var w = new World();
+            var api = Managers(w, DEFINE.SCENE_HOME_ACCOUNT);
+            var u = SignedIn(api);
+            DataManager.Instance.jalnenixState.typeAtiveCode = TYPE_ACTIVE_CODE.ENGLISH;
+            var screen = Screen<OnboardingActiveCode>();
+            var code = (InputField)World.Get(screen, "_ipfCode");
+            int before; lock (World.Server.State.Lock) before = World.Server.State.ActivationAttempts.Count;
+
+            code.text = "ENG-2024-ABCD";
+            screen.OnClickAceptActiveCode();
+            Assert.False(((Button)World.Get(screen, "_btnConfirm")).enabled);
+            World.RunUntil(() => Shown(screen, "_panelActiveFail"), what: "the refused code");
+
+            lock (World.Server.State.Lock) Assert.Equal("ENG-2024-ABCD", World.Server.State.ActivationAttempts.Skip(before).Single()["code"]);
+            Assert.True(((Button)World.Get(screen, "_btnConfirm")).enabled);
+            Assert.False(Shown(screen, "_panelActiveSuccess"));
+            Assert.Equal(0, World.Server.State.UserById(u.Id).VipDays);
+            Assert.Equal(0, DataManager.Instance.jalnenixKeyProfile.vipDay);
+        }
+
+        [Fact]
+        public void EditProfile_TheNameAndThenThePasswordAreSavedOnTheServer()
+        {
+            using var w = new World();
+            var api = Managers(w, DEFINE.SCENE_HOME_ACCOUNT);
+            var u = SignedIn(api, NewPhone());
+            var setup = Screen<HomeAccountSetupAccount>();
+            setup.OnClickInfoAccount();
+            World.RunUntil(() => Shown(setup, "_panelInfoAccount"), what: "opening the profile");
+            var info = Screen<HomeAccountInfo>(setup.transform);
+            Assert.Equal(u.Username, Field(info, "_txtUserName"));
+
+            info.OnClickName();
+            Assert.True(Shown(info, "_panelEditInfo"));
+            Enter(info, "_ipfResultInfo", "  Be Na ");
+            info.OnClickConfirmEditInfo();
+            World.RunUntil(() => !Shown(info, "_panelEditInfo"), what: "saving the name");
+            Assert.Equal("Be Na", World.Server.State.UserById(u.Id).FullName);
+            Assert.Equal("Be Na", Field(info, "_txtName"));
+
+            info.OnClickPassword();
+            Enter(info, "_ipfResultPassword", "new-pass9");
+            info.OnClickConfirmEditPassword();
+            World.RunUntil(() => !Shown(info, "_panelEditPassword"), what: "saving the password");
+            Assert.Equal("new-pass9", World.Server.State.UserById(u.Id).Password);
+            Assert.Equal("******", Field(info, "_txtPassword"));
+        }
+
+        [Fact]
+        public void EditPhone_TheOtpTheServerSentChangesTheAccountPhone()
+        {
+            using var w = new World();
+            var api = Managers(w, DEFINE.SCENE_HOME_ACCOUNT);
+            var u = SignedIn(api, NewPhone());
+            var phone = NewPhone();
+            var panel = Screen<UpdatePhoneController>();
+            panel.GetOTPDirectly(false);
+            panel.StartPanel();
+
+            Enter(panel, "inputPhone", phone);
+            panel.OnClickVerify();
+            World.RunUntil(() => Shown(panel, "inputOTPStep"), what: "the OTP request");
+            Enter(panel, "inputOTP", LastOtp(phone));
+            panel.OnVerifyOTP();
+            World.RunUntil(() => World.Server.State.UserById(u.Id).Phone == phone, what: "the phone update");
+            World.Frames(2);
+            World.RunUntil(() => Scene() == DEFINE.SCENE_HOME_ACCOUNT && !panel, what: "reloading the account scene");
+        }
+
+        [Fact]
+        public void Logout_WipesThePrefsAndTheSessionAndGoesToTheFirstScene()
+        {
+            using var w = new World();
+            var api = Managers(w, DEFINE.SCENE_HOME_ACCOUNT);
+            SignedIn(api);
+            PlayerPrefs.SetString("Sub_UnSub", "1");
+            var popup = Screen<HomeAccountLogoutPopup>();
+
+            popup.OnClickYes();
+            World.RunUntil(() => Scene() == DEFINE.SCENE_FIRST_SCENE, what: "the logout");
+
+            Assert.False(PlayerPrefs.HasKey(DataInfo.KEY_TOKEN));
+            Assert.False(PlayerPrefs.HasKey("Sub_UnSub"));
+            Assert.Null(api.userInfo);
+            Assert.True(DataManager.Instance.jalnenixKeyBool.isLogOut);
+        }
+
+        [Fact]
+        public void Devices_AreListedAndAnotherDeviceIsRemovedButNotThisOne()
+        {
+            using var w = new World();
+            var api = Managers(w, DEFINE.SCENE_HOME_ACCOUNT);
+            var u = SignedIn(api);
+            DataManager.Instance.jalnenixKeyProfile.deviceId = "this-pc";
+            u.Devices.Add(new Server.ServerDevice { DeviceId = "this-pc", Model = "PC" });
+            u.Devices.Add(new Server.ServerDevice { DeviceId = "old-tablet", Model = "Tablet" });
+            var row = Screen<Device>();
+            row.gameObject.SetActive(false);
+            var panel = Screen<PanelQuanLyThietBi>(scene: p => World.Set(p, "DevicePrefab", row.gameObject));
+            World.RunUntil(() => ((System.Collections.Generic.List<Device>)World.Get(panel, "devices")).Count == 2, what: "the device list");
+            var rows = (System.Collections.Generic.List<Device>)World.Get(panel, "devices");
+            Assert.Equal(new[] { "PC", "Tablet" }, rows.Select(d => d.nameDevice.text));
+            Assert.False(rows[0].ButtonDelete.gameObject.activeSelf);
+
+            rows[1].ButtonDelete.onClick.Invoke();
+            Assert.True(Shown(panel, "confirmPopup"));
+            panel.OnClickYes();
+            World.RunUntil(() => !rows[1], what: "removing the device");
+
+            Assert.Equal(new[] { "this-pc" }, u.Devices.Select(d => d.DeviceId));
+            Assert.False(Shown(panel, "confirmPopup"));
+        }
+
+        [Fact]
+        public void DeleteAccount_AfterTheParentGateTheServerDeactivatesItAndTheDeviceForgetsIt()
+        {
+            using var w = new World();
+            var api = Managers(w, DEFINE.SCENE_HOME_ACCOUNT);
+            var u = SignedIn(api);
+            var panel = Screen<DeactiveAccountPanel>(scene: p => ((Component)World.Get(p, "step_2")).gameObject.AddComponent<AudioSource>());
+            var gate = (global::Home.ParentGade.ParentGateView)World.Get(panel, "step_2");
+            Assert.True(Shown(panel, "step_1"));
+
+            panel.OnClickNext();
+            World.Frames();
+            Assert.True(gate.gameObject.activeSelf);
+            foreach (var digit in AccountFormTests.Answer(gate).ToString()) gate.OnValueChangeClicked(digit.ToString());
+            Assert.True(Shown(panel, "step_3"));
+            panel.OnClickConfirm();
+            World.RunUntil(() => Scene() == DEFINE.SCENE_FIRST_SCENE, what: "leaving the account");
+            World.RunUntil(() => World.Server.State.UserById(u.Id) == null, what: "the deactivation");
+
+            Assert.False(PlayerPrefs.HasKey(DataInfo.KEY_USER_ID));
+            Assert.Null(api.userInfo);
+        }
+
+        [Fact]
+        public void AgeGroup_TheChosenAgeIsKeptAndSentWithThePhone()
+        {
+            using var w = new World();
+            var api = Managers(w, "FirstScene");
+            var u = SignedIn(api, NewPhone());
+            var items = new System.Collections.Generic.List<AgeCategory>();
+            var picker = Screen<AgeCategoryController>(scene: c =>
+            {
+                foreach (var age in new[] { 4, 5, 6 })
+                    items.Add(Screen<AgeCategory>(c.transform, a => { a.age = age; a.categoryController = c; }));
+                c.ageCategories = items;
+            });
+            picker.Phone.inputPhone.text = u.Phone;
+            int before; lock (World.Server.State.Lock) before = World.Server.State.Logs.Count;
+
+            items[1].AgeSelect();
+            World.RunUntil(() => { lock (World.Server.State.Lock) return World.Server.State.Logs.Skip(before).Any(l => l.Kind == "age"); }, what: "sending the age");
+
+            Server.ServerRecord sent; lock (World.Server.State.Lock) sent = World.Server.State.Logs.Skip(before).Single(l => l.Kind == "age");
+            Assert.Equal("5", sent["age"]);
+            Assert.Equal(u.Phone, sent["phone"].Replace("-", ""));
+            Assert.Equal(u.ProfileId.ToString(), sent["profileid"]);
+            Assert.Equal("5", PlayerPrefs.GetString(DataInfo.YEAR_OF_USER));
+            Assert.Equal(Color.white, (Color)((TMP_Text)World.Get(items[1], "textAge")).color);
+            Assert.NotEqual(Color.white, (Color)((TMP_Text)World.Get(items[0], "textAge")).color);
+        }
+
+        [Fact]
+        public void Language_TheChosenOneIsAppliedAndRemembered()
+        {
+            using var w = new World();
+            var api = Managers(w, DEFINE.SCENE_HOME_ACCOUNT);
+            api.dataConfig = new DataConfig { data = new NodeDataConfig { enable = 1 } };
+            var before = Lean.Localization.LeanLocalization.CurrentLanguage;
+            try
+            {
+                Lean.Localization.LeanLocalization.CurrentLanguage = "Vietnamese";
+                PlayerPrefs.SetString("Sub_UnSub", "1");
+                var picker = Screen<LanguageController>();
+                Assert.True(((Toggle)World.Get(picker, "toggle_VN")).isOn);
+
+                picker.SetCurrentLanguage("English");
+                picker.SetLanguageByString();
+                World.Frames();
+
+                Assert.Equal("English", Lean.Localization.LeanLocalization.CurrentLanguage);
+                Assert.Equal("English", FileBasedPrefs.GetString(DataInfo.KEY_SET_LANGUAGE_DONE, ""));
+                Assert.Equal("0", PlayerPrefs.GetString("Sub_UnSub"));
+                Assert.False(picker);
+            }
+            finally { Lean.Localization.LeanLocalization.CurrentLanguage = before; }
         }
     }
 }
