@@ -275,6 +275,7 @@ public class RegisterLoginController : MonoBehaviour
 
     private void CreateNewUser()
     {
+        StartCoroutine(APIRequest.instance.ApiCreateNewUser(StartConfirmPhone));
     }
 
     /// <summary>

@@ -32,6 +32,8 @@ public class RegisterLoginController_Indo : MonoBehaviour
 
     void CreateNewUser()
     {
+        WaitingCycle.WaitingForResponse(null);
+        StartCoroutine(APIRequest.instance.ApiCreateNewUser(StartConfirmInformation));
     }
 
     void StartConfirmInformation(bool result)
@@ -137,6 +139,8 @@ public class RegisterLoginController_Indo : MonoBehaviour
                     {
                         int id = PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1);
                         string token = APIRequest.instance.userInfo.access_token[0].token;
+                        DataManager.Instance.jalnenixKeyProfile.token = token;
+                        StartCoroutine(APIRequest.instance.ApiUpdateUserPhone(username, 1, AuthenticateDone));
                     }
                     else
                     {

@@ -380,5 +380,58 @@ namespace Tests.Accounts
             }
             finally { Lean.Localization.LeanLocalization.CurrentLanguage = before; }
         }
+
+        static RegisterLoginController_Indo Indo() => Screen<RegisterLoginController_Indo>(scene: c => c.form = Screen<RegisterLoginForm_Indo>(c.transform, f =>
+        {
+            f.register_Indo = Screen<Register_Indo>(f.transform);
+            f.verifyPhone_Indo = Screen<VerifyPhone_Indo>(f.transform);
+            f.activeCode_Indo = Screen<ActiveCode_Indo>(f.transform);
+            f.forgotPassword_Indo = Screen<ForgotPassword_Indo>(f.transform);
+            foreach (var part in new Component[] { f.register_Indo, f.verifyPhone_Indo, f.activeCode_Indo, f.forgotPassword_Indo }) part.gameObject.SetActive(false);
+        }));
+
+        [Fact]
+        public void IndonesianRegister_ATrialAccountThenTheFormThenTheOtpLeadToTheActivationCode()
+        {
+            using var w = new World();
+            Managers(w, "FirstScene");
+            var root = Indo();
+            var phone = NewPhone();
+
+            root.ShowRegister();
+            World.RunUntil(() => root.form.register_Indo.gameObject.activeSelf, what: "the trial account");
+            var trialId = PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1);
+            Assert.NotNull(World.Server.State.UserById(trialId));
+            var form = root.form.register_Indo;
+            form.fullName.text = "budi" + phone;
+            form.password.text = form.rePassword.text = "rahasia1";
+            form.phoneNumbers.text = phone;
+            form.email.text = "budi@mail.example";
+            root.ConfirmRegister();
+            World.RunUntil(() => root.form.verifyPhone_Indo.gameObject.activeSelf, what: "the OTP request");
+
+            var u = World.Server.State.UserByName("budi" + phone);
+            Assert.Equal("rahasia1", u.Password);
+            Assert.Equal(u.Id, PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1));
+            root.form.verifyPhone_Indo.otp.text = LastOtp(phone);
+            root.VerifyOTP();
+            World.RunUntil(() => root.form.activeCode_Indo.gameObject.activeSelf, what: "the phone check");
+            Assert.Equal(1, u.PhoneValidated);
+        }
+
+        [Fact]
+        public void IndonesianForgotPassword_AKnownPhoneShowsTheSuccessPanel()
+        {
+            using var w = new World();
+            Managers(w, "FirstScene");
+            var root = Indo();
+            var u = World.Server.State.CreateUser(phone: NewPhone());
+
+            root.OnClickForgotPassword();
+            root.form.forgotPassword_Indo.inputEmailOrPhone.text = u.Phone;
+            root.ForgotPassword();
+            World.RunUntil(() => root.form.forgotPassword_Indo.successPanel.activeSelf, what: "the reset request");
+            Assert.Contains(u.Phone, root.form.forgotPassword_Indo.content.text);
+        }
     }
 }
