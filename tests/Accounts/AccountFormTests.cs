@@ -114,5 +114,55 @@ namespace Tests.Accounts
             Assert.DoesNotContain("345", content.text);
             Assert.Equal("Đăng nhập", label.text);
         }
+
+        [Fact]
+        public void Validators_PhoneLengthByLeadingZero_OtpOfFour_TextCodeAndEmail()
+        {
+            Assert.True(IxtaNix.DEFINE.ValidateInputPhoneNumbers("0912345678"));
+            Assert.False(IxtaNix.DEFINE.ValidateInputPhoneNumbers("091234567"));
+            Assert.True(IxtaNix.DEFINE.ValidateInputPhoneNumbers("912345678"));
+            Assert.False(IxtaNix.DEFINE.ValidateInputPhoneNumbers("91234567"));
+            Assert.True(IxtaNix.DEFINE.ValidateInputOTP("1234"));
+            Assert.False(IxtaNix.DEFINE.ValidateInputOTP("123"));
+            Assert.False(IxtaNix.DEFINE.ValidateInputText(" \t"));
+            Assert.True(IxtaNix.DEFINE.ValidateInputText("a"));
+            Assert.False(IxtaNix.DEFINE.ValidateInputCode(" -- "));
+            Assert.True(IxtaNix.DEFINE.ValidateInputCode("AB-12"));
+            Assert.True(IxtaNix.DEFINE.CheckValidInputEmail("be.na@mail.co.vn"));
+            Assert.False(IxtaNix.DEFINE.CheckValidInputEmail("be.na@mail"));
+        }
+
+        [Fact]
+        public void OtpCountdown_HidesResendForSixtySeconds_BackShowsItAtOnce()
+        {
+            using var w = new World(online: false);
+            var panel = AccountJobTests.Screen<IxtaNix.UpdatePhoneController>();
+            var resend = ((Button)World.Get(panel, "reSend")).gameObject;
+            var timer = (TMP_Text)World.Get(panel, "timer");
+
+            panel.SetHideBtnReSend();
+            Assert.False(resend.activeSelf);
+            Assert.Equal("01:00s", timer.text);
+            World.Frames((int)(1.05f / Engine.FrameStep));
+            Assert.Equal("00:59s", timer.text);
+            World.RunUntil(() => resend.activeSelf, (int)(61f / Engine.FrameStep), "the countdown");
+            Assert.Equal("00:0s", timer.text);
+            Assert.False(((TMP_Text)World.Get(panel, "timerPa")).gameObject.activeSelf);
+
+            panel.SetHideBtnReSend();
+            ((GameObject)World.Get(panel, "inputOTPStep")).SetActive(true);
+            Assert.True(panel.HideOTPOnBack());
+            Assert.True(resend.activeSelf);
+            World.Frames((int)(2f / Engine.FrameStep));
+            Assert.Equal("01:00s", timer.text);
+        }
+
+        [Fact]
+        public void Age_CountsWholeYears_ABirthdayNotYetReachedThisYearIsOneLess()
+        {
+            var today = System.DateTime.Today;
+            Assert.Equal("8 tuổi", AgeCalculator.GetYearNumbers(today.AddYears(-8).ToString("yyyy-MM-dd")));
+            Assert.Equal("7 tuổi", AgeCalculator.GetYearNumbers(today.AddYears(-8).AddDays(1).ToString("yyyy-MM-dd")));
+        }
     }
 }

@@ -433,5 +433,26 @@ namespace Tests.Accounts
             World.RunUntil(() => root.form.forgotPassword_Indo.successPanel.activeSelf, what: "the reset request");
             Assert.Contains(u.Phone, root.form.forgotPassword_Indo.content.text);
         }
+
+        [Fact]
+        public void LoginByPhone_AWrongOtpIsShownAndSignsNothingIn()
+        {
+            using var w = new World();
+            Managers(w);
+            var u = World.Server.State.CreateUser(phone: NewPhone());
+            var form = Screen<OnboardingForgotStepPhone>();
+            Enter(form, "inputPhone", u.Phone);
+            form.OnClickNext();
+            World.RunUntil(() => Shown(form, "inputOTPStep"), what: "the OTP request");
+
+            Enter(form, "inputOTP", LastOtp(u.Phone) == "000000" ? "111111" : "000000");
+            form.OnVerifyOTP();
+            World.RunUntil(() => Shown(form, "errorOTP"), what: "the refusal");
+            World.Frames(10);
+
+            Assert.Equal("Class_FirstScene", Scene());
+            Assert.False(PlayerPrefs.HasKey(DataInfo.KEY_TOKEN));
+            Assert.True(Shown(form, "inputOTPStep"));
+        }
     }
 }
