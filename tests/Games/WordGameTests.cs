@@ -1,0 +1,131 @@
+using System.Collections.Generic;
+using System.Linq;
+using Tests.Support;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.Games
+{
+    /// <summary>The word games of level 5 and the final test, each through its own controller as its scene holds it.</summary>
+    public class WordGameTests
+    {
+        static GameObject Under(Transform parent, string name, params System.Type[] components)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent);
+            foreach (var c in components) go.AddComponent(c);
+            return go;
+        }
+
+        /// <summary>As the scene loader does: every unset GameObject field of c gets a blank child.</summary>
+        static T Blank<T>(T c) where T : Component
+        {
+            for (var t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                    if (f.FieldType == typeof(GameObject) && f.GetValue(c) as GameObject == null) { var go = Under(c.transform, f.Name); go.SetActive(false); f.SetValue(c, go); }
+            return c;
+        }
+
+        static GameObject Ball(Transform group, string letter)
+        {
+            var ball = Under(group, "Ball" + letter, typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(AudioSource), typeof(Lvl5_MayGapThu.Maygapthu_Ball));
+            ball.tag = "ball";
+            World.Set(ball.GetComponent<Lvl5_MayGapThu.Maygapthu_Ball>(), "audioSource", ball.GetComponent<AudioSource>());
+            Under(ball.transform, "Text", typeof(Text)).GetComponent<Text>().text = letter;
+            return ball;
+        }
+
+        [Fact]
+        public void ClawMachine_ABallFillsAnEmptySlotOfItsLetterAndTheFullWordEndsTheRound()
+        {
+            using var w = new World(online: false);
+            var gm = w.Add<Lvl5_MayGapThu.Maygapthu_GameManager>("Maygapthu");
+            var balls = Under(gm.transform, "Balls").transform;
+            var word = Under(gm.transform, "Word");
+            foreach (var c in "at") Under(word.transform, c.ToString(), typeof(Text));
+            var robotGo = Under(gm.transform, "Robot", typeof(RectTransform), typeof(Animator), typeof(AudioSource), typeof(BoxCollider2D), typeof(Lvl5_MayGapThu.Maygapthu_Robot));
+            var robot = robotGo.GetComponent<Lvl5_MayGapThu.Maygapthu_Robot>();
+            World.Set(robot, "animator", robotGo.GetComponent<Animator>());
+            World.Set(robot, "centerOfRobot", Under(robotGo.transform, "Center").transform);
+            World.Set(robot, "gameManager", gm);
+            World.Set(robot, "audioSource", robotGo.GetComponent<AudioSource>());
+            World.Set(gm, "ballGroup", balls);
+            World.Set(gm, "charResultGroup", word);
+            World.Set(gm, "robot", robotGo);
+            World.Set(gm, "audioSource", gm.gameObject.AddComponent<AudioSource>());
+            World.Set(gm, "starExplosion", Under(gm.transform, "Stars", typeof(ParticleSystem)).GetComponent<ParticleSystem>());
+            Blank(gm);
+            var wrong = Ball(balls, "x"); var t = Ball(balls, "t"); var a = Ball(balls, "a");
+            World.Frames();
+
+            void Grab(GameObject ball)
+            {
+                gm.OnCollectClick();
+                Assert.True(gm.GetBlockInput().activeSelf);
+                World.Call(robot, "OnTriggerEnter2D", ball.GetComponent<Collider2D>());
+                Assert.False(robotGo.GetComponent<Collider2D>().enabled);
+            }
+
+            Grab(wrong);
+            World.RunUntil(() => robotGo.GetComponent<Collider2D>().enabled, 300, "the wrong ball's return");
+            Assert.Same(balls, wrong.transform.parent);
+            Assert.True(wrong.GetComponent<Rigidbody2D>().simulated && wrong.activeSelf);
+            Assert.False(gm.GetBlockInput().activeSelf);
+
+            Grab(t);
+            World.RunUntil(() => robotGo.GetComponent<Collider2D>().enabled, 300, "the right ball");
+            Assert.False(t.activeSelf);
+            Assert.Equal(new[] { "a", "." }, Enumerable.Range(0, 2).Select(i => word.transform.GetChild(i).name));
+            Assert.Equal("t", word.transform.GetChild(1).GetComponent<Text>().text);
+            var end = (GameObject)World.Get(gm, "OnRoundEnding");
+            Assert.False(end.activeSelf);
+
+            Grab(a);
+            World.RunUntil(() => end.activeSelf, 300, "the end of the round");
+            Assert.Equal("a", word.transform.GetChild(0).GetComponent<Text>().text);
+        }
+            [Fact]
+        public void CarHitLetter_OnlyTheNextLetterOfTheWordCountsAndTheLastOneEndsTheTurn()
+        {
+            using var w = new World(online: false);
+            var master = w.Add<CarHitLetter.CarHitLetterMaster>("CarHitLetter");
+            master.turnContent = new[] { "c", "a" };
+            master.timeReadQuestion = 0.2f; master.timeDelayStart = 0.2f;
+            World.Set(master, "speedFade", 0.2f);
+            master.listAudioTurn = new CarHitLetter.CarHitLetterAudioHelper { timeDelayAfterWordAudio = 0.1f, listAudioLetter = new AudioClip[0] };
+            master.boxTextUi = Under(master.transform, "Box");
+            foreach (var c in "ca") Under(master.boxTextUi.transform, c.ToString(), typeof(Text));
+            master.textUiCorrectParticle = Under(master.transform, "Stars", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            master.gameAudioSource = master.gameObject.AddComponent<AudioSource>();
+            World.Set(master, "fadeImage", Under(master.transform, "Fade", typeof(Image)).GetComponent<Image>());
+            master.myCar = Under(master.transform, "Car", typeof(CarHitLetter.CarHitLetterPlayer)).GetComponent<CarHitLetter.CarHitLetterPlayer>();
+            var road = new Dictionary<string, CarHitLetter.CarHitLetterObj>();
+            foreach (var c in "ac")
+            {
+                var obj = road[c.ToString()] = Under(master.transform, "Road" + c, typeof(CarHitLetter.CarHitLetterObj)).GetComponent<CarHitLetter.CarHitLetterObj>();
+                obj.letter = c.ToString();
+                Under(obj.transform, "Letter", typeof(Text), typeof(AudioSource), typeof(CarHitLetter.CarHitLetterLetter)).GetComponent<CarHitLetter.CarHitLetterLetter>().tagetStart = master.boxTextUi;
+            }
+            World.Set(master, "listHitObj", road.Values.ToArray());
+            Blank(master);
+            World.Frames();
+
+            master.myCar.HitLetter(road["c"]);
+            Assert.Equal(0, master.myCar.nowIdCorrect());
+            World.RunUntil(() => master.myCar.canMove, 300, "the intro");
+            master.myCar.HitLetter(road["a"]);
+            Assert.Equal(0, master.myCar.nowIdCorrect());
+            master.myCar.HitLetter(road["c"]);
+            Assert.Equal(1, master.myCar.nowIdCorrect());
+            var texts = master.boxTextUi.GetComponentsInChildren<Text>();
+            World.RunUntil(() => !road["c"].letterText, 90, "the letter's flight to the box");
+            Assert.Equal(master.textCorrectColor, texts[0].color);
+            Assert.NotEqual(master.textCorrectColor, texts[1].color);
+            Assert.False(master.objNextTurn.activeSelf);
+            master.myCar.HitLetter(road["a"]);
+            World.RunUntil(() => master.objNextTurn.activeSelf, 90, "the end of the turn");
+            Assert.Equal(master.textCorrectColor, texts[1].color);
+        }
+    }
+}
