@@ -127,5 +127,71 @@ namespace Tests.Games
             World.RunUntil(() => master.objNextTurn.activeSelf, 90, "the end of the turn");
             Assert.Equal(master.textCorrectColor, texts[1].color);
         }
+            [Fact]
+        public void FinalFillIn_SubmitMarksEachAnswerSendsTheTurnsAndFinishSendsTheLast()
+        {
+            using var w = new World(online: false);
+            var lesson = w.Add<MiniGameFrameWork.EduMiniGame>("MiniGame");
+            lesson.mListTurnContents = new List<string> { "cat", "dog" };
+            lesson.mDelayEndGame = 0.1f;
+            var points = new List<(int turn, int score)>();
+            int? final = null, ended = null;
+            lesson.RegisterUpPointHandler((id, turn, content, score, time, type, rate) => points.Add((turn, score)));
+            lesson.RegisterUpFinalPointHandler((id, score, time, type, rate) => final = score);
+            lesson.RegisterEndgame(id => ended = id);
+            lesson.StartIntro();
+
+            var gm = Under(lesson.transform, "Scenes", typeof(RectTransform), typeof(AudioSource), typeof(FinalTest_DienTu.GameManager)).GetComponent<FinalTest_DienTu.GameManager>();
+            World.Set(gm, "eduMiniGame", lesson);
+            World.Set(gm, "audioSource", gm.GetComponent<AudioSource>());
+            World.Set(gm, "delayPerSendAnswer", 0.1f);
+            var results = Under(gm.transform, "Results");
+            World.Set(gm, "resultOnboardingGroup", results);
+            var rounds = Under(gm.transform, "Rounds");
+            World.Set(gm, "roundGroup", rounds);
+            var choices = new List<FinalTest_DienTu.Choice>();
+            foreach (var correct in lesson.mListTurnContents)
+            {
+                var result = Under(results.transform, "Result", typeof(FinalTest_DienTu.ResultOnboarding)).GetComponent<FinalTest_DienTu.ResultOnboarding>();
+                var correctText = Under(result.transform, "Correct", typeof(Text)).GetComponent<Text>();
+                correctText.text = correct;
+                World.Set(result, "correctText", correctText);
+                World.Set(result, "answerText", Under(result.transform, "Answer", typeof(Text)).GetComponent<Text>());
+                Blank(result);
+                var round = Under(rounds.transform, "Round", typeof(RectTransform), typeof(AudioSource), typeof(FinalTest_DienTu.RoundManager)).GetComponent<FinalTest_DienTu.RoundManager>();
+                World.Set(round, "gameManager", gm); World.Set(round, "audioSource", round.GetComponent<AudioSource>());
+                World.Set(round, "resultText", Under(round.transform, "ResultText", typeof(Text)));
+                var answers = Under(round.transform, "Answers");
+                World.Set(round, "answerGroup", answers);
+                var choice = Under(answers.transform, "cat", typeof(FinalTest_DienTu.Choice)).GetComponent<FinalTest_DienTu.Choice>();
+                World.Set(choice, "roundManager", round);
+                choices.Add(Blank(choice));
+                Blank(round);
+            }
+            Blank(gm);
+            var submit = (GameObject)World.Get(gm, "submitButton");
+            World.Frames();
+
+            choices[0].OnClick();
+            Assert.False(submit.activeSelf);
+            choices[1].OnClick();
+            Assert.True(submit.activeSelf);
+            gm.SubmitButton();
+            var marks = results.GetComponentsInChildren<FinalTest_DienTu.ResultOnboarding>(true);
+            Assert.Equal(new[] { true, false }, marks.Select(m => m.GetIsCorrect()));
+            Assert.True(((GameObject)World.Get(marks[1], "wrongBox")).activeSelf);
+            Assert.All(rounds.GetComponentsInChildren<FinalTest_DienTu.RoundManager>(), r => Assert.True(((GameObject)World.Get(r, "blockInput")).activeSelf));
+            World.Frames(30);
+            Assert.Equal(new[] { (0, 100) }, points);
+
+            gm.TurnOnReviewButton();
+            Assert.True(((Text)World.Get(marks[1], "correctText")).gameObject.activeSelf && ((GameObject)World.Get(marks[1], "correctBox")).activeSelf);
+            Assert.True(((GameObject)World.Get(gm, "finishButton")).activeSelf);
+            Assert.Null(final);
+            gm.FinishButton();
+            Assert.Equal(new[] { (0, 100), (1, 0) }, points);
+            Assert.Equal(50, final);
+            World.RunUntil(() => ended != null, 30, "the end of the test");
+        }
     }
 }
