@@ -934,6 +934,7 @@ public class DataManager : MonoBehaviour
         // it.
         this.jalnenixKeyInt.idLevel = PlayerPrefs.GetInt("LevelId", 124);
         this.jalnenixKeyInt.level = Define.getLevelByLevelId(jalnenixKeyInt.idLevel);
+        jalnenixPlayerFrebs.localDownloadPart.getInfoDowloadPart();
     }
 
     public void AddLoadHome(int _number)

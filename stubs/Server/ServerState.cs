@@ -46,6 +46,8 @@ namespace Server
         public float? NextVoiceScore;
         /// <summary>The seasonal theme assetTheme answers (url relative to the static host, e.g. "/theme/tet.bundle"); empty: no theme.</summary>
         public string ThemeName = "", ThemeUrl = "";
+        /// <summary>The marketing popups (popupMKT, popupMKTCyroTo) and study reminders (notifyMKT*) the server answers; a test adds them.</summary>
+        public readonly List<object> Popups = new List<object>(), Notifications = new List<object>();
 
         public object Lock => gate;
 

@@ -19,12 +19,24 @@ namespace Tests.Data
         {
             var go = new GameObject("Managers");
             var dm = go.AddComponent<DataManager>();
-            foreach (var f in typeof(DataManager).GetFields(BindingFlags.Instance | BindingFlags.Public))
-                if (f.GetValue(dm) == null && f.FieldType.IsClass && f.FieldType.IsDefined(typeof(SerializableAttribute), false) && f.FieldType.GetConstructor(Type.EmptyTypes) != null)
-                    f.SetValue(dm, Activator.CreateInstance(f.FieldType));
+            Fill(dm, 0);
             var api = go.AddComponent<APIRequest>();
             World.Frames();
             return (api, dm);
+        }
+
+        /// <summary>Unity's loader leaves no serialized string, list or serializable class null.</summary>
+        static void Fill(object o, int depth)
+        {
+            foreach (var f in o.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                var t = f.FieldType;
+                if (f.GetValue(o) != null || depth > 3) continue;
+                if (t == typeof(string)) f.SetValue(o, "");
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)) f.SetValue(o, Activator.CreateInstance(t));
+                else if (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(UnityEngine.Object).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null)
+                { var v = Activator.CreateInstance(t); Fill(v, depth + 1); f.SetValue(o, v); }
+            }
         }
 
         internal static T Await<T>(UniTask<T> task, string what)
