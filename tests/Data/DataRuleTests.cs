@@ -73,6 +73,15 @@ namespace Tests.Data
             Assert.False(api.IsVIPUser());
             Assert.False(api.IsAllFreeUser());
 
+            // Story days alone leave the user free.
+            var story = User("story-vip-kid");
+            World.Server.State.SetVipDays(story.Id, 10, "story");
+            SignedIn(w, story);
+            bool? ok = null;
+            APIRequest.instance.StartCoroutine(APIRequest.instance.ApiUserInfo(story.Id.ToString(), r => ok = r));
+            World.RunUntil(() => ok != null, 3000, "the user info");
+            Assert.True(Define.isUserVipStory() && Define.isUserFree());
+
             var full = User("full-vip-kid");
             World.Server.State.SetVipDays(full.Id, 6000);
             (api, _) = SignedIn(w, full);
