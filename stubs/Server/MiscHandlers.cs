@@ -42,10 +42,10 @@ namespace Server
             Func<Req, object> shop = r => Ok("Success", new { dataShop = new { dayEditBannerShop = "", bannerShop = new object[0], dayEditItemShop = "", itemShop = new object[0] } });
             Map("getShopCyroToV2", shop);
             Map("getShopCyroToV3", shop);
-            Func<Req, object> popups = r => { lock (State.Lock) return Ok("Success", new { data = new { popupList = State.Popups.ToArray() } }); };
+            Func<Req, object> popups = r => { lock (State.Lock) return Ok("Success", new { data = new { popupList = State.MarketingPopups.ToArray() } }); };
             Map("popupMKT", popups);
             Map("popupMKTCyroTo", popups);
-            Func<Req, object> notify = r => { lock (State.Lock) return Ok("Success", new { notifyListMKT = new { US_1 = State.Notifications.ToArray() } }); };
+            Func<Req, object> notify = r => { lock (State.Lock) return Ok("Success", new { notifyListMKT = new { US_1 = State.Reminders.ToArray() } }); };
             Map("notifyMKTCyroTo", notify);
             Map("notifyMKT", notify);
             Map("assetTheme", r => { lock (State.Lock) return Ok("Success", new { data = new { themeName = State.ThemeName, themeUrl = State.ThemeUrl } }); });

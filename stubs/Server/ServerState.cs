@@ -41,13 +41,15 @@ namespace Server
         public readonly List<ServerRecord> Points = new List<ServerRecord>();
         public readonly List<ServerRecord> Orders = new List<ServerRecord>();
         public readonly List<ServerRecord> Logs = new List<ServerRecord>();
+        /// <summary>The study reminders notifyMKT/notifyMKTCyroTo answer (title, subTitle, content, timePush); empty by default.</summary>
+        public readonly List<Dictionary<string, string>> Reminders = new List<Dictionary<string, string>>();
         public readonly List<ServerRecord> ActivationAttempts = new List<ServerRecord>();
         /// <summary>When set, the next voice scoring answers this score (0..1) instead of the fixed rule.</summary>
         public float? NextVoiceScore;
         /// <summary>The seasonal theme assetTheme answers (url relative to the static host, e.g. "/theme/tet.bundle"); empty: no theme.</summary>
         public string ThemeName = "", ThemeUrl = "";
-        /// <summary>The marketing popups (popupMKT, popupMKTCyroTo) and study reminders (notifyMKT*) the server answers; a test adds them.</summary>
-        public readonly List<object> Popups = new List<object>(), Notifications = new List<object>();
+        /// <summary>The marketing popups popupMKT/popupMKTCyroTo answer (type, url_background, url_btn_close, url_voice, date_time...); empty by default.</summary>
+        public readonly List<Dictionary<string, string>> MarketingPopups = new List<Dictionary<string, string>>();
 
         public object Lock => gate;
 

@@ -87,8 +87,8 @@ namespace Tests.Data
             var state = World.Server.State;
             lock (state.Lock)
             {
-                state.Popups.Add(new { type = "HOME_FULL", url_background = "/img/part.png", content = "Join now", date_time = "2030-01-01 00:00:00" });
-                state.Notifications.Add(new { title = "Study", subTitle = "", content = "Time to learn", timePush = "19:00" });
+                state.MarketingPopups.Add(new Dictionary<string, string> { ["type"] = "HOME_FULL", ["url_background"] = "/img/part.png", ["content"] = "Join now", ["date_time"] = "2030-01-01 00:00:00" });
+                state.Reminders.Add(new Dictionary<string, string> { ["title"] = "Study", ["subTitle"] = "", ["content"] = "Time to learn", ["timePush"] = "19:00" });
             }
             try
             {
@@ -96,7 +96,7 @@ namespace Tests.Data
                 Assert.True(Await(api.TaskGetPopupMKT(), "the popups"));
                 Assert.True(Await(api.TaskGetNotification(), "the reminders"));
             }
-            finally { lock (state.Lock) { state.Popups.Clear(); state.Notifications.Clear(); } }
+            finally { lock (state.Lock) { state.MarketingPopups.Clear(); state.Reminders.Clear(); } }
 
             var popup = Assert.Single(api.popupMKTListClass.popupList);
             Assert.Equal(("HOME_FULL", "/img/part.png", "2030-01-01 00:00:00"), (popup.type, popup.url_background, popup.date_time));
