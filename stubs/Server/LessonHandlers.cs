@@ -204,7 +204,7 @@ namespace Server
             Map("getStickerTopicsClass", stickers);
             Map("getStickerTopicsMath", stickers);
 
-            Map("getTime", r => Ok("Success", new { data = new { current_time = Now() } }));
+            Map("getTime", r => Ok("Success", new { data = new { current_time = Now(), time = Now() } }));
             Map("getLiveClassDetailForCyroTo", r => Ok("Success", new { data = new { info = LiveInfo(1), games = new object[0] } }));
             Map("liveClass/list", r => Ok("Success", new { data = new[] { LiveInfo(1) } }));
             Map("liveClass/gameRanking", r => Ok("Success", new { data = new object[0] }));
