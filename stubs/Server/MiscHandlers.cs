@@ -47,7 +47,7 @@ namespace Server
             Func<Req, object> popups = r => { lock (State.Lock) return Ok("Success", new { data = new { popupList = State.MarketingPopups.ToArray() } }); };
             Map("popupMKT", popups);
             Map("popupMKTCyroTo", popups);
-            Func<Req, object> notify = r => Ok("Success", new { notifyListMKT = new { US_1 = new object[0] } });
+            Func<Req, object> notify = r => { lock (State.Lock) return Ok("Success", new { notifyListMKT = new { US_1 = State.Reminders.ToArray() } }); };
             Map("notifyMKTCyroTo", notify);
             Map("notifyMKT", notify);
             Map("assetTheme", r => { lock (State.Lock) return Ok("Success", new { data = new { themeName = State.ThemeName, themeUrl = State.ThemeUrl } }); });
