@@ -52,15 +52,18 @@ namespace Host
         }
 
         /// <summary>
-        /// --login NAME: a login saved as the app saves one after signing in (user id, profile id and
-        /// a token that the stand-in server issues for NAME), so the splash finds it and validates it.
+        /// --login NAME:PASSWORD: a login saved as the app saves one after signing in (user id, profile
+        /// id and a token that the stand-in server issues once the password matches), so the splash
+        /// finds it and validates it.
         /// </summary>
-        static bool SaveLogin(Server.AppServer server, string name, string dataFolder)
+        static bool SaveLogin(Server.AppServer server, string login, string dataFolder)
         {
+            var parts = login.Split(new[] { ':' }, 2);
+            string name = parts[0];
             var user = server?.State.UserByName(name);
-            if (user == null)
+            if (user == null || parts.Length < 2 || parts[1] != user.Password)
             {
-                Console.Error.WriteLine(server == null ? "--login needs the host's own server (PROGRAM_SERVER unset)" : $"the server holds no user {name}");
+                Console.Error.WriteLine(server == null ? "--login needs the host's own server (PROGRAM_SERVER unset)" : $"wrong user name or password for {name}");
                 return false;
             }
             Directory.CreateDirectory(dataFolder);
