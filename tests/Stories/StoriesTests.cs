@@ -25,12 +25,21 @@ namespace Tests.Stories
             DataManager.Instance = null;
             APIRequest.instance = null;
             UsingFirebaseAnalytic.instance = null;
+            UsingFirebaseAuth.instance = null;
+            SoundManager.instance = null;
+            FullScreen.instance = null;
             var dm = w.Add<DataManager>();
             foreach (var f in typeof(DataManager).GetFields(BindingFlags.Instance | BindingFlags.Public))
                 if (f.GetValue(dm) == null && f.FieldType.IsClass && f.FieldType.IsSerializable && f.FieldType.GetConstructor(Type.EmptyTypes) != null)
                     f.SetValue(dm, Activator.CreateInstance(f.FieldType));
             var api = w.Add<APIRequest>();
+            api.dataConfig = new DataConfig { data = new NodeDataConfig { configs = new List<NodeConfig>(), current_time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") } };
+            World.Set(w.Add<FullScreen>(), "skipScalingOnStart", true);
             w.Add<UsingFirebaseAnalytic>();
+            w.Add<UsingFirebaseAuth>();
+            var sound = w.Add<SoundManager>();
+            sound.clipFx = new List<AudioClip>();
+            sound.musicSource = sound.fxSource = sound.gameObject.AddComponent<AudioSource>();
             var name = "kid" + Guid.NewGuid().ToString("N").Substring(0, 8);
             var u = World.Server.State.CreateUser(name, "secret1");
             if (vipDays > 0) World.Server.State.SetVipDays(u.Id, vipDays);
@@ -50,6 +59,15 @@ namespace Tests.Stories
         }
 
         static IEnumerator Wrap(IEnumerator job, Action done) { yield return job; done(); }
+
+        // A prefab as the project holds it: active itself, but never live (its holder is inactive).
+        static GameObject Prefab(string name, params Type[] components)
+        {
+            var holder = Go("Prefabs", false);
+            var go = Go(name, true, components);
+            go.transform.SetParent(holder.transform);
+            return go;
+        }
 
         static GameObject Go(string name, bool active = true, params Type[] components)
         {
@@ -78,7 +96,7 @@ namespace Tests.Stories
                 badge.transform.SetParent(cell.transform);
                 World.Set(cell.GetComponent<StoryItem>(), f, badge);
             }
-            var levelButton = Go("Level", false, typeof(RectTransform), typeof(Button), typeof(LevelButton), typeof(OnOffButtons));
+            var levelButton = Prefab("Level", typeof(RectTransform), typeof(Button), typeof(LevelButton), typeof(OnOffButtons));
             Go("Text", true, typeof(TextMeshProUGUI)).transform.SetParent(levelButton.transform);
 
             var screen = Go("StoryList", false, typeof(RectTransform));
@@ -100,7 +118,8 @@ namespace Tests.Stories
             Assert.Equal(Enumerable.Range(901, 16), cells.Where(c => c.gameObject.activeSelf).Select(c => c.idStory));
             Assert.True(list.btnNext.activeSelf);
             Assert.False(list.btnPrevious.activeSelf);
-            World.RunUntil(() => cells.All(c => c.GetComponent<ProceduralImage>().sprite != null), 600, "the thumbnails");
+            var blank = cells[0].GetComponent<ProceduralImage>().sprite;
+            World.RunUntil(() => cells.All(c => c.GetComponent<ProceduralImage>().sprite != blank), 600, "the thumbnails");
             Assert.True(File.Exists(Application.persistentDataPath + "/img/par901.png"));
 
             list.OnClickNext(true);
@@ -191,8 +210,8 @@ namespace Tests.Stories
         static StickerDetailController Board(World w, DataListStickerTopic topic)
         {
             if (UnityEngine.Object.FindObjectOfType<Canvas>() == null) Go("Canvas", true, typeof(RectTransform), typeof(Canvas));
-            var item = Go("StickerItem", false, typeof(RectTransform), typeof(Image), typeof(AudioSource), typeof(ItemSticker));
-            var pic = Go("StickerPic", false, typeof(RectTransform), typeof(Image), typeof(StickerImgCtrl));
+            var item = Prefab("StickerItem", typeof(RectTransform), typeof(Image), typeof(AudioSource), typeof(ItemSticker));
+            var pic = Prefab("StickerPic", typeof(RectTransform), typeof(Image), typeof(StickerImgCtrl));
             var root = Go("Board", false, typeof(RectTransform), typeof(Image));
             var board = root.AddComponent<StickerDetailController>();
             World.Set(board, "ListItemStickerParent", Go("Stickers", true, typeof(RectTransform)));
@@ -326,12 +345,19 @@ namespace Tests.Stories
             TetProfile(owned);
 
             var collection = Go("Collection", true, typeof(RectTransform)).AddComponent<Tet2024StickerListMenu>();
+            World.Set(collection, "items", Enumerable.Range(0, 18).Select(i =>
+            {
+                var item = World.Child<Tet2024StickerCtrl>(collection, "Sticker" + i);
+                item.gameObject.AddComponent<Image>().sprite = Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero);
+                return World.Set(item, "stickerId", i);
+            }).ToList());
             var envelopes = Enumerable.Range(0, 3).Select(i => Go("Envelope" + i, true, typeof(RectTransform), typeof(Image), typeof(Button)).transform).ToArray();
             var root = Go("Lixi", false, typeof(RectTransform));
             var menu = root.AddComponent<Tet2024ListLixiMenu>();
             World.Set(menu, "stickerCollection", collection);
             World.Set(menu, "objects", envelopes);
             World.Set(menu, "_buttonGroup", Go("Buttons"));
+            World.Set(menu, "fxSource", root.AddComponent<AudioSource>());
             World.Set(menu, "stickerGroup", Go("StickerGroup"));
             World.Set(menu, "btnContinue", Go("Continue"));
             World.Set(menu, "stickerImg", Go("StickerImg", true, typeof(RectTransform), typeof(Image)).GetComponent<Image>());

@@ -463,6 +463,8 @@ namespace UnityEngine
             if (m_Destroyed) return;
             bool act = parentActive && m_ActiveSelf;
             if (!top) foreach (Transform ch in transform.m_Children.ToArray()) ch.gameObject.DestroyTree(act);
+            // As in Unity: every script's OnDisable runs before any component of the object goes.
+            foreach (var c in m_Components.ToArray()) if (c is MonoBehaviour mb && IsAlive(mb) && mb.m_On) { mb.m_On = false; Messages.Call(mb, "OnDisable"); }
             foreach (var c in m_Components.ToArray())
                 if (!(c is Transform) && IsAlive(c)) c.DestroyComponent(act);
             if (top && transform.m_Parent != null) transform.m_Parent.m_Children.Remove(transform);

@@ -133,6 +133,7 @@ namespace UnityEngine.Networking
             base.Receive(null, contentType);
             try
             {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path))); // as Unity: missing folders are made
                 using var f = new FileStream(path, append ? FileMode.Append : FileMode.Create, FileAccess.Write);
                 f.Write(bytes, 0, bytes.Length);
                 return null;
