@@ -322,6 +322,7 @@ namespace StoryGame
 			if (mAudio != null)
 			{
 				mAudioPlayer.PlayOneShot(mAudio);
+				if (mTextFocusCtrl) mTextFocusCtrl.StartPlayAutoFocus();
 			}
 			if (mIsRequireReading == false || mIsCoverPage)
 			{

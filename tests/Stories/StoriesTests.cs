@@ -132,6 +132,116 @@ namespace Tests.Stories
             Assert.False(((GameObject)World.Get(second[0], "vipIndicator")).activeSelf);
         }
 
+        // A story bundle as the server ships it: a folder with the config, page images, narration
+        // and word timings; the "StoryGameCtrl" prefab comes through the bundle's asset hook.
+        static string StoryBundle(World w, params string[] texts)
+        {
+            var dir = Path.Combine(w.DataFolder, "story");
+            Directory.CreateDirectory(dir);
+            var png = new Texture2D(4, 4).EncodeToPNG();
+            var wav = new byte[44 + 8000];
+            System.Text.Encoding.ASCII.GetBytes("RIFF").CopyTo(wav, 0); System.Text.Encoding.ASCII.GetBytes("WAVEfmt ").CopyTo(wav, 8);
+            BitConverter.GetBytes(16).CopyTo(wav, 16); BitConverter.GetBytes((short)1).CopyTo(wav, 20); BitConverter.GetBytes((short)1).CopyTo(wav, 22);
+            BitConverter.GetBytes(8000).CopyTo(wav, 24); BitConverter.GetBytes((short)16).CopyTo(wav, 34);
+            System.Text.Encoding.ASCII.GetBytes("data").CopyTo(wav, 36); BitConverter.GetBytes(8000).CopyTo(wav, 40);
+            var pages = new List<object>();
+            for (int i = 0; i < texts.Length; i++)
+            {
+                File.WriteAllBytes(Path.Combine(dir, $"p{i}.png"), png);
+                File.WriteAllBytes(Path.Combine(dir, $"p{i}.wav"), wav);
+                File.WriteAllText(Path.Combine(dir, $"f{i}.json"), "{\"FocusTimeConfig\":[0]}");
+                pages.Add(new { PageIndex = i, BackPageImagePath = $"p{i}.png", FrontPageAudioPath = $"p{i}.wav", FrontPageText = texts[i], FocusConfigPath = $"f{i}.json" });
+            }
+            File.WriteAllBytes(Path.Combine(dir, "end.png"), png);
+            File.WriteAllText(Path.Combine(dir, "StoryGameConfig.json"), Newtonsoft.Json.JsonConvert.SerializeObject(new { GameID = 7, StoryName = "Tom", Author = "Ann", EndpageImage = "end.png", mListPage = pages }));
+            return dir;
+        }
+
+        static T Part<T>(Component parent, string name) where T : Component
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent.transform);
+            return go.GetComponent<T>() ?? go.AddComponent<T>();
+        }
+
+        static StoryGame.StoryCtrl StoryPrefab()
+        {
+            var page = Prefab("Page", typeof(RectTransform), typeof(Canvas)).AddComponent<StoryGame.StoryPageCtrl>();
+            var focus = page.gameObject.AddComponent<StoryGame.TextFocusCtrl>();
+            page.mFrontPage = Part<Image>(page, "Front").gameObject;
+            focus.mTextObj = Part<TextMeshProUGUI>(page.mFrontPage.transform, "TextStory");
+            page.mBackPage = Part<Image>(page, "Back").gameObject;
+            Part<Image>(page.mBackPage.transform, "Image");
+            page.mReadingPartObjs = Part<RectTransform>(page, "Reading").gameObject;
+            page.mRecordBtn = Part<RecordButtonCtrl>(page.mReadingPartObjs.transform, "Record");
+            page.mRecordBtn.Voice = Part<RectTransform>(page.mRecordBtn, "Voice").gameObject;
+            for (int i = 0; i < 3; i++) Part<ProceduralImage>(page.mRecordBtn.Voice.transform, "Ring" + i);
+            page.mRecordBtn.mImageProcess = Part<ProceduralImage>(page.mRecordBtn, "Fill").gameObject;
+            page.mRecordBtn.mBtn = Part<Button>(page.mRecordBtn, "Btn").gameObject;
+            page.mRecordBtn.mBtn.AddComponent<Image>();
+            page.mPageNumberTxt = Part<TextMeshProUGUI>(page, "Number");
+            page.mCoverpageUI = Part<RectTransform>(page, "Cover").gameObject;
+            page.mStoryName = Part<TextMeshProUGUI>(page.mCoverpageUI.transform, "Name");
+            page.mAuthor = Part<TextMeshProUGUI>(page.mCoverpageUI.transform, "Author");
+            page.ParticleStarPrefab = Prefab("Stars", typeof(RectTransform), typeof(starFxController));
+            page.mStransitionDuration = 0.5f;
+
+            var story = Prefab("StoryGameCtrl", typeof(RectTransform)).AddComponent<StoryGame.StoryCtrl>();
+            story.mPagePref = page.gameObject;
+            story.mListPagesObj = Part<RectTransform>(story, "Pages").gameObject;
+            var end = Part<EndPageCtrl>(story, "End");
+            end.mEndPageImage = Part<Image>(end, "Image").gameObject;
+            end.gameObject.SetActive(false);
+            story.mEndPage = end.gameObject;
+            story.mAudioPlayer = story.gameObject.AddComponent<AudioSource>();
+            story.mSmartTeacher = Part<LorrorixSmartTeacherCtrl>(story, "Teacher");
+            story.mIsRequireReading = true;
+            return story;
+        }
+
+        [Fact]
+        public void Storybook_PagesTurnAsTheyAreRead_EachReadingIsScoredByTheServer_TheEndGetsTheAverage()
+        {
+            using var w = new World();
+            SignIn(w);
+            Microphone.Present = true;
+            var folder = StoryBundle(w, "Tom and Ann", "Tom has a red hat", "Ann has a cat");
+            var prefab = StoryPrefab();
+            AssetBundle.AssetBuilder = (b, name, type) => name == "StoryGameCtrl" ? prefab.gameObject : null;
+            try
+            {
+                // As StatusManagerWhilePlayingGame.LoadStoryLvl3Game joins a story step.
+                var bundle = AssetBundle.LoadFromFile(folder);
+                var story = UnityEngine.Object.Instantiate(bundle.LoadAsset<GameObject>("StoryGameCtrl"), Go("Game", true, typeof(RectTransform)).transform);
+                story.SetActive(false);
+                var ctrl = story.GetComponent<StoryGame.StoryCtrl>();
+                ctrl.AssignBundle(bundle);
+                ctrl.SetGameID(7);
+                var scores = new List<(int page, int score)>();
+                int final = -1, ended = -1;
+                ctrl.RegisterUpPointHandler((id, turn, text, score, time, type, rate) => scores.Add((turn, score)));
+                ctrl.RegisterUpFinalPointHandler((id, score, time, type, rate) => final = score);
+                ctrl.RegisterEndgame(id => ended = id);
+                World.Server.State.NextVoiceScore = 0.9f;
+                story.SetActive(true);
+                World.Frames();
+
+                var pages = ctrl.mListPagesObj.GetComponentsInChildren<StoryGame.StoryPageCtrl>(true);
+                Assert.Equal(4, pages.Length); // the blank back, the cover and two reading pages
+                var text = pages[2].mFrontPage.GetComponentInChildren<TextMeshProUGUI>(true);
+                World.RunUntil(() => text.text.Contains("<color"), 900, "the narration's highlight");
+                Assert.StartsWith("<color=#13c6f8>Tom</color> has", text.text);
+                World.RunUntil(() => scores.Count == 1, 900, "the first page's score");
+                Assert.Equal((2, 90), scores[0]);
+                World.Server.State.NextVoiceScore = 0.6f;
+                World.RunUntil(() => ended == 7, 1500, "the story's end");
+                Assert.Equal(new[] { (2, 90), (3, 60) }, scores);
+                Assert.Equal(75, final);
+                Assert.True(ctrl.mEndPage.activeSelf);
+            }
+            finally { AssetBundle.AssetBuilder = null; }
+        }
+
         // ---- Categories -------------------------------------------------------------------------
 
         [Fact]

@@ -61,7 +61,7 @@ namespace UnityEngine
             s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_Destroys.Clear(); s_Later.Clear();
             lock (s_Posted) s_Posted.Clear();
             Time.Reset();
-            QuitRequested = false;
+            QuitRequested = false; Microphone.Present = false;
             InstallContext();
             Application.SetFolders(dataFolder);
             PlayerPrefs.Unload();

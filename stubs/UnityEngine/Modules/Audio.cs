@@ -143,8 +143,14 @@ namespace UnityEngine
 
     public sealed class Microphone
     {
-        public static string[] devices => new string[0];
-        public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency) { Debug.LogError("Microphone: no recording device found"); return null; }
+        /// <summary>Not Unity API: a test sets it to plug in a recording device that records silence (Engine.Reset unplugs it).</summary>
+        public static bool Present;
+        public static string[] devices => Present ? new[] { "Microphone" } : new string[0];
+        public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
+        {
+            if (Present) return AudioClip.Create("Microphone", Math.Max(1, lengthSec * frequency), 1, frequency, false);
+            Debug.LogError("Microphone: no recording device found"); return null;
+        }
         public static void End(string deviceName) { }
         public static bool IsRecording(string deviceName) => false;
         public static int GetPosition(string deviceName) => 0;
