@@ -21,15 +21,18 @@ public class Class_CategorySongItem : MonoBehaviour
         {
             currentData = itemData;
             gameObject.SetActive(true);
+            if (isStarted) Start(); // a pooled item shown again draws its new song
         }
     }
 
+    private bool isStarted;
+
     /// <summary>
-    /// Text and thumbnail are set only in Start, so they are drawn once; later Init calls with new
-    /// data do not redraw them.
+    /// Draws the text and thumbnail of the current song.
     /// </summary>
     private void Start()
     {
+        isStarted = true;
         if (currentData != null)
         {
             nameSong.text = currentData.name;

@@ -34,7 +34,7 @@ namespace Tests.Stories
                     f.SetValue(dm, Activator.CreateInstance(f.FieldType));
             var api = w.Add<APIRequest>();
             api.dataConfig = new DataConfig { data = new NodeDataConfig { configs = new List<NodeConfig>(), current_time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") } };
-            World.Set(w.Add<FullScreen>(), "skipScalingOnStart", true);
+            World.Set(Go("Main Camera", true, typeof(Camera)).AddComponent<FullScreen>(), "skipScalingOnStart", true);
             w.Add<UsingFirebaseAnalytic>();
             w.Add<UsingFirebaseAuth>();
             var sound = w.Add<SoundManager>();
@@ -244,20 +244,64 @@ namespace Tests.Stories
 
         // ---- Categories -------------------------------------------------------------------------
 
-        [Fact]
-        public void CategoryCounter_FreeUserGetsTheNewDayPlays_EachPlayTakesOne_AtZeroTheGameIsRefused()
+        // The categories screen as its scene holds it (inactive until the test has set it up).
+        static CategoriesManager CategoriesScreen(out GameObject canvas)
         {
-            using var w = new World();
-            SignIn(w);
             var root = Go("Categories", false, typeof(RectTransform));
             var screen = root.AddComponent<CategoriesManager>();
-            var canvas = Go("Canvas2", true, typeof(RectTransform));
+            canvas = Go("Canvas2", true, typeof(RectTransform));
             World.Set(screen, "newDayCategoriesPrefab", Go("NewDay", false, typeof(RectTransform), typeof(IxtaNix.NewDayCategoriesPanel)));
             World.Set(screen, "OutOfNumberGamePrefab", Go("OutOfPlays", false, typeof(RectTransform)));
             World.Set(screen, "canvas2", canvas);
             World.Set(screen, "_vertical", Go("Layout", true, typeof(RectTransform), typeof(VerticalLayoutGroup)).GetComponent<VerticalLayoutGroup>());
             World.Set(screen, "_bottomFakePC", Go("BottomPC"));
-            root.SetActive(true);
+            return screen;
+        }
+
+        [Fact]
+        public void SongList_OpensFromTheServersVideoCategory_TabsSwitchTheList_ASongStartsAVideo()
+        {
+            using var w = new World();
+            SignIn(w);
+            var screen = CategoriesScreen(out _);
+            var songs = Part<RectTransform>(screen, "Songs").gameObject.AddComponent<SongPanelController>();
+            songs.gameObject.SetActive(false);
+            var cell = Prefab("Song", typeof(RectTransform), typeof(ProceduralImage)).AddComponent<Class_CategorySongItem>();
+            World.Set(cell, "nameSong", Part<TextMeshProUGUI>(cell, "Name"));
+            var grid = Part<RectTransform>(songs, "Grid");
+            var tabs = Part<RectTransform>(songs, "Tabs");
+            World.Set(songs, "songGridLayout", grid.transform);
+            World.Set(songs, "songPrefab", cell.gameObject);
+            World.Set(songs, "tabParent", tabs.gameObject);
+            World.Set(songs, "_rectContent", grid);
+            World.Set(songs, "tab", Enumerable.Range(0, 2).Select(i => World.Set(Part<ProceduralImage>(tabs, "Tab" + i).gameObject.AddComponent<Class_StoryLevelButton>(), "currentIndex", i)).ToList());
+            World.Set(screen, "songController", songs);
+            CategoriesManager.openDirectly = Open_Category.VIDEO;
+            screen.gameObject.SetActive(true);
+
+            World.RunUntil(() => songs.gameObject.activeSelf, 600, "the song panel");
+            World.Frames(2);
+            string[] Shown() => grid.GetComponentsInChildren<Class_CategorySongItem>().Select(c => c.GetComponentInChildren<TMP_Text>().text).ToArray();
+            Assert.Equal(new[] { "Hello Song", "ABC Song" }, Shown());
+            Assert.True(tabs.gameObject.activeSelf); // the second group has songs too
+            Assert.Equal(0f, tabs.GetChild(0).GetComponent<ProceduralImage>().color.a);
+
+            tabs.GetChild(1).GetComponent<Class_StoryLevelButton>().OnClickCurrent();
+            World.Frames(2);
+            Assert.Equal(new[] { "Colors Chant" }, Shown()); // the pooled cell shows its new song
+
+            DataManager.Instance.jalnenixState.typeCategoryGameOn = TYPE_CATEGORY_GAME_ON.NONE;
+            grid.GetComponentInChildren<Class_CategorySongItem>().OnClickASong();
+            Assert.Equal(TYPE_CATEGORY_GAME_ON.VIDEO, DataManager.Instance.jalnenixState.typeCategoryGameOn);
+        }
+
+        [Fact]
+        public void CategoryCounter_FreeUserGetsTheNewDayPlays_EachPlayTakesOne_AtZeroTheGameIsRefused()
+        {
+            using var w = new World();
+            SignIn(w);
+            var screen = CategoriesScreen(out var canvas);
+            screen.gameObject.SetActive(true);
             World.Frames(3);
 
             // A first visit is a new day: its popup grants the day's three plays.
