@@ -28,6 +28,7 @@ namespace Tests.Stories
             UsingFirebaseAuth.instance = null;
             SoundManager.instance = null;
             FullScreen.instance = null;
+            typeof(AppConfig).GetField("Instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             var dm = w.Add<DataManager>();
             foreach (var f in typeof(DataManager).GetFields(BindingFlags.Instance | BindingFlags.Public))
                 if (f.GetValue(dm) == null && f.FieldType.IsClass && f.FieldType.IsSerializable && f.FieldType.GetConstructor(Type.EmptyTypes) != null)
@@ -37,6 +38,10 @@ namespace Tests.Stories
             World.Set(Go("Main Camera", true, typeof(Camera)).AddComponent<FullScreen>(), "skipScalingOnStart", true);
             w.Add<UsingFirebaseAnalytic>();
             w.Add<UsingFirebaseAuth>();
+            var config = w.Add<AppConfig>();
+            config.mLogConfig = ElogConfig.LOG_ON;
+            foreach (var f in typeof(AppConfig).GetFields().Where(f => f.FieldType == typeof(TextMeshProUGUI) || f.FieldType == typeof(GameObject)))
+                f.SetValue(config, f.FieldType == typeof(GameObject) ? Go(f.Name) : World.Child<TextMeshProUGUI>(config, f.Name));
             var sound = w.Add<SoundManager>();
             sound.clipFx = new List<AudioClip>();
             sound.musicSource = sound.fxSource = sound.gameObject.AddComponent<AudioSource>();
@@ -134,9 +139,8 @@ namespace Tests.Stories
 
         // A story bundle as the server ships it: a folder with the config, page images, narration
         // and word timings; the "StoryGameCtrl" prefab comes through the bundle's asset hook.
-        static string StoryBundle(World w, params string[] texts)
+        static string StoryBundle(string dir, params string[] texts)
         {
-            var dir = Path.Combine(w.DataFolder, "story");
             Directory.CreateDirectory(dir);
             var png = new Texture2D(4, 4).EncodeToPNG();
             var wav = new byte[44 + 8000];
@@ -205,7 +209,7 @@ namespace Tests.Stories
             using var w = new World();
             SignIn(w);
             Microphone.Present = true;
-            var folder = StoryBundle(w, "Tom and Ann", "Tom has a red hat", "Ann has a cat");
+            var folder = StoryBundle(Path.Combine(w.DataFolder, "story"), "Tom and Ann", "Tom has a red hat", "Ann has a cat");
             var prefab = StoryPrefab();
             AssetBundle.AssetBuilder = (b, name, type) => name == "StoryGameCtrl" ? prefab.gameObject : null;
             try
@@ -247,6 +251,7 @@ namespace Tests.Stories
         // The categories screen as its scene holds it (inactive until the test has set it up).
         static CategoriesManager CategoriesScreen(out GameObject canvas)
         {
+            CategoriesManager.openDirectly = Open_Category.NONE;
             var root = Go("Categories", false, typeof(RectTransform));
             var screen = root.AddComponent<CategoriesManager>();
             canvas = Go("Canvas2", true, typeof(RectTransform));
@@ -326,6 +331,90 @@ namespace Tests.Stories
             Assert.Equal(2, canvas.transform.childCount);
             CategoriesData.MinusNumGameCategory();
             Assert.Equal("0/20", CategoriesData.GetCategoryNumberString());
+        }
+
+        [Fact]
+        public void CategoryExercise_AStoryStepPlaysInTheGameScene_TakesAPlay_IsRated_AndItsPointGoesToTheServer()
+        {
+            using var w = new World();
+            SignIn(w);
+            Microphone.Present = true;
+            // What LoadCategoryItem leaves behind: the exercise's info and its downloaded pack.
+            const int id = 7001;
+            StoryBundle(LocalPathUtils.GetCategoryDetailItemData(id.ToString()), "Tom and Ann", "Tom has a red hat");
+            APIRequest.instance.dicData[id.ToString()] = new global::Data { id = id, platform_code = ((int)eGamePlatform.G_PLATFORM_STORY_LVL3) + ".1", pack_file_window = "story.zip" };
+            APIRequest.instance.CategoryExerciseID = id;
+            DataManager.Instance.jalnenixState.typeCategoryGameOn = TYPE_CATEGORY_GAME_ON.GAME;
+            PlayerPrefs.SetInt(DataInfo.KEY_LENGTH_GAME_CATEGORY, 2);
+
+            CategoryDetailController game = null;
+            CategoriesRatingController rating = null;
+            StoryGame.StoryCtrl prefab = null;
+            AssetBundle.AssetBuilder = (b, name, type) => name == "StoryGameCtrl" ? prefab.gameObject : null;
+            Engine.SceneBuilder = scene =>
+            {
+                World.Set(Go("Main Camera", true, typeof(Camera)).AddComponent<FullScreen>(), "skipScalingOnStart", true);
+                if (scene == IxtaNix.DEFINE.SCENE_CATEGORY_GAME)
+                {
+                    prefab = StoryPrefab();
+                    var root = Go("Game", false, typeof(RectTransform));
+                    game = root.AddComponent<CategoryDetailController>();
+                    game.gameRoot = Part<RectTransform>(game, "GameRoot");
+                    game.buttonPause = Part<Image>(game, "Pause").gameObject;
+                    game.buttonPause.AddComponent<Button>();
+                    game.mCheatNextBtn = Go("Cheat");
+                    game.mDefaultCamera = Go("DefaultCamera");
+                    game.videoTexture = new RenderTexture(4, 4, 0);
+                    game.loadingPanelController = Go("Loading", false).AddComponent<LoadingPanelController>();
+                    root.SetActive(true);
+                }
+                else if (scene == IxtaNix.DEFINE.SCENE_CATEGORY_RATING)
+                {
+                    var root = Go("Rating", false, typeof(RectTransform));
+                    rating = root.AddComponent<CategoriesRatingController>();
+                    World.Set(rating, "AnimationStar", Go("Stars", true, typeof(starFxController)));
+                    World.Set(rating, "Character", Go("Character"));
+                    World.Set(rating, "textGoodJob", Go("GoodJob", true, typeof(RectTransform), typeof(Text)).GetComponent<Text>());
+                    World.Set(rating, "PointSinhPhaoHoaGiay", Go("ConfettiPoint").transform);
+                    World.Set(rating, "PhaoHoaGiayPrefab", Prefab("Confetti"));
+                    root.SetActive(true);
+                }
+            };
+            try
+            {
+                IxtaNix.DEFINE.LoadScene(IxtaNix.DEFINE.SCENE_CATEGORY_GAME);
+                World.RunUntil(() => game != null, 10, "the game scene");
+                World.Frames();
+                game._StartInstantiateGames = true; // the loading panel's word once the pack is there
+                World.Frames();
+                Assert.Equal("1/20", CategoriesData.GetCategoryNumberString()); // the game shows: one play taken
+
+                World.Server.State.NextVoiceScore = 0.5f;
+                World.RunUntil(() => rating != null, 1500, "the rating scene");
+                Assert.Equal(3, DataManager.Instance.jalnenixKeyInt.numberStar);
+                World.RunUntil(() => World.Server.State.Points.Any(p => p.Kind == "category"), 300, "the point's upload");
+                var sent = World.Server.State.Points.Last(p => p.Kind == "category").Fields;
+                Assert.Equal(id.ToString(), sent["stepid"]);
+                Assert.Equal("50", sent["point"]); // the story's one reading page
+                Assert.Equal("Excellent!", ((Text)World.Get(rating, "textGoodJob")).text);
+            }
+            finally { AssetBundle.AssetBuilder = null; }
+        }
+
+        [Theory]
+        [InlineData(30, 1)]
+        [InlineData(31, 2)]
+        [InlineData(79, 2)]
+        [InlineData(80, 3)]
+        public void CategoryRating_StarThresholds(float point, int stars)
+        {
+            using var w = new World(online: false);
+            DataManager.Instance = null;
+            var dm = w.Add<DataManager>();
+            dm.jalnenixKeyInt = new JalnenixKeyInt();
+            var game = Go("Game", false).AddComponent<CategoryDetailController>();
+            World.Call(game, "ShowPartRatingScene", point);
+            Assert.Equal(stars, dm.jalnenixKeyInt.numberStar);
         }
 
         [Fact]
