@@ -29,11 +29,7 @@ namespace Tests.Stories
             SoundManager.instance = null;
             FullScreen.instance = null;
             typeof(AppConfig).GetField("Instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            var dm = w.Add<DataManager>();
-            foreach (var f in typeof(DataManager).GetFields(BindingFlags.Instance | BindingFlags.Public))
-                if (f.GetValue(dm) == null && f.FieldType.IsClass && f.FieldType.IsSerializable && f.FieldType.GetConstructor(Type.EmptyTypes) != null)
-                    f.SetValue(dm, Activator.CreateInstance(f.FieldType));
-            var api = w.Add<APIRequest>();
+            var (api, dm) = Tests.Data.ApiJobTests.Scene(w); // the splash scene's managers
             api.dataConfig = new DataConfig { data = new NodeDataConfig { configs = new List<NodeConfig>(), current_time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") } };
             World.Set(Go("Main Camera", true, typeof(Camera)).AddComponent<FullScreen>(), "skipScalingOnStart", true);
             w.Add<UsingFirebaseAnalytic>();
@@ -189,6 +185,7 @@ namespace Tests.Stories
             page.mAuthor = Part<TextMeshProUGUI>(page.mCoverpageUI.transform, "Author");
             page.ParticleStarPrefab = Prefab("Stars", typeof(RectTransform), typeof(starFxController));
             page.mStransitionDuration = 0.5f;
+            page.mRetryAudio = AudioClip.Create("retry", 8000, 1, 8000, false);
 
             var story = Prefab("StoryGameCtrl", typeof(RectTransform)).AddComponent<StoryGame.StoryCtrl>();
             story.mPagePref = page.gameObject;
@@ -242,6 +239,35 @@ namespace Tests.Stories
                 Assert.Equal(new[] { (2, 90), (3, 60) }, scores);
                 Assert.Equal(75, final);
                 Assert.True(ctrl.mEndPage.activeSelf);
+            }
+            finally { AssetBundle.AssetBuilder = null; }
+        }
+
+        [Fact]
+        public void Storybook_ALowReadingGetsOneRetry_TheRetrysScoreIsThePagesOnly()
+        {
+            using var w = new World();
+            SignIn(w);
+            Microphone.Present = true;
+            var folder = StoryBundle(Path.Combine(w.DataFolder, "story"), "Tom and Ann", "Tom has a red hat");
+            var prefab = StoryPrefab();
+            AssetBundle.AssetBuilder = (b, name, type) => name == "StoryGameCtrl" ? prefab.gameObject : null;
+            try
+            {
+                var ctrl = UnityEngine.Object.Instantiate(prefab.gameObject, Go("Game", true, typeof(RectTransform)).transform).GetComponent<StoryGame.StoryCtrl>();
+                ctrl.AssignBundle(AssetBundle.LoadFromFile(folder));
+                var scores = new List<int>();
+                int final = -1;
+                ctrl.RegisterUpPointHandler((id, turn, text, score, time, type, rate) => scores.Add(score));
+                ctrl.RegisterUpFinalPointHandler((id, score, time, type, rate) => final = score);
+                int asked = World.Server.State.Points.Count(p => p.Kind == "voice");
+                World.Server.State.NextVoiceScore = 0.3f;
+                World.RunUntil(() => World.Server.State.Points.Count(p => p.Kind == "voice") == asked + 1, 900, "the first reading");
+                World.Server.State.NextVoiceScore = 0.2f; // the retry is low too: the page ends with it
+                World.RunUntil(() => final >= 0, 1500, "the story's end");
+                Assert.Equal(asked + 2, World.Server.State.Points.Count(p => p.Kind == "voice"));
+                Assert.Equal(new[] { 20 }, scores);
+                Assert.Equal(20, final);
             }
             finally { AssetBundle.AssetBuilder = null; }
         }
