@@ -407,5 +407,86 @@ namespace Tests.Purchase
             World.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == IxtaNix.DEFINE.SCENE_MHBL, what: "the sales page");
             Assert.Equal(IxtaNix.SOURCE_MHBL.Shop_1year, DataManager.Instance.ixtaNixConfig.sourceMHBL);
         }
+
+        // The free-user gate: the free user's Math report popup opens the scene's birth-year gate; a full year leads to the
+        // free-user Math offer with the gate's step (a parent's age inside the config's range 6, outside it 5), and the
+        // offer's order sends that step to the Math order address.
+        [Fact]
+        public void FreeUserGateLeadsToTheMathOfferWhoseOrderCarriesTheStep()
+        {
+            using var w = new World();
+            var u = SignIn(w);
+            DataManager.Instance.jalnenixMathConfig ??= new JalnenixMathConfig();
+            DataManager.Instance.jalnenixConfigAPI.rangeVerifyAgeFreeUserMathNew = "20-45";
+            void Gate(int age)
+            {
+                UnityEngine.SceneManagement.SceneManager.LoadScene(Define.SCENE_MATH_1);
+                World.RunUntil(() => Define.getNameScene() == Define.SCENE_MATH_1, what: "the Math scene");
+                var spinner = w.Add<WaitingCycle>(); spinner.load = spinner.gameObject; // the CircleLoading prefab
+                w.Add<MATH_JALNENIX.EventDispatcher>();
+                var assets = Obj(); assets.SetActive(false);
+                var gate = World.Child<FreeUserMathGate>(assets.transform);
+                gate.ipfYear = World.Child<InputField>(gate);
+                gate.listTextYear = Enumerable.Range(0, 4).Select(_ => World.Child<TMPro.TextMeshProUGUI>(gate)).ToList();
+                // The Math scene's manager holds the gate prefab and the popup canvas (its map setup is left out).
+                var math = MathManager.instance = Screen<MathManager>(c => { c.canvasPopup = Obj().transform; World.Set(c, "freeUserGateMHBL", gate.gameObject); }, open: false);
+                Screen<ReportPopupForFreeUserMath>().OnMoveMHBL();
+                World.RunUntil(() => math.canvasPopup.GetComponentInChildren<FreeUserMathGate>() != null, what: "the gate");
+                Assert.Equal(MATH_JALNENIX.SOURCE_TO_MATH_MHBL.reportMathFree, DataManager.Instance.jalnenixMathConfig.sourceToMathMHBL);
+                World.Frames(2);
+                w.Add<WaitingCycle>().load = Obj(); // the spinner Resources spawns after the first one is used up
+                var opened = math.canvasPopup.GetComponentInChildren<FreeUserMathGate>();
+                foreach (var d in (DateTime.Now.Year - age).ToString()) opened.ChooseNumber(d - '0');
+                World.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == Define.SCENE_MATH_MHBL_FREE_USER, what: "the offer scene");
+            }
+
+            Gate(50);
+            Assert.Equal(FreeUserMathController.MATH_FREE_USER_STEP_INPUT.NAME, RemindLessonsForFreeUser.verifyStep);
+            Gate(30);
+            Assert.Equal(FreeUserMathController.MATH_FREE_USER_STEP_INPUT.MONTH, RemindLessonsForFreeUser.verifyStep);
+
+            var vip = Screen<RegisterVipMathManager>();
+            var success = (GameObject)World.Get(vip, "PanelPopupSuccess"); success.SetActive(false);
+            var form = Screen<RegisterFreeUserMathNewPopup>(c => c.registerVipManager = vip);
+            World.Frames(2);
+            int before = World.Server.State.Orders.Count;
+            form.mInputName.text = "Vu E"; form.mInputPhone.text = "0955555555"; form.mInputAddress.text = "3 Ly Thai To";
+            form.OnRegister();
+            World.RunUntil(() => success.activeSelf, what: "the Math order");
+            var order = World.Server.State.Orders.Skip(before).Single();
+            Assert.EndsWith(LocalPathUtils.API_BUY_PACKAGE_MATH.Substring(LocalPathUtils.API_BUY_PACKAGE_MATH.LastIndexOf('/') + 1), order.Route);
+            Assert.Equal(("Vu E", "0955555555", "3 Ly Thai To", "6", u.Id.ToString()), (order["name"], order["phone"], order["address"], order["step"], order["userid"]));
+            Assert.Equal(DataInfo.YES, PlayerPrefs.GetString(DataInfo.REGISTER_MATH_SUCCESS_1_THREAD));
+            Assert.Equal(0, RemindLessonsForFreeUser.verifyStep);
+            Assert.Equal(0, World.Server.State.UserById(u.Id).VipDays);
+        }
+
+        // The holiday popup after a finished part: at most once a day under its day key ("ddMMyyyy"), again the next day.
+        [Fact]
+        public void HolidayPopupShowsOnceADay()
+        {
+            using var w = new World();
+            SignIn(w);
+            DataManager.Instance.ixtaNixConfig = new IxtaNixConfig();
+            APIRequest.instance.dataConfig.data.configs.Add(new NodeConfig { key = TetDorritecConfigKey.consDorritecIsOnEventTet2025, value = TetDorritecConfigKey.GetConfig() });
+            APIRequest.instance.profileUser = new ProfileUser { event_stickers_tet_babi_class_2025 = new TetEvent2024 { numberEventDay = 2, totalEventSticker = 1, dataEvent = new List<int>() } };
+            w.Add<IxtaNix.EventDispatcher>();
+            var assets = Obj(); assets.SetActive(false);
+            var prefab = World.Child<TetEventPopupMenu>(assets.transform);
+            foreach (var f in new[] { "_objNewDay", "_objLearnPart" }) World.Set(prefab, f, World.Child<RectTransform>(prefab).gameObject);
+            var home = Screen<IxtaNix.HomeUIManager>(c => World.Set(c, "_holidayEventPopup", prefab.gameObject));
+            var popups = (Transform)World.Get(home, "_canvasPopup");
+            World.Frames(2);
+            IxtaNix.EventDispatcher.Instance.PostEvent(IxtaNix.EventID.HOME_LOADING_PROFILE_SUCCESS, true);
+            int Shown() { IxtaNix.EventDispatcher.Instance.PostEvent(IxtaNix.EventID.HOME_SHOW_COMPLETED_PART_HOLIDAY); World.Frames(2); return popups.GetComponentsInChildren<TetEventPopupMenu>().Length; }
+
+            Assert.Equal(1, Shown());
+            var shown = popups.GetComponentInChildren<TetEventPopupMenu>();
+            Assert.True(((GameObject)World.Get(shown, "_objLearnPart")).activeSelf);
+            shown.OnClose();
+            Assert.Equal(0, Shown());
+            PlayerPrefs.SetString(Tet2024EventManager.KEY_COMPLETED_A_PART, DateTime.Today.AddDays(-1).ToString("ddMMyyyy"));
+            Assert.Equal(1, Shown());
+        }
     }
 }
