@@ -41,6 +41,8 @@ namespace Server
         public readonly List<ServerRecord> Points = new List<ServerRecord>();
         public readonly List<ServerRecord> Orders = new List<ServerRecord>();
         public readonly List<ServerRecord> Logs = new List<ServerRecord>();
+        /// <summary>The study reminders notifyMKT/notifyMKTCyroTo answer (title, subTitle, content, timePush); empty by default.</summary>
+        public readonly List<Dictionary<string, string>> Reminders = new List<Dictionary<string, string>>();
         public readonly List<ServerRecord> ActivationAttempts = new List<ServerRecord>();
         /// <summary>When set, the next voice scoring answers this score (0..1) instead of the fixed rule.</summary>
         public float? NextVoiceScore;
