@@ -12,17 +12,7 @@ namespace Tests.Accounts
     {
         static ParentGateView Gate(World w)
         {
-            var go = new GameObject("ParentGate");
-            go.SetActive(false);
-            go.AddComponent<AudioSource>();
-            var gate = go.AddComponent<ParentGateView>();
-            World.Set(gate, "txtEquation", World.Child<TextMeshProUGUI>(gate, "Equation"));
-            World.Set(gate, "txtResult", World.Child<TextMeshProUGUI>(gate, "Result"));
-            World.Set(gate, "txtErrMsg", World.Child<TextMeshProUGUI>(gate, "Error"));
-            World.Set(gate, "goBtnSkip", new GameObject("Skip"));
-            World.Set(gate, "dotView", new GameObject("Dot"));
-            ((GameObject)World.Get(gate, "goBtnSkip")).SetActive(false);
-            go.SetActive(true);
+            var gate = World.Screen<ParentGateView>(g => { g.gameObject.AddComponent<AudioSource>(); ((GameObject)World.Get(g, "goBtnSkip")).SetActive(false); });
             World.Frames();
             return gate;
         }

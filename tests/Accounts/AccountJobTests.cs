@@ -22,19 +22,8 @@ namespace Tests.Accounts
         {
             SceneManager.LoadScene(scene);
             World.Frames(2);
-            w.Add<EventDispatcher>(); w.Add<IxtaNix.EventDispatcher>(); w.Add<MATH_JALNENIX.EventDispatcher>();
-            var go = new GameObject("Managers");
-            var dm = go.AddComponent<DataManager>();
-            foreach (var f in typeof(DataManager).GetFields(BindingFlags.Instance | BindingFlags.Public))
-                if (f.GetValue(dm) == null && f.FieldType.IsClass && f.FieldType.IsSerializable && f.FieldType.GetConstructor(Type.EmptyTypes) != null)
-                    f.SetValue(dm, Activator.CreateInstance(f.FieldType));
-            var api = go.AddComponent<APIRequest>();
-            go.AddComponent<UsingFirebaseAnalytic>();
-            go.AddComponent<UsingFirebaseAuth>();
-            Screen<AppConfig>();
-            var spinner = w.Add<WaitingCycle>();
-            spinner.load = new GameObject("load");
-            spinner.load.transform.SetParent(spinner.transform);
+            var (api, _) = w.Splash();
+            World.Fill(w.Add<WaitingCycle>());
             World.Frames();
             return api;
         }
@@ -44,53 +33,21 @@ namespace Tests.Accounts
         {
             var s = World.Server.State;
             var u = s.CreateUser("kid" + Guid.NewGuid().ToString("N").Substring(0, 8), "secret1", phone);
-            var token = s.IssueToken(u);
-            PlayerPrefs.SetInt(DataInfo.KEY_USER_ID, u.Id);
-            PlayerPrefs.SetInt(DataInfo.KEY_PROFILE_ID, u.ProfileId);
-            PlayerPrefs.SetString(DataInfo.KEY_TOKEN, token);
-            var dm = DataManager.Instance;
-            dm.jalnenixKeyProfile.userId = u.Id.ToString();
-            dm.jalnenixKeyProfile.profileid = u.ProfileId.ToString();
-            dm.jalnenixKeyProfile.token = token;
-            api.userInfo = new UserInfo { info = new MainInfo { id = u.Id, phone = u.Phone, username = u.Username, full_name = u.FullName } };
-            return u;
+            return World.SignIn(api, u);
         }
 
-        /// <summary>A screen's component as the scene holds it: every serialized reference set to an object of the scene.</summary>
+        /// <summary>A screen's component as the scene holds it: every serialized reference set to an object of the scene, its panels hidden.</summary>
         internal static T Screen<T>(Transform parent = null, Action<T> scene = null) where T : Component
         {
-            var go = new GameObject(typeof(T).Name, typeof(RectTransform));
-            go.SetActive(false);
-            if (parent != null) go.transform.SetParent(parent);
-            var c = go.AddComponent<T>();
-            Fill(c, 0);
-            scene?.Invoke(c);
-            go.SetActive(true);
+            var c = World.Screen<T>(c =>
+            {
+                for (var t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (f.GetValue(c) is GameObject g) g.SetActive(false);
+                scene?.Invoke(c);
+            }, parent: parent);
             World.Frames();
             return c;
-        }
-
-        /// <summary>Sets what Unity's loader never leaves null: lists empty, references to objects of the scene (the screen's own parts filled in turn, one level).</summary>
-        static void Fill(Component c, int depth)
-        {
-            for (var t = c.GetType(); t != null && t.Assembly == typeof(APIRequest).Assembly; t = t.BaseType)
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    var ft = f.FieldType;
-                    if ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.IsStatic || (f.GetValue(c) is object v && !(v is UnityEngine.Object o && !o))) continue;
-                    if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)) { f.SetValue(c, Activator.CreateInstance(ft)); continue; }
-                    if (ft.IsArray) { f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
-                    bool own = ft.Assembly == typeof(APIRequest).Assembly && ft.Namespace?.StartsWith("UnityEngine") != true && ft.Namespace != "TMPro";
-                    if ((depth > 0 && own) || !(ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) || (ft.IsAbstract && ft != typeof(TMP_Text))) continue;
-                    var child = new GameObject(f.Name, typeof(RectTransform));
-                    child.transform.SetParent(c.transform);
-                    if (ft == typeof(GameObject)) { child.SetActive(false); f.SetValue(c, child); continue; }
-                    var part = child.AddComponent(ft == typeof(TMP_Text) ? typeof(TextMeshProUGUI) : ft);
-                    if (part is Selectable s) s.targetGraphic = child.AddComponent<Image>();
-                    if (part is TMP_InputField ipf) ipf.placeholder = World.Child<TextMeshProUGUI>(ipf, "Placeholder");
-                    if (own) Fill(part, depth + 1);
-                    f.SetValue(c, part);
-                }
         }
 
         static string Field(Component c, string field) => ((TMP_Text)World.Get(c, field)).text;

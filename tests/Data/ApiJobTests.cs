@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
-using Cysharp.Threading.Tasks;
 using Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -14,51 +12,14 @@ namespace Tests.Data
     /// </summary>
     public class ApiJobTests
     {
-        /// <summary>The splash scene's APIRequest and DataManager, their serialized config objects filled as the scene's are.</summary>
-        internal static (APIRequest api, DataManager dm) Scene(World w)
-        {
-            var go = new GameObject("Managers");
-            var dm = go.AddComponent<DataManager>();
-            Fill(dm, 0);
-            var api = go.AddComponent<APIRequest>();
-            World.Frames();
-            return (api, dm);
-        }
-
-        /// <summary>Unity's loader leaves no serialized string, list or serializable class null.</summary>
-        static void Fill(object o, int depth)
-        {
-            foreach (var f in o.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-            {
-                var t = f.FieldType;
-                if (f.GetValue(o) != null || depth > 3) continue;
-                if (t == typeof(string)) f.SetValue(o, "");
-                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)) f.SetValue(o, Activator.CreateInstance(t));
-                else if (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(UnityEngine.Object).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null)
-                { var v = Activator.CreateInstance(t); Fill(v, depth + 1); f.SetValue(o, v); }
-            }
-        }
-
-        internal static T Await<T>(UniTask<T> task, string what)
-        {
-            World.RunUntil(() => task.Status != UniTaskStatus.Pending, 3000, what);
-            return task.GetAwaiter().GetResult();
-        }
-
-        internal static Server.ServerUser User(string name, string password = "secret1")
-        {
-            var s = World.Server.State;
-            return s.UserByName(name) ?? s.CreateUser(name, password, "09" + Math.Abs(name.GetHashCode() % 100000000).ToString("D8"));
-        }
-
         [Fact]
         public void SplashConfig_IsParsedIntoDataManagerConfigs()
         {
             using var w = new World();
-            var (api, dm) = Scene(w);
+            var (api, dm) = w.Splash();
             dm.jalnenixCategoryConfig.categoryGameLogin = 0;
 
-            Assert.True(Await(api.RequestConfig(), "the config request"));
+            Assert.True(World.Await(api.RequestConfig(), "the config request"));
 
             Assert.NotEmpty(api.dataConfig.data.configs);
             Assert.Equal(3, dm.jalnenixCategoryConfig.categoryGameLogin);
@@ -70,18 +31,18 @@ namespace Tests.Data
         public void Token_ValidIsAcceptedAndStored_WrongIsRefused()
         {
             using var w = new World();
-            var (api, dm) = Scene(w);
-            var u = User("token-kid");
+            var (api, dm) = w.Splash();
+            var u = World.User("token-kid");
             var token = World.Server.State.IssueToken(u);
 
-            Assert.True(Await(api.ValidateToken(u.Id, token), "validating the token"));
+            Assert.True(World.Await(api.ValidateToken(u.Id, token), "validating the token"));
             Assert.Equal(u.Id, PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1));
             Assert.Equal(u.ProfileId, PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID, -1));
             Assert.Equal(token, PlayerPrefs.GetString(DataInfo.KEY_TOKEN, ""));
             Assert.Equal(u.Id.ToString(), dm.jalnenixKeyProfile.userId);
             Assert.False(api.isFailedValidateToken);
 
-            Assert.False(Await(api.ValidateToken(u.Id, token + "x"), "validating a wrong token"));
+            Assert.False(World.Await(api.ValidateToken(u.Id, token + "x"), "validating a wrong token"));
             Assert.True(api.isFailedValidateToken);
         }
 
@@ -89,8 +50,8 @@ namespace Tests.Data
         public void Login_StoresUserIdProfileIdAndToken_WrongPasswordStoresNothing()
         {
             using var w = new World();
-            var (api, dm) = Scene(w);
-            var u = User("login-kid", "pw-123456");
+            var (api, dm) = w.Splash();
+            var u = World.User("login-kid", "pw-123456");
 
             int status = -1;
             api.StartCoroutine(api.ApiLoginByUserNameAndPassword("login-kid", "wrong", (s, m, n, e) => status = s));
@@ -111,8 +72,8 @@ namespace Tests.Data
         public void Points_UploadedAreRecordedByTheServer()
         {
             using var w = new World();
-            var (api, _) = Scene(w);
-            var u = User("points-kid");
+            var (api, _) = w.Splash();
+            var u = World.User("points-kid");
             var token = World.Server.State.IssueToken(u);
 
             bool? ok = null;
@@ -130,8 +91,8 @@ namespace Tests.Data
         public void PackageOrder_IsRecordedAndLeftUnpaid()
         {
             using var w = new World();
-            var (api, _) = Scene(w);
-            var u = User("order-kid");
+            var (api, _) = w.Splash();
+            var u = World.User("order-kid");
             var token = World.Server.State.IssueToken(u);
             api.profileUser = new ProfileUser();
             int before = World.Server.State.Orders.Count;
@@ -151,7 +112,7 @@ namespace Tests.Data
         public void ActivationCode_IsRefusedAndNothingIsStored()
         {
             using var w = new World();
-            var (api, _) = Scene(w);
+            var (api, _) = w.Splash();
             int before = World.Server.State.ActivationAttempts.Count;
 
             int status = -1;

@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using Xunit;
-using static Tests.Data.ApiJobTests;
+using static Tests.Support.World;
 
 namespace Tests.Data
 {
@@ -20,7 +20,7 @@ namespace Tests.Data
         public void Images_ComeFromTheStaticHostOnce_ThenFromTheCacheOffline()
         {
             using var w = new World();
-            Scene(w);
+            w.Splash();
             var served = File.ReadAllBytes(Path.Combine(World.Server.DataFolder, "static", "img", "lesson.png"));
 
             var avatar = w.Add<Image>("Avatar");
@@ -58,7 +58,7 @@ namespace Tests.Data
         public void DownloadedParts_AreRememberedAcrossRestarts_AndDroppedWithTheirLesson()
         {
             using var w = new World(online: false);
-            var list = Scene(w).dm.jalnenixPlayerFrebs.localDownloadPart;
+            var list = w.Splash().dm.jalnenixPlayerFrebs.localDownloadPart;
             list.addPartInfo(new InfoDownloadPart { idLesson = "111", idPart = "1111", isDownloaded = true });
             list.addPartInfo(new InfoDownloadPart { idLesson = "111", idPart = "1111" });
             list.addPartInfo(new InfoDownloadPart { idLesson = "111", idPart = "1112", isDownloaded = true });
@@ -69,7 +69,7 @@ namespace Tests.Data
             {
                 UnityEngine.Object.Destroy(DataManager.Instance.gameObject);
                 World.Frames();
-                return Scene(w).dm.jalnenixPlayerFrebs.localDownloadPart;
+                return w.Splash().dm.jalnenixPlayerFrebs.localDownloadPart;
             }
             list = Restart();
             Assert.True(list.hasPartInfo("1112") && list.hasLessonInfo("112"));
@@ -83,7 +83,7 @@ namespace Tests.Data
         public void MarketingPopupsAndReminders_AreParsedFromTheServer_AFailedFetchKeepsWhatWasHeld()
         {
             using var w = new World();
-            var (api, _) = Scene(w);
+            var (api, _) = w.Splash();
             var state = World.Server.State;
             lock (state.Lock)
             {
@@ -113,10 +113,7 @@ namespace Tests.Data
         public void Tracking_EventsNamingATriggerReachTheServer_OthersAreNotSent()
         {
             using var w = new World();
-            var (_, dm) = Scene(w);
-            w.Add<UsingFirebaseAuth>();
-            w.Add<UsingFirebaseAnalytic>();
-            World.Frames();
+            var (_, dm) = w.Splash();
             PlayerPrefs.SetInt(DataInfo.KEY_USER_ID, 4242);
             PlayerPrefs.SetInt(DataInfo.KEY_PROFILE_ID, 4343);
             var logs = World.Server.State.Logs;
@@ -140,7 +137,7 @@ namespace Tests.Data
         public void CategoryAllowance_IsTheConfigsSum_ItsCountStopsAtZero_TheOfferShowsOnEveryOtherBack()
         {
             using var w = new World();
-            var (api, dm) = Scene(w);
+            var (api, dm) = w.Splash();
             Assert.True(Await(api.RequestConfig(), "the config request"));
             var cc = dm.jalnenixCategoryConfig;
             Assert.Equal(3 + 2 + 3, cc.getMaxGamePerDay());

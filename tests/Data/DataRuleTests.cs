@@ -2,7 +2,7 @@ using System;
 using Tests.Support;
 using UnityEngine;
 using Xunit;
-using static Tests.Data.ApiJobTests;
+using static Tests.Support.World;
 
 namespace Tests.Data
 {
@@ -12,9 +12,9 @@ namespace Tests.Data
         /// <summary>The splash's order: the config, then the saved token validated.</summary>
         static (APIRequest api, DataManager dm) SignedIn(World w, Server.ServerUser u)
         {
-            var (api, dm) = Scene(w);
+            var (api, dm) = w.Splash();
             Assert.True(Await(api.RequestConfig(), "the config request"));
-            Assert.True(Await(api.ValidateToken(u.Id, World.Server.State.IssueToken(u)), "validating the token"));
+            SignIn(api, u);
             return (api, dm);
         }
 
@@ -22,7 +22,7 @@ namespace Tests.Data
         public void FreeUserMath_DailyPartsRunOutAndStayAtZero_MathVipIsNeverOut()
         {
             using var w = new World(online: false);
-            var (_, dm) = Scene(w);
+            var (_, dm) = w.Splash();
 
             dm.GetNumGameFreeUser();
             Assert.Equal(Define.MAX_GAME_PER_DAY_USER_FREE, dm.jalnenixMathConfig.maxPartOnDayFreeUserMath);
@@ -98,8 +98,8 @@ namespace Tests.Data
             PlayerPrefs.SetString(IxtaNix.DEFINE.KEY_TIME_LOGIN, DateTime.Now.AddDays(-1).ToString("MM/dd/yyyy"));
             PlayerPrefs.SetString(IxtaNix.DEFINE.KEY_RESET_LOGIN, DataInfo.YES);
             PlayerPrefs.SetString(IxtaNix.DEFINE.KEY_SHOW_POPUP_FULL, DataInfo.YES);
-            var (api, _) = Scene(w);
-            Assert.True(Await(api.ValidateToken(u.Id, World.Server.State.IssueToken(u)), "validating the token"));
+            var (api, _) = w.Splash();
+            SignIn(api, u);
             Assert.Equal(DataInfo.NO, PlayerPrefs.GetString(IxtaNix.DEFINE.KEY_SHOW_POPUP_FULL));
             Assert.Equal(today, PlayerPrefs.GetString(IxtaNix.DEFINE.KEY_TIME_LOGIN));
 

@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using Xunit;
-using static Tests.Data.ApiJobTests;
+using static Tests.Support.World;
 using DEFINE = IxtaNix.DEFINE;
 
 namespace Tests.Data
@@ -22,11 +22,11 @@ namespace Tests.Data
             using var w = new World();
             var u = User("clock-kid");
             u.CreatedAt = new DateTime(2030, 1, 7, 12, 0, 0);
-            var (api, _) = Scene(w);
+            var (api, _) = w.Splash();
             Assert.True((DEFINE.GetTimeCurrent() - DateTime.Now).Duration() < TimeSpan.FromMinutes(1));
 
             Assert.True(Await(api.RequestConfig(), "the config request"));
-            Assert.True(Await(api.ValidateToken(u.Id, World.Server.State.IssueToken(u)), "validating the token"));
+            SignIn(api, u);
             api.dataConfig.data.current_time = "2030-01-10 08:00:00";
             Assert.Equal(new DateTime(2030, 1, 10, 8, 0, 0), DEFINE.GetTimeCurrent());
             Assert.Equal(2, DEFINE.getDayLearn());
@@ -53,7 +53,7 @@ namespace Tests.Data
         public void Stars_ComeFromTheScoreBands()
         {
             using var w = new World(online: false);
-            var (_, dm) = Scene(w);
+            var (_, dm) = w.Splash();
             var bands = new[] { (-5, 0), (0, 0), (1, 1), (30, 1), (31, 2), (79, 2), (80, 3), (100, 3) };
             foreach (var (point, stars) in bands) Assert.Equal(stars, Define.getStarByPoint(point));
 
@@ -88,7 +88,7 @@ namespace Tests.Data
             Assert.Equal(31, Define.getLevelIdByLevelMath(8));
 
             using var w = new World();
-            var (api, _) = Scene(w);
+            var (api, _) = w.Splash();
             bool? ok = null;
             api.StartCoroutine(api.ApiGetListLevel(r => ok = r));
             World.RunUntil(() => ok != null, 3000, "the level list");
@@ -106,7 +106,7 @@ namespace Tests.Data
         public void L1AndTrialCompletion_FollowTheProfilesFinishedLessonsAndParts()
         {
             using var w = new World(online: false);
-            var (api, dm) = Scene(w);
+            var (api, dm) = w.Splash();
             api.profileUser = null;
             Assert.False(DEFINE.isCompleteL1());
             Assert.False(Define.isCompleteFreeTrialLesson());

@@ -13,8 +13,8 @@ namespace Tests.Home
         {
             using var s = new HomeScene("home-kid");
             s.Scored(112, 1121, 70); s.Scored(112, 1122, 90);
-            var home = HomeScene.Fill(new GameObject("HomeManager", typeof(RectTransform)).AddComponent<IxtaNix.HomeManager>());
-            var lesson = HomeScene.Prefab<IxtaNix.LessonClass>();
+            var home = World.Fill(new GameObject("HomeManager", typeof(RectTransform)).AddComponent<IxtaNix.HomeManager>());
+            var lesson = World.Prefab<IxtaNix.LessonClass>();
             for (int i = 0; i < 3; i++) lesson.GetComponent<IxtaNix.LessonClass>()._star.Add(World.Child<UnityEngine.UI.Image>(lesson.transform, "Star"));
             World.Set(home, "_lessonPrefab", lesson);
             home.gameObject.AddComponent<IxtaNix.ProfileRequestController>();

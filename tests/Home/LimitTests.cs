@@ -12,17 +12,17 @@ namespace Tests.Home
         public void MathPart_FreeUserMeetsTheDailyLimit_VipGetsPast()
         {
             using var s = new HomeScene("math-limit-kid");
-            Assert.True(HomeScene.Await(s.Api.RequestConfig(), "the splash's config"));
+            Assert.True(World.Await(s.Api.RequestConfig(), "the splash's config"));
             s.LoadProfile();
             var seen = new List<MATH_JALNENIX.EventID>();
             s.Dm.jalnenixState.JalnenixEdu = JALNENIX_EDU_FOR.MATH;
             var math = new GameObject("MathManager", typeof(RectTransform)).AddComponent<MathManager>();
-            World.Set(math, "objMap", HomeScene.Prefab<MathLevelMap>());
-            HomeScene.Fill(math.gameObject.AddComponent<MathUIManager>());
+            World.Set(math, "objMap", World.Prefab<MathLevelMap>());
+            World.Fill(math.gameObject.AddComponent<MathUIManager>());
             // A new run: an earlier test's engine reset played the quit that this static remembers.
             WaitingCycle.isShuttingDown = false;
-            HomeScene.Fill(math.gameObject.AddComponent<WaitingCycle>());
-            HomeScene.Fill(math);
+            World.Fill(math.gameObject.AddComponent<WaitingCycle>());
+            World.Fill(math);
             foreach (var e in new[] { MATH_JALNENIX.EventID.SHOW_MATH_MHBL_POPUP_1, MATH_JALNENIX.EventID.LIMIT_PART_COMPLETE_PREVIOUS })
                 MATH_JALNENIX.EventDispatcher.Instance.RegisterListener(e, _ => seen.Add(e));
             PlayerPrefs.SetInt(DataInfo.KEY_LENGTH_PART_FREE_USER_MATH, 1);

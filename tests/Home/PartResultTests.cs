@@ -21,7 +21,7 @@ namespace Tests.Home
 
         internal static IxtaNix.PartResultController RatingScene()
         {
-            var c = HomeScene.Fill(new GameObject("PartResult", typeof(RectTransform)).AddComponent<IxtaNix.PartResultController>());
+            var c = World.Fill(new GameObject("PartResult", typeof(RectTransform)).AddComponent<IxtaNix.PartResultController>());
             ((GameObject)World.Get(c, "AnimationStar")).AddComponent<starFxController>();
             return c;
         }

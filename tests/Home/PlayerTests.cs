@@ -15,20 +15,20 @@ namespace Tests.Home
         /// <summary>The GameIxtaNix scene: the lesson player with its loading panel, a video step prefab in its GameType list (index 7).</summary>
         static StatusManagerWhilePlayingGame PlayerScene()
         {
-            HomeScene.Fill(new GameObject("PopupManager").AddComponent<PopupManager>());
+            World.Fill(new GameObject("PopupManager").AddComponent<PopupManager>());
             var go = new GameObject("GameManager", typeof(RectTransform));
             var player = go.AddComponent<StatusManagerWhilePlayingGame>();
             var loading = World.Child<LoadingPanelController>(player, "LoadingPanel");
             loading.gameplayController = player;
-            player.loadingPanelController = HomeScene.Fill(loading);
-            HomeScene.Fill(loading.panelLoading).FillFake.AddComponent<Image>();
+            player.loadingPanelController = World.Fill(loading);
+            World.Fill(loading.panelLoading).FillFake.AddComponent<Image>();
             player.videoTexture = new RenderTexture(16, 16, 0);
-            HomeScene.Fill(player);
+            World.Fill(player);
             player.buttonPause.AddComponent<Image>();
             player.buttonPause.AddComponent<Button>();
             new GameObject("Icon").transform.SetParent(player.btnBack.transform);
 
-            var video = HomeScene.Prefab<VideoGame>();
+            var video = World.Prefab<VideoGame>();
             video.SetActive(false);
             var vg = video.GetComponent<VideoGame>();
             vg.playerPrefab = new GameObject("VideoPlane", typeof(RectTransform), typeof(VideoPlayer), typeof(RawImage));
@@ -70,11 +70,11 @@ namespace Tests.Home
         {
             using var s = new HomeScene("player-kid");
             s.LoadProfile();
-            var home = HomeScene.Fill(new GameObject("HomeManager", typeof(RectTransform)).AddComponent<IxtaNix.HomeManager>());
-            var lesson = HomeScene.Prefab<IxtaNix.LessonClass>();
+            var home = World.Fill(new GameObject("HomeManager", typeof(RectTransform)).AddComponent<IxtaNix.HomeManager>());
+            var lesson = World.Prefab<IxtaNix.LessonClass>();
             for (int i = 0; i < 3; i++) lesson.GetComponent<IxtaNix.LessonClass>()._star.Add(World.Child<Image>(lesson.transform, "Star"));
             World.Set(home, "_lessonPrefab", lesson);
-            World.Set(home, "_partPrefabs", HomeScene.Prefab<IxtaNix.HomePart>());
+            World.Set(home, "_partPrefabs", World.Prefab<IxtaNix.HomePart>());
             World.Set(home, "homePartConfigs", new List<IxtaNix.HomePartConfig> { new IxtaNix.HomePartConfig { _partType = IxtaNix.PART_TYPE.Default } });
             home.gameObject.AddComponent<IxtaNix.ProfileRequestController>();
             World.RunUntil(() => home._lessonNormal.Count > 0 && ((Transform)World.Get(home, "_parentHome")).childCount >= 2, 600, "the home list");

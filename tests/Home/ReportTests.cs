@@ -11,7 +11,7 @@ namespace Tests.Home
     {
         static GameObject Line<T>() where T : Component
         {
-            var p = HomeScene.Prefab<T>();
+            var p = World.Prefab<T>();
             foreach (var f in new[] { "_txtName", "_txtScore" }) try { World.Set(p.GetComponent<T>(), f, World.Child<TextMeshProUGUI>(p.transform, f)); } catch (System.MissingFieldException) { }
             return p;
         }
@@ -41,7 +41,7 @@ namespace Tests.Home
             World.Set(c, "_listeningPrefabs", Line<IxtaNix.LineListening>());
             World.Set(c, "_speakPrefabs", Line<IxtaNix.LineSpeak>());
             World.Set(c, "_readingPrefabs", Line<IxtaNix.LineReading>());
-            HomeScene.Fill(c);
+            World.Fill(c);
             World.Frames(3);
 
             Assert.True(ok);

@@ -6,6 +6,7 @@ using Tests.Support;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Tests.Support.World;
 
 namespace Tests.Purchase
 {
@@ -17,59 +18,21 @@ namespace Tests.Purchase
             var u = World.Server.State.CreateUser(phone: "0912345678");
             if (vipDays > 0) World.Server.State.SetVipDays(u.Id, vipDays);
             var token = World.Server.State.IssueToken(u);
-            var dm = w.Add<DataManager>();
-            DataManager.Instance = dm;
-            dm.jalnenixKeyProfile ??= new JalnenixKeyProfile();
-            dm.jalnenixConfigAPI ??= new JalnenixConfigAPI();
-            dm.jalnenixState ??= new JalnenixState();
-            dm.jalnenixKeyInt ??= new JalnenixKeyInt();
+            var (api, dm) = w.Splash();
             dm.jalnenixKeyProfile.userId = u.Id.ToString();
             dm.jalnenixKeyProfile.token = token;
             dm.jalnenixKeyProfile.profileid = u.ProfileId.ToString();
             dm.jalnenixKeyProfile.vipDayClass = vipDays;
             PlayerPrefs.SetInt(DataInfo.KEY_USER_ID, u.Id);
             PlayerPrefs.SetString(DataInfo.KEY_TOKEN, token);
-            var api = w.Add<APIRequest>();
-            APIRequest.instance = api;
             api.userInfo = new UserInfo { info = new MainInfo { id = u.Id, phone = u.Phone }, access_token = new List<Profile> { new Profile { profileid = u.ProfileId.ToString(), token = token } } };
             api.dataConfig = new DataConfig { data = new NodeDataConfig { configs = new List<NodeConfig>(), current_time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") } };
-            UsingFirebaseAuth.instance = w.Add<UsingFirebaseAuth>();
-            UsingFirebaseAnalytic.instance = w.Add<UsingFirebaseAnalytic>();
             FullScreen.instance = Screen<FullScreen>(c => c.gameObject.AddComponent<Camera>()); // on the scene's camera
             return u;
         }
 
         static GameObject Obj() => new GameObject();
         static InputField Field(string text) { var f = new GameObject().AddComponent<InputField>(); f.text = text; return f; }
-
-        // A screen's component as its scene holds it: built inactive, the references set() leaves unset filled the way
-        // the scene loader leaves none null (blank objects; the project's own panels inactive), then opened.
-        static T Screen<T>(Action<T> set = null, bool open = true) where T : Component
-        {
-            var go = new GameObject(typeof(T).Name); go.SetActive(false);
-            var c = go.AddComponent<T>();
-            set?.Invoke(c);
-            for (var t = typeof(T); t != null && t.Assembly == typeof(DataManager).Assembly; t = t.BaseType)
-                foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
-                {
-                    if (!f.IsPublic && !Attribute.IsDefined(f, typeof(SerializeField))) continue;
-                    var v = f.GetValue(c); if (v != null && !(v is UnityEngine.Object o && !o)) continue;
-                    var ft = f.FieldType; object value = null;
-                    if (ft == typeof(string)) value = "";
-                    else if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
-                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
-                    else if (ft == typeof(GameObject)) { var b = new GameObject(f.Name); b.transform.SetParent(go.transform); value = b; }
-                    else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
-                    {
-                        var b = new GameObject(f.Name); b.transform.SetParent(go.transform);
-                        if (ft.Assembly == t.Assembly && typeof(MonoBehaviour).IsAssignableFrom(ft)) b.SetActive(false);
-                        value = ft == typeof(Transform) ? b.transform : b.AddComponent(ft);
-                    }
-                    if (value != null) f.SetValue(c, value);
-                }
-            if (open) go.SetActive(true);
-            return c;
-        }
 
         [Fact]
         public void OrderFormSendsTheTypedFieldsAndRecordsSuccess()

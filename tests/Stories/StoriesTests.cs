@@ -29,18 +29,9 @@ namespace Tests.Stories
             SoundManager.instance = null;
             FullScreen.instance = null;
             typeof(AppConfig).GetField("Instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            var (api, dm) = Tests.Data.ApiJobTests.Scene(w); // the splash scene's managers
+            var (api, _) = w.Splash(); // the splash scene's managers
             api.dataConfig = new DataConfig { data = new NodeDataConfig { configs = new List<NodeConfig>(), current_time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") } };
             World.Set(Go("Main Camera", true, typeof(Camera)).AddComponent<FullScreen>(), "skipScalingOnStart", true);
-            w.Add<UsingFirebaseAnalytic>();
-            w.Add<UsingFirebaseAuth>();
-            var config = w.Add<AppConfig>();
-            config.mLogConfig = ElogConfig.LOG_ON;
-            foreach (var f in typeof(AppConfig).GetFields().Where(f => f.FieldType == typeof(TextMeshProUGUI) || f.FieldType == typeof(GameObject)))
-                f.SetValue(config, f.FieldType == typeof(GameObject) ? Go(f.Name) : World.Child<TextMeshProUGUI>(config, f.Name));
-            var sound = w.Add<SoundManager>();
-            sound.clipFx = new List<AudioClip>();
-            sound.musicSource = sound.fxSource = sound.gameObject.AddComponent<AudioSource>();
             var name = "kid" + Guid.NewGuid().ToString("N").Substring(0, 8);
             var u = World.Server.State.CreateUser(name, "secret1");
             if (vipDays > 0) World.Server.State.SetVipDays(u.Id, vipDays);

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using Cysharp.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.Networking;
 using Xunit;
@@ -48,6 +49,59 @@ namespace Tests.Support
             var go = new GameObject(name ?? typeof(T).Name);
             go.transform.SetParent(parent.transform);
             return go.AddComponent<T>();
+        }
+
+        /// <summary>Fills c's unset serialized fields as the scene loader does (host/SceneBuilder.Fill); returns c.</summary>
+        public static T Fill<T>(T c) where T : Component { Host.SceneBuilder.Fill(c, c.transform); return c; }
+
+        /// <summary>A prefab: an object holding a filled T, as Resources or a serialized reference holds it.</summary>
+        public static GameObject Prefab<T>() where T : Component => Fill(new GameObject(typeof(T).Name, typeof(RectTransform)).AddComponent<T>()).gameObject;
+
+        /// <summary>A screen's component as its scene holds it: built inactive, filled, then set() sets the references the test chooses, then opened.</summary>
+        public static T Screen<T>(Action<T> set = null, bool open = true, Transform parent = null) where T : Component
+        {
+            var go = new GameObject(typeof(T).Name, typeof(RectTransform));
+            go.SetActive(false);
+            if (parent != null) go.transform.SetParent(parent);
+            var c = go.AddComponent<T>();
+            Fill(c);
+            set?.Invoke(c);
+            if (open) go.SetActive(true);
+            return c;
+        }
+
+        /// <summary>Every scene's three event hubs and the managers the splash scene leaves alive, filled as the scene loader fills them, logging on.</summary>
+        public (APIRequest api, DataManager dm) Splash()
+        {
+            Fill(Add<EventDispatcher>()); Fill(Add<IxtaNix.EventDispatcher>()); Fill(Add<MATH_JALNENIX.EventDispatcher>());
+            var go = new GameObject("Managers");
+            Fill(go.AddComponent<AppConfig>()).mLogConfig = ElogConfig.LOG_ON;
+            var dm = Fill(go.AddComponent<DataManager>());
+            var api = Fill(go.AddComponent<APIRequest>());
+            foreach (var t in new[] { typeof(UsingFirebaseAnalytic), typeof(UsingFirebaseAuth), typeof(SoundManager), typeof(CasePushNotificationCtrls) })
+                Host.SceneBuilder.Fill(go.AddComponent(t), go.transform);
+            Frames();
+            return (api, dm);
+        }
+
+        /// <summary>The server's user of that name, made if new.</summary>
+        public static Server.ServerUser User(string name, string password = "secret1")
+        {
+            var s = Server.State;
+            return s.UserByName(name) ?? s.CreateUser(name, password, "09" + Math.Abs(name.GetHashCode() % 100000000).ToString("D8"));
+        }
+
+        /// <summary>u signed in on this device as the splash signs in: a token of u's validated.</summary>
+        public static Server.ServerUser SignIn(APIRequest api, Server.ServerUser u)
+        {
+            Assert.True(Await(api.ValidateToken(u.Id, Server.State.IssueToken(u)), "validating the token"));
+            return u;
+        }
+
+        public static T Await<T>(UniTask<T> task, string what)
+        {
+            RunUntil(() => task.Status != UniTaskStatus.Pending, 3000, what);
+            return task.GetAwaiter().GetResult();
         }
 
         /// <summary>Sets a serialized (possibly private or inherited) field, as the scene file would.</summary>
