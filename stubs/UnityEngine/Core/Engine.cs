@@ -61,6 +61,7 @@ namespace UnityEngine
             s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_Destroys.Clear(); s_Later.Clear();
             lock (s_Posted) s_Posted.Clear();
             Time.Reset();
+            Input.ResetMouse();
             QuitRequested = false;
             InstallContext();
             Application.SetFolders(dataFolder);

@@ -1,4 +1,4 @@
-// Stand-in for Unity (UnityEngine): KeyCode, Input (reports nothing pressed), Touch, TouchPhase.
+// Stand-in for Unity (UnityEngine): KeyCode, Input (reports nothing pressed but the mouse a test or the host plays through SetMouse), Touch, TouchPhase.
 using System;
 namespace UnityEngine
 {
@@ -39,12 +39,16 @@ namespace UnityEngine
         public static bool GetButton(string b) => false;
         public static bool GetButtonDown(string b) => false;
         public static bool GetButtonUp(string b) => false;
-        public static bool GetMouseButton(int b) => false;
-        public static bool GetMouseButtonDown(int b) => false;
-        public static bool GetMouseButtonUp(int b) => false;
+        static bool s_Held; static int s_ChangeFrame = -1; static Vector3 s_Mouse;
+        /// <summary>Not a Unity API: holds or releases mouse button 0 at a screen position; Down/Up report it during the next frame.</summary>
+        public static void SetMouse(bool held, Vector3 position) { if (held != s_Held) s_ChangeFrame = Time.frameCount + 1; s_Held = held; s_Mouse = position; }
+        internal static void ResetMouse() { s_Held = false; s_ChangeFrame = -1; s_Mouse = Vector3.zero; }
+        public static bool GetMouseButton(int b) => b == 0 && s_Held;
+        public static bool GetMouseButtonDown(int b) => b == 0 && s_Held && s_ChangeFrame == Time.frameCount;
+        public static bool GetMouseButtonUp(int b) => b == 0 && !s_Held && s_ChangeFrame == Time.frameCount;
         public static float GetAxis(string a) => 0;
         public static float GetAxisRaw(string a) => 0;
-        public static Vector3 mousePosition => Vector3.zero;
+        public static Vector3 mousePosition => s_Mouse;
         public static Vector2 mouseScrollDelta => Vector2.zero;
         public static bool mousePresent => true;
         public static bool anyKey => false;
