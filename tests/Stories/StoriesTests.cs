@@ -25,12 +25,22 @@ namespace Tests.Stories
             DataManager.Instance = null;
             APIRequest.instance = null;
             UsingFirebaseAnalytic.instance = null;
-            var dm = w.Add<DataManager>();
-            foreach (var f in typeof(DataManager).GetFields(BindingFlags.Instance | BindingFlags.Public))
-                if (f.GetValue(dm) == null && f.FieldType.IsClass && f.FieldType.IsSerializable && f.FieldType.GetConstructor(Type.EmptyTypes) != null)
-                    f.SetValue(dm, Activator.CreateInstance(f.FieldType));
-            var api = w.Add<APIRequest>();
+            UsingFirebaseAuth.instance = null;
+            SoundManager.instance = null;
+            FullScreen.instance = null;
+            typeof(AppConfig).GetField("Instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            var (api, dm) = Tests.Data.ApiJobTests.Scene(w); // the splash scene's managers
+            api.dataConfig = new DataConfig { data = new NodeDataConfig { configs = new List<NodeConfig>(), current_time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") } };
+            World.Set(Go("Main Camera", true, typeof(Camera)).AddComponent<FullScreen>(), "skipScalingOnStart", true);
             w.Add<UsingFirebaseAnalytic>();
+            w.Add<UsingFirebaseAuth>();
+            var config = w.Add<AppConfig>();
+            config.mLogConfig = ElogConfig.LOG_ON;
+            foreach (var f in typeof(AppConfig).GetFields().Where(f => f.FieldType == typeof(TextMeshProUGUI) || f.FieldType == typeof(GameObject)))
+                f.SetValue(config, f.FieldType == typeof(GameObject) ? Go(f.Name) : World.Child<TextMeshProUGUI>(config, f.Name));
+            var sound = w.Add<SoundManager>();
+            sound.clipFx = new List<AudioClip>();
+            sound.musicSource = sound.fxSource = sound.gameObject.AddComponent<AudioSource>();
             var name = "kid" + Guid.NewGuid().ToString("N").Substring(0, 8);
             var u = World.Server.State.CreateUser(name, "secret1");
             if (vipDays > 0) World.Server.State.SetVipDays(u.Id, vipDays);
@@ -50,6 +60,15 @@ namespace Tests.Stories
         }
 
         static IEnumerator Wrap(IEnumerator job, Action done) { yield return job; done(); }
+
+        // A prefab as the project holds it: active itself, but never live (its holder is inactive).
+        static GameObject Prefab(string name, params Type[] components)
+        {
+            var holder = Go("Prefabs", false);
+            var go = Go(name, true, components);
+            go.transform.SetParent(holder.transform);
+            return go;
+        }
 
         static GameObject Go(string name, bool active = true, params Type[] components)
         {
@@ -78,7 +97,7 @@ namespace Tests.Stories
                 badge.transform.SetParent(cell.transform);
                 World.Set(cell.GetComponent<StoryItem>(), f, badge);
             }
-            var levelButton = Go("Level", false, typeof(RectTransform), typeof(Button), typeof(LevelButton), typeof(OnOffButtons));
+            var levelButton = Prefab("Level", typeof(RectTransform), typeof(Button), typeof(LevelButton), typeof(OnOffButtons));
             Go("Text", true, typeof(TextMeshProUGUI)).transform.SetParent(levelButton.transform);
 
             var screen = Go("StoryList", false, typeof(RectTransform));
@@ -100,7 +119,8 @@ namespace Tests.Stories
             Assert.Equal(Enumerable.Range(901, 16), cells.Where(c => c.gameObject.activeSelf).Select(c => c.idStory));
             Assert.True(list.btnNext.activeSelf);
             Assert.False(list.btnPrevious.activeSelf);
-            World.RunUntil(() => cells.All(c => c.GetComponent<ProceduralImage>().sprite != null), 600, "the thumbnails");
+            var blank = cells[0].GetComponent<ProceduralImage>().sprite;
+            World.RunUntil(() => cells.All(c => c.GetComponent<ProceduralImage>().sprite != blank), 600, "the thumbnails");
             Assert.True(File.Exists(Application.persistentDataPath + "/img/par901.png"));
 
             list.OnClickNext(true);
@@ -113,22 +133,206 @@ namespace Tests.Stories
             Assert.False(((GameObject)World.Get(second[0], "vipIndicator")).activeSelf);
         }
 
+        // A story bundle as the server ships it: a folder with the config, page images, narration
+        // and word timings; the "StoryGameCtrl" prefab comes through the bundle's asset hook.
+        static string StoryBundle(string dir, params string[] texts)
+        {
+            Directory.CreateDirectory(dir);
+            var png = new Texture2D(4, 4).EncodeToPNG();
+            var wav = new byte[44 + 8000];
+            System.Text.Encoding.ASCII.GetBytes("RIFF").CopyTo(wav, 0); System.Text.Encoding.ASCII.GetBytes("WAVEfmt ").CopyTo(wav, 8);
+            BitConverter.GetBytes(16).CopyTo(wav, 16); BitConverter.GetBytes((short)1).CopyTo(wav, 20); BitConverter.GetBytes((short)1).CopyTo(wav, 22);
+            BitConverter.GetBytes(8000).CopyTo(wav, 24); BitConverter.GetBytes((short)16).CopyTo(wav, 34);
+            System.Text.Encoding.ASCII.GetBytes("data").CopyTo(wav, 36); BitConverter.GetBytes(8000).CopyTo(wav, 40);
+            var pages = new List<object>();
+            for (int i = 0; i < texts.Length; i++)
+            {
+                File.WriteAllBytes(Path.Combine(dir, $"p{i}.png"), png);
+                File.WriteAllBytes(Path.Combine(dir, $"p{i}.wav"), wav);
+                File.WriteAllText(Path.Combine(dir, $"f{i}.json"), "{\"FocusTimeConfig\":[0]}");
+                pages.Add(new { PageIndex = i, BackPageImagePath = $"p{i}.png", FrontPageAudioPath = $"p{i}.wav", FrontPageText = texts[i], FocusConfigPath = $"f{i}.json" });
+            }
+            File.WriteAllBytes(Path.Combine(dir, "end.png"), png);
+            File.WriteAllText(Path.Combine(dir, "StoryGameConfig.json"), Newtonsoft.Json.JsonConvert.SerializeObject(new { GameID = 7, StoryName = "Tom", Author = "Ann", EndpageImage = "end.png", mListPage = pages }));
+            return dir;
+        }
+
+        static T Part<T>(Component parent, string name) where T : Component
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent.transform);
+            return go.GetComponent<T>() ?? go.AddComponent<T>();
+        }
+
+        static StoryGame.StoryCtrl StoryPrefab()
+        {
+            var page = Prefab("Page", typeof(RectTransform), typeof(Canvas)).AddComponent<StoryGame.StoryPageCtrl>();
+            var focus = page.gameObject.AddComponent<StoryGame.TextFocusCtrl>();
+            page.mFrontPage = Part<Image>(page, "Front").gameObject;
+            focus.mTextObj = Part<TextMeshProUGUI>(page.mFrontPage.transform, "TextStory");
+            page.mBackPage = Part<Image>(page, "Back").gameObject;
+            Part<Image>(page.mBackPage.transform, "Image");
+            page.mReadingPartObjs = Part<RectTransform>(page, "Reading").gameObject;
+            page.mRecordBtn = Part<RecordButtonCtrl>(page.mReadingPartObjs.transform, "Record");
+            page.mRecordBtn.Voice = Part<RectTransform>(page.mRecordBtn, "Voice").gameObject;
+            for (int i = 0; i < 3; i++) Part<ProceduralImage>(page.mRecordBtn.Voice.transform, "Ring" + i);
+            page.mRecordBtn.mImageProcess = Part<ProceduralImage>(page.mRecordBtn, "Fill").gameObject;
+            page.mRecordBtn.mBtn = Part<Button>(page.mRecordBtn, "Btn").gameObject;
+            page.mRecordBtn.mBtn.AddComponent<Image>();
+            page.mPageNumberTxt = Part<TextMeshProUGUI>(page, "Number");
+            page.mCoverpageUI = Part<RectTransform>(page, "Cover").gameObject;
+            page.mStoryName = Part<TextMeshProUGUI>(page.mCoverpageUI.transform, "Name");
+            page.mAuthor = Part<TextMeshProUGUI>(page.mCoverpageUI.transform, "Author");
+            page.ParticleStarPrefab = Prefab("Stars", typeof(RectTransform), typeof(starFxController));
+            page.mStransitionDuration = 0.5f;
+            page.mRetryAudio = AudioClip.Create("retry", 8000, 1, 8000, false);
+
+            var story = Prefab("StoryGameCtrl", typeof(RectTransform)).AddComponent<StoryGame.StoryCtrl>();
+            story.mPagePref = page.gameObject;
+            story.mListPagesObj = Part<RectTransform>(story, "Pages").gameObject;
+            var end = Part<EndPageCtrl>(story, "End");
+            end.mEndPageImage = Part<Image>(end, "Image").gameObject;
+            end.gameObject.SetActive(false);
+            story.mEndPage = end.gameObject;
+            story.mAudioPlayer = story.gameObject.AddComponent<AudioSource>();
+            story.mSmartTeacher = Part<LorrorixSmartTeacherCtrl>(story, "Teacher");
+            story.mIsRequireReading = true;
+            return story;
+        }
+
+        [Fact]
+        public void Storybook_PagesTurnAsTheyAreRead_EachReadingIsScoredByTheServer_TheEndGetsTheAverage()
+        {
+            using var w = new World();
+            SignIn(w);
+            Microphone.Present = true;
+            var folder = StoryBundle(Path.Combine(w.DataFolder, "story"), "Tom and Ann", "Tom has a red hat", "Ann has a cat");
+            var prefab = StoryPrefab();
+            AssetBundle.AssetBuilder = (b, name, type) => name == "StoryGameCtrl" ? prefab.gameObject : null;
+            try
+            {
+                // As StatusManagerWhilePlayingGame.LoadStoryLvl3Game joins a story step.
+                var bundle = AssetBundle.LoadFromFile(folder);
+                var story = UnityEngine.Object.Instantiate(bundle.LoadAsset<GameObject>("StoryGameCtrl"), Go("Game", true, typeof(RectTransform)).transform);
+                story.SetActive(false);
+                var ctrl = story.GetComponent<StoryGame.StoryCtrl>();
+                ctrl.AssignBundle(bundle);
+                ctrl.SetGameID(7);
+                var scores = new List<(int page, int score)>();
+                int final = -1, ended = -1;
+                ctrl.RegisterUpPointHandler((id, turn, text, score, time, type, rate) => scores.Add((turn, score)));
+                ctrl.RegisterUpFinalPointHandler((id, score, time, type, rate) => final = score);
+                ctrl.RegisterEndgame(id => ended = id);
+                World.Server.State.NextVoiceScore = 0.9f;
+                story.SetActive(true);
+                World.Frames();
+
+                var pages = ctrl.mListPagesObj.GetComponentsInChildren<StoryGame.StoryPageCtrl>(true);
+                Assert.Equal(4, pages.Length); // the blank back, the cover and two reading pages
+                var text = pages[2].mFrontPage.GetComponentInChildren<TextMeshProUGUI>(true);
+                World.RunUntil(() => text.text.Contains("<color"), 900, "the narration's highlight");
+                Assert.StartsWith("<color=#13c6f8>Tom</color> has", text.text);
+                World.RunUntil(() => scores.Count == 1, 900, "the first page's score");
+                Assert.Equal((2, 90), scores[0]);
+                World.Server.State.NextVoiceScore = 0.6f;
+                World.RunUntil(() => ended == 7, 1500, "the story's end");
+                Assert.Equal(new[] { (2, 90), (3, 60) }, scores);
+                Assert.Equal(75, final);
+                Assert.True(ctrl.mEndPage.activeSelf);
+            }
+            finally { AssetBundle.AssetBuilder = null; }
+        }
+
+        [Fact]
+        public void Storybook_ALowReadingGetsOneRetry_TheRetrysScoreIsThePagesOnly()
+        {
+            using var w = new World();
+            SignIn(w);
+            Microphone.Present = true;
+            var folder = StoryBundle(Path.Combine(w.DataFolder, "story"), "Tom and Ann", "Tom has a red hat");
+            var prefab = StoryPrefab();
+            AssetBundle.AssetBuilder = (b, name, type) => name == "StoryGameCtrl" ? prefab.gameObject : null;
+            try
+            {
+                var ctrl = UnityEngine.Object.Instantiate(prefab.gameObject, Go("Game", true, typeof(RectTransform)).transform).GetComponent<StoryGame.StoryCtrl>();
+                ctrl.AssignBundle(AssetBundle.LoadFromFile(folder));
+                var scores = new List<int>();
+                int final = -1;
+                ctrl.RegisterUpPointHandler((id, turn, text, score, time, type, rate) => scores.Add(score));
+                ctrl.RegisterUpFinalPointHandler((id, score, time, type, rate) => final = score);
+                int asked = World.Server.State.Points.Count(p => p.Kind == "voice");
+                World.Server.State.NextVoiceScore = 0.3f;
+                World.RunUntil(() => World.Server.State.Points.Count(p => p.Kind == "voice") == asked + 1, 900, "the first reading");
+                World.Server.State.NextVoiceScore = 0.2f; // the retry is low too: the page ends with it
+                World.RunUntil(() => final >= 0, 1500, "the story's end");
+                Assert.Equal(asked + 2, World.Server.State.Points.Count(p => p.Kind == "voice"));
+                Assert.Equal(new[] { 20 }, scores);
+                Assert.Equal(20, final);
+            }
+            finally { AssetBundle.AssetBuilder = null; }
+        }
+
         // ---- Categories -------------------------------------------------------------------------
+
+        // The categories screen as its scene holds it (inactive until the test has set it up).
+        static CategoriesManager CategoriesScreen(out GameObject canvas)
+        {
+            CategoriesManager.openDirectly = Open_Category.NONE;
+            var root = Go("Categories", false, typeof(RectTransform));
+            var screen = root.AddComponent<CategoriesManager>();
+            canvas = Go("Canvas2", true, typeof(RectTransform));
+            World.Set(screen, "newDayCategoriesPrefab", Go("NewDay", false, typeof(RectTransform), typeof(IxtaNix.NewDayCategoriesPanel)));
+            World.Set(screen, "OutOfNumberGamePrefab", Go("OutOfPlays", false, typeof(RectTransform)));
+            World.Set(screen, "canvas2", canvas);
+            World.Set(screen, "_vertical", Go("Layout", true, typeof(RectTransform), typeof(VerticalLayoutGroup)).GetComponent<VerticalLayoutGroup>());
+            World.Set(screen, "_bottomFakePC", Go("BottomPC"));
+            return screen;
+        }
+
+        [Fact]
+        public void SongList_OpensFromTheServersVideoCategory_TabsSwitchTheList_ASongStartsAVideo()
+        {
+            using var w = new World();
+            SignIn(w);
+            var screen = CategoriesScreen(out _);
+            var songs = Part<RectTransform>(screen, "Songs").gameObject.AddComponent<SongPanelController>();
+            songs.gameObject.SetActive(false);
+            var cell = Prefab("Song", typeof(RectTransform), typeof(ProceduralImage)).AddComponent<Class_CategorySongItem>();
+            World.Set(cell, "nameSong", Part<TextMeshProUGUI>(cell, "Name"));
+            var grid = Part<RectTransform>(songs, "Grid");
+            var tabs = Part<RectTransform>(songs, "Tabs");
+            World.Set(songs, "songGridLayout", grid.transform);
+            World.Set(songs, "songPrefab", cell.gameObject);
+            World.Set(songs, "tabParent", tabs.gameObject);
+            World.Set(songs, "_rectContent", grid);
+            World.Set(songs, "tab", Enumerable.Range(0, 2).Select(i => World.Set(Part<ProceduralImage>(tabs, "Tab" + i).gameObject.AddComponent<Class_StoryLevelButton>(), "currentIndex", i)).ToList());
+            World.Set(screen, "songController", songs);
+            CategoriesManager.openDirectly = Open_Category.VIDEO;
+            screen.gameObject.SetActive(true);
+
+            World.RunUntil(() => songs.gameObject.activeSelf, 600, "the song panel");
+            World.Frames(2);
+            string[] Shown() => grid.GetComponentsInChildren<Class_CategorySongItem>().Select(c => c.GetComponentInChildren<TMP_Text>().text).ToArray();
+            Assert.Equal(new[] { "Hello Song", "ABC Song" }, Shown());
+            Assert.True(tabs.gameObject.activeSelf); // the second group has songs too
+            Assert.Equal(0f, tabs.GetChild(0).GetComponent<ProceduralImage>().color.a);
+
+            tabs.GetChild(1).GetComponent<Class_StoryLevelButton>().OnClickCurrent();
+            World.Frames(2);
+            Assert.Equal(new[] { "Colors Chant" }, Shown()); // the pooled cell shows its new song
+
+            DataManager.Instance.jalnenixState.typeCategoryGameOn = TYPE_CATEGORY_GAME_ON.NONE;
+            grid.GetComponentInChildren<Class_CategorySongItem>().OnClickASong();
+            Assert.Equal(TYPE_CATEGORY_GAME_ON.VIDEO, DataManager.Instance.jalnenixState.typeCategoryGameOn);
+        }
 
         [Fact]
         public void CategoryCounter_FreeUserGetsTheNewDayPlays_EachPlayTakesOne_AtZeroTheGameIsRefused()
         {
             using var w = new World();
             SignIn(w);
-            var root = Go("Categories", false, typeof(RectTransform));
-            var screen = root.AddComponent<CategoriesManager>();
-            var canvas = Go("Canvas2", true, typeof(RectTransform));
-            World.Set(screen, "newDayCategoriesPrefab", Go("NewDay", false, typeof(RectTransform), typeof(IxtaNix.NewDayCategoriesPanel)));
-            World.Set(screen, "OutOfNumberGamePrefab", Go("OutOfPlays", false, typeof(RectTransform)));
-            World.Set(screen, "canvas2", canvas);
-            World.Set(screen, "_vertical", Go("Layout", true, typeof(RectTransform), typeof(VerticalLayoutGroup)).GetComponent<VerticalLayoutGroup>());
-            World.Set(screen, "_bottomFakePC", Go("BottomPC"));
-            root.SetActive(true);
+            var screen = CategoriesScreen(out var canvas);
+            screen.gameObject.SetActive(true);
             World.Frames(3);
 
             // A first visit is a new day: its popup grants the day's three plays.
@@ -153,6 +357,90 @@ namespace Tests.Stories
             Assert.Equal(2, canvas.transform.childCount);
             CategoriesData.MinusNumGameCategory();
             Assert.Equal("0/20", CategoriesData.GetCategoryNumberString());
+        }
+
+        [Fact]
+        public void CategoryExercise_AStoryStepPlaysInTheGameScene_TakesAPlay_IsRated_AndItsPointGoesToTheServer()
+        {
+            using var w = new World();
+            SignIn(w);
+            Microphone.Present = true;
+            // What LoadCategoryItem leaves behind: the exercise's info and its downloaded pack.
+            const int id = 7001;
+            StoryBundle(LocalPathUtils.GetCategoryDetailItemData(id.ToString()), "Tom and Ann", "Tom has a red hat");
+            APIRequest.instance.dicData[id.ToString()] = new global::Data { id = id, platform_code = ((int)eGamePlatform.G_PLATFORM_STORY_LVL3) + ".1", pack_file_window = "story.zip" };
+            APIRequest.instance.CategoryExerciseID = id;
+            DataManager.Instance.jalnenixState.typeCategoryGameOn = TYPE_CATEGORY_GAME_ON.GAME;
+            PlayerPrefs.SetInt(DataInfo.KEY_LENGTH_GAME_CATEGORY, 2);
+
+            CategoryDetailController game = null;
+            CategoriesRatingController rating = null;
+            StoryGame.StoryCtrl prefab = null;
+            AssetBundle.AssetBuilder = (b, name, type) => name == "StoryGameCtrl" ? prefab.gameObject : null;
+            Engine.SceneBuilder = scene =>
+            {
+                World.Set(Go("Main Camera", true, typeof(Camera)).AddComponent<FullScreen>(), "skipScalingOnStart", true);
+                if (scene == IxtaNix.DEFINE.SCENE_CATEGORY_GAME)
+                {
+                    prefab = StoryPrefab();
+                    var root = Go("Game", false, typeof(RectTransform));
+                    game = root.AddComponent<CategoryDetailController>();
+                    game.gameRoot = Part<RectTransform>(game, "GameRoot");
+                    game.buttonPause = Part<Image>(game, "Pause").gameObject;
+                    game.buttonPause.AddComponent<Button>();
+                    game.mCheatNextBtn = Go("Cheat");
+                    game.mDefaultCamera = Go("DefaultCamera");
+                    game.videoTexture = new RenderTexture(4, 4, 0);
+                    game.loadingPanelController = Go("Loading", false).AddComponent<LoadingPanelController>();
+                    root.SetActive(true);
+                }
+                else if (scene == IxtaNix.DEFINE.SCENE_CATEGORY_RATING)
+                {
+                    var root = Go("Rating", false, typeof(RectTransform));
+                    rating = root.AddComponent<CategoriesRatingController>();
+                    World.Set(rating, "AnimationStar", Go("Stars", true, typeof(starFxController)));
+                    World.Set(rating, "Character", Go("Character"));
+                    World.Set(rating, "textGoodJob", Go("GoodJob", true, typeof(RectTransform), typeof(Text)).GetComponent<Text>());
+                    World.Set(rating, "PointSinhPhaoHoaGiay", Go("ConfettiPoint").transform);
+                    World.Set(rating, "PhaoHoaGiayPrefab", Prefab("Confetti"));
+                    root.SetActive(true);
+                }
+            };
+            try
+            {
+                IxtaNix.DEFINE.LoadScene(IxtaNix.DEFINE.SCENE_CATEGORY_GAME);
+                World.RunUntil(() => game != null, 10, "the game scene");
+                World.Frames();
+                game._StartInstantiateGames = true; // the loading panel's word once the pack is there
+                World.Frames();
+                Assert.Equal("1/20", CategoriesData.GetCategoryNumberString()); // the game shows: one play taken
+
+                World.Server.State.NextVoiceScore = 0.5f;
+                World.RunUntil(() => rating != null, 1500, "the rating scene");
+                Assert.Equal(3, DataManager.Instance.jalnenixKeyInt.numberStar);
+                World.RunUntil(() => World.Server.State.Points.Any(p => p.Kind == "category"), 300, "the point's upload");
+                var sent = World.Server.State.Points.Last(p => p.Kind == "category").Fields;
+                Assert.Equal(id.ToString(), sent["stepid"]);
+                Assert.Equal("50", sent["point"]); // the story's one reading page
+                Assert.Equal("Excellent!", ((Text)World.Get(rating, "textGoodJob")).text);
+            }
+            finally { AssetBundle.AssetBuilder = null; }
+        }
+
+        [Theory]
+        [InlineData(30, 1)]
+        [InlineData(31, 2)]
+        [InlineData(79, 2)]
+        [InlineData(80, 3)]
+        public void CategoryRating_StarThresholds(float point, int stars)
+        {
+            using var w = new World(online: false);
+            DataManager.Instance = null;
+            var dm = w.Add<DataManager>();
+            dm.jalnenixKeyInt = new JalnenixKeyInt();
+            var game = Go("Game", false).AddComponent<CategoryDetailController>();
+            World.Call(game, "ShowPartRatingScene", point);
+            Assert.Equal(stars, dm.jalnenixKeyInt.numberStar);
         }
 
         [Fact]
@@ -191,8 +479,8 @@ namespace Tests.Stories
         static StickerDetailController Board(World w, DataListStickerTopic topic)
         {
             if (UnityEngine.Object.FindObjectOfType<Canvas>() == null) Go("Canvas", true, typeof(RectTransform), typeof(Canvas));
-            var item = Go("StickerItem", false, typeof(RectTransform), typeof(Image), typeof(AudioSource), typeof(ItemSticker));
-            var pic = Go("StickerPic", false, typeof(RectTransform), typeof(Image), typeof(StickerImgCtrl));
+            var item = Prefab("StickerItem", typeof(RectTransform), typeof(Image), typeof(AudioSource), typeof(ItemSticker));
+            var pic = Prefab("StickerPic", typeof(RectTransform), typeof(Image), typeof(StickerImgCtrl));
             var root = Go("Board", false, typeof(RectTransform), typeof(Image));
             var board = root.AddComponent<StickerDetailController>();
             World.Set(board, "ListItemStickerParent", Go("Stickers", true, typeof(RectTransform)));
@@ -326,12 +614,19 @@ namespace Tests.Stories
             TetProfile(owned);
 
             var collection = Go("Collection", true, typeof(RectTransform)).AddComponent<Tet2024StickerListMenu>();
+            World.Set(collection, "items", Enumerable.Range(0, 18).Select(i =>
+            {
+                var item = World.Child<Tet2024StickerCtrl>(collection, "Sticker" + i);
+                item.gameObject.AddComponent<Image>().sprite = Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero);
+                return World.Set(item, "stickerId", i);
+            }).ToList());
             var envelopes = Enumerable.Range(0, 3).Select(i => Go("Envelope" + i, true, typeof(RectTransform), typeof(Image), typeof(Button)).transform).ToArray();
             var root = Go("Lixi", false, typeof(RectTransform));
             var menu = root.AddComponent<Tet2024ListLixiMenu>();
             World.Set(menu, "stickerCollection", collection);
             World.Set(menu, "objects", envelopes);
             World.Set(menu, "_buttonGroup", Go("Buttons"));
+            World.Set(menu, "fxSource", root.AddComponent<AudioSource>());
             World.Set(menu, "stickerGroup", Go("StickerGroup"));
             World.Set(menu, "btnContinue", Go("Continue"));
             World.Set(menu, "stickerImg", Go("StickerImg", true, typeof(RectTransform), typeof(Image)).GetComponent<Image>());

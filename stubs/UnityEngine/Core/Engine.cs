@@ -62,7 +62,7 @@ namespace UnityEngine
             lock (s_Posted) s_Posted.Clear();
             Time.Reset();
             Input.ResetMouse();
-            QuitRequested = false;
+            QuitRequested = false; Microphone.Present = false;
             InstallContext();
             Application.SetFolders(dataFolder);
             PlayerPrefs.Unload();
