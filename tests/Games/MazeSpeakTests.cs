@@ -20,11 +20,7 @@ namespace Tests.Games
         /// </summary>
         static IspeakController Speak(World w, List<(string content, int score)> points)
         {
-            w.Add<APIRequest>();
-            var data = w.Add<DataManager>();
-            foreach (var f in typeof(DataManager).GetFields()) // its serializable parts, as the scene's loader creates them
-                if (f.GetValue(data) == null && (f.FieldType.Attributes & System.Reflection.TypeAttributes.Serializable) != 0 && f.FieldType.GetConstructor(System.Type.EmptyTypes) != null)
-                    f.SetValue(data, System.Activator.CreateInstance(f.FieldType));
+            Tests.Data.ApiJobTests.Scene(w);
             w.Add<EventISpeekManager>();
             var lesson = w.Add<MiniGameFrameWork.EduMiniGame>("MiniGame");
             lesson.mListTurnContents = new List<string> { "cat" };
