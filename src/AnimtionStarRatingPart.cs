@@ -660,7 +660,7 @@ public class AnimtionStarRatingPart : MonoBehaviour
         if (waitForSecs > 0) await UniTask.Delay(System.TimeSpan.FromSeconds(waitForSecs));
 
         SoundManager.instance.PlayFxSound("roadmap_onclick");
-        bool done = await APIRequest.instance.TaskGetListGame(idPart);
+        bool done = await APIRequest.instance.DoRequestDataListGame(idPart);
         if (done)
         {
             DataManager.Instance.jalnenixKeyInt.idPart = idPart;

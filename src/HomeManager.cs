@@ -1473,7 +1473,7 @@ public class HomeManager : MonoBehaviour
 
     public async UniTaskVoid CallApiListGame(int idPart, Action<bool> callback)
     {
-        bool result = await APIRequest.instance.TaskGetListGame(idPart);
+        bool result = await APIRequest.instance.DoRequestDataListGame(idPart);
         callback(result);
     }
 

@@ -1315,7 +1315,7 @@ public class L1GameManager : StatusManagerWhilePlayingGame
 
 	private async UniTaskVoid CallApiListGame()
 	{
-		bool gettingListGameDone = await APIRequest.instance.TaskGetListGame(mCurrentPartID);
+		bool gettingListGameDone = await APIRequest.instance.DoRequestDataListGame(mCurrentPartID);
 		if (gettingListGameDone)
 		{
 			ReloadGame();

@@ -509,7 +509,7 @@ public class L1NewController : MonoBehaviour
 
     public async UniTaskVoid CallApiListGame(int idPart, Action<bool> callback)
     {
-        bool success = await APIRequest.instance.TaskGetListGame(idPart);
+        bool success = await APIRequest.instance.DoRequestDataListGame(idPart);
         callback(success);
     }
 

@@ -572,7 +572,7 @@ public class L1RatingPart : MonoBehaviour
         }
         SoundManager.instance.PlayFxSound("roadmap_onclick");
 
-        bool response = await APIRequest.instance.TaskGetListGame(idPart);
+        bool response = await APIRequest.instance.DoRequestDataListGame(idPart);
 
         // On success, the ids and part code are switched before the game scene loads so it opens
         // the new part; on failure, closing the dialog quits the app.

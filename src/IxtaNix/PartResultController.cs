@@ -658,7 +658,7 @@ namespace IxtaNix{
             }
             
             SoundManager.instance.PlayFxSound("roadmap_onclick");
-            if (await APIRequest.instance.TaskGetListGame(idPart))
+            if (await APIRequest.instance.DoRequestDataListGame(idPart))
             {
                 DataManager.Instance.jalnenixKeyInt.idPart = idPart;
                 DataManager.Instance.jalnenixKeyString.part_Code = nextTrialPartModel.partCode;

@@ -13,7 +13,7 @@ namespace Tests.Home
     public class PlayerTests
     {
         /// <summary>The GameIxtaNix scene: the lesson player with its loading panel, a video step prefab in its GameType list (index 7).</summary>
-        static StatusManagerWhilePlayingGame PlayerScene()
+        internal static StatusManagerWhilePlayingGame PlayerScene()
         {
             HomeScene.Fill(new GameObject("PopupManager").AddComponent<PopupManager>());
             var go = new GameObject("GameManager", typeof(RectTransform));
@@ -40,7 +40,7 @@ namespace Tests.Home
         }
 
         /// <summary>The step bundle's "MiniGame" prefab: a two-turn choose game whose pictures send right or wrong answers.</summary>
-        static GameObject MiniGamePrefab()
+        internal static GameObject MiniGamePrefab()
         {
             var holder = new GameObject("Prefabs");
             holder.SetActive(false);
@@ -59,7 +59,7 @@ namespace Tests.Home
             return game.gameObject;
         }
 
-        static void Tap(EduMiniGame game, string choice) => game.GetComponentsInChildren<ActionSequence>().First(a => a.name == choice).OnPointerDown(null);
+        internal static void Tap(EduMiniGame game, string choice) => game.GetComponentsInChildren<ActionSequence>().First(a => a.name == choice).OnPointerDown(null);
 
         /// <summary>
         /// The child taps lesson 111 on the home, then its first part: the part's steps come from the server, the step bundle and
