@@ -597,6 +597,52 @@ namespace Tests.Stories
             }
         }
 
+        // The sticker detail scene with its holiday board, as StickerPanelController.OnClickHoliday2025
+        // opens it: StickerTypeController shows the board once the saved positions are back.
+        static Tet2024DetailPanel HolidayBoard()
+        {
+            var root = Go("StickerDetail", false, typeof(RectTransform), typeof(Canvas));
+            var type = root.AddComponent<StickerTypeController>();
+            var board = Part<RectTransform>(type, "Holiday").gameObject.AddComponent<Tet2024DetailPanel>();
+            board.gameObject.SetActive(false);
+            var panel = Part<RectTransform>(board, "Panel");
+            World.Set(board, "items", Enumerable.Range(0, 3).Select(i => World.Set(Part<Tet2024StickerItem>(panel, "Sticker" + i), "stickerId", i)).ToList());
+            World.Set(board, "fxSource", board.gameObject.AddComponent<AudioSource>());
+            World.Set(board, "fireworkObject", Go("Firework", true, typeof(ParticleSystem)).GetComponent<ParticleSystem>());
+            World.Set(board, "_loading", Go("Loading", false));
+            World.Set(board, "_loadingAround", Go("LoadingAround"));
+            World.Set(type, "_objStickerDetails", Go("Regular", false));
+            World.Set(type, "_objHolidayDetails", board.gameObject);
+            World.Set(type, "tet2024DetailPanel", board);
+            DataManager.Instance.ixtaNixConfig.isShowHolidaySticker = true;
+            root.SetActive(true);
+            World.RunUntil(() => board.gameObject.activeSelf, 600, "the holiday board");
+            World.Frames(30); // the stickers take their places after 0.2 s
+            return board;
+        }
+
+        [Fact]
+        public void HolidayBoard_ADraggedStickerIsSavedOnBack_AndFoundAgainUntouchedOnesStillPulse()
+        {
+            using var w = new World();
+            var u = SignIn(w);
+            var board = HolidayBoard();
+            var items = (List<Tet2024StickerItem>)World.Get(board, "items");
+            var sticker = items[1];
+            sticker.OnPointerDown(new PointerEventData(EventSystem.current));
+            sticker.OnDrag(new PointerEventData(EventSystem.current) { delta = new Vector2(120, -40) });
+            var placed = sticker.GetComponent<RectTransform>().anchoredPosition;
+            board.OnClickBack();
+            World.RunUntil(() => u.Settings.ContainsKey(Tet2024EventManager.KEY_GET_POSITION_STICKER_HOLIDAY_2025 + "/1"), 600, "the save");
+            World.RunUntil(() => board == null, 600, "the way back to the categories");
+
+            board = HolidayBoard();
+            items = (List<Tet2024StickerItem>)World.Get(board, "items");
+            Assert.Equal(placed, items[1].GetComponent<RectTransform>().anchoredPosition);
+            Assert.False(items[1].PlayScaleAnimOnStart); // touched once: it no longer pulses
+            Assert.True(items[0].PlayScaleAnimOnStart);
+        }
+
         // ---- Tet envelopes ----------------------------------------------------------------------
 
         static void TetProfile(params int[] owned)
