@@ -17,7 +17,7 @@ namespace Tests.Live
         public void TheThemeIsDownloadedOnceThenServedFromTheCache()
         {
             using var w = new World();
-            w.Add<APIRequest>();
+            LiveScene.Managers(w);
             var state = World.Server.State;
             lock (state.Lock) { state.ThemeName = "tet"; state.ThemeUrl = "/theme/tet.bundle"; }
             try

@@ -10,9 +10,7 @@ namespace Tests.Live
     {
         static VideoBabiCall CallAfterLesson(World w, int vipClassDays)
         {
-            var api = w.Add<APIRequest>();
-            w.Add<DataManager>();
-            w.Add<UsingFirebaseAnalytic>();
+            var api = LiveScene.Managers(w);
             Lesson L(int id) => new Lesson { id = id, name = "L" + id };
             api.dataUnit = new DataUnit { data = new List<Unit>
             {
@@ -23,6 +21,7 @@ namespace Tests.Live
             api.userInfo = new UserInfo { info = new MainInfo { days_vip_class = vipClassDays } };
             DataManager.Instance.ixtaNixConfig.currentLevel = 5;
             VideoBabiCall.idLevel = 5; VideoBabiCall.idUnit = 11; VideoBabiCall.idLesson = 101;
+            LocalStickerProfile.Instance.ResetDataLocalStickerData(); // the profile outlives a scene
             var call = w.Add<VideoBabiCall>();
             call.enabled = false;
             return call;
@@ -55,10 +54,7 @@ namespace Tests.Live
         {
             using var w = new World();
             var state = World.Server.State;
-            var user = state.CreateUser("caller" + Guid.NewGuid().ToString("N").Substring(0, 6));
-            PlayerPrefs.SetString(DataInfo.KEY_TOKEN, state.IssueToken(user));
-            PlayerPrefs.SetInt(DataInfo.KEY_PROFILE_ID, user.ProfileId);
-            PlayerPrefs.SetInt(DataInfo.KEY_USER_ID, user.Id);
+            var user = LiveScene.SignIn("caller");
             var call = CallAfterLesson(w, 30);
             var popup = World.Child<PopupBabiCallController>(call, "Popup");
             popup.popupQuit = new GameObject("Quit");
