@@ -13,9 +13,7 @@ namespace Tests.Live
         /// <summary>An iSpeak step as the lesson prefab holds it: panel, record button, star effect, prompt voices.</summary>
         static iSpeekAttribute Step(World w, string text)
         {
-            w.Add<APIRequest>();
-            w.Add<DataManager>();
-            w.Add<UsingFirebaseAnalytic>();
+            LiveScene.Managers(w);
             w.Add<EventISpeekManager>();
             var canvas = w.Add<Canvas>("Game");
             var step = World.Child<iSpeekAttribute>(canvas, "ISpeak");
