@@ -55,8 +55,8 @@ namespace GameLiveClass {
 		void Awake() {
 		}
 		/// <summary>
-		/// minutesCountDownLiveClass actually holds seconds and is only set by
-		/// CalculatorTimeCountDown. The countdown shows once 600 s (10 minutes) or less remain.
+		/// minutesCountDownLiveClass actually holds seconds, taken in SetData from the list screen's
+		/// countdowns. The countdown shows once 600 s (10 minutes) or less remain.
 		/// Below 1 s it marks the topic live.
 		/// </summary>
 		void Update() {
@@ -128,6 +128,8 @@ namespace GameLiveClass {
 			}
 
 			SetViewType(dataInfo.view_type);
+			// The list screen works out each upcoming class's seconds to start from the server's time.
+			minutesCountDownLiveClass = dataInfo.status == 0 && LiveClassController.minutesCountDownLiveClass.TryGetValue(dataInfo.id, out var seconds) ? seconds : 0;
 
 			// The grey background is the default. Only statuses 0 and 1 switch it to white.
 			Bg.GetComponent<ProceduralImage>().color = new Color32(229, 229, 229, 255);

@@ -274,6 +274,6 @@ namespace Server
             return rec;
         }
 
-        internal static string Now() => DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+        internal string Now() => (DateTime.Now + State.ClockOffset).ToString("yyyy-MM-dd HH:mm:ss");
     }
 }

@@ -232,7 +232,7 @@ namespace Server
             MapHost("api.wordservice.example", "/api/wordsInfo", words);
         }
 
-        static object LiveInfo(int id)
+        object LiveInfo(int id)
         {
             var now = DateTime.Now;
             string F(DateTime t) => t.ToString("yyyy-MM-dd HH:mm:ss");
@@ -240,7 +240,7 @@ namespace Server
             {
                 id, name = "Live class " + id, description = "", imagePath = "/img/part.png", videoPath = "", videoPath2 = "", playingTime = "30", status = 0, num_star = 0, num_gift = 0,
                 start_time_1st = F(now.Date.AddDays(1).AddHours(19)), end_time_1st = F(now.Date.AddDays(1).AddHours(19.5)), start_time_2nd = F(now.Date.AddDays(2).AddHours(19)),
-                end_time_2nd = F(now.Date.AddDays(2).AddHours(19.5)), current_time = F(now), live_index = 1, numReact = 0, view_type = 0, lesson_id = 0, sortType = 0, isCommercial = 0,
+                end_time_2nd = F(now.Date.AddDays(2).AddHours(19.5)), current_time = Now(), live_index = 1, numReact = 0, view_type = 0, lesson_id = 0, sortType = 0, isCommercial = 0,
                 startTimeCommercial = 0, endTimeCommercial = 0
             };
         }

@@ -46,6 +46,8 @@ namespace Server
         public float? NextVoiceScore;
         /// <summary>The seasonal theme assetTheme answers (url relative to the static host, e.g. "/theme/tet.bundle"); empty: no theme.</summary>
         public string ThemeName = "", ThemeUrl = "";
+        /// <summary>Added to the server's clock (getTime, the config's and the live-class list's current_time); a test sets it to tell the server's time from the device's.</summary>
+        public TimeSpan ClockOffset;
 
         public object Lock => gate;
 

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using Tests.Support;
+using TMPro;
 using UnityEngine;
 
 namespace Tests.Live
@@ -18,6 +20,47 @@ namespace Tests.Live
             go.AddComponent<UsingFirebaseAuth>();
             go.AddComponent<UsingFirebaseAnalytic>();
             return go.AddComponent<APIRequest>();
+        }
+
+        /// <summary>The loading spinner the screens show while they wait (the scene's CircleLoading).</summary>
+        public static void Spinner()
+        {
+            var go = new GameObject("CircleLoading");
+            go.AddComponent<WaitingCycle>().load = new GameObject("load");
+            go.GetComponent<WaitingCycle>().load.transform.SetParent(go.transform);
+        }
+
+        /// <summary>A screen's component as the scene holds it: built inactive, each unset serialized
+        /// reference a blank child (texts as TextMeshPro), then woken.</summary>
+        public static T Screen<T>(string name = null, Action<T> before = null) where T : MonoBehaviour
+        {
+            var go = new GameObject(name ?? typeof(T).Name);
+            go.SetActive(false);
+            var c = go.AddComponent<T>();
+            Fill(c);
+            before?.Invoke(c);
+            go.SetActive(true);
+            return c;
+        }
+
+        public static void Fill(Component c)
+        {
+            for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
+                    if (f.GetValue(c) is object v && !(v is UnityEngine.Object o && !o)) continue;
+                    var ft = f.FieldType == typeof(TMP_Text) ? typeof(TextMeshProUGUI) : f.FieldType;
+                    if (ft == typeof(string)) f.SetValue(c, "");
+                    else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+                    else if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract))
+                    {
+                        var go = new GameObject(f.Name, typeof(RectTransform));
+                        go.transform.SetParent(c.transform);
+                        f.SetValue(c, ft == typeof(GameObject) ? go : ft == typeof(Transform) || ft == typeof(RectTransform) ? go.transform : (object)go.AddComponent(ft));
+                    }
+                }
         }
 
         /// <summary>A user of the stand-in server, signed in as the app stores it.</summary>
