@@ -1,9 +1,12 @@
 using System;
+using GameLiveClass;
 using IxtaNix;
 using Tests.Support;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UnityEngine.UI.ProceduralImage;
 using Xunit;
 
 namespace Tests.Live
@@ -45,6 +48,50 @@ namespace Tests.Live
                 Assert.False(DataManager.Instance.ixtaNixConfig.mIsReplay);
                 Assert.Equal(1, DataManager.Instance._liveClassInfo._status);
                 Assert.NotNull(APIRequest.instance.dataGameLiveClass?.data);
+            }
+            finally { lock (state.Lock) state.ClockOffset = TimeSpan.Zero; }
+        }
+    
+        /// <summary>The list's topic cell prefab: background, image, live badge with its text, the two start times.</summary>
+        static ItemTopicLiveClassUser CellPrefab()
+        {
+            var cell = new GameObject("ItemLiveClass", typeof(RectTransform)).AddComponent<ItemTopicLiveClassUser>();
+            cell.gameObject.SetActive(false);
+            LiveScene.Fill(cell);
+            foreach (var img in new[] { "Bg", "ImgTitle" }) ((GameObject)World.Get(cell, img)).AddComponent<ProceduralImage>();
+            World.Child<Text>(((GameObject)World.Get(cell, "IconLive")).transform, "Time");
+            var times = (GameObject)World.Get(cell, "groupTime");
+            for (int i = 0; i < 4; i++) World.Child<Text>(times.transform, "T" + i);
+            return cell;
+        }
+
+        [Fact]
+        public void TheListCountsDownToTheNextClassFromTheServersTime()
+        {
+            using var w = new World();
+            var state = World.Server.State;
+            var api = LiveScene.Managers(w);
+            LiveScene.Screen<SoundManager>();
+            LiveScene.Spinner();
+            api.userInfo = new UserInfo { info = new MainInfo(), users = new System.Collections.Generic.List<ProfileInfo> { new ProfileInfo { id = 5 } } };
+            // The stand-in's next class starts tomorrow at 19:00; the server's clock says it is five minutes before.
+            lock (state.Lock) state.ClockOffset = DateTime.Now.Date.AddDays(1).AddHours(19).AddMinutes(-5) - DateTime.Now;
+            try
+            {
+                var list = LiveScene.Screen<LiveClassController>("LiveClass", c =>
+                {
+                    var scroller = c.GetComponentInChildren<EnhancedScrollerLiveClassController>(true);
+                    scroller.scroller = World.Child<EnhancedUI.EnhancedScroller.EnhancedScroller>(scroller, "Scroller");
+                    scroller.cellViewPrefab = CellPrefab();
+                });
+                ItemTopicLiveClassUser cell = null;
+                World.RunUntil(() => (cell = list.GetComponentInChildren<ItemTopicLiveClassUser>()) != null, 300, "the list");
+                World.Frames(2);
+
+                var badge = (GameObject)World.Get(cell, "IconLive");
+                Assert.True(badge.activeSelf);
+                Assert.Matches(@"^0[45]:\d\d$", badge.GetComponentInChildren<Text>().text);
+                Assert.Equal("19:00", ((GameObject)World.Get(cell, "groupTime")).transform.GetChild(2).GetComponent<Text>().text);
             }
             finally { lock (state.Lock) state.ClockOffset = TimeSpan.Zero; }
         }

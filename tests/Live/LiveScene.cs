@@ -22,9 +22,10 @@ namespace Tests.Live
             return go.AddComponent<APIRequest>();
         }
 
-        /// <summary>The loading spinner the screens show while they wait (the scene's CircleLoading).</summary>
+        /// <summary>The loading spinner and the popup manager the screens show (the CircleLoading and PopupManager prefabs).</summary>
         public static void Spinner()
         {
+            Screen<PopupManager>();
             var go = new GameObject("CircleLoading");
             go.AddComponent<WaitingCycle>().load = new GameObject("load");
             go.GetComponent<WaitingCycle>().load.transform.SetParent(go.transform);
