@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using GameLiveClass;
+using MiniGameFrameWork;
 using IxtaNix;
 using Tests.Support;
 using TMPro;
@@ -94,6 +96,90 @@ namespace Tests.Live
                 Assert.Equal("19:00", ((GameObject)World.Get(cell, "groupTime")).transform.GetChild(2).GetComponent<Text>().text);
             }
             finally { lock (state.Lock) state.ClockOffset = TimeSpan.Zero; }
+        }
+    
+        /// <summary>A video file of the given length (an MP4 header, which is all the player reads).</summary>
+        static string Video(int seconds)
+        {
+            var path = System.IO.Path.Combine(Application.persistentDataPath, "live.mp4");
+            byte[] B(uint v) => new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v };
+            var mvhd = new System.Collections.Generic.List<byte>();
+            mvhd.AddRange(B(28)); mvhd.AddRange(System.Text.Encoding.ASCII.GetBytes("mvhd")); mvhd.AddRange(new byte[12]); mvhd.AddRange(B(1000)); mvhd.AddRange(B((uint)seconds * 1000));
+            var file = new System.Collections.Generic.List<byte>(B(36)); file.AddRange(System.Text.Encoding.ASCII.GetBytes("moov")); file.AddRange(mvhd);
+            System.IO.File.WriteAllBytes(path, file.ToArray());
+            return path;
+        }
+
+        static GameObject Prefab(string name, params string[] children)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            foreach (var c in children) new GameObject(c, typeof(RectTransform)).transform.SetParent(go.transform);
+            return go;
+        }
+
+        [Fact]
+        public void TheClassVideoOpensItsGameOnTimeAndSendsItsScoreAsStarsThenTheCup()
+        {
+            using var w = new World();
+            var api = LiveScene.Managers(w);
+            var user = LiveScene.SignIn("live");
+            var profile = DataManager.Instance.jalnenixKeyProfile;
+            profile.profileid = user.ProfileId.ToString(); profile.userId = user.Id.ToString(); profile.token = World.Server.State.TokenOf(user);
+            DataManager.Instance.ixtaNixConfig.mIdTopicLiveClass = "7";
+            LiveScene.Screen<SoundManager>();
+            api.userInfo = new UserInfo { info = new MainInfo(), users = new System.Collections.Generic.List<ProfileInfo> { new ProfileInfo { id = user.ProfileId, avatar = "" } } };
+            api.dataGameLiveClass = new DataGameLiveClass { data = new DataLiveClass {
+                info = new InfolLiveClass { id = 7, name = "Animals", imagePath = "/img/7.png", videoPath = Video(8), videoPath2 = "", playingTime = "0" },
+                games = new System.Collections.Generic.List<global::Data> { new global::Data { appearanceTime = 1, rankingTime = 3 } } } };
+
+            // The game scene puts the class's games under the player and hands their final score to its status manager.
+            var games = Prefab("Games", "MiniGame");
+            Prefab("Content").transform.SetParent(games.transform.GetChild(0));
+            var game = games.transform.GetChild(0).gameObject.AddComponent<EduMiniGame>();
+            game.gameObject.SetActive(false);
+            game.SetGameId(901);
+            var status = new GameObject("Status"); status.SetActive(false);
+            var manager = status.AddComponent<StatusManagerWhilePlayingGame>();
+            manager._isLiveClass = true;
+            game.RegisterUpFinalPointHandler(manager.SetFinalGameScore);
+
+            var video = Prefab("Video", "Player", "Tap", "Cover");
+            video.transform.GetChild(0).gameObject.AddComponent<UnityEngine.Video.VideoPlayer>();
+            video.transform.GetChild(0).gameObject.AddComponent<RawImage>();
+            video.transform.GetChild(1).gameObject.AddComponent<Button>();
+            video.transform.GetChild(2).gameObject.AddComponent<Image>();
+            var ranking = Prefab("PanelXepHang").AddComponent<PanelXepHangLiveClass>();
+            LiveScene.Fill(ranking);
+            ranking.ImgKhen = ranking.gameObject.AddComponent<Image>();
+            ranking.ListSpriteKhen = new[] { "good", "perfect", "excellent" }.Select(n => Sprite.Create(new Texture2D(1, 1) { name = n }, new Rect(0, 0, 1, 1), Vector2.zero)).ToArray();
+            ranking.ListSao = new[] { Prefab("Star0", "On"), Prefab("Star1", "On"), Prefab("Star2", "On") };
+            foreach (var star in ranking.ListSao) { star.transform.SetParent(ranking.transform); star.transform.GetChild(0).gameObject.SetActive(false); }
+            var final = Prefab("PanelFinal", "Cup1", "Cup2", "Cup3").AddComponent<PanelFinalLiveClass>();
+            final.listCupFinal = new[] { 0, 1, 2 }.Select(i => final.transform.GetChild(i).gameObject).ToArray();
+            foreach (var cup in final.listCupFinal) cup.SetActive(false);
+
+            var player = LiveScene.Screen<LiveClassControler>("PanelLiveClass", c =>
+            {
+                c.Video = video; c.PanelXepHangPrefab = ranking.gameObject; c.PanelFinalLiveClass = final.gameObject; c.listGameObject = games;
+                c.mLoadingTxt.AddComponent<TextMeshProUGUI>();
+                for (int i = 0; i < 2; i++) World.Child<Slider>(c.Progress.transform, "Bar" + i);
+            });
+
+            World.RunUntil(() => game.gameObject.activeSelf && game.GetGameState() == GameState.State_GamePlay, 300, "the game at 1 s");
+            game.OnRecievePlayerAnswer(true, Vector3.zero);
+            Server.ServerRecord sent = null;
+            World.RunUntil(() => { lock (World.Server.State.Lock) sent = World.Server.State.Points.Find(p => p.Kind == "liveclass" && p["profileid"] == profile.profileid); return sent != null; }, 300, "the score upload at 3 s");
+            Assert.Equal("901", sent["gameid"]);
+            Assert.Equal("100", sent["point"]);
+            Assert.Equal("7", sent["liveid"]);
+
+            var shown = player.ParentUI.GetComponentInChildren<PanelXepHangLiveClass>(true);
+            World.RunUntil(() => shown.ListSao[2].transform.GetChild(0).gameObject.activeSelf, 150, "three stars");
+            Assert.Same(ranking.ListSpriteKhen[2], shown.ImgKhen.sprite);
+
+            PanelFinalLiveClass cupPanel = null;
+            World.RunUntil(() => (cupPanel = player.ParentUI.GetComponentInChildren<PanelFinalLiveClass>(true)) != null, 300, "the final screen");
+            Assert.Equal(new[] { false, false, true }, cupPanel.listCupFinal.Select(c => c.activeSelf).ToArray());
         }
     }
 }
