@@ -65,6 +65,7 @@ public class NotifyLocalController : MonoBehaviour
 		if (objCheckRead.activeSelf == false) return;
 		objCheckRead.SetActive(false);
 		background.sprite = nofifyForm.spBgRead;
+		StartCoroutine(APIRequest.instance.ApiMarkReadNotify(id.ToString(), DataManager.Instance.jalnenixKeyProfile.userId, txtTitle.text));
 	}
 
 }

@@ -317,8 +317,8 @@ namespace Server
             Map("saveUserIntroduce", r => { Record(State.Logs, r, "mgm"); return Ok(); });
             Map("update/phoneAge", r => { Record(State.Logs, r, "age"); return new JObject { ["resultCode"] = true, ["message"] = "Success" }; });
             Map("user/addfirebasetoken", r => Ok());
-            Map("notify/markRead", r => Ok());
-            Map("notify/getall", r => Ok("Success", new { data = new object[0] }));
+            Map("notify/markRead", r => { lock (State.Lock) foreach (var n in State.Notifications) if (n.id.ToString() == r.P("id")) n.isRead = true; return Ok(); });
+            Map("notify/getall", r => { lock (State.Lock) return Ok("Success", new { data = State.Notifications.FindAll(n => n.UserId.ToString() == r.P("userid")).Select(n => new { n.id, n.title, n.subTitle, n.content, n.time, n.isRead }).ToList() }); });
             Map("notify/totalunread", r => Ok("Success", new { data = 0 }));
             Map("saveAccountType", r => { Record(State.Logs, r, "accountType"); return Ok(); });
             Map("checkIsB2B", r => Ok("Success", new { isB2B = false, data = false }));

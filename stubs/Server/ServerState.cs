@@ -19,6 +19,8 @@ namespace Server
         public List<string> UnlockedStickers = new List<string>();
     }
 
+    public sealed class ServerNotification { public int id, UserId; public string title = "", subTitle = "", content = "", time = ""; public bool isRead; }
+
     public sealed class ServerDevice { public string DeviceId, Model, Os; }
 
     /// <summary>One recorded request: the route it came to and every parameter it carried.</summary>
@@ -48,6 +50,8 @@ namespace Server
         public string ThemeName = "", ThemeUrl = "";
         /// <summary>Added to the server's clock (getTime, the config's and the live-class list's current_time); a test sets it to tell the server's time from the device's.</summary>
         public TimeSpan ClockOffset;
+        /// <summary>The notification list notify/getall answers a user (newest first); notify/markRead sets isRead.</summary>
+        public readonly List<ServerNotification> Notifications = new List<ServerNotification>();
 
         public object Lock => gate;
 

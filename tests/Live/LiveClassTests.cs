@@ -85,6 +85,7 @@ namespace Tests.Live
                     var scroller = c.GetComponentInChildren<EnhancedScrollerLiveClassController>(true);
                     scroller.scroller = World.Child<EnhancedUI.EnhancedScroller.EnhancedScroller>(scroller, "Scroller");
                     scroller.cellViewPrefab = CellPrefab();
+                    scroller.gameObject.SetActive(true);
                 });
                 ItemTopicLiveClassUser cell = null;
                 World.RunUntil(() => (cell = list.GetComponentInChildren<ItemTopicLiveClassUser>()) != null, 300, "the list");

@@ -59,6 +59,8 @@ namespace Tests.Live
                     {
                         var go = new GameObject(f.Name, typeof(RectTransform));
                         go.transform.SetParent(c.transform);
+                        // The project's own screens start hidden, as a scene's panels do until shown.
+                        if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly == typeof(DataManager).Assembly) go.SetActive(false);
                         f.SetValue(c, ft == typeof(GameObject) ? go : ft == typeof(Transform) || ft == typeof(RectTransform) ? go.transform : (object)go.AddComponent(ft));
                     }
                 }
