@@ -66,6 +66,29 @@ namespace Tests.Live
                 }
         }
 
+        /// <summary>The record button as the speaking prefabs hold it: voice rings, progress fill, the button.</summary>
+        public static RecordButtonCtrl RecordButton(Component parent)
+        {
+            var rec = World.Child<RecordButtonCtrl>(parent, "Record");
+            var voice = World.Child<UnityEngine.UI.ProceduralImage.ProceduralImage>(rec, "Voice");
+            for (int i = 0; i < 4; i++) World.Child<UnityEngine.UI.ProceduralImage.ProceduralImage>(voice, "Ring" + i);
+            rec.Voice = voice.gameObject;
+            rec.mImageProcess = World.Child<UnityEngine.UI.ProceduralImage.ProceduralImage>(rec, "Fill").gameObject;
+            rec.mBtn = World.Child<UnityEngine.UI.ProceduralImage.ProceduralImage>(rec, "Btn").gameObject;
+            World.Child<UnityEngine.UI.Button>(rec.mBtn.transform, "Press");
+            return rec;
+        }
+
+        /// <summary>A recording with sound in it, as the microphone would give.</summary>
+        public static AudioClip Take()
+        {
+            var clip = AudioClip.Create("take", 16000, 1, 16000, false);
+            var data = new float[16000];
+            for (int i = 0; i < data.Length; i++) data[i] = Mathf.Sin(i * 0.05f) * 0.5f;
+            clip.SetData(data, 0);
+            return clip;
+        }
+
         /// <summary>A user of the stand-in server, signed in as the app stores it.</summary>
         public static Server.ServerUser SignIn(string prefix)
         {

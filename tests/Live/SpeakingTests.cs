@@ -2,7 +2,6 @@ using System.Linq;
 using Tests.Support;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.ProceduralImage;
 using VoiceKids;
 using Xunit;
 
@@ -18,14 +17,7 @@ namespace Tests.Live
             var canvas = w.Add<Canvas>("Game");
             var step = World.Child<iSpeekAttribute>(canvas, "ISpeak");
             step.gameObject.SetActive(false);
-            var rec = World.Child<RecordButtonCtrl>(step, "Record");
-            var voice = World.Child<ProceduralImage>(rec, "Voice");
-            for (int i = 0; i < 4; i++) World.Child<ProceduralImage>(voice, "Ring" + i);
-            rec.Voice = voice.gameObject;
-            rec.mImageProcess = World.Child<ProceduralImage>(rec, "Fill").gameObject;
-            rec.mBtn = World.Child<Image>(rec, "Btn").gameObject;
-            World.Child<Button>(rec.mBtn.GetComponent<Image>(), "Press");
-            step.mRecordBtn = rec;
+            step.mRecordBtn = LiveScene.RecordButton(step);
             step.mIspeakPanel = new GameObject("Panel");
             step.mStartPlaceHolder = new GameObject("Stars");
             step.ParticleStarPrefab = new GameObject("StarFx");
@@ -52,9 +44,7 @@ namespace Tests.Live
             EventISpeekManager.instance.RegisterListener(EventISpeakID.OnFinishSuccess, p => stars = (int)p);
 
             World.RunUntil(() => Recorder(step) != null && Recorder(step).IsRecording, 600, "the recording start");
-            var clip = AudioClip.Create("take", 16000, 1, 16000, false);
-            clip.SetData(Enumerable.Range(0, 16000).Select(i => Mathf.Sin(i * 0.05f) * 0.5f).ToArray(), 0);
-            World.Set(Recorder(step), "mAudioClipRecord", clip);
+            World.Set(Recorder(step), "mAudioClipRecord", LiveScene.Take());
             Stop(step);
 
             World.RunUntil(() => stars >= 0, 900, "the score");
