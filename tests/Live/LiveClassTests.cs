@@ -118,31 +118,17 @@ namespace Tests.Live
             return go;
         }
 
-        [Fact]
-        public void TheClassVideoOpensItsGameOnTimeAndSendsItsScoreAsStarsThenTheCup()
+        /// <summary>The game scene's live-class player for a class (its video, its games under listGameObject), the user signed in.</summary>
+        static LiveClassControler Player(World w, InfolLiveClass info, GameObject games, params global::Data[] steps)
         {
-            using var w = new World();
             var api = LiveScene.Managers(w);
             var user = LiveScene.SignIn("live");
             var profile = DataManager.Instance.jalnenixKeyProfile;
             profile.profileid = user.ProfileId.ToString(); profile.userId = user.Id.ToString(); profile.token = World.Server.State.TokenOf(user);
-            DataManager.Instance.ixtaNixConfig.mIdTopicLiveClass = "7";
+            DataManager.Instance.ixtaNixConfig.mIdTopicLiveClass = info.id.ToString();
             LiveScene.Screen<SoundManager>();
             api.userInfo = new UserInfo { info = new MainInfo(), users = new System.Collections.Generic.List<ProfileInfo> { new ProfileInfo { id = user.ProfileId, avatar = "" } } };
-            api.dataGameLiveClass = new DataGameLiveClass { data = new DataLiveClass {
-                info = new InfolLiveClass { id = 7, name = "Animals", imagePath = "/img/7.png", videoPath = Video(8), videoPath2 = "", playingTime = "0" },
-                games = new System.Collections.Generic.List<global::Data> { new global::Data { appearanceTime = 1, rankingTime = 3 } } } };
-
-            // The game scene puts the class's games under the player and hands their final score to its status manager.
-            var games = Prefab("Games", "MiniGame");
-            Prefab("Content").transform.SetParent(games.transform.GetChild(0));
-            var game = games.transform.GetChild(0).gameObject.AddComponent<EduMiniGame>();
-            game.gameObject.SetActive(false);
-            game.SetGameId(901);
-            var status = new GameObject("Status"); status.SetActive(false);
-            var manager = status.AddComponent<StatusManagerWhilePlayingGame>();
-            manager._isLiveClass = true;
-            game.RegisterUpFinalPointHandler(manager.SetFinalGameScore);
+            api.dataGameLiveClass = new DataGameLiveClass { data = new DataLiveClass { info = info, games = steps.ToList() } };
 
             var video = Prefab("Video", "Player", "Tap", "Cover");
             video.transform.GetChild(0).gameObject.AddComponent<UnityEngine.Video.VideoPlayer>();
@@ -159,12 +145,32 @@ namespace Tests.Live
             final.listCupFinal = new[] { 0, 1, 2 }.Select(i => final.transform.GetChild(i).gameObject).ToArray();
             foreach (var cup in final.listCupFinal) cup.SetActive(false);
 
-            var player = LiveScene.Screen<LiveClassControler>("PanelLiveClass", c =>
+            return LiveScene.Screen<LiveClassControler>("PanelLiveClass", c =>
             {
                 c.Video = video; c.PanelXepHangPrefab = ranking.gameObject; c.PanelFinalLiveClass = final.gameObject; c.listGameObject = games;
                 c.mLoadingTxt.AddComponent<TextMeshProUGUI>();
+                c.mLoadingTxt.SetActive(false); c.mPopupFakeServerError.SetActive(false); c.popupErrorInternet.SetActive(false);
                 for (int i = 0; i < 2; i++) World.Child<Slider>(c.Progress.transform, "Bar" + i);
             });
+        }
+
+        [Fact]
+        public void TheClassVideoOpensItsGameOnTimeAndSendsItsScoreAsStarsThenTheCup()
+        {
+            using var w = new World();
+            // The game scene puts the class's games under the player and hands their final score to its status manager.
+            var games = Prefab("Games", "MiniGame");
+            Prefab("Content").transform.SetParent(games.transform.GetChild(0));
+            var game = games.transform.GetChild(0).gameObject.AddComponent<EduMiniGame>();
+            game.gameObject.SetActive(false);
+            game.SetGameId(901);
+            var status = new GameObject("Status"); status.SetActive(false);
+            var manager = status.AddComponent<StatusManagerWhilePlayingGame>();
+            manager._isLiveClass = true;
+            game.RegisterUpFinalPointHandler(manager.SetFinalGameScore);
+            var player = Player(w, new InfolLiveClass { id = 7, name = "Animals", imagePath = "/img/7.png", videoPath = Video(8), videoPath2 = "", playingTime = "0" },
+                games, new global::Data { appearanceTime = 1, rankingTime = 3 });
+            var profile = DataManager.Instance.jalnenixKeyProfile;
 
             World.RunUntil(() => game.gameObject.activeSelf && game.GetGameState() == GameState.State_GamePlay, 300, "the game at 1 s");
             game.OnRecievePlayerAnswer(true, Vector3.zero);
@@ -176,11 +182,34 @@ namespace Tests.Live
 
             var shown = player.ParentUI.GetComponentInChildren<PanelXepHangLiveClass>(true);
             World.RunUntil(() => shown.ListSao[2].transform.GetChild(0).gameObject.activeSelf, 150, "three stars");
-            Assert.Same(ranking.ListSpriteKhen[2], shown.ImgKhen.sprite);
+            Assert.Equal("excellent", shown.ImgKhen.sprite.texture.name);
 
             PanelFinalLiveClass cupPanel = null;
             World.RunUntil(() => (cupPanel = player.ParentUI.GetComponentInChildren<PanelFinalLiveClass>(true)) != null, 300, "the final screen");
             Assert.Equal(new[] { false, false, true }, cupPanel.listCupFinal.Select(c => c.activeSelf).ToArray());
+        }
+
+        [Fact]
+        public void AStalledClassVideoIsReloadedThenSwitchedToTheBackup()
+        {
+            using var w = new World();
+            string primary = Video(600);
+            var player = Player(w, new InfolLiveClass { id = 8, name = "Colours", imagePath = "", videoPath = primary, videoPath2 = "https://cdn.learnapp.example/live/8-backup.mp4", playingTime = "5" }, Prefab("Games"));
+            UnityEngine.Video.VideoPlayer Vp() => (UnityEngine.Video.VideoPlayer)World.Get(player, "vp");
+            World.RunUntil(() => Vp() != null && Vp().isPlaying, 120, "the class video");
+            Assert.True(Vp().time >= 5);
+
+            System.IO.File.Delete(primary); // the primary stream is gone: the first reload fails too
+            var first = Vp();
+            World.Call(player, "FakeVideoStuck");
+            World.RunUntil(() => player.mLoadingTxt.activeSelf, 200, "the stall notice");
+            World.RunUntil(() => Vp() != first, 300, "the reload of the primary");
+            Assert.Equal(primary, Vp().url);
+            World.RunUntil(() => Vp().url.StartsWith("https://") && Vp().isPlaying, 600, "the switch to the backup 15 s later");
+            World.Frames(3);
+            Assert.False(player.mLoadingTxt.activeSelf);
+            Assert.False(player.mPopupFakeServerError.activeSelf);
+            Assert.True(Vp().time >= 5);
         }
     }
 }
