@@ -43,6 +43,8 @@ namespace Server
         public readonly List<ServerRecord> Points = new List<ServerRecord>();
         public readonly List<ServerRecord> Orders = new List<ServerRecord>();
         public readonly List<ServerRecord> Logs = new List<ServerRecord>();
+        /// <summary>The study reminders notifyMKT/notifyMKTCyroTo answer (title, subTitle, content, timePush); empty by default.</summary>
+        public readonly List<Dictionary<string, string>> Reminders = new List<Dictionary<string, string>>();
         public readonly List<ServerRecord> ActivationAttempts = new List<ServerRecord>();
         /// <summary>When set, the next voice scoring answers this score (0..1) instead of the fixed rule.</summary>
         public float? NextVoiceScore;
@@ -52,6 +54,8 @@ namespace Server
         public TimeSpan ClockOffset;
         /// <summary>The notification list notify/getall answers a user (newest first); notify/markRead sets isRead.</summary>
         public readonly List<ServerNotification> Notifications = new List<ServerNotification>();
+        /// <summary>The marketing popups popupMKT/popupMKTCyroTo answer (type, url_background, url_btn_close, url_voice, date_time...); empty by default.</summary>
+        public readonly List<Dictionary<string, string>> MarketingPopups = new List<Dictionary<string, string>>();
 
         public object Lock => gate;
 
