@@ -23,6 +23,7 @@ namespace Tests.Live
             try
             {
                 var theme = ThemeController.Instance;
+                World.Set(theme, "receivedThemeAPI", false); // a fresh start: the singleton outlives the other tests' splash
                 theme.mIsUsingTheme = true;
                 theme.GetThemeEvent();
                 World.RunUntil(theme.IsThemePrepare, 600, "the theme download");
