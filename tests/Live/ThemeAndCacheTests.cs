@@ -17,12 +17,13 @@ namespace Tests.Live
         public void TheThemeIsDownloadedOnceThenServedFromTheCache()
         {
             using var w = new World();
-            w.Add<APIRequest>();
+            LiveScene.Managers(w);
             var state = World.Server.State;
             lock (state.Lock) { state.ThemeName = "tet"; state.ThemeUrl = "/theme/tet.bundle"; }
             try
             {
                 var theme = ThemeController.Instance;
+                World.Set(theme, "receivedThemeAPI", false); // a fresh start: the singleton outlives the other tests' splash
                 theme.mIsUsingTheme = true;
                 theme.GetThemeEvent();
                 World.RunUntil(theme.IsThemePrepare, 600, "the theme download");
