@@ -17,11 +17,11 @@ namespace Tests.Home
             s.Scored(111, 1111, 80);
             s.LoadProfile();
             LessonAndPartIdentity.partIdentity.Clear();
-            var home = HomeScene.Fill(new GameObject("HomeManager", typeof(RectTransform)).AddComponent<IxtaNix.HomeManager>());
-            var lesson = HomeScene.Prefab<IxtaNix.LessonClass>();
+            var home = World.Fill(new GameObject("HomeManager", typeof(RectTransform)).AddComponent<IxtaNix.HomeManager>());
+            var lesson = World.Prefab<IxtaNix.LessonClass>();
             for (int i = 0; i < 3; i++) lesson.GetComponent<IxtaNix.LessonClass>()._star.Add(World.Child<Image>(lesson.transform, "Star"));
             World.Set(home, "_lessonPrefab", lesson);
-            World.Set(home, "_partPrefabs", HomeScene.Prefab<IxtaNix.HomePart>());
+            World.Set(home, "_partPrefabs", World.Prefab<IxtaNix.HomePart>());
             World.Set(home, "homePartConfigs", new List<IxtaNix.HomePartConfig> { new IxtaNix.HomePartConfig { _partType = IxtaNix.PART_TYPE.Default } });
             World.Set(home, "timeAutoNextPart", 1);
             home.gameObject.AddComponent<IxtaNix.ProfileRequestController>();

@@ -27,7 +27,7 @@ namespace Tests.Home
                 bool? ok = null;
                 S.Api.StartCoroutine(S.Api.ApiGetListPart(111, r => ok = r));
                 World.RunUntil(() => ok != null, 300, "the part list");
-                Assert.True(HomeScene.Await(S.Api.DoRequestDataListGame(1111), "the step list"));
+                Assert.True(World.Await(S.Api.DoRequestDataListGame(1111), "the step list"));
                 S.Dm.jalnenixKeyInt.idLesson = 111;
                 S.Dm.jalnenixKeyInt.idPart = 1111;
                 S.Dm.ixtaNixConfig.sourceFrom = IxtaNix.SOURCE_FROM.COURSE;
@@ -49,10 +49,10 @@ namespace Tests.Home
             static StatusManagerWhilePlayingGame Build()
             {
                 var player = PlayerTests.PlayerScene();
-                HomeScene.Fill(new GameObject("Main Camera", typeof(Camera)).AddComponent<FullScreen>());
+                World.Fill(new GameObject("Main Camera", typeof(Camera)).AddComponent<FullScreen>());
                 var holder = new GameObject("Prefabs");
                 holder.SetActive(false);
-                var panel = HomeScene.Fill(World.Child<PanelQuit>(holder.transform, "PanelQuit"));
+                var panel = World.Fill(World.Child<PanelQuit>(holder.transform, "PanelQuit"));
                 panel.gameObject.AddComponent<Canvas>();
                 panel.gameObject.tag = "PanelQuit";
                 player.panelQuitPrefab = panel.gameObject;
