@@ -12,9 +12,6 @@ namespace Tests.Data
     /// </summary>
     public class ApiJobTests
     {
-        /// <summary>The splash scene's managers, for callers not yet pointed at World.Splash.</summary>
-        internal static (APIRequest api, DataManager dm) Scene(World w) => w.Splash();
-
         [Fact]
         public void SplashConfig_IsParsedIntoDataManagerConfigs()
         {

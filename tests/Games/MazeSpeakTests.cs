@@ -20,7 +20,7 @@ namespace Tests.Games
         /// </summary>
         static IspeakController Speak(World w, List<(string content, int score)> points)
         {
-            Tests.Data.ApiJobTests.Scene(w);
+            w.Splash();
             w.Add<EventISpeekManager>();
             var lesson = w.Add<MiniGameFrameWork.EduMiniGame>("MiniGame");
             lesson.mListTurnContents = new List<string> { "cat" };
