@@ -409,9 +409,10 @@ namespace Tests.Stories
                 World.Server.State.NextVoiceScore = 0.5f;
                 World.RunUntil(() => rating != null, 1500, "the rating scene");
                 Assert.Equal(3, DataManager.Instance.jalnenixKeyInt.numberStar);
-                World.RunUntil(() => World.Server.State.Points.Any(p => p.Kind == "category"), 300, "the point's upload");
-                var sent = World.Server.State.Points.Last(p => p.Kind == "category").Fields;
-                Assert.Equal(id.ToString(), sent["stepid"]);
+                // The server outlives each test, so a late upload of an earlier test may land too: wait for this step's.
+                bool Mine(Server.ServerRecord p) => p.Kind == "category" && p.Fields.TryGetValue("stepid", out var s) && s == id.ToString();
+                World.RunUntil(() => World.Server.State.Points.Any(Mine), 300, "the point's upload");
+                var sent = World.Server.State.Points.Last(Mine).Fields;
                 Assert.Equal("50", sent["point"]); // the story's one reading page
                 Assert.Equal("Excellent!", ((Text)World.Get(rating, "textGoodJob")).text);
             }
