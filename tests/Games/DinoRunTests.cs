@@ -10,13 +10,6 @@ namespace Tests.Games
 {
     public class DinoRunTests
     {
-        static GameObject Under(Transform parent, string name, params System.Type[] components)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent);
-            foreach (var c in components) go.AddComponent(c);
-            return go;
-        }
 
         static AudioClip Clip(string name) => AudioClip.Create(name, 500, 1, 1000, false);
 
@@ -30,57 +23,57 @@ namespace Tests.Games
             lesson.StartIntro();
             var prefabs = new GameObject("Prefabs").transform;
             prefabs.gameObject.SetActive(false);
-            var root = Under(lesson.transform, "DinoRun");
+            var root = World.Under(lesson.transform, "DinoRun");
             root.SetActive(false);
             var gm = root.AddComponent<DinoRunManager>();
-            var bg = Under(root.transform, "Background", typeof(BgManager)).GetComponent<BgManager>();
+            var bg = World.Under(root.transform, "Background", typeof(BgManager)).GetComponent<BgManager>();
             bg.cloudMove = true;
-            var player = Under(bg.transform, "Player", typeof(Rigidbody2D), typeof(Animator), typeof(DinoRunPlayer)).GetComponent<DinoRunPlayer>();
+            var player = World.Under(bg.transform, "Player", typeof(Rigidbody2D), typeof(Animator), typeof(DinoRunPlayer)).GetComponent<DinoRunPlayer>();
             World.Set(player, "myAnimator", player.GetComponent<Animator>());
-            World.Set(player, "feetPos", Under(player.transform, "Feet").transform);
-            player.coinParticle = Under(player.transform, "Coins", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
-            var answer = Under(prefabs, "Answer", typeof(RectTransform), typeof(BoxCollider2D), typeof(DinoRunAnswear)).GetComponent<DinoRunAnswear>();
-            answer.contentImg = Under(answer.transform, "Img", typeof(Image));
+            World.Set(player, "feetPos", World.Under(player.transform, "Feet").transform);
+            player.coinParticle = World.Under(player.transform, "Coins", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            var answer = World.Under(prefabs, "Answer", typeof(RectTransform), typeof(BoxCollider2D), typeof(DinoRunAnswear)).GetComponent<DinoRunAnswear>();
+            answer.contentImg = World.Under(answer.transform, "Img", typeof(Image));
             World.Set(answer, "outActivePos", -5000f);
-            var box = Under(root.transform, "CollectBox", typeof(RectTransform));
-            var ending = Under(root.transform, "Leaderboard");
+            var box = World.Under(root.transform, "CollectBox", typeof(RectTransform));
+            var ending = World.Under(root.transform, "Leaderboard");
             ending.SetActive(false);
             var end = ending.AddComponent<EndingGame>();
             end.playerStart = Enumerable.Range(0, 3).Select(i =>
             {
-                var row = Under(ending.transform, "Row" + i, typeof(RectTransform), typeof(EndingPlayerData)).GetComponent<EndingPlayerData>();
-                row.coinText = Under(row.transform, "Coin", typeof(Text)).GetComponent<Text>();
+                var row = World.Under(ending.transform, "Row" + i, typeof(RectTransform), typeof(EndingPlayerData)).GetComponent<EndingPlayerData>();
+                row.coinText = World.Under(row.transform, "Coin", typeof(Text)).GetComponent<Text>();
                 return row;
             }).ToArray();
-            World.Set(end, "contentImage", Under(ending.transform, "Picture", typeof(Image)).GetComponent<Image>());
-            World.Set(end, "contentBox", Under(ending.transform, "Words").transform);
-            World.Set(end, "blackCoverPanel", Under(ending.transform, "Cover"));
+            World.Set(end, "contentImage", World.Under(ending.transform, "Picture", typeof(Image)).GetComponent<Image>());
+            World.Set(end, "contentBox", World.Under(ending.transform, "Words").transform);
+            World.Set(end, "blackCoverPanel", World.Under(ending.transform, "Cover"));
             gm.endingLeaderboard = ending;
             gm.allContentData = new[] { new DinoRunManager.ContentInfo { content = "cat", audioContent = Clip("cat"), contentSprites = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) } };
             gm.listAudioLetter = Enumerable.Range(0, 26).Select(i => Clip(((char)('a' + i)).ToString())).ToArray();
-            gm.answearSpawnPos = Under(root.transform, "Spawn").transform;
-            gm.mLeftCountdown = Under(root.transform, "L", typeof(Slider)).GetComponent<Slider>();
-            gm.mRightCountdown = Under(root.transform, "R", typeof(Slider)).GetComponent<Slider>();
+            gm.answearSpawnPos = World.Under(root.transform, "Spawn").transform;
+            gm.mLeftCountdown = World.Under(root.transform, "L", typeof(Slider)).GetComponent<Slider>();
+            gm.mRightCountdown = World.Under(root.transform, "R", typeof(Slider)).GetComponent<Slider>();
             gm.mLeftCountdown.gameObject.SetActive(false); gm.mRightCountdown.gameObject.SetActive(false);
-            gm.guildingHand = Under(root.transform, "Hand");
+            gm.guildingHand = World.Under(root.transform, "Hand");
             gm.guildingHand.SetActive(false);
-            gm.imgContenIntro = Under(root.transform, "IntroImg", typeof(Image)).GetComponent<Image>();
-            gm.textContenIntro = Under(root.transform, "IntroText", typeof(Text)).GetComponent<Text>();
-            gm.coinBox = Under(root.transform, "CoinBox", typeof(RectTransform));
-            gm.poolerObj = Under(root.transform, "Pooler");
-            gm.footStepAudioSource = Under(root.transform, "Steps", typeof(AudioSource)).GetComponent<AudioSource>();
-            gm.effectAudioSource = Under(root.transform, "Effects", typeof(AudioSource)).GetComponent<AudioSource>();
+            gm.imgContenIntro = World.Under(root.transform, "IntroImg", typeof(Image)).GetComponent<Image>();
+            gm.textContenIntro = World.Under(root.transform, "IntroText", typeof(Text)).GetComponent<Text>();
+            gm.coinBox = World.Under(root.transform, "CoinBox", typeof(RectTransform));
+            gm.poolerObj = World.Under(root.transform, "Pooler");
+            gm.footStepAudioSource = World.Under(root.transform, "Steps", typeof(AudioSource)).GetComponent<AudioSource>();
+            gm.effectAudioSource = World.Under(root.transform, "Effects", typeof(AudioSource)).GetComponent<AudioSource>();
             gm.timeBettwenPooling = 0.5f;
             World.Set(gm, "correctCoinGet", 2); World.Set(gm, "timeLimit", timeLimit); World.Set(gm, "startShowCountdownTime", timeLimit / 2);
             World.Set(gm, "timeShowGuilding", 99f); World.Set(gm, "timeDelayShowLeaderboard", 0.5f); World.Set(gm, "timeEndingMoveBack", 0.5f);
-            World.Set(gm, "coinText", Under(root.transform, "CoinText", typeof(Text)).GetComponent<Text>());
+            World.Set(gm, "coinText", World.Under(root.transform, "CoinText", typeof(Text)).GetComponent<Text>());
             World.Set(gm, "boxCollectionRect", box.GetComponent<RectTransform>());
-            World.Set(gm, "boxCollectionContent", Under(box.transform, "Slots").transform);
+            World.Set(gm, "boxCollectionContent", World.Under(box.transform, "Slots").transform);
             World.Set(gm, "answearPrefab", answer.gameObject);
-            World.Set(gm, "textCollectUiPrefab", Under(prefabs, "Slot", typeof(Text)));
-            World.Set(gm, "answearContainer", Under(root.transform, "Answers").transform);
+            World.Set(gm, "textCollectUiPrefab", World.Under(prefabs, "Slot", typeof(Text)));
+            World.Set(gm, "answearContainer", World.Under(root.transform, "Answers").transform);
             World.Set(gm, "listAswear", new List<DinoRunAnswear>());
-            World.Set(gm, "popupIntro", Under(root.transform, "Popup")); World.Set(gm, "popupImage", Under(root.transform, "PopupImage"));
+            World.Set(gm, "popupIntro", World.Under(root.transform, "Popup")); World.Set(gm, "popupImage", World.Under(root.transform, "PopupImage"));
             root.SetActive(true);
             World.Frames(1);
             return gm;

@@ -19,13 +19,6 @@ namespace Tests.Games
             public override void NextStep(int idGame) => Next = idGame;
         }
 
-        static GameObject Under(Transform parent, string name, params System.Type[] components)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent);
-            foreach (var c in components) go.AddComponent(c);
-            return go;
-        }
 
         static Sprite Pic() => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
 
@@ -39,22 +32,22 @@ namespace Tests.Games
             player.enabled = false;
             var prefabs = new GameObject("Prefabs").transform;
             prefabs.gameObject.SetActive(false);
-            var card = Under(prefabs, "Item", typeof(RectTransform), typeof(Image), typeof(BoxCollider2D), typeof(CanvasGroup), typeof(ItemDragDropGameKeoTha));
-            Under(card.transform, "Text", typeof(Text));
-            var zone = Under(prefabs, "VungChon", typeof(Image), typeof(BoxCollider2D), typeof(VungChonGameKeoThaMoi));
-            Under(zone.transform, "Text", typeof(Text));
+            var card = World.Under(prefabs, "Item", typeof(RectTransform), typeof(Image), typeof(BoxCollider2D), typeof(CanvasGroup), typeof(ItemDragDropGameKeoTha));
+            World.Under(card.transform, "Text", typeof(Text));
+            var zone = World.Under(prefabs, "VungChon", typeof(Image), typeof(BoxCollider2D), typeof(VungChonGameKeoThaMoi));
+            World.Under(zone.transform, "Text", typeof(Text));
 
-            var root = Under(player.transform, "GameKeoTha", typeof(Canvas));
+            var root = World.Under(player.transform, "GameKeoTha", typeof(Canvas));
             root.SetActive(false);
             var game = root.AddComponent<GameKeoThaController>();
             game.gameId = 31;
-            game.Round = Under(root.transform, "Round", typeof(Text)).GetComponent<Text>();
-            game.spriteQues = Under(root.transform, "Question", typeof(Image)).GetComponent<Image>();
+            game.Round = World.Under(root.transform, "Round", typeof(Text)).GetComponent<Text>();
+            game.spriteQues = World.Under(root.transform, "Question", typeof(Image)).GetComponent<Image>();
             game.Item = card; game.VungChon = zone;
-            game.ParentItem = Under(root.transform, "Items").transform;
-            game.ParentVungChon = Under(root.transform, "Zones").transform;
-            game.LopPhu = Under(root.transform, "Cover"); game.Guides = Under(root.transform, "Guides");
-            var place = Under(root.transform, "Place", typeof(RectTransform), typeof(PlaceDropGameKeoTha));
+            game.ParentItem = World.Under(root.transform, "Items").transform;
+            game.ParentVungChon = World.Under(root.transform, "Zones").transform;
+            game.LopPhu = World.Under(root.transform, "Cover"); game.Guides = World.Under(root.transform, "Guides");
+            var place = World.Under(root.transform, "Place", typeof(RectTransform), typeof(PlaceDropGameKeoTha));
             game.PlaceVungChon = place.transform;
             game.delayNextRound = 0.2f;
             for (int r = 0; r < 2; r++)

@@ -10,13 +10,6 @@ namespace Tests.Games
 {
     public class FlashCardTests
     {
-        static GameObject Under(Transform parent, string name, params System.Type[] components)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent);
-            foreach (var c in components) go.AddComponent(c);
-            return go;
-        }
 
         /// <summary>
         /// Step 55 of a lesson, three questions with a picture and a voice each (the step's data and
@@ -39,19 +32,19 @@ namespace Tests.Games
             };
             var prefabs = new GameObject("Prefabs").transform;
             prefabs.gameObject.SetActive(false);
-            var card = Under(prefabs, "Card", typeof(RectTransform));
-            Under(card.transform, "Picture", typeof(Image), typeof(AudioSource));
+            var card = World.Under(prefabs, "Card", typeof(RectTransform));
+            World.Under(card.transform, "Picture", typeof(Image), typeof(AudioSource));
 
             var step = new GameObject("FlashCard");
             step.SetActive(false);
             var game = step.AddComponent<GameFlashCardManager>();
-            var scroll = Under(step.transform, "Scroll", typeof(ScrollRect));
-            var content = Under(scroll.transform, "Content", typeof(RectTransform));
+            var scroll = World.Under(step.transform, "Scroll", typeof(ScrollRect));
+            var content = World.Under(scroll.transform, "Content", typeof(RectTransform));
             scroll.GetComponent<ScrollRect>().content = content.GetComponent<RectTransform>();
             var snap = scroll.AddComponent<ScrollSnap>();
             game.imageContentPrefab = card;
             game.ParentImagesContent = content;
-            game.btnPrev = Under(step.transform, "Prev", typeof(Image), typeof(Button));
+            game.btnPrev = World.Under(step.transform, "Prev", typeof(Image), typeof(Button));
             game.gameID = 55;
             step.SetActive(true);
             World.Frames(1);

@@ -13,38 +13,31 @@ namespace Tests.Games
     {
         static Sprite Pic(string name) { var s = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero); s.name = name; return s; }
 
-        static GameObject Under(Transform parent, string name, params System.Type[] components)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent);
-            foreach (var c in components) go.AddComponent(c);
-            return go;
-        }
 
         /// <summary>The toy shop's "IBabiGame" prefab as its bundle holds it: shelves of two rows, the note, the cart and the bar.</summary>
         static GameObject ToyShopPrefab(Transform prefabs)
         {
-            var root = Under(prefabs, "IBabiGame", typeof(BuyToysGame));
+            var root = World.Under(prefabs, "IBabiGame", typeof(BuyToysGame));
             var game = root.GetComponent<BuyToysGame>();
             game.maxToyBuy = 2; game.maxToySellInRow = 2;
             World.Set(game, "toyConfigList", new List<BuyItemConfig> { new BuyItemConfig { itemName = "ball", sprite = Pic("ball") }, new BuyItemConfig { itemName = "doll", sprite = Pic("doll") } });
-            var note = Under(Under(root.transform, "NoteBox").transform, "ToyBuy");
-            var buy = Under(prefabs, "ToyBuyPrefab", typeof(ToyBuy), typeof(Image));
-            Under(buy.transform, "txt_name", typeof(Text));
-            var sell = Under(prefabs, "ToySellPrefab", typeof(ToySelling), typeof(Image), typeof(Canvas));
-            var shelves = Under(root.transform, "Shelves", typeof(ToyController)).GetComponent<ToyController>();
+            var note = World.Under(World.Under(root.transform, "NoteBox").transform, "ToyBuy");
+            var buy = World.Under(prefabs, "ToyBuyPrefab", typeof(ToyBuy), typeof(Image));
+            World.Under(buy.transform, "txt_name", typeof(Text));
+            var sell = World.Under(prefabs, "ToySellPrefab", typeof(ToySelling), typeof(Image), typeof(Canvas));
+            var shelves = World.Under(root.transform, "Shelves", typeof(ToyController)).GetComponent<ToyController>();
             World.Set(shelves, "toyBuyPrefabs", buy);
             World.Set(shelves, "toySellPrefabs", sell);
-            World.Set(shelves, "screenLeft", Under(root.transform, "Left"));
-            World.Set(shelves, "screenRight", Under(root.transform, "Right"));
+            World.Set(shelves, "screenLeft", World.Under(root.transform, "Left"));
+            World.Set(shelves, "screenRight", World.Under(root.transform, "Right"));
             ((GameObject)World.Get(shelves, "screenLeft")).transform.position = new Vector3(-10, 0);
             ((GameObject)World.Get(shelves, "screenRight")).transform.position = new Vector3(10, 0);
-            Under(shelves.transform, "Row1").transform.position = new Vector3(-5, 1);
-            Under(shelves.transform, "Row2").transform.position = new Vector3(5, -1);
-            var cart = Under(root.transform, "Cart", typeof(ToyCart), typeof(Canvas));
-            var bar = Under(root.transform, "Bar", typeof(ProgressBar));
+            World.Under(shelves.transform, "Row1").transform.position = new Vector3(-5, 1);
+            World.Under(shelves.transform, "Row2").transform.position = new Vector3(5, -1);
+            var cart = World.Under(root.transform, "Cart", typeof(ToyCart), typeof(Canvas));
+            var bar = World.Under(root.transform, "Bar", typeof(ProgressBar));
             World.Set(bar.GetComponent<ProgressBar>(), "fill", bar.AddComponent<Image>());
-            Under(bar.transform, "Effect", typeof(RectTransform), typeof(ParticleSystem), typeof(ParticleSystemRenderer));
+            World.Under(bar.transform, "Effect", typeof(RectTransform), typeof(ParticleSystem), typeof(ParticleSystemRenderer));
             World.Set(game, "toyController", shelves);
             World.Set(game, "toyCart", cart.GetComponent<ToyCart>());
             World.Set(game, "progressBar", bar.GetComponent<ProgressBar>());
@@ -119,28 +112,28 @@ namespace Tests.Games
             m.turnDuration = 3; m.timeCountDown = 1; m.repeatSoundTurnOnAfter = 5;
             m.submitButton = new GameObject("Submit"); m.blockInput = new GameObject("Block"); m.pressButtonGuilding = new GameObject("Finger");
             m.sendTrue = new GameObject("SendTrue"); m.sendFalse = new GameObject("SendFalse"); m.choicesBox = new GameObject("Choices");
-            var flicker = Under(m.transform, "SlotsBox", typeof(AudioSource), typeof(FlickerOrScale)).GetComponent<FlickerOrScale>();
+            var flicker = World.Under(m.transform, "SlotsBox", typeof(AudioSource), typeof(FlickerOrScale)).GetComponent<FlickerOrScale>();
             flicker.text = new Text[0]; flicker.congratSound = new AudioClip[3];
             m.SlotsBox = flicker.gameObject;
-            m.turnTimeOut = Under(m.transform, "TimeOut", typeof(GameTimeOut)).GetComponent<GameTimeOut>();
-            m.countDownSlider = Under(m.transform, "CountDown", typeof(GameCountDown)).GetComponent<GameCountDown>();
+            m.turnTimeOut = World.Under(m.transform, "TimeOut", typeof(GameTimeOut)).GetComponent<GameTimeOut>();
+            m.countDownSlider = World.Under(m.transform, "CountDown", typeof(GameCountDown)).GetComponent<GameCountDown>();
             m.turnTimeOut.gameObject.SetActive(false); m.countDownSlider.gameObject.SetActive(false);
             m.isFull = new bool[answer.Length];
             m.slots = new Slot[answer.Length];
             for (int i = 0; i < answer.Length; i++)
             {
-                var slot = m.slots[i] = Under(m.transform, "Slot" + i, typeof(Slot)).GetComponent<Slot>();
+                var slot = m.slots[i] = World.Under(m.transform, "Slot" + i, typeof(Slot)).GetComponent<Slot>();
                 slot.image = new GameObject("Dark"); slot.showText = new GameObject("Shown");
-                slot.text = Under(slot.transform, "Text", typeof(Text)).GetComponent<Text>();
-                slot.slotImage = Under(slot.transform, "Image", typeof(Image), typeof(SlotImage)).GetComponent<SlotImage>();
+                slot.text = World.Under(slot.transform, "Text", typeof(Text)).GetComponent<Text>();
+                slot.slotImage = World.Under(slot.transform, "Image", typeof(Image), typeof(SlotImage)).GetComponent<SlotImage>();
                 slot.slotImage.targetImage = slot.slotImage.GetComponent<Image>();
             }
             m.optionButtons = new GameObject[letters.Length];
             for (int i = 0; i < letters.Length; i++)
             {
-                var b = Under(m.transform, "Letter" + i, typeof(AudioSource), typeof(LetterButton)).GetComponent<LetterButton>();
+                var b = World.Under(m.transform, "Letter" + i, typeof(AudioSource), typeof(LetterButton)).GetComponent<LetterButton>();
                 b.gameManager = m; b.buttonIndex = i;
-                b.text = Under(b.transform, "Text", typeof(Text)).GetComponent<Text>();
+                b.text = World.Under(b.transform, "Text", typeof(Text)).GetComponent<Text>();
                 b.text.text = letters[i].ToString();
                 m.optionButtons[i] = b.gameObject;
             }
@@ -155,7 +148,7 @@ namespace Tests.Games
         {
             using var w = new World(online: false);
             var m = Arrange(w, "at", "ta");
-            var back = Under(m.transform, "SlotTap", typeof(AudioSource), typeof(SlotButton)).GetComponent<SlotButton>();
+            var back = World.Under(m.transform, "SlotTap", typeof(AudioSource), typeof(SlotButton)).GetComponent<SlotButton>();
             back.gameManager = m; back.submitButton = m.submitButton;
             World.Frames();
 
@@ -195,22 +188,22 @@ namespace Tests.Games
         /// <summary>The fork question as the racing map's game manager spawns it: two Read rounds "question,correct,wrong".</summary>
         static RacingVer2.Tap1In2 ForkQuestionPrefab(Transform prefabs)
         {
-            var q = Under(prefabs, "Tap1In2", typeof(RectTransform), typeof(AudioSource), typeof(RacingVer2.Tap1In2)).GetComponent<RacingVer2.Tap1In2>();
+            var q = World.Under(prefabs, "Tap1In2", typeof(RectTransform), typeof(AudioSource), typeof(RacingVer2.Tap1In2)).GetComponent<RacingVer2.Tap1In2>();
             q.gameType = RacingVer2.TapIn2Type.Read;
-            World.Set(q, "UIGroup", Under(q.transform, "UI", typeof(RectTransform)));
-            foreach (var f in new[] { "leftAnswerImage", "rightAnswerImage" }) World.Set(q, f, Under(q.transform, f, typeof(Image)));
+            World.Set(q, "UIGroup", World.Under(q.transform, "UI", typeof(RectTransform)));
+            foreach (var f in new[] { "leftAnswerImage", "rightAnswerImage" }) World.Set(q, f, World.Under(q.transform, f, typeof(Image)));
             foreach (var f in new[] { "leftWhiteBox", "rightWhiteBox" })
             {
-                var box = Under(q.transform, f, typeof(Image));
-                Under(box.transform, "Stars", typeof(ParticleSystem));
+                var box = World.Under(q.transform, f, typeof(Image));
+                World.Under(box.transform, "Stars", typeof(ParticleSystem));
                 World.Set(q, f, box);
             }
-            foreach (var f in new[] { "blockQuestionUIGroupInput", "replayQuestionHand", "leftGuildingHand", "rightGuildingHand" }) World.Set(q, f, Under(q.transform, f));
-            var slider = Under(q.transform, "CountDown");
-            Under(slider.transform, "L", typeof(Slider)); Under(slider.transform, "R", typeof(Slider));
+            foreach (var f in new[] { "blockQuestionUIGroupInput", "replayQuestionHand", "leftGuildingHand", "rightGuildingHand" }) World.Set(q, f, World.Under(q.transform, f));
+            var slider = World.Under(q.transform, "CountDown");
+            World.Under(slider.transform, "L", typeof(Slider)); World.Under(slider.transform, "R", typeof(Slider));
             World.Set(q, "countDownSlider", slider);
-            World.Set(q, "questionText", Under(q.transform, "Question", typeof(Text)).GetComponent<Text>());
-            World.Set(q, "replayQuestionButton", Under(q.transform, "Replay", typeof(Button)).GetComponent<Button>());
+            World.Set(q, "questionText", World.Under(q.transform, "Question", typeof(Text)).GetComponent<Text>());
+            World.Set(q, "replayQuestionButton", World.Under(q.transform, "Replay", typeof(Button)).GetComponent<Button>());
             World.Set(q, "timeOut", 15); World.Set(q, "timeGuildingAnswer", 10); World.Set(q, "timeGuildingReplayQuestion", 5); World.Set(q, "timeStartCountDown", 10);
             World.Set(q, "questionTextList", new List<string> { "Which is a cat?,cat,dog", "Which is a dog?,dog,cat" });
             World.Set(q, "answerImageList", new List<Sprite> { Pic("cat"), Pic("dog") });
@@ -230,14 +223,14 @@ namespace Tests.Games
             lesson.RegisterUpPointHandler((id, turn, content, score, time, type, rate) => points.Add((turn, content, score)));
             lesson.StartIntro();
 
-            var runner = Under(prefabs, "Runner", typeof(Animator), typeof(AudioSource), typeof(RacingVer2.Player));
+            var runner = World.Under(prefabs, "Runner", typeof(Animator), typeof(AudioSource), typeof(RacingVer2.Player));
             World.Set(runner.GetComponent<RacingVer2.Player>(), "runAudioSource", runner.GetComponent<AudioSource>());
-            var map = Under(prefabs, "Map", typeof(AudioSource), typeof(RacingVer2.GameManager));
+            var map = World.Under(prefabs, "Map", typeof(AudioSource), typeof(RacingVer2.GameManager));
             var race = map.GetComponent<RacingVer2.GameManager>();
-            World.Set(race, "canvas", Under(map.transform, "Canvas", typeof(Canvas)).GetComponent<Canvas>());
-            World.Set(race, "BGMAudioSource", Under(map.transform, "Music", typeof(AudioSource)).GetComponent<AudioSource>());
-            foreach (var f in new[] { "runAllTerrain", "blockDriveButton", "correctTerrain", "wrongTerrain", "endGameTerrain" }) World.Set(race, f, Under(map.transform, f));
-            World.Set(race, "terrainList", new List<GameObject> { Under(prefabs, "Road"), Under(prefabs, "Fork") });
+            World.Set(race, "canvas", World.Under(map.transform, "Canvas", typeof(Canvas)).GetComponent<Canvas>());
+            World.Set(race, "BGMAudioSource", World.Under(map.transform, "Music", typeof(AudioSource)).GetComponent<AudioSource>());
+            foreach (var f in new[] { "runAllTerrain", "blockDriveButton", "correctTerrain", "wrongTerrain", "endGameTerrain" }) World.Set(race, f, World.Under(map.transform, f));
+            World.Set(race, "terrainList", new List<GameObject> { World.Under(prefabs, "Road"), World.Under(prefabs, "Fork") });
             var question = ForkQuestionPrefab(prefabs);
             race = Object.Instantiate(map).GetComponent<RacingVer2.GameManager>();
             race.SetEduMiniGame(lesson);

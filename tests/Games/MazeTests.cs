@@ -9,13 +9,6 @@ namespace Tests.Games
 {
     public class MazeTests
     {
-        static GameObject Under(Transform parent, string name, params System.Type[] components)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent);
-            foreach (var c in components) go.AddComponent(c);
-            return go;
-        }
 
         /// <summary>
         /// Move-and-find on a 3x2 board as its scene holds it: the player at (0,0), a wall at (1,0),
@@ -33,35 +26,35 @@ namespace Tests.Games
 
             var prefabs = new GameObject("Prefabs").transform;
             prefabs.gameObject.SetActive(false);
-            var root = Under(lesson.transform, "Maze");
+            var root = World.Under(lesson.transform, "Maze");
             root.SetActive(false);
             var gm = root.AddComponent<GameManager>();
             root.AddComponent<AudioSource>();
-            var board = Under(root.transform, "Board");
-            for (int i = 0; i < 6; i++) Under(board.transform, "Cell" + i, typeof(RectTransform)).GetComponent<RectTransform>().anchoredPosition = new Vector2(i % 3 * 100, i / 3 * 100);
-            var result = Under(root.transform, "Results");
-            Under(Under(Under(result.transform, "Cat").transform, "Frame").transform, "Picture");
-            var countDown = Under(root.transform, "CountDown");
-            Under(countDown.transform, "L", typeof(Slider)); Under(countDown.transform, "R", typeof(Slider));
-            var arrows = Under(root.transform, "Arrows");
-            var group = Under(root.transform, "Items");
+            var board = World.Under(root.transform, "Board");
+            for (int i = 0; i < 6; i++) World.Under(board.transform, "Cell" + i, typeof(RectTransform)).GetComponent<RectTransform>().anchoredPosition = new Vector2(i % 3 * 100, i / 3 * 100);
+            var result = World.Under(root.transform, "Results");
+            World.Under(World.Under(World.Under(result.transform, "Cat").transform, "Frame").transform, "Picture");
+            var countDown = World.Under(root.transform, "CountDown");
+            World.Under(countDown.transform, "L", typeof(Slider)); World.Under(countDown.transform, "R", typeof(Slider));
+            var arrows = World.Under(root.transform, "Arrows");
+            var group = World.Under(root.transform, "Items");
             World.Set(gm, "timeOut", 60); World.Set(gm, "timeGuilding", 1); World.Set(gm, "timeReplayQuestion", 30);
             World.Set(gm, "walkTime", 0.2f); World.Set(gm, "timeGetHit1", 0.1f); World.Set(gm, "timeGetHit2", 0.1f);
             World.Set(gm, "answerMoveTime", 0.2f); World.Set(gm, "collideAnswerTime", 0.1f); World.Set(gm, "countDownSliderChangeTime", 10f);
             World.Set(gm, "gameBoardSize", new Vector2(3, 2));
             World.Set(gm, "gameBoardObject", board); World.Set(gm, "resultBox", result); World.Set(gm, "countDownSlider", countDown);
             World.Set(gm, "arrowGroup", arrows); World.Set(gm, "instantiateGroup", group);
-            World.Set(gm, "arrowPrefab", Under(prefabs, "Arrow", typeof(RectTransform)));
-            World.Set(gm, "player", Under(root.transform, "Player", typeof(RectTransform), typeof(Animator)));
-            World.Set(gm, "blockInput", Under(root.transform, "Block")); World.Set(gm, "blockInput2", Under(root.transform, "Block2"));
-            World.Set(gm, "replayQuestionAudioSource", Under(root.transform, "Question", typeof(AudioSource)).GetComponent<AudioSource>());
-            World.Set(gm, "starEffect", Under(root.transform, "Stars", typeof(ParticleSystem)).GetComponent<ParticleSystem>());
+            World.Set(gm, "arrowPrefab", World.Under(prefabs, "Arrow", typeof(RectTransform)));
+            World.Set(gm, "player", World.Under(root.transform, "Player", typeof(RectTransform), typeof(Animator)));
+            World.Set(gm, "blockInput", World.Under(root.transform, "Block")); World.Set(gm, "blockInput2", World.Under(root.transform, "Block2"));
+            World.Set(gm, "replayQuestionAudioSource", World.Under(root.transform, "Question", typeof(AudioSource)).GetComponent<AudioSource>());
+            World.Set(gm, "starEffect", World.Under(root.transform, "Stars", typeof(ParticleSystem)).GetComponent<ParticleSystem>());
             World.Set(gm, "eduMiniGame", lesson);
             World.Set(gm, "resultInfoList", new List<ResultInfo> { new ResultInfo { name = "Cat", voice = AudioClip.Create("cat", 100, 1, 1000, false) } });
             World.Set(gm, "itemsList", new List<Item>
             {
-                new Item { prefab = Under(prefabs, "Obstacle", typeof(RectTransform)), cellPositions = new List<Vector2> { new Vector2(1, 0) } },
-                new Item { prefab = Under(prefabs, "AnswerCat", typeof(RectTransform)), cellPositions = new List<Vector2> { new Vector2(2, 0) } },
+                new Item { prefab = World.Under(prefabs, "Obstacle", typeof(RectTransform)), cellPositions = new List<Vector2> { new Vector2(1, 0) } },
+                new Item { prefab = World.Under(prefabs, "AnswerCat", typeof(RectTransform)), cellPositions = new List<Vector2> { new Vector2(2, 0) } },
             });
             root.SetActive(true);
             var block = (GameObject)World.Get(gm, "blockInput");

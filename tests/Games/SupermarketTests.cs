@@ -9,13 +9,6 @@ namespace Tests.Games
 {
     public class SupermarketTests
     {
-        static GameObject Under(Transform parent, string name, params System.Type[] components)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent);
-            foreach (var c in components) go.AddComponent(c);
-            return go;
-        }
 
         const string Config = @"{""_buyItemType"":""food"",""_maxItemBuy"":1,""_maxItemSellInRow"":2,""_hint_time"":30,""_bundlePath"":""market/"",""_levelConfig"":[
             {""_level"":1,""_itemFoodConfigList"":[{""_imagePath"":""bread.png"",""_audioPath"":""bread.wav"",""_name"":""Bread""}],""_itemDrinkConfigList"":[],""_itemFruitConfigList"":[]},
@@ -26,27 +19,27 @@ namespace Tests.Games
         /// <summary>The supermarket's "IBabiGame" prefab: the note, the stall, the cart and the checklist popup, with its JSON config.</summary>
         static GameObject MarketPrefab(Transform prefabs)
         {
-            var root = Under(prefabs, "IBabiGame", typeof(AudioSource), typeof(BuyItemsGame));
+            var root = World.Under(prefabs, "IBabiGame", typeof(AudioSource), typeof(BuyItemsGame));
             var game = root.GetComponent<BuyItemsGame>();
             World.Set(game, "_configFile", new TextAsset(Config));
             World.Set(game, "gameAudio", root.GetComponent<AudioSource>());
-            World.Set(game, "bgMusic", Under(root.transform, "Music", typeof(AudioSource)).GetComponent<AudioSource>());
+            World.Set(game, "bgMusic", World.Under(root.transform, "Music", typeof(AudioSource)).GetComponent<AudioSource>());
             World.Set(game, "gameAudioClip", Enumerable.Range(0, 8).Select(i => AudioClip.Create("v" + i, 100, 1, 1000, false)).ToList());
             World.Set(game, "gameCongratsClip", new System.Collections.Generic.List<AudioClip> { AudioClip.Create("yay", 100, 1, 1000, false) });
             foreach (var f in new[] { "itemFoodConfigList", "itemDrinkConfigList", "itemFruitConfigList" }) World.Set(game, f, new System.Collections.Generic.List<BuyItemConfig>());
-            var buy = Under(prefabs, "ItemBuy", typeof(ParticleSystem), typeof(ItemBuy));
-            Under(buy.transform, "item", typeof(Image));
-            foreach (var n in new[] { "checkDone", "background" }) Under(buy.transform, n).SetActive(false);
-            Under(buy.transform, "txt_name", typeof(Text));
-            var sell = Under(prefabs, "Slot");
-            Under(sell.transform, "Item", typeof(Image), typeof(Animator), typeof(Canvas), typeof(ItemSelling));
-            var note = Under(root.transform, "Note", typeof(CheckNote)).GetComponent<CheckNote>();
+            var buy = World.Under(prefabs, "ItemBuy", typeof(ParticleSystem), typeof(ItemBuy));
+            World.Under(buy.transform, "item", typeof(Image));
+            foreach (var n in new[] { "checkDone", "background" }) World.Under(buy.transform, n).SetActive(false);
+            World.Under(buy.transform, "txt_name", typeof(Text));
+            var sell = World.Under(prefabs, "Slot");
+            World.Under(sell.transform, "Item", typeof(Image), typeof(Animator), typeof(Canvas), typeof(ItemSelling));
+            var note = World.Under(root.transform, "Note", typeof(CheckNote)).GetComponent<CheckNote>();
             World.Set(note, "buyItemPrefab", buy);
-            var stall = Under(root.transform, "Stall", typeof(Stall)).GetComponent<Stall>();
+            var stall = World.Under(root.transform, "Stall", typeof(Stall)).GetComponent<Stall>();
             World.Set(stall, "itemSellingPrefab", sell);
             stall.checkNote = note;
-            Under(root.transform, "Cart", typeof(RectTransform), typeof(Canvas), typeof(Cart));
-            Under(Under(root.transform, "ChecklistPopup", typeof(ChecklistPopup)).transform, "ChecklistItem");
+            World.Under(root.transform, "Cart", typeof(RectTransform), typeof(Canvas), typeof(Cart));
+            World.Under(World.Under(root.transform, "ChecklistPopup", typeof(ChecklistPopup)).transform, "ChecklistItem");
             return root;
         }
 

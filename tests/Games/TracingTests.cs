@@ -11,13 +11,6 @@ namespace Tests.Games
 {
     public class TracingTests
     {
-        static GameObject Under(Transform parent, string name, params System.Type[] components)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent);
-            foreach (var c in components) go.AddComponent(c);
-            return go;
-        }
 
         /// <summary>
         /// A letter prefab as the game's bundle holds it: child 0 the finished image, then node groups
@@ -25,23 +18,23 @@ namespace Tests.Games
         /// </summary>
         static GameObject LetterPrefab(Transform prefabs, string name, params string[] groups)
         {
-            var letter = Under(prefabs, name, typeof(RectTransform), typeof(Image), typeof(Mask));
-            Under(letter.transform, "Result", typeof(Image)).SetActive(false);
+            var letter = World.Under(prefabs, name, typeof(RectTransform), typeof(Image), typeof(Mask));
+            World.Under(letter.transform, "Result", typeof(Image)).SetActive(false);
             for (int g = 0; g < groups.Length; g++)
             {
-                var group = Under(letter.transform, groups[g]);
+                var group = World.Under(letter.transform, groups[g]);
                 group.SetActive(false);
-                Under(group.transform, "Ink", typeof(Image));
+                World.Under(group.transform, "Ink", typeof(Image));
                 float y = 2 * (g + 1 - groups.Length / 2f);
                 for (int n = 1; n <= 3; n++)
                 {
-                    var node = Under(group.transform, n == 2 && groups[g].EndsWith("(nonstop)") ? "N2*" : "N" + n, typeof(CircleCollider2D));
+                    var node = World.Under(group.transform, n == 2 && groups[g].EndsWith("(nonstop)") ? "N2*" : "N" + n, typeof(CircleCollider2D));
                     node.GetComponent<CircleCollider2D>().radius = 0.1f;
                     node.transform.position = new Vector3(n - 1, y);
                 }
-                var pointer = Under(group.transform, "Pointer");
+                var pointer = World.Under(group.transform, "Pointer");
                 pointer.transform.position = new Vector3(0, y);
-                Under(pointer.transform, "PointerInk", typeof(Image)).SetActive(false);
+                World.Under(pointer.transform, "PointerInk", typeof(Image)).SetActive(false);
             }
             return letter;
         }
@@ -51,20 +44,20 @@ namespace Tests.Games
             var cam = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
             cam.transform.position = new Vector3(0, 0, -10);
             var canvas = w.Add<RectTransform>("Canvas");
-            var root = Under(canvas, "Tracing");
+            var root = World.Under(canvas, "Tracing");
             root.SetActive(false);
             var gm = root.AddComponent<GameManager>();
             root.AddComponent<AudioSource>();
             var prefabs = new GameObject("Prefabs").transform;
             prefabs.gameObject.SetActive(false);
-            var star = Under(prefabs, "Star", typeof(StarTracingGame), typeof(Animation), typeof(AudioSource));
-            Under(star.transform, "Img", typeof(Image));
-            var arrow = Under(prefabs, "Arrow", typeof(PathFollowerTracingGame));
-            Under(arrow.transform, "Img", typeof(Image));
-            letters = Under(canvas, "Letters", typeof(RectTransform), typeof(HorizontalLayoutGroup)).transform;
-            done = Under(canvas, "SendAnswerCorrect");
+            var star = World.Under(prefabs, "Star", typeof(StarTracingGame), typeof(Animation), typeof(AudioSource));
+            World.Under(star.transform, "Img", typeof(Image));
+            var arrow = World.Under(prefabs, "Arrow", typeof(PathFollowerTracingGame));
+            World.Under(arrow.transform, "Img", typeof(Image));
+            letters = World.Under(canvas, "Letters", typeof(RectTransform), typeof(HorizontalLayoutGroup)).transform;
+            done = World.Under(canvas, "SendAnswerCorrect");
             done.SetActive(false);
-            var hand = Under(canvas, "Hand");
+            var hand = World.Under(canvas, "Hand");
             hand.SetActive(false);
             hand.AddComponent<PathFollowerGuildingHand>();
             World.Set(gm, "gameType", System.Enum.ToObject(typeof(GameManager).GetField("gameType", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).FieldType, type));
@@ -72,12 +65,12 @@ namespace Tests.Games
             World.Set(gm, "letterResourse", resources.ToList());
             World.Set(gm, "starPrefab", star); World.Set(gm, "arrowPrefab", arrow);
             World.Set(gm, "letterContainer", letters.gameObject);
-            World.Set(gm, "starContainer", Under(canvas, "Stars")); World.Set(gm, "arrowContainer", Under(canvas, "Arrows"));
-            World.Set(gm, "garbage", Under(canvas, "Garbage")); World.Set(gm, "penImage", Under(canvas, "Pen"));
+            World.Set(gm, "starContainer", World.Under(canvas, "Stars")); World.Set(gm, "arrowContainer", World.Under(canvas, "Arrows"));
+            World.Set(gm, "garbage", World.Under(canvas, "Garbage")); World.Set(gm, "penImage", World.Under(canvas, "Pen"));
             World.Set(gm, "guildingHand", hand); World.Set(gm, "sendAnswerCorrect", done);
             World.Set(gm, "maxMouseToNodeDistance", 0.4f); World.Set(gm, "maxSquareMovePerFrame", 2);
-            World.Set(gm, "pathCreator", Under(canvas, "Path", typeof(RectTransform), typeof(PathCreator)).GetComponent<PathCreator>());
-            World.Set(gm, "touchAudioSource", Under(canvas, "Touch", typeof(AudioSource)).GetComponent<AudioSource>());
+            World.Set(gm, "pathCreator", World.Under(canvas, "Path", typeof(RectTransform), typeof(PathCreator)).GetComponent<PathCreator>());
+            World.Set(gm, "touchAudioSource", World.Under(canvas, "Touch", typeof(AudioSource)).GetComponent<AudioSource>());
             World.Set(gm, "endLetterSound", AudioClip.Create("end", 100, 1, 1000, false));
             root.SetActive(true);
             return gm;

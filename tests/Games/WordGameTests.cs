@@ -10,29 +10,22 @@ namespace Tests.Games
     /// <summary>The word games of level 5 and the final test, each through its own controller as its scene holds it.</summary>
     public class WordGameTests
     {
-        static GameObject Under(Transform parent, string name, params System.Type[] components)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent);
-            foreach (var c in components) go.AddComponent(c);
-            return go;
-        }
 
         /// <summary>As the scene loader does: every unset GameObject field of c gets a blank child.</summary>
         static T Blank<T>(T c) where T : Component
         {
             for (var t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
-                    if (f.FieldType == typeof(GameObject) && f.GetValue(c) as GameObject == null) { var go = Under(c.transform, f.Name); go.SetActive(false); f.SetValue(c, go); }
+                    if (f.FieldType == typeof(GameObject) && f.GetValue(c) as GameObject == null) { var go = World.Under(c.transform, f.Name); go.SetActive(false); f.SetValue(c, go); }
             return c;
         }
 
         static GameObject Ball(Transform group, string letter)
         {
-            var ball = Under(group, "Ball" + letter, typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(AudioSource), typeof(Lvl5_MayGapThu.Maygapthu_Ball));
+            var ball = World.Under(group, "Ball" + letter, typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(AudioSource), typeof(Lvl5_MayGapThu.Maygapthu_Ball));
             ball.tag = "ball";
             World.Set(ball.GetComponent<Lvl5_MayGapThu.Maygapthu_Ball>(), "audioSource", ball.GetComponent<AudioSource>());
-            Under(ball.transform, "Text", typeof(Text)).GetComponent<Text>().text = letter;
+            World.Under(ball.transform, "Text", typeof(Text)).GetComponent<Text>().text = letter;
             return ball;
         }
 
@@ -41,20 +34,20 @@ namespace Tests.Games
         {
             using var w = new World(online: false);
             var gm = w.Add<Lvl5_MayGapThu.Maygapthu_GameManager>("Maygapthu");
-            var balls = Under(gm.transform, "Balls").transform;
-            var word = Under(gm.transform, "Word");
-            foreach (var c in "at") Under(word.transform, c.ToString(), typeof(Text));
-            var robotGo = Under(gm.transform, "Robot", typeof(RectTransform), typeof(Animator), typeof(AudioSource), typeof(BoxCollider2D), typeof(Lvl5_MayGapThu.Maygapthu_Robot));
+            var balls = World.Under(gm.transform, "Balls").transform;
+            var word = World.Under(gm.transform, "Word");
+            foreach (var c in "at") World.Under(word.transform, c.ToString(), typeof(Text));
+            var robotGo = World.Under(gm.transform, "Robot", typeof(RectTransform), typeof(Animator), typeof(AudioSource), typeof(BoxCollider2D), typeof(Lvl5_MayGapThu.Maygapthu_Robot));
             var robot = robotGo.GetComponent<Lvl5_MayGapThu.Maygapthu_Robot>();
             World.Set(robot, "animator", robotGo.GetComponent<Animator>());
-            World.Set(robot, "centerOfRobot", Under(robotGo.transform, "Center").transform);
+            World.Set(robot, "centerOfRobot", World.Under(robotGo.transform, "Center").transform);
             World.Set(robot, "gameManager", gm);
             World.Set(robot, "audioSource", robotGo.GetComponent<AudioSource>());
             World.Set(gm, "ballGroup", balls);
             World.Set(gm, "charResultGroup", word);
             World.Set(gm, "robot", robotGo);
             World.Set(gm, "audioSource", gm.gameObject.AddComponent<AudioSource>());
-            World.Set(gm, "starExplosion", Under(gm.transform, "Stars", typeof(ParticleSystem)).GetComponent<ParticleSystem>());
+            World.Set(gm, "starExplosion", World.Under(gm.transform, "Stars", typeof(ParticleSystem)).GetComponent<ParticleSystem>());
             Blank(gm);
             var wrong = Ball(balls, "x"); var t = Ball(balls, "t"); var a = Ball(balls, "a");
             World.Frames();
@@ -94,18 +87,18 @@ namespace Tests.Games
             master.timeReadQuestion = 0.2f; master.timeDelayStart = 0.2f;
             World.Set(master, "speedFade", 0.2f);
             master.listAudioTurn = new CarHitLetter.CarHitLetterAudioHelper { timeDelayAfterWordAudio = 0.1f, listAudioLetter = new AudioClip[0] };
-            master.boxTextUi = Under(master.transform, "Box");
-            foreach (var c in "ca") Under(master.boxTextUi.transform, c.ToString(), typeof(Text));
-            master.textUiCorrectParticle = Under(master.transform, "Stars", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            master.boxTextUi = World.Under(master.transform, "Box");
+            foreach (var c in "ca") World.Under(master.boxTextUi.transform, c.ToString(), typeof(Text));
+            master.textUiCorrectParticle = World.Under(master.transform, "Stars", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
             master.gameAudioSource = master.gameObject.AddComponent<AudioSource>();
-            World.Set(master, "fadeImage", Under(master.transform, "Fade", typeof(Image)).GetComponent<Image>());
-            master.myCar = Under(master.transform, "Car", typeof(CarHitLetter.CarHitLetterPlayer)).GetComponent<CarHitLetter.CarHitLetterPlayer>();
+            World.Set(master, "fadeImage", World.Under(master.transform, "Fade", typeof(Image)).GetComponent<Image>());
+            master.myCar = World.Under(master.transform, "Car", typeof(CarHitLetter.CarHitLetterPlayer)).GetComponent<CarHitLetter.CarHitLetterPlayer>();
             var road = new Dictionary<string, CarHitLetter.CarHitLetterObj>();
             foreach (var c in "ac")
             {
-                var obj = road[c.ToString()] = Under(master.transform, "Road" + c, typeof(CarHitLetter.CarHitLetterObj)).GetComponent<CarHitLetter.CarHitLetterObj>();
+                var obj = road[c.ToString()] = World.Under(master.transform, "Road" + c, typeof(CarHitLetter.CarHitLetterObj)).GetComponent<CarHitLetter.CarHitLetterObj>();
                 obj.letter = c.ToString();
-                Under(obj.transform, "Letter", typeof(Text), typeof(AudioSource), typeof(CarHitLetter.CarHitLetterLetter)).GetComponent<CarHitLetter.CarHitLetterLetter>().tagetStart = master.boxTextUi;
+                World.Under(obj.transform, "Letter", typeof(Text), typeof(AudioSource), typeof(CarHitLetter.CarHitLetterLetter)).GetComponent<CarHitLetter.CarHitLetterLetter>().tagetStart = master.boxTextUi;
             }
             World.Set(master, "listHitObj", road.Values.ToArray());
             Blank(master);
@@ -141,29 +134,29 @@ namespace Tests.Games
             lesson.RegisterEndgame(id => ended = id);
             lesson.StartIntro();
 
-            var gm = Under(lesson.transform, "Scenes", typeof(RectTransform), typeof(AudioSource), typeof(FinalTest_DienTu.GameManager)).GetComponent<FinalTest_DienTu.GameManager>();
+            var gm = World.Under(lesson.transform, "Scenes", typeof(RectTransform), typeof(AudioSource), typeof(FinalTest_DienTu.GameManager)).GetComponent<FinalTest_DienTu.GameManager>();
             World.Set(gm, "eduMiniGame", lesson);
             World.Set(gm, "audioSource", gm.GetComponent<AudioSource>());
             World.Set(gm, "delayPerSendAnswer", 0.1f);
-            var results = Under(gm.transform, "Results");
+            var results = World.Under(gm.transform, "Results");
             World.Set(gm, "resultOnboardingGroup", results);
-            var rounds = Under(gm.transform, "Rounds");
+            var rounds = World.Under(gm.transform, "Rounds");
             World.Set(gm, "roundGroup", rounds);
             var choices = new List<FinalTest_DienTu.Choice>();
             foreach (var correct in lesson.mListTurnContents)
             {
-                var result = Under(results.transform, "Result", typeof(FinalTest_DienTu.ResultOnboarding)).GetComponent<FinalTest_DienTu.ResultOnboarding>();
-                var correctText = Under(result.transform, "Correct", typeof(Text)).GetComponent<Text>();
+                var result = World.Under(results.transform, "Result", typeof(FinalTest_DienTu.ResultOnboarding)).GetComponent<FinalTest_DienTu.ResultOnboarding>();
+                var correctText = World.Under(result.transform, "Correct", typeof(Text)).GetComponent<Text>();
                 correctText.text = correct;
                 World.Set(result, "correctText", correctText);
-                World.Set(result, "answerText", Under(result.transform, "Answer", typeof(Text)).GetComponent<Text>());
+                World.Set(result, "answerText", World.Under(result.transform, "Answer", typeof(Text)).GetComponent<Text>());
                 Blank(result);
-                var round = Under(rounds.transform, "Round", typeof(RectTransform), typeof(AudioSource), typeof(FinalTest_DienTu.RoundManager)).GetComponent<FinalTest_DienTu.RoundManager>();
+                var round = World.Under(rounds.transform, "Round", typeof(RectTransform), typeof(AudioSource), typeof(FinalTest_DienTu.RoundManager)).GetComponent<FinalTest_DienTu.RoundManager>();
                 World.Set(round, "gameManager", gm); World.Set(round, "audioSource", round.GetComponent<AudioSource>());
-                World.Set(round, "resultText", Under(round.transform, "ResultText", typeof(Text)));
-                var answers = Under(round.transform, "Answers");
+                World.Set(round, "resultText", World.Under(round.transform, "ResultText", typeof(Text)));
+                var answers = World.Under(round.transform, "Answers");
                 World.Set(round, "answerGroup", answers);
-                var choice = Under(answers.transform, "cat", typeof(FinalTest_DienTu.Choice)).GetComponent<FinalTest_DienTu.Choice>();
+                var choice = World.Under(answers.transform, "cat", typeof(FinalTest_DienTu.Choice)).GetComponent<FinalTest_DienTu.Choice>();
                 World.Set(choice, "roundManager", round);
                 choices.Add(Blank(choice));
                 Blank(round);

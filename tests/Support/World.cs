@@ -104,6 +104,15 @@ namespace Tests.Support
             return task.GetAwaiter().GetResult();
         }
 
+        /// <summary>A new active child object of parent holding the given components.</summary>
+        public static GameObject Under(Transform parent, string name, params Type[] components)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent);
+            foreach (var c in components) go.AddComponent(c);
+            return go;
+        }
+
         /// <summary>Sets a serialized (possibly private or inherited) field, as the scene file would.</summary>
         public static T Set<T>(T target, string field, object value)
         {
