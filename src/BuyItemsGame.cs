@@ -129,7 +129,7 @@ public class BuyItemsGame : IBabiGame
 
         await PlaySoundQuitGame();
 
-        FindObjectOfType<MarketGamesLoader>()?.SetActiveNumPlay(true);
+        FindObjectOfType<MarketGamesLoader>().SetActiveNumPlay(true);
 
         // Stops the checklist readout and any AutoQuit before teardown.
         StopAllCoroutines();
@@ -400,7 +400,7 @@ public class BuyItemsGame : IBabiGame
     {
         Debug.Log("ForceQuit");
         bgMusic.Pause();
-        FindObjectOfType<MarketGamesLoader>()?.SetActiveNumPlay(true);
+        FindObjectOfType<MarketGamesLoader>().SetActiveNumPlay(true);
         base.ForceQuit();
         Destroy(gameObject);
     }

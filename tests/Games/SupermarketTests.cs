@@ -47,7 +47,8 @@ namespace Tests.Games
         public void Supermarket_TheLevelsListIsBoughtAWrongPickIsRefusedAndTheChecklistEndsTheGame()
         {
             using var w = new World();
-            w.Add<APIRequest>();
+            w.Splash();
+            World.Fill(w.Add<MarketGamesLoader>()).enabled = false; // the market scene's loader (its own loading idle), which the game tells when it quits
             var loader = w.Add<BabiGameLoader>();
             var prefabs = new GameObject("Prefabs");
             prefabs.SetActive(false);
