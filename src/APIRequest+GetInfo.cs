@@ -39,8 +39,8 @@ public partial class APIRequest : MonoBehaviour {
 	string GetGenderString()
 	{
 		// The profile's class gender wins when it is 0 or more; otherwise the first entry of
-		// userInfo.users is used, and "0" before any user is loaded (the splash's config request).
-		return profileUser?.gender_class_info?.gender >= 0 ? profileUser?.gender_class_info?.gender.ToString() : userInfo?.users?[0].gender.ToString() ?? "0";
+		// userInfo.users is used, which must exist.
+		return profileUser?.gender_class_info?.gender >= 0 ? profileUser?.gender_class_info?.gender.ToString() : userInfo.users[0].gender.ToString();
 	}
 
 	public int GetGender()

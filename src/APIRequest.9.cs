@@ -22,7 +22,7 @@ public partial class APIRequest : MonoBehaviour
 		{
 			webRequest.SetRequestHeader("deviceid", deviceID);
 			webRequest.SetRequestHeader("product", "ixtanix");
-			webRequest.SetRequestHeader("gender", GetGenderString());
+			webRequest.SetRequestHeader("gender", PlayerPrefs.GetString("Gender", "0"));
 			webRequest.SetRequestHeader("subtitle", GetSubTitleValue());
 
 			webRequest.SetRequestHeader("platformAction", platform);

@@ -89,6 +89,7 @@ namespace Tests.Data
 
             using var w = new World();
             var (api, _) = w.Splash();
+            World.SignIn(api, World.User("levels")); // the level list is asked for once a user is signed in
             bool? ok = null;
             api.StartCoroutine(api.ApiGetListLevel(r => ok = r));
             World.RunUntil(() => ok != null, 3000, "the level list");
