@@ -853,7 +853,7 @@ public class AnimtionStarRatingPart : MonoBehaviour
     {
         if (waitForSecs > 0) await UniTask.Delay(System.TimeSpan.FromSeconds(waitForSecs));
 
-        bool done = await APIRequest.instance.TaskGetListGame(partModel.partID);
+        bool done = await APIRequest.instance.DoRequestDataListGame(partModel.partID);
         if (done)
         {
             DataManager.Instance.jalnenixMathConfig.idPartMath = partModel.partID;

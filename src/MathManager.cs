@@ -2496,7 +2496,7 @@ public class MathManager : MonoBehaviour
     #region API
     public async UniTaskVoid CallApiListGame(int idPart, System.Action<bool> callback)
     {
-        bool reult = await APIRequest.instance.TaskGetListGame(idPart);
+        bool reult = await APIRequest.instance.DoRequestDataListGame(idPart);
         // The callback runs on the continuation after the await, and receives the request result
         // unchanged.
         callback.Invoke(reult);
@@ -2549,7 +2549,7 @@ public class MathManager : MonoBehaviour
     {
         // Fields read here include the first user's gender and the stored Sub_UnSub flag, which
         // defaults to "0". They are sent with every part list request.
-        StartCoroutine(APIRequest.instance.ApiGetListPart_MATH(idLesson, APIRequest.instance.userInfo.users[0].gender.ToString(), PlayerPrefs.GetString("Sub_UnSub", "0"), Application.platform.ToString(), DataManager.Instance.jalnenixKeyProfile.deviceId, DataManager.Instance.jalnenixKeyProfile.userId, callback));
+        StartCoroutine(APIRequest.instance.GetDataPartMath(idLesson, APIRequest.instance.userInfo.users[0].gender.ToString(), PlayerPrefs.GetString("Sub_UnSub", "0"), Application.platform.ToString(), DataManager.Instance.jalnenixKeyProfile.deviceId, DataManager.Instance.jalnenixKeyProfile.userId, callback));
     }
     public void CallbackListPart(bool callack)
     {
