@@ -17,6 +17,8 @@ namespace Tests.Home
         {
             using var s = new HomeScene("math-part-kid");
             World.Server.State.SetVipDays(s.User.Id, 30, "math");
+            // The theme singleton outlives an engine reset; a new run's APIRequest has fetched no theme yet.
+            World.Set(ThemeController.Instance, "receivedThemeAPI", false);
             Assert.True(HomeScene.Await(s.Api.RequestConfig(), "the splash's config"));
             s.LoadProfile();
             bool? ok = null;
