@@ -29,18 +29,9 @@ namespace Tests.Stories
             SoundManager.instance = null;
             FullScreen.instance = null;
             typeof(AppConfig).GetField("Instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            var (api, dm) = Tests.Data.ApiJobTests.Scene(w); // the splash scene's managers
+            var (api, _) = w.Splash(); // the splash scene's managers
             api.dataConfig = new DataConfig { data = new NodeDataConfig { configs = new List<NodeConfig>(), current_time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") } };
             World.Set(Go("Main Camera", true, typeof(Camera)).AddComponent<FullScreen>(), "skipScalingOnStart", true);
-            w.Add<UsingFirebaseAnalytic>();
-            w.Add<UsingFirebaseAuth>();
-            var config = w.Add<AppConfig>();
-            config.mLogConfig = ElogConfig.LOG_ON;
-            foreach (var f in typeof(AppConfig).GetFields().Where(f => f.FieldType == typeof(TextMeshProUGUI) || f.FieldType == typeof(GameObject)))
-                f.SetValue(config, f.FieldType == typeof(GameObject) ? Go(f.Name) : World.Child<TextMeshProUGUI>(config, f.Name));
-            var sound = w.Add<SoundManager>();
-            sound.clipFx = new List<AudioClip>();
-            sound.musicSource = sound.fxSource = sound.gameObject.AddComponent<AudioSource>();
             var name = "kid" + Guid.NewGuid().ToString("N").Substring(0, 8);
             var u = World.Server.State.CreateUser(name, "secret1");
             if (vipDays > 0) World.Server.State.SetVipDays(u.Id, vipDays);
@@ -418,9 +409,10 @@ namespace Tests.Stories
                 World.Server.State.NextVoiceScore = 0.5f;
                 World.RunUntil(() => rating != null, 1500, "the rating scene");
                 Assert.Equal(3, DataManager.Instance.jalnenixKeyInt.numberStar);
-                World.RunUntil(() => World.Server.State.Points.Any(p => p.Kind == "category"), 300, "the point's upload");
-                var sent = World.Server.State.Points.Last(p => p.Kind == "category").Fields;
-                Assert.Equal(id.ToString(), sent["stepid"]);
+                // The server outlives each test, so a late upload of an earlier test may land too: wait for this step's.
+                bool Mine(Server.ServerRecord p) => p.Kind == "category" && p.Fields.TryGetValue("stepid", out var s) && s == id.ToString();
+                World.RunUntil(() => World.Server.State.Points.Any(Mine), 300, "the point's upload");
+                var sent = World.Server.State.Points.Last(Mine).Fields;
                 Assert.Equal("50", sent["point"]); // the story's one reading page
                 Assert.Equal("Excellent!", ((Text)World.Get(rating, "textGoodJob")).text);
             }
