@@ -19,7 +19,7 @@ namespace Tests.Home
             World.Server.State.SetVipDays(s.User.Id, 30, "math");
             // The theme singleton outlives an engine reset; a new run's APIRequest has fetched no theme yet.
             World.Set(ThemeController.Instance, "receivedThemeAPI", false);
-            Assert.True(HomeScene.Await(s.Api.RequestConfig(), "the splash's config"));
+            Assert.True(World.Await(s.Api.RequestConfig(), "the splash's config"));
             s.LoadProfile();
             bool? ok = null;
             s.Api.StartCoroutine(s.Api.ApiUserInfo(s.User.Id.ToString(), r => ok = r));
@@ -33,15 +33,15 @@ namespace Tests.Home
             var full = new GameObject("Main Camera", typeof(Camera)).AddComponent<FullScreen>();
             full.scalers = new[] { World.Child<UnityEngine.UI.CanvasScaler>(full) };
             var math = new GameObject("MathManager", typeof(RectTransform)).AddComponent<MathManager>();
-            World.Set(math, "objMap", HomeScene.Prefab<MathLevelMap>());
-            HomeScene.Fill(math.gameObject.AddComponent<MathUIManager>());
+            World.Set(math, "objMap", World.Prefab<MathLevelMap>());
+            World.Fill(math.gameObject.AddComponent<MathUIManager>());
             // The loading circle: the Resources prefab CircleLoading, spawned under the scene's PopupRoot canvas, hidden by destroying itself.
             WaitingCycle.isShuttingDown = false;
             new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)) { tag = "PopupRoot" };
             Engine.PrefabBuilder = (name, go) => { if (name == "CircleLoading") go.AddComponent<WaitingCycle>().load = go; };
-            HomeScene.Fill(math);
-            math.partPrefab = HomeScene.Prefab<MathPart>();
-            math.partReportPrefab = HomeScene.Prefab<MathPartReport>();
+            World.Fill(math);
+            math.partPrefab = World.Prefab<MathPart>();
+            math.partReportPrefab = World.Prefab<MathPartReport>();
 
             math.CallApiListPart(111, math.CallbackListPart);
             var tiles = (List<MathPart>)World.Get(math, "mathParts");
