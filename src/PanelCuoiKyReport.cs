@@ -643,7 +643,7 @@ public class PanelCuoiKyReport : MonoBehaviour
         UsingFirebaseAnalytic.instance.LessonReportShare("L" + DataManager.Instance.getLevel().ToString() + "U" + DataManager.Instance.jalnenixKeyInt.idUnit.ToString() + "B" + lessonID);
         EServerDefine eServerDefine = AppConfig.GetInstance().mServer;
         string pathHealth = "";
-        // The Exp server opens the report host, and every other server value opens the app host.
+        // The lab server opens the report host, and every other server value opens the app host.
         if (eServerDefine== EServerDefine.E_SERVER_LAP)
         {
             pathHealth = "https://report.example/";

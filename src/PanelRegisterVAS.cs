@@ -39,7 +39,7 @@ public class PanelRegisterVAS : MonoBehaviour
             // Outside a live class the popup closes after 60 real seconds.
             durationShow = 60;
             step1_Detail.SetActive(true);
-            UsingFirebaseAnalytic.instance.TriggerEvents("popup_package", null);
+            UsingFirebaseAnalytic.instance.TriggerEvents("popup_package");
         }
         SetStepDeActive(1);
         SetCountdownTime();
@@ -96,11 +96,11 @@ public class PanelRegisterVAS : MonoBehaviour
     {
         if (isLiveclass)
         {
-            UsingFirebaseAnalytic.instance.TriggerEvents("clickbuy_liveclass", null);
+            UsingFirebaseAnalytic.instance.TriggerEvents("clickbuy_liveclass");
         }
         else
         {
-            UsingFirebaseAnalytic.instance.TriggerEvents("clickbuy_popup", null);
+            UsingFirebaseAnalytic.instance.TriggerEvents("clickbuy_popup");
         }
 
         step_Register.SetActive(true);
@@ -186,7 +186,7 @@ public class PanelRegisterVAS : MonoBehaviour
             string timeResCall = DateTime.Today.ToString("ddMMyyyy");
             PlayerPrefs.SetString(DataInfo.OrderVASSuccess, timeResCall);
             ShowSuccess();
-            UsingFirebaseAnalytic.instance.TriggerEvents("clickbuy_formpackage", null);
+            UsingFirebaseAnalytic.instance.TriggerEvents("clickbuy_formpackage");
         }
         else
         {

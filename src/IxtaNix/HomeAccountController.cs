@@ -36,8 +36,8 @@ namespace IxtaNix
 
         public void OnClickRegister()
         {
-            // The waiting spinner is shown only for the NONE case; the scene load below runs after
-            // DEFINE.TIME_LOADING either way.
+            // The waiting spinner is shown only for ENGLISH, the default; the scene load below runs
+            // after DEFINE.TIME_LOADING either way.
             if (DataManager.Instance.jalnenixState.typeAtiveCode == TYPE_ACTIVE_CODE.ENGLISH)
             {
                 WaitingCycle.WaitingForResponse(null);
