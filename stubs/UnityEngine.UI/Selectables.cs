@@ -321,49 +321,22 @@ namespace UnityEngine.UI
         public virtual void OnSubmit(BaseEventData eventData) { if (IsActive() && IsInteractable() && !isFocused) ActivateInputField(); else if (isFocused) { onSubmit.Invoke(m_Text); DeactivateInputField(); } }
     }
 
-    public class Dropdown : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Dropdown : Selectable
     {
-        [Serializable]
-        public class OptionData
-        {
-            public string text; public Sprite image;
-            public OptionData() { }
-            public OptionData(string text) { this.text = text; }
-            public OptionData(Sprite image) { this.image = image; }
-            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
-        }
-        [Serializable] public class OptionDataList { public List<OptionData> options = new List<OptionData>(); }
+        [Serializable] public class OptionData { public string text; }
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
-        public RectTransform template;
-        public Text captionText, itemText;
-        public Image captionImage, itemImage;
-        public float alphaFadeSpeed = 0.15f;
-        List<OptionData> m_Options = new List<OptionData>();
         int m_Value;
-        public List<OptionData> options { get => m_Options; set { m_Options = value ?? new List<OptionData>(); RefreshShownValue(); } }
+        public List<OptionData> options { get; set; } = new List<OptionData>();
         public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
-        public int value { get => m_Value; set => Set(value, true); }
-        public void SetValueWithoutNotify(int input) => Set(input, false);
-        void Set(int v, bool sendCallback)
+        public int value
         {
-            if (v == m_Value || m_Options.Count == 0) return;
-            m_Value = Mathf.Clamp(v, 0, Math.Max(0, m_Options.Count - 1));
-            RefreshShownValue();
-            if (sendCallback) onValueChanged.Invoke(m_Value);
+            get => m_Value;
+            set
+            {
+                if (value == m_Value || options.Count == 0) return;
+                m_Value = Mathf.Clamp(value, 0, options.Count - 1);
+                onValueChanged.Invoke(m_Value);
+            }
         }
-        public void RefreshShownValue()
-        {
-            var d = m_Options.Count > 0 && m_Value >= 0 && m_Value < m_Options.Count ? m_Options[m_Value] : new OptionData();
-            if (captionText != null) captionText.text = d.text ?? "";
-            if (captionImage != null) { captionImage.sprite = d.image; captionImage.enabled = d.image != null; }
-        }
-        public void AddOptions(List<OptionData> options) { m_Options.AddRange(options); RefreshShownValue(); }
-        public void AddOptions(List<string> options) { foreach (var o in options) m_Options.Add(new OptionData(o)); RefreshShownValue(); }
-        public void AddOptions(List<Sprite> options) { foreach (var o in options) m_Options.Add(new OptionData(o)); RefreshShownValue(); }
-        public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
-        public void Show() { }
-        public void Hide() { }
-        public virtual void OnPointerClick(PointerEventData eventData) => Show();
-        public virtual void OnSubmit(BaseEventData eventData) => Show();
     }
 }
