@@ -66,14 +66,20 @@ namespace Host
                 Console.Error.WriteLine(server == null ? "--login needs the host's own server (PROGRAM_SERVER unset)" : $"wrong user name or password for {name}");
                 return false;
             }
+            SaveLogin(server.State, user, dataFolder);
+            Console.WriteLine($"[host] saved login of {name}");
+            return true;
+        }
+
+        /// <summary>Saves user's login in the data folder as the app does after signing in, with a token the server issues.</summary>
+        public static void SaveLogin(Server.ServerState state, Server.ServerUser user, string dataFolder)
+        {
             Directory.CreateDirectory(dataFolder);
             Engine.Reset(dataFolder);
             PlayerPrefs.SetInt(DataInfo.KEY_USER_ID, user.Id);
             PlayerPrefs.SetInt(DataInfo.KEY_PROFILE_ID, user.ProfileId);
-            PlayerPrefs.SetString(DataInfo.KEY_TOKEN, server.State.IssueToken(user));
+            PlayerPrefs.SetString(DataInfo.KEY_TOKEN, state.IssueToken(user));
             PlayerPrefs.Save();
-            Console.WriteLine($"[host] saved login of {name}");
-            return true;
         }
 
         /// <summary>Loads the first scene and runs the loop; true if the --until scene loaded.</summary>
@@ -84,6 +90,7 @@ namespace Host
             UnityWebRequest.ServerOverride = serverUrl;
             Engine.SceneBuilder = SceneBuilder.Build;
             Engine.PrefabBuilder = SceneBuilder.BuildPrefab;
+            AssetBundle.AssetBuilder = SceneBuilder.BuildAsset;
             bool reached = false;
             SceneManager.sceneLoaded += (s, mode) => reached |= s.name == untilScene;
             SceneManager.LoadScene(firstScene);

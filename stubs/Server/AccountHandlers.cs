@@ -146,7 +146,7 @@ namespace Server
             {
                 var u = State.CreateUser();
                 u.Birthday = r.P("birthday") ?? u.Birthday;
-                u.CurrentLevel = Math.Max(1, r.I("level", 1));
+                u.CurrentLevel = r.I("level", u.CurrentLevel);
                 Write("created user " + u.Id);
                 return SignIn(u, r, "Created");
             });

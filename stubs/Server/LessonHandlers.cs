@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -11,7 +12,12 @@ namespace Server
     public sealed partial class AppServer
     {
         JObject content;
-        JObject Content => content ??= ReadData("content.json") as JObject ?? new JObject();
+        /// <summary>content.json and each part's content.*.json (content.games.json...), their lists joined.</summary>
+        JObject Content => content ??= Directory.GetFiles(DataFolder, "content*.json").OrderBy(f => f, StringComparer.Ordinal).Aggregate(new JObject(), (all, f) =>
+        {
+            all.Merge(ReadData(Path.GetFileName(f)), new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Concat });
+            return all;
+        });
         IEnumerable<JObject> Items(string k) => (Content[k] as JArray ?? new JArray()).OfType<JObject>();
         IEnumerable<JObject> Levels() => Items("levels");
         IEnumerable<JObject> Units() => Items("units");
@@ -69,7 +75,7 @@ namespace Server
             ["json"] = g["data"].ToString(Formatting.None), ["jsonObj"] = g["data"].DeepClone()
         };
 
-        int LevelOf(Req r) => r.I("id", r.I("levelid", r.I("level", 1)));
+        int LevelOf(Req r) => r.I("id", r.I("levelid", r.I("level", 124)));
 
         void RegisterLessons()
         {

@@ -60,7 +60,7 @@ namespace Server
             Map("getBundleMHBLCyroto", noBundle);
             Map("urlBundle", noBundle);
 
-            Map("categoryv2/list", r => Ok("Success", new { levelId = r.I("level", 1), data = ReadData("categories.json") ?? new JArray() }));
+            Map("categoryv2/list", r => Ok("Success", new { levelId = r.I("level", 124), data = ReadData("categories.json") ?? new JArray() }));
             Func<Req, object> emptyList = r => Ok("Success", new { data = new object[0] });
             Map("category/list", emptyList);
             Map("category/detail", emptyList);

@@ -13,7 +13,7 @@ namespace Server
         public bool Deactivated, FlowNonePhone, UpdatedGender;
         public string Flow = "";
         public DateTime CreatedAt = DateTime.Now;
-        public int CurrentLevel = 1, WeekIndex = 1;
+        public int CurrentLevel = 124, WeekIndex = 1;
         public List<ServerDevice> Devices = new List<ServerDevice>();
         public Dictionary<string, string> Settings = new Dictionary<string, string>();
         public List<string> UnlockedStickers = new List<string>();

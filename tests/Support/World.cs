@@ -31,6 +31,9 @@ namespace Tests.Support
 
         public readonly string DataFolder;
 
+        /// <summary>The exceptions the app logged during the test.</summary>
+        public readonly System.Collections.Generic.List<string> Faults = new System.Collections.Generic.List<string>();
+
         public World(bool online = true)
         {
             DataFolder = Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));
@@ -38,7 +41,34 @@ namespace Tests.Support
             Engine.Reset(DataFolder);
             Engine.SceneBuilder = null;
             UnityWebRequest.ServerOverride = online && Server != null ? s_url : null;
+            Application.logMessageReceived += Logged;
         }
+
+        void Logged(string message, string stack, LogType type)
+        {
+            if (type == LogType.Exception) Faults.Add(message + "\n" + stack);
+        }
+
+        /// <summary>
+        /// The app from its start, as `dotnet run --project host` runs it: the host's scene, prefab and bundle
+        /// builders, user's login saved as the app saves it (none: no login), the splash run until scene has
+        /// loaded, then a few frames of that scene's Start.
+        /// </summary>
+        public void Start(string scene, Server.ServerUser user = null)
+        {
+            // A fresh start of the app: the theme singleton is created once per process.
+            ThemeController.Instance = (ThemeController)Activator.CreateInstance(typeof(ThemeController), true);
+            if (user != null) Host.Start.SaveLogin(Server.State, user, DataFolder);
+            Assert.True(Host.Start.Run(DataFolder, s_url, "SplashScene", scene, 3000), $"the start did not reach {scene}");
+            Frames(30);
+        }
+
+        /// <summary>Runs frames until the named scene is the active one, as the app's own handler loads it.</summary>
+        public static void Reach(string scene, int maxFrames = 3000) =>
+            RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == scene, maxFrames, "loading " + scene);
+
+        /// <summary>The scene's (or a kept object's) T, shown or hidden, as the host built it.</summary>
+        public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>(true);
 
         /// <summary>A new active object holding a T, as a scene's object would.</summary>
         public T Add<T>(string name = null) where T : Component => new GameObject(name ?? typeof(T).Name).AddComponent<T>();
@@ -156,6 +186,10 @@ namespace Tests.Support
 
         public void Dispose()
         {
+            Application.logMessageReceived -= Logged;
+            Engine.SceneBuilder = null;
+            Engine.PrefabBuilder = null;
+            AssetBundle.AssetBuilder = null;
             Engine.Reset(DataFolder);
             UnityWebRequest.ServerOverride = null;
             try { Directory.Delete(DataFolder, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }

@@ -24,6 +24,9 @@ namespace UnityEngine
         /// <summary>Gives a prefab that Resources.Load asks for by name its components (unset: a blank placeholder); set by the host or a test.</summary>
         public static Action<string, GameObject> PrefabBuilder;
 
+        /// <summary>A new prefab asset (in no scene, never active itself), as a scene's prefab reference or a bundle's asset; set up by the host.</summary>
+        public static GameObject NewAsset(string name) { var go = new GameObject(name, false); go.ReplaceTransform(new RectTransform()); return go; }
+
         /// <summary>Runs frames of the loop on the calling thread.</summary>
         public static void Step(int frames = 1)
         {

@@ -1,0 +1,60 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Video;
+
+namespace Host
+{
+    /// <summary>The start's files: the splash, the lesson player (GameIxtaNix), the part's result and the popups spawned from Resources.</summary>
+    public static partial class SceneBuilder
+    {
+        static void StartFiles()
+        {
+            Scene("SplashScene", canvas =>
+            {
+                Root<AppConfig>().mServer = EServerDefine.E_SERVER_PRO;
+                Add(null, "DataManager", typeof(DataManager), typeof(IxtaNix.IxtaNixBannerController), typeof(IxtaNix.IxtaNixDownloadMHBLForce));
+                Root<APIRequest>();
+                Add(null, "Firebase", typeof(UsingFirebaseAnalytic), typeof(UsingFirebaseAuth));
+                Root<SoundManager>();
+                Root<CasePushNotificationCtrls>();
+                Root<BabiGameLoader>();
+                Add<SplashController>(canvas);
+            });
+
+            Scene("GameIxtaNix", canvas =>
+            {
+                var player = Add<StatusManagerWhilePlayingGame>(canvas, "GameManager");
+                player.mDefaultCamera = SceneCamera.gameObject;
+                player.mDefaultCanvas = canvas.gameObject;
+            });
+            Hold<StatusManagerWhilePlayingGame>(player =>
+            {
+                player.buttonPause = Object("ButtonPause", player.transform, typeof(Image), typeof(Button));
+                player.btnBack = Object("BtnBack", player.transform, typeof(Image), typeof(Button));
+                Object("Icon", player.btnBack);
+                player.videoTexture = new RenderTexture(16, 16, 0);
+                player.GameType = StepPrefabs();
+                var loading = Add<LoadingPanelController>(player.transform, "LoadingPanel");
+                loading.gameplayController = player;
+                player.loadingPanelController = loading;
+            });
+            Hold<LoadingPanelController>(c => c.panelLoading = Add<IxtaNix.PanelLoadingGameController>(c.transform, "PanelLoading"));
+            Hold<IxtaNix.PanelLoadingGameController>(c => c.FillFake = Object("FillFake", c.transform, typeof(Image)));
+            // GameType 7: a video step, its plane a VideoPlayer drawing into a RawImage, with its length text.
+            Step(7, () =>
+            {
+                var video = Prefab<VideoGame>();
+                video.playerPrefab = Object("VideoPlane", video.transform, typeof(VideoPlayer), typeof(RawImage));
+                video.playerPrefab.GetComponent<VideoPlayer>().targetTexture = new RenderTexture(16, 16, 0);
+                Object("Length", video.playerPrefab, typeof(Text));
+                return video.gameObject;
+            });
+
+            Scene("PartRating", canvas => Add<IxtaNix.PartResultController>(canvas, "PartResult"));
+            Hold<IxtaNix.PartResultController>(c => Set(c, "AnimationStar", Object("AnimationStar", c.transform, typeof(starFxController))));
+
+            Resource<PopupManager>("PopupManager");
+            Resource<WaitingCycle>("CircleLoading");
+        }
+    }
+}
