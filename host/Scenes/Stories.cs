@@ -5,6 +5,7 @@ namespace Host
     {
         static void StoryFiles()
         {
+            Scene("Class_Categories", canvas => Add<CategoriesManager>(canvas));
         }
     }
 }
