@@ -84,7 +84,7 @@ public partial class APIRequest : MonoBehaviour
 
         form.AddField("devicetype", deviceOS);
         form.AddField("deviceid", SystemInfo.deviceUniqueIdentifier);
-        form.AddField("source", DataManager.Instance.ixtaNixConfig.sourceMHBL.ToString());
+        form.AddField("source", DataManager.Instance.ixtaNixConfig.sourceMHBLFlashSale.ToString());
         using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_BUY_PACKAGE_CLASS_v2_FLASH_SALE, form))
         {
             www.SetRequestHeader("deviceName", deviceName);

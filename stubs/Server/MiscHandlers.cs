@@ -1,5 +1,7 @@
 // Stand-in for the app's own server: orders (recorded, never paid), tracking/log records, and the marketing/shop/category lists.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace Server
@@ -39,7 +41,9 @@ namespace Server
                 "saveStickerEventTet2024", "saveStickerEventTetCyroTo2025", "updateFlowMathBusiness", "upmp3", "upmp3test" })
                 Map(route, log);
 
-            Func<Req, object> banner = r => Ok("Success", new { dataBanner = new { dayEditBannerSmall = Edited, bannerSmall = new object[0], dayEditBannerBig = Edited, bannerBig = new object[0] } });
+            // One banner of each size, its art on the static host (the app puts the host before the path).
+            var art = new[] { new { index = "1", url = "/img/lesson.png" } };
+            Func<Req, object> banner = r => Ok("Success", new { dataBanner = new { dayEditBannerSmall = Edited, bannerSmall = art, dayEditBannerBig = Edited, bannerBig = art } });
             Map("getBannerCyroTo", banner);
             Map("getBannerCyroToV3", banner);
             // The app parses the edit days as dates (its cache folders are named by them); one offer, its art on the static host.
@@ -47,7 +51,8 @@ namespace Server
                 itemShop = new[] { new { id = 1, package = "shop_1year", url = "/img/lesson.png", text_sale = "-40%", text_time = "12 months", text_description = "1 year" } } } });
             Map("getShopCyroToV2", shop);
             Map("getShopCyroToV3", shop);
-            Func<Req, object> popups = r => { lock (State.Lock) return Ok("Success", new { data = new { popupList = State.MarketingPopups.ToArray() } }); };
+            // The data's popups (popups.json), then those a test adds to State.
+            Func<Req, object> popups = r => { lock (State.Lock) return Ok("Success", new { data = new { popupList = ReadData("popups.json").ToObject<Dictionary<string, string>[]>().Concat(State.MarketingPopups).ToArray() } }); };
             Map("popupMKT", popups);
             Map("popupMKTCyroTo", popups);
             Func<Req, object> notify = r => { lock (State.Lock) return Ok("Success", new { notifyListMKT = new { US_1 = State.Reminders.ToArray() } }); };

@@ -54,7 +54,7 @@ namespace Server
         public TimeSpan ClockOffset;
         /// <summary>The notification list notify/getall answers a user (newest first); notify/markRead sets isRead.</summary>
         public readonly List<ServerNotification> Notifications = new List<ServerNotification>();
-        /// <summary>The marketing popups popupMKT/popupMKTCyroTo answer (type, url_background, url_btn_close, url_voice, date_time...); empty by default.</summary>
+        /// <summary>Marketing popups a test adds (type, url_background, url_btn_close, url_voice, date_time...); popupMKT/popupMKTCyroTo answer the data's (popups.json), then these.</summary>
         public readonly List<Dictionary<string, string>> MarketingPopups = new List<Dictionary<string, string>>();
 
         public object Lock => gate;

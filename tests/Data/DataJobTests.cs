@@ -98,9 +98,9 @@ namespace Tests.Data
             }
             finally { lock (state.Lock) { state.MarketingPopups.Clear(); state.Reminders.Clear(); } }
 
-            var popup = Assert.Single(api.popupMKTListClass.popupList);
+            var popup = Assert.Single(api.popupMKTListClass.popupList, p => p.type == "HOME_FULL"); // besides the data's own popup
             Assert.Equal(("HOME_FULL", "/img/part.png", "2030-01-01 00:00:00"), (popup.type, popup.url_background, popup.date_time));
-            Assert.Equal("Join now", Assert.Single(api.popupMKTList.popupList).content);
+            Assert.Equal("Join now", Assert.Single(api.popupMKTList.popupList, p => p.type == "HOME_FULL").content);
             var reminder = Assert.Single(api.notifyMKT.notifyListMKT.US_1);
             Assert.Equal(("Study", "Time to learn", "19:00"), (reminder.title, reminder.content, reminder.timePush));
 

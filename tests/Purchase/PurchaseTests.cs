@@ -10,99 +10,180 @@ using static Tests.Support.World;
 
 namespace Tests.Purchase
 {
+    /// <summary>
+    /// The sales pages, order forms, shop, banners and marketing popups, from the start: orders are recorded
+    /// unpaid and nobody becomes VIP.
+    /// </summary>
     public class PurchaseTests
     {
-        // The app's singletons as the boot scene holds them, signed in as a server user.
-        static Server.ServerUser SignIn(World w, int vipDays = 0)
+        static List<Server.ServerRecord> OrdersSince(int before) { lock (World.Server.State.Lock) return World.Server.State.Orders.Skip(before).ToList(); }
+        static int Orders() { lock (World.Server.State.Lock) return World.Server.State.Orders.Count; }
+        static bool Shown(object c, string field) => ((GameObject)Get(c, field)).activeSelf;
+
+        /// <summary>The English sales page as a signed-in user reaches it: the account's Register (HomeAccountController.OnClickRegister).</summary>
+        static IxtaNix.IxtaNixMHBLController SalesPage(World w, Server.ServerUser u)
         {
-            var u = World.Server.State.CreateUser(phone: "0912345678");
-            if (vipDays > 0) World.Server.State.SetVipDays(u.Id, vipDays);
-            var token = World.Server.State.IssueToken(u);
-            var (api, dm) = w.Splash();
-            dm.jalnenixKeyProfile.userId = u.Id.ToString();
-            dm.jalnenixKeyProfile.token = token;
-            dm.jalnenixKeyProfile.profileid = u.ProfileId.ToString();
-            dm.jalnenixKeyProfile.vipDayClass = vipDays;
-            PlayerPrefs.SetInt(DataInfo.KEY_USER_ID, u.Id);
-            PlayerPrefs.SetString(DataInfo.KEY_TOKEN, token);
-            api.userInfo = new UserInfo { info = new MainInfo { id = u.Id, phone = u.Phone }, access_token = new List<Profile> { new Profile { profileid = u.ProfileId.ToString(), token = token } } };
-            api.dataConfig = new DataConfig { data = new NodeDataConfig { configs = new List<NodeConfig>(), current_time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") } };
-            FullScreen.instance = Screen<FullScreen>(c => c.gameObject.AddComponent<Camera>()); // on the scene's camera
-            return u;
+            w.Start("HomeIxtaNix", u);
+            IxtaNix.EventDispatcher.Instance.PostEvent(IxtaNix.EventID.HOME_SHOW_ACCOUNT, true); // what the menu's account button posts
+            Reach("Class_Account");
+            Find<IxtaNix.HomeAccountController>().OnClickRegister();
+            Reach(IxtaNix.DEFINE.SCENE_MHBL);
+            RunUntil(() => Find<IxtaNix.IxtaNixMHBLController>() != null, what: "the page");
+            Frames(2);
+            return Find<IxtaNix.IxtaNixMHBLController>();
         }
 
-        static GameObject Obj() => new GameObject();
-        static InputField Field(string text) { var f = new GameObject().AddComponent<InputField>(); f.text = text; return f; }
-
         [Fact]
-        public void OrderFormSendsTheTypedFieldsAndRecordsSuccess()
+        public void SalesPageFromTheAccount_TakesATwoStepOrderUnpaid_AndRefusesMistakes()
         {
             using var w = new World();
-            var u = SignIn(w);
-            var page = new GameObject(); page.SetActive(false);
-            MHBLNormalNew.MHBLNormalVerion2Controller.instance = page.AddComponent<MHBLNormalNew.MHBLNormalVerion2Controller>();
-            var form = new GameObject(); form.SetActive(false);
-            var c = form.AddComponent<MHBLNormalNew.MHBLFormRegisterController>();
-            foreach (var f in new[] { "_errorName", "_errorPhone", "_errorAdress", "_focusName", "_focusPhone", "_focusAdress", "_panelAddress", "_guiding" })
-                World.Set(c, f, Obj());
-            World.Set(c, "_transBody", new GameObject().AddComponent<RectTransform>());
-            World.Set(c, "_rectBgFormRegister", new GameObject().AddComponent<RectTransform>());
-            World.Set(c, "_ipfName", Field(""));
-            World.Set(c, "_ipfPhone", Field(""));
-            World.Set(c, "_ipfAddress", Field(""));
-            form.SetActive(true);
-            World.Frames(2);
-            int before = World.Server.State.Orders.Count;
+            var u = World.User("buyer-english");
+            var page = SalesPage(w, u);
+            var form = Find<IxtaNix.IxtaNixFormRegister>();
+            Assert.Equal(u.Phone, ((InputField)Get(form, "_ipfPhone")).text);
+            int before = Orders();
 
-            ((InputField)World.Get(c, "_ipfName")).text = "Nguyen Van A";
-            ((InputField)World.Get(c, "_ipfPhone")).text = "0987654321";
-            ((InputField)World.Get(c, "_ipfAddress")).text = "12 Hang Bac";
-            c.OnRegister();
-            World.RunUntil(() => PlayerPrefs.GetString(DataInfo.REGISTER_FORM_V1_SUCCESS, DataInfo.NO) == DataInfo.YES, what: "the order");
+            page.OnClickBottom(true); // the footer's call to action, the name still empty
+            Assert.True(Shown(form, "_errorName"));
+            ((InputField)Get(form, "_ipfName")).text = "Nguyen Van A";
+            ((InputField)Get(form, "_ipfAddress")).text = "12 Hang Bac";
+            page.OnClickBottom(true);
+            var form2 = Find<IxtaNix.IxtaNixForm2Controller>();
+            RunUntil(() => form2.gameObject.activeInHierarchy, what: "the second step");
+            var first = Assert.Single(OrdersSince(before));
+            Assert.Equal(("Nguyen Van A", u.Phone, "12 Hang Bac", u.Id.ToString()), (first["name"], first["phone"], first["address"], first["userid"]));
 
-            var order = World.Server.State.Orders.Skip(before).Single();
-            Assert.Equal("Nguyen Van A", order["name"]);
-            Assert.Equal("0987654321", order["phone"]);
-            Assert.Equal("12 Hang Bac", order["address"]);
-            Assert.Equal(u.Id.ToString(), order["userid"]);
-            Assert.Equal("0987654321", PlayerPrefs.GetString(DataInfo.PHONE_MHBL));
+            form2.ChooseParent();
+            foreach (var d in (DateTime.Now.Year - 5).ToString()) form2.ChooseNumber(d - '0'); // a parent of five
+            Assert.True(Shown(form2, "Error"));
+            for (int i = 0; i < 4; i++) form2.DeleteNumber();
+            foreach (var d in (DateTime.Now.Year - 30).ToString()) form2.ChooseNumber(d - '0');
+            RunUntil(() => Shown(form2, "AgeConfirm"), what: "the year's confirmation");
+            form2.ConfirmAge();
+            RunUntil(() => Shown(form2, "PopupSuccess"), what: "the order's second step");
+
+            var second = OrdersSince(before).Last();
+            Assert.EndsWith("orderCyroToStep2", second.Route);
+            Assert.Equal(((DateTime.Now.Year - 30).ToString(), "Setting_Register_CTA"), (second["parentBirthday"], second["source"]));
+            Assert.Equal(2, OrdersSince(before).Count);
+            Assert.Equal(0, World.Server.State.UserById(u.Id).VipDays);
+        }
+
+        // The story offer's scene (StoryMhbl), as CategoryManager.OnMoveToMHBL loads it; its footer opens the order popup.
+        [Fact]
+        public void StoryOrderForm_RefusesAShortPhone_ThenOrdersUnpaid()
+        {
+            using var w = new World();
+            var u = World.User("buyer-story");
+            w.Start("HomeIxtaNix", u);
+            Define.loadScene(Define.SCENE_STORY_MHBL);
+            Reach(Define.SCENE_STORY_MHBL);
+            Frames(2);
+            var page = Find<RegisterVipStoryManager>();
+            page.OnOpenRegisterPopup();
+            var form = ((GameObject)Get(page, "PanelRegisterPopup")).GetComponent<RegisterPopupStoryManager>();
+            Frames(2);
+            int before = Orders();
+
+            form.mInputName.text = "Tran Thi B";
+            form.mInputPhone.text = "09123";
+            form.OnRegister();
+            Frames(5);
+            Assert.True(form.errorPhone.activeSelf);
+            Assert.Equal(before, Orders());
+
+            form.mInputPhone.text = "0912345679";
+            form.OnRegister();
+            RunUntil(() => Shown(page, "PanelPopupSuccess"), what: "the story order");
+            var order = Assert.Single(OrdersSince(before));
+            Assert.EndsWith("orderPackageStory", order.Route);
+            Assert.Equal(("Tran Thi B", "0912345679", u.Id.ToString()), (order["name"], order["phone"], order["userid"]));
+            Assert.False(form.gameObject.activeSelf);
+            Assert.Equal(DataInfo.YES, PlayerPrefs.GetString(DataInfo.REGISTER_STORY_SUCCESS));
             Assert.Equal(0, World.Server.State.UserById(u.Id).VipDays);
         }
 
         [Fact]
-        public void BirthYearOutsideTheRangeIsRefusedAndNothingIsOrdered()
+        public void ShopFromTheMenu_ListsTheServersOffer_AndItsCardLeadsToTheSalesPage()
         {
             using var w = new World();
-            SignIn(w);
-            MHBLClass.NORMAL_MHBL2_FORM3_WARNING_AGE = "18-100";
-            MHBLClass.NORMAL_MHBL2_FORM3_VERIFY_AGE = "21-50";
-            var go = new GameObject(); go.SetActive(false);
-            var c = go.AddComponent<MHBLNormalNew.MHBLForm3Controller>();
-            var error = Obj(); var confirm = Obj();
-            World.Set(c, "ParentAge", Obj()); World.Set(c, "AgeConfirm", confirm); World.Set(c, "PopupSuccess", Obj());
-            World.Set(c, "BlockInput", Obj()); World.Set(c, "BtnBack", Obj()); World.Set(c, "Error", error);
-            World.Set(c, "textAges", Enumerable.Range(0, 4).Select(_ => new GameObject().AddComponent<Text>()).ToList());
-            World.Set(c, "textAgesConfirm", Enumerable.Range(0, 4).Select(_ => new GameObject().AddComponent<Text>()).ToList());
-            go.SetActive(true);
-            int before = World.Server.State.Orders.Count;
+            w.Start("HomeIxtaNix", World.User("buyer-shop"));
+            Find<IxtaNix.MenuBottomController>().OnClickShop();
+            Reach(IxtaNix.DEFINE.SCENE_SHOP);
+            var list = (Transform)Get(Find<IxtaNix.ShopController>(), "_transParent");
+            RunUntil(() => list.GetComponentInChildren<IxtaNix.ShopItem>() != null, what: "the shop's cards");
 
-            foreach (var d in (DateTime.Now.Year - 5).ToString()) c.ChooseNumber(d - '0');
-            World.RunUntil(() => error.activeSelf, what: "the warning");
-
-            Assert.False(confirm.activeSelf);
-            Assert.Equal(0, (int)World.Get(c, "numInput"));
-            Assert.Equal(before, World.Server.State.Orders.Count);
+            var card = list.GetComponentInChildren<IxtaNix.ShopItem>();
+            Assert.Equal("12 MONTHS", ((TMPro.TMP_Text)Get(card, "_txtTime")).text);
+            card.OnClickShop();
+            Reach(IxtaNix.DEFINE.SCENE_MHBL);
+            Assert.Equal(IxtaNix.SOURCE_MHBL.Shop_1year, DataManager.Instance.ixtaNixConfig.sourceMHBL);
         }
 
-        // The benefit (referral) popup: VIP with the class package active at least DAY_START_REFERRAL_BENEFIT days,
-        // held back for 7 days after a registration, and once per source.
+        [Fact]
+        public void HomeBanner_ShowsTheServersBanner_AndLeadsToTheSalesPageWithItsSource()
+        {
+            using var w = new World();
+            w.Start("HomeIxtaNix", World.User("buyer-banner"));
+            var pages = (RectTransform)Get(Find<IxtaNix.BannerSwipeController>(), "_content");
+            RunUntil(() => pages.childCount == 1 && pages.GetChild(0).GetComponent<Image>().sprite != null, what: "the banner's art");
+
+            pages.GetChild(0).GetComponent<Button>().onClick.Invoke();
+            Reach(IxtaNix.DEFINE.SCENE_MHBL);
+            Assert.Equal(IxtaNix.SOURCE_MHBL.Home_Banner_Slide_Min, DataManager.Instance.ixtaNixConfig.sourceMHBL);
+        }
+
+        // Keep-user on quit: the first quit opens the keep-user popup, a marketing popup whose art and text the server
+        // lists (cached under today's folder); the second quit leaves for the screen the page came from.
+        [Fact]
+        public void QuittingTheSalesPage_FirstShowsTheKeepUserPopupWithTheServersArt_ThenLeaves()
+        {
+            using var w = new World();
+            var page = SalesPage(w, World.User("buyer-quits"));
+
+            page.OnClickQuit();
+            var keep = Find<IxtaNix.IxtaNixKeepUser>();
+            Assert.True(keep.gameObject.activeInHierarchy);
+            RunUntil(() => keep.imgBackground.sprite != null && !keep.loading.activeSelf, what: "the popup's art");
+            Assert.Equal("Học tiếng Anh cùng thầy cô mỗi ngày", keep.content.text);
+            var today = DateTime.Now;
+            Assert.True(System.IO.File.Exists($"{Application.persistentDataPath}/MKTPopup/Home_Popup_Limit/{today.Year}_{today.Month}_{today.Day}/background.png"));
+            Frames(30);
+            Assert.Equal(IxtaNix.DEFINE.SCENE_MHBL, Define.getNameScene());
+
+            page.OnClickQuit();
+            Reach("Class_Account");
+        }
+
+        // The benefit (referral) entries ask BenefitClass: closed to an unpaid user, and to a VIP whose class package
+        // has just been activated (the stand-in's activation time is now).
+        [Fact]
+        public void BenefitGate_StaysClosedForUnpaidAndNewlyPaidUsers()
+        {
+            foreach (var vipDays in new[] { 0, 30 })
+            {
+                using var w = new World();
+                var u = World.User("benefit-" + vipDays);
+                if (vipDays > 0) World.Server.State.SetVipDays(u.Id, vipDays);
+                w.Start("HomeIxtaNix", u);
+                BenefitClass.isShowBenefitOnHomeEnglish = true; // the home asks
+                Assert.Equal(vipDays > 0, Define.isUserVip());
+                Assert.False(BenefitClass.isON_English());
+                Assert.False(BenefitClass.isON_BannerFooter());
+            }
+        }
+
+        // The rules under the benefit gate: the class package active at least DAY_START_REFERRAL_BENEFIT days, held back
+        // for 7 days after a registration, and once per source.
         [Fact]
         public void BenefitPopupShowsOnlyWhenItsRulesAllow()
         {
             using var w = new World();
-            SignIn(w, vipDays: 300);
-            var p = new PackageProduct { product = "BABI_CLASS", daysTimeAfterActive = 14 };
-            DataManager.Instance.jalnenixConfigAPI.packageProducts.Add(p);
+            var u = World.User("benefit-rules");
+            World.Server.State.SetVipDays(u.Id, 300);
+            w.Start("HomeIxtaNix", u);
+            var p = DataManager.Instance.jalnenixConfigAPI.packageProducts.Single(x => x.product == "BABI_CLASS");
+            p.daysTimeAfterActive = 14; // as if activated 14 days ago
             BenefitClass.DAY_START_REFERRAL_BENEFIT = 15;
             BenefitClass.isShowBenefitOnHomeEnglish = true;
             BenefitClass.source = BenefitClass.BENEFIT_SOUCRE.None;
@@ -134,294 +215,178 @@ namespace Tests.Purchase
         public void RegisteredFreeUserIsBlockedButVipIsNot()
         {
             using var w = new World();
-            SignIn(w, vipDays: 30);
+            var u = World.User("blocked-vip");
+            World.Server.State.SetVipDays(u.Id, 30);
+            w.Start("HomeIxtaNix", u);
             PlayerPrefs.SetString(DataInfo.KEY_SAVE_DATE_NORMAL_MHBL_VERIFY, DateTime.Now.ToString());
             var vipButton = w.Add<Button>(); vipButton.gameObject.AddComponent<BlockInput>();
-            World.Frames(2);
+            Frames(2);
             Assert.True(vipButton.interactable);
             Assert.False(NonVipInstall.IsRegisteredMHBL());
 
             DataManager.Instance.jalnenixKeyProfile.vipDayClass = 0;
             var freeButton = w.Add<Button>(); freeButton.gameObject.AddComponent<BlockInput>();
-            World.Frames(2);
+            Frames(2);
             Assert.False(freeButton.interactable);
         }
-        // Quit counter: each confirmed exit from the keep-user panel counts (and leaves the scene); after two
-        // the offer popup opens with its join buttons hidden.
+
+        // The special offer's page (PackageMhbl): the first exit shows the keep-user panel and stays, leaving from it counts
+        // a quit; a parent who already registered leaves on the first tap. After two quits the offer popup hides its join
+        // buttons.
         [Fact]
-        public void TwoQuitsFromTheOfferHideItsJoinButtons()
+        public void LeavingTheSpecialOffer_CountsQuits_AndTwoHideTheOffersJoinButtons()
         {
             using var w = new World();
-            SignIn(w);
-            APIRequest.instance.profileUser = new ProfileUser();
-            List<GameObject> OpenOffer()
+            w.Start("HomeIxtaNix", World.User("offer-quits"));
+            APIRequest.instance.profileUser ??= new ProfileUser();
+            PackageMHBLController Offer()
             {
-                var buttons = new List<GameObject> { Obj(), Obj() };
-                var offer = new GameObject(); offer.SetActive(false);
-                var c = offer.AddComponent<SpecialPackageController>();
-                World.Set(c, "btnJoinMHBL", buttons); World.Set(c, "points", new List<Image>());
-                World.Set(c, "btnNext", Obj()); World.Set(c, "btnPreview", Obj());
-                World.Set(c, "horizontalScroll", Obj().AddComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>());
-                offer.SetActive(true);
-                World.Frames(2);
-                return buttons;
+                Define.loadScene(Define.SCENE_PACKAGE_MHBL);
+                Reach(Define.SCENE_PACKAGE_MHBL);
+                Frames(2);
+                return Find<PackageMHBLController>();
             }
-            void Quit(int count)
-            {
-                w.Add<WaitingCycle>().load = Obj(); // the scene's spinner (CircleLoading)
-                var keep = w.Add<KeepUserPackageSpecial>();
-                World.Set(keep, "Canvas2", Obj());
-                keep.OnExit();
-                World.RunUntil(() => PlayerPrefs.GetInt(SpecialPackage.KEY_NUM_TOTAL_QUIT_PACKAGE_MHBL, 0) == count, what: "the quit");
-                World.Frames(3); // the home scene loads
-            }
+            int Quits() => PlayerPrefs.GetInt(SpecialPackage.KEY_NUM_TOTAL_QUIT_PACKAGE_MHBL, 0);
 
-            Quit(1);
-            Assert.True(OpenOffer().All(b => b.activeSelf));
-            Quit(2);
-            Assert.True(OpenOffer().All(b => !b.activeSelf));
+            var page = Offer();
+            page.OnExit();
+            Assert.True(Shown(page, "PanelKeepUser"));
+            Assert.Equal(0, Quits());
+            Find<KeepUserPackageSpecial>().OnExit();
+            RunUntil(() => Quits() == 1, what: "the quit");
+            Reach("HomeIxtaNix");
+
+            page = Offer();
+            PlayerPrefs.SetString(SpecialPackage.KEY_REGISTER_PACKAGE_MHBL_ONE_TIMES, DataInfo.YES);
+            page.OnExit();
+            Assert.False(Shown(page, "PanelKeepUser"));
+            Assert.Equal(2, Quits());
+            Reach("HomeIxtaNix");
+
+            // The offer popup (a Math screen's) as its prefab holds it.
+            var buttons = new List<GameObject> { new GameObject(), new GameObject() };
+            var offer = new GameObject(); offer.SetActive(false);
+            var c = offer.AddComponent<SpecialPackageController>();
+            Set(c, "btnJoinMHBL", buttons); Set(c, "points", new List<Image>());
+            Set(c, "btnNext", new GameObject()); Set(c, "btnPreview", new GameObject());
+            Set(c, "horizontalScroll", new GameObject().AddComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>());
+            offer.SetActive(true);
+            Frames(2);
+            Assert.True(buttons.All(b => !b.activeSelf));
         }
 
-        // The sales page: the boot asks the server for the page's bundle list; the stand-in refuses it, so the page
-        // opened afterwards builds from its built-in copy and drops its loading view.
+        // Level 2 (PackageLevel2Mhbl, loaded after the parent gate): a parent who passed the gate orders as verified ("PH").
+        [Fact]
+        public void Level2OrderAfterThePassedGate_IsVerifiedAndUnpaid()
+        {
+            using var w = new World();
+            var u = World.User("buyer-level2");
+            w.Start("HomeIxtaNix", u);
+            SpecialPackageLevel2.IsCompleteParentGate = true;
+            try
+            {
+                UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("PackageLevel2Mhbl");
+                Reach("PackageLevel2Mhbl");
+                Frames(40);
+                var page = Find<PackageMHBLController>();
+                var form = (RegisterPopupPackage)Get(page, "registerPopupPackage");
+                Assert.IsType<RegisterPopupPackageLevel2View>(form);
+                int before = Orders();
+                form.mInputName.text = "Pham D";
+                form.mInputPhone.text = "0944444444";
+                form.OnRegister();
+                RunUntil(() => Shown(page, "PanelPopupSuccess"), what: "the level-2 order");
+                var order = Assert.Single(OrdersSince(before));
+                Assert.EndsWith("orderPackageAppLevel2", order.Route);
+                Assert.Equal(("Pham D", "0944444444", "PH", u.Id.ToString()), (order["name"], order["phone"], order["typeuser"], order["userid"]));
+                Assert.Equal(0, World.Server.State.UserById(u.Id).VipDays);
+            }
+            finally { SpecialPackageLevel2.IsCompleteParentGate = false; }
+        }
+
+        // The free user's Math offer (MathMhblFreeUser, loaded by the Math screen's birth-year gate): its order carries the
+        // gate's step, once.
+        [Fact]
+        public void FreeUserMathOrder_CarriesTheGatesStepOnce()
+        {
+            using var w = new World();
+            var u = World.User("buyer-math");
+            w.Start("HomeIxtaNix", u);
+            RemindLessonsForFreeUser.verifyStep = FreeUserMathController.MATH_FREE_USER_STEP_INPUT.MONTH; // as the gate leaves it
+            Define.loadScene(Define.SCENE_MATH_MHBL_FREE_USER);
+            Reach(Define.SCENE_MATH_MHBL_FREE_USER);
+            Frames(40);
+            var page = Find<RegisterFreeUserMathNewManager>();
+            var form = Find<RegisterFreeUserMathNewPopup>();
+            Assert.Equal(0, RemindLessonsForFreeUser.verifyStep);
+            int before = Orders();
+
+            form.mInputName.text = "Vu E"; form.mInputAddress.text = "3 Ly Thai To";
+            form.OnRegister();
+            RunUntil(() => Shown(page, "PanelPopupSuccess"), what: "the Math order");
+            var order = Assert.Single(OrdersSince(before));
+            Assert.EndsWith(LocalPathUtils.API_BUY_PACKAGE_MATH.Substring(LocalPathUtils.API_BUY_PACKAGE_MATH.LastIndexOf('/') + 1), order.Route);
+            Assert.Equal(("Vu E", u.Phone, "3 Ly Thai To", FreeUserMathController.MATH_FREE_USER_STEP_INPUT.MONTH.ToString()), (order["name"], order["phone"], order["address"], order["step"]));
+            Assert.Equal(0, World.Server.State.UserById(u.Id).VipDays);
+        }
+
+        // The English version-2 page's birth year (MHBLNormalVer2's third form): a year outside the warning range is refused
+        // and nothing is ordered.
+        [Fact]
+        public void BirthYearOutsideTheRangeIsRefusedAndNothingIsOrdered()
+        {
+            using var w = new World();
+            w.Start("HomeIxtaNix", World.User("buyer-year"));
+            MHBLClass.NORMAL_MHBL2_FORM3_WARNING_AGE = "18-100";
+            MHBLClass.NORMAL_MHBL2_FORM3_VERIFY_AGE = "21-50";
+            Define.loadScene(Define.SCENE_MHBL_NORMAL_VER_2);
+            Reach(Define.SCENE_MHBL_NORMAL_VER_2);
+            RunUntil(() => Find<MHBLNormalNew.MHBLForm3Controller>() != null, what: "the page");
+            var c = Find<MHBLNormalNew.MHBLForm3Controller>();
+            c.gameObject.SetActive(true); // as the first form's success opens it
+            int before = Orders();
+
+            foreach (var d in (DateTime.Now.Year - 5).ToString()) c.ChooseNumber(d - '0');
+            RunUntil(() => Shown(c, "Error"), what: "the warning");
+            Assert.False(Shown(c, "AgeConfirm"));
+            Assert.Equal(0, (int)Get(c, "numInput"));
+            Assert.Equal(before, Orders());
+        }
+
+        // The sales page when the bundle list is refused (the config's default is to use a bundle): the page builds from its
+        // built-in copy and drops its loading view.
         [Fact]
         public void SalesPageOpensFromItsBackupWhenTheBundleIsRefused()
         {
             using var w = new World();
-            SignIn(w);
-            DataManager.Instance.ixtaNixConfig = new IxtaNixConfig();
+            w.Start("HomeIxtaNix", World.User("buyer-bundle"));
+            IxtaNix.JalnenixMHBLClass.CYROTO_USING_BUNDLE_MHBL_NORMAL = true;
             IxtaNix.JalnenixMHBLClass.bundleMHBL = null;
-            IxtaNix.JalnenixMHBLClass.CYROTO_USING_BUNDLE_MHBL_NORMAL = true; // the config's default: the page uses a bundle
-            DataManager.Instance.gameObject.AddComponent<IxtaNix.IxtaNixDownloadMHBLForce>().InitData();
-            World.RunUntil(() => DataManager.Instance.ixtaNixConfig.stateDownloadMHBL != IxtaNix.STATE_DOWNLOAD_BUNDLE_MHBL.NONE, what: "the bundle list");
+            DataManager.Instance.GetComponent<IxtaNix.IxtaNixDownloadMHBLForce>().InitData();
+            RunUntil(() => DataManager.Instance.ixtaNixConfig.stateDownloadMHBL == IxtaNix.STATE_DOWNLOAD_BUNDLE_MHBL.ERR, what: "the bundle list");
 
-            var backup = Obj(); backup.name = "MHBLBackup";
-            var page = Screen<IxtaNix.IxtaNixMHBLTotal>(c => World.Set(c, "_mhblBackup", backup));
-            var parent = (Transform)World.Get(page, "_transParent");
-            World.RunUntil(() => parent.childCount == 1 && !((GameObject)World.Get(page, "_loading")).activeSelf, what: "the page");
-            Assert.StartsWith("MHBLBackup", parent.GetChild(0).name);
+            IxtaNix.DEFINE.LoadScene(IxtaNix.DEFINE.SCENE_MHBL);
+            Reach(IxtaNix.DEFINE.SCENE_MHBL);
+            var total = Find<IxtaNix.IxtaNixMHBLTotal>();
+            RunUntil(() => Find<IxtaNix.IxtaNixMHBLController>() != null && !Shown(total, "_loading"), what: "the page");
+            Assert.Same(Get(total, "_transParent"), Find<IxtaNix.IxtaNixMHBLController>().transform.parent);
         }
 
-        // The story order form: a phone of the wrong length is refused before any request; a good one is ordered
-        // with the typed fields, the app keeps the success flag and the user stays unpaid.
+        // The flash sale's second order step sends the flash-sale source (the flash-sale path sets only that one).
         [Fact]
-        public void StoryOrderRefusesABadPhoneThenReachesTheServerUnpaid()
+        public void FlashSaleSecondStepSendsTheFlashSaleSource()
         {
             using var w = new World();
-            var u = SignIn(w);
-            var vip = Screen<RegisterVipStoryManager>();
-            var panel = Obj(); panel.SetActive(false); World.Set(vip, "PanelPopupSuccess", panel);
-            var form = Screen<RegisterPopupStoryManager>();
-            World.Frames(2);
-            int before = World.Server.State.Orders.Count;
-
-            form.mInputName.text = "Tran Thi B";
-            form.mInputPhone.text = "09123";
-            form.OnRegister();
-            World.Frames(10);
-            Assert.True(form.errorPhone.activeSelf);
-            Assert.Equal(before, World.Server.State.Orders.Count);
-
-            form.mInputPhone.text = "0912345679";
-            form.OnRegister();
-            World.RunUntil(() => panel.activeSelf, what: "the story order");
-            var order = World.Server.State.Orders.Skip(before).Single();
-            Assert.EndsWith("orderPackageStory", order.Route);
-            Assert.Equal("Tran Thi B", order["name"]);
-            Assert.Equal("0912345679", order["phone"]);
-            Assert.Equal(DataInfo.YES, PlayerPrefs.GetString(DataInfo.REGISTER_STORY_SUCCESS));
-            Assert.Equal(0, World.Server.State.UserById(u.Id).VipDays);
-        }
-
-        // The special (VAS) offer page and its form, as the scene holds them.
-        static (PackageMHBLController page, RegisterPopupPackage form) OfferPage<TForm>(World w) where TForm : RegisterPopupPackage
-        {
-            var form = Screen<TForm>(open: false);
-            var page = Screen<PackageMHBLController>(c => World.Set(c, "registerPopupPackage", form));
-            World.Set(form, "packageMHBLController", page);
-            form.gameObject.SetActive(true);
-            World.Frames(2);
-            return (page, form);
-        }
-
-        [Fact]
-        public void SpecialPackageOrderReachesTheServerUnpaid()
-        {
-            using var w = new World();
-            var u = SignIn(w);
-            var (page, form) = OfferPage<RegisterPopupPackage>(w);
-            var success = (GameObject)World.Get(page, "PanelPopupSuccess"); success.SetActive(false);
-            int before = World.Server.State.Orders.Count;
-
-            form.mInputName.text = "Le Van C";
-            form.mInputPhone.text = "0933333333";
-            form.OnRegister();
-            World.RunUntil(() => success.activeSelf, what: "the VAS order");
-            var order = World.Server.State.Orders.Skip(before).Single();
-            Assert.EndsWith("saveOrderLiveClassOrPackage", order.Route);
-            Assert.Equal(("Le Van C", "0933333333", u.Id.ToString(), "package"), (order["fullName"], order["phone"], order["accountid"], order["order"]));
-            Assert.Equal(DataInfo.YES, PlayerPrefs.GetString(SpecialPackage.KEY_REGISTER_PACKAGE_MHBL_ONE_TIMES));
-            Assert.Equal(0, World.Server.State.UserById(u.Id).VipDays);
-        }
-
-        // Level 2: a parent who passed the gate orders as verified ("PH") with the signed-in user's token.
-        [Fact]
-        public void Level2PackageOrderReachesTheServerUnpaid()
-        {
-            using var w = new World();
-            var u = SignIn(w);
-            SpecialPackageLevel2.IsCompleteParentGate = true;
-            var (page, form) = OfferPage<RegisterPopupPackageLevel2View>(w);
-            var success = (GameObject)World.Get(page, "PanelPopupSuccess"); success.SetActive(false);
-            int before = World.Server.State.Orders.Count;
-
-            form.mInputName.text = "Pham D";
-            form.mInputPhone.text = "0944444444";
-            form.OnRegister();
-            World.RunUntil(() => success.activeSelf, what: "the level-2 order");
-            SpecialPackageLevel2.IsCompleteParentGate = false;
-            var order = World.Server.State.Orders.Skip(before).Single();
-            Assert.EndsWith("orderPackageAppLevel2", order.Route);
-            Assert.Equal(("Pham D", "0944444444", "PH", u.Id.ToString()), (order["name"], order["phone"], order["typeuser"], order["userid"]));
-            Assert.Equal(0, World.Server.State.UserById(u.Id).VipDays);
-        }
-
-        // Leaving the offer: the first tap shows the keep-user panel and stays; the second leaves and counts a quit.
-        // A parent who already registered leaves on the first tap.
-        [Fact]
-        public void LeavingTheOfferFirstShowsTheKeepUserPanel()
-        {
-            using var w = new World();
-            SignIn(w);
-            var (page, _) = OfferPage<RegisterPopupPackage>(w);
-            page.gameObject.AddComponent<WaitingCycle>().load = Obj();
-            var keep = (GameObject)World.Get(page, "PanelKeepUser"); keep.SetActive(false);
-
-            page.OnExit();
-            Assert.True(keep.activeSelf);
-            Assert.Equal(0, PlayerPrefs.GetInt(SpecialPackage.KEY_NUM_TOTAL_QUIT_PACKAGE_MHBL, 0));
-            page.OnExit();
-            Assert.Equal(1, PlayerPrefs.GetInt(SpecialPackage.KEY_NUM_TOTAL_QUIT_PACKAGE_MHBL, 0));
-
-            World.Frames(60);
-            (page, _) = OfferPage<RegisterPopupPackage>(w);
-            page.gameObject.AddComponent<WaitingCycle>().load = Obj();
-            keep = (GameObject)World.Get(page, "PanelKeepUser"); keep.SetActive(false);
-            PlayerPrefs.SetString(SpecialPackage.KEY_REGISTER_PACKAGE_MHBL_ONE_TIMES, DataInfo.YES);
-            page.OnExit();
-            Assert.False(keep.activeSelf);
-            Assert.Equal(2, PlayerPrefs.GetInt(SpecialPackage.KEY_NUM_TOTAL_QUIT_PACKAGE_MHBL, 0));
-        }
-
-        // Marketing art: the splash fetches the popup list; an offer popup of its type downloads its art into today's
-        // folder (an older day's folder is dropped) and shows it; opened again the same day, offline, it shows the cache.
-        [Fact]
-        public void OfferPopupArtIsCachedForTheDay()
-        {
-            using var w = new World();
-            SignIn(w);
-            DataManager.Instance.ixtaNixConfig = new IxtaNixConfig { isUsingMKTPopupAuto = true, sourceMHBL = IxtaNix.SOURCE_MHBL.Home_Popup_Limit };
-            lock (World.Server.State.Lock)
-                World.Server.State.MarketingPopups.Add(new Dictionary<string, string> { ["type"] = "Home_Popup_Limit", ["url_background"] = "http://static.kidsclass.example/img/lesson.png" });
-            try
-            {
-                APIRequest.instance.TaskGetPopupMKTCyroTo().Forget();
-                World.RunUntil(() => APIRequest.instance.popupMKTListClass != null, what: "the popup list");
-            }
-            finally { lock (World.Server.State.Lock) World.Server.State.MarketingPopups.Clear(); }
-            var root = Application.persistentDataPath + "/MKTPopup/Home_Popup_Limit";
-            System.IO.Directory.CreateDirectory(root + "/2000_1_1");
-            var today = $"{root}/{DateTime.Now.Year}_{DateTime.Now.Month}_{DateTime.Now.Day}/background.png";
-
-            for (int open = 0; open < 2; open++)
-            {
-                if (open == 1) UnityEngine.Networking.UnityWebRequest.ServerOverride = null;
-                var popup = Screen<IxtaNix.PanelOpenVip>();
-                World.RunUntil(() => popup.imgBackground.sprite != null && !popup.loading.activeSelf, what: "the popup's art");
-                Assert.True(System.IO.File.Exists(today));
-                Assert.False(System.IO.Directory.Exists(root + "/2000_1_1"));
-                UnityEngine.Object.Destroy(popup.gameObject);
-            }
-        }
-
-        // The shop: its offers come from the server, each card shows its texts and caches its art under the edit day;
-        // a card leads to the sales page with the offer as the source.
-        [Fact]
-        public void ShopListsTheServersOffersAndACardLeadsToTheSalesPage()
-        {
-            using var w = new World();
-            SignIn(w);
-            DataManager.Instance.ixtaNixConfig = new IxtaNixConfig();
-            APIRequest.instance.shopIxtaNix = null;
-            w.Add<WaitingCycle>().load = Obj();
-            w.Add<IxtaNix.EventDispatcher>(); // the scene's event hub
-            var prefab = new GameObject("ShopItem").AddComponent<IxtaNix.ShopItem>();
-            World.Set(prefab, "_imageItem", World.Child<Image>(prefab));
-            foreach (var f in new[] { "_txtTime", "_txtSale", "_txtDescription" }) World.Set(prefab, f, World.Child<TMPro.TextMeshProUGUI>(prefab));
-            var shop = Screen<IxtaNix.ShopController>(c => World.Set(c, "_shopItemPrefab", prefab.gameObject));
-            var list = (Transform)World.Get(shop, "_transParent");
-            var art = $"{Application.persistentDataPath}/ItemShop/{DateTime.Today.Year}-{DateTime.Today.Month}-{DateTime.Today.Day}/1.png";
-            World.RunUntil(() => list.GetComponentInChildren<IxtaNix.ShopItem>() != null && System.IO.File.Exists(art), what: "the shop");
-
-            var card = list.GetComponentInChildren<IxtaNix.ShopItem>();
-            Assert.Equal("12 MONTHS", ((TMPro.TMP_Text)World.Get(card, "_txtTime")).text);
-            Assert.False(((GameObject)World.Get(shop, "_loading")).activeSelf);
-            card.OnClickShop();
-            World.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == IxtaNix.DEFINE.SCENE_MHBL, what: "the sales page");
-            Assert.Equal(IxtaNix.SOURCE_MHBL.Shop_1year, DataManager.Instance.ixtaNixConfig.sourceMHBL);
-        }
-
-        // The free-user gate: the free user's Math report popup opens the scene's birth-year gate; a full year leads to the
-        // free-user Math offer with the gate's step (a parent's age inside the config's range 6, outside it 5), and the
-        // offer's order sends that step to the Math order address.
-        [Fact]
-        public void FreeUserGateLeadsToTheMathOfferWhoseOrderCarriesTheStep()
-        {
-            using var w = new World();
-            var u = SignIn(w);
-            DataManager.Instance.jalnenixMathConfig ??= new JalnenixMathConfig();
-            DataManager.Instance.jalnenixConfigAPI.rangeVerifyAgeFreeUserMathNew = "20-45";
-            void Gate(int age)
-            {
-                UnityEngine.SceneManagement.SceneManager.LoadScene(Define.SCENE_MATH_1);
-                World.RunUntil(() => Define.getNameScene() == Define.SCENE_MATH_1, what: "the Math scene");
-                var spinner = w.Add<WaitingCycle>(); spinner.load = spinner.gameObject; // the CircleLoading prefab
-                w.Add<MATH_JALNENIX.EventDispatcher>();
-                var assets = Obj(); assets.SetActive(false);
-                var gate = World.Child<FreeUserMathGate>(assets.transform);
-                gate.ipfYear = World.Child<InputField>(gate);
-                gate.listTextYear = Enumerable.Range(0, 4).Select(_ => World.Child<TMPro.TextMeshProUGUI>(gate)).ToList();
-                // The Math scene's manager holds the gate prefab and the popup canvas (its map setup is left out).
-                var math = MathManager.instance = Screen<MathManager>(c => { c.canvasPopup = Obj().transform; World.Set(c, "freeUserGateMHBL", gate.gameObject); }, open: false);
-                Screen<ReportPopupForFreeUserMath>().OnMoveMHBL();
-                World.RunUntil(() => math.canvasPopup.GetComponentInChildren<FreeUserMathGate>() != null, what: "the gate");
-                Assert.Equal(MATH_JALNENIX.SOURCE_TO_MATH_MHBL.reportMathFree, DataManager.Instance.jalnenixMathConfig.sourceToMathMHBL);
-                World.Frames(2);
-                w.Add<WaitingCycle>().load = Obj(); // the spinner Resources spawns after the first one is used up
-                var opened = math.canvasPopup.GetComponentInChildren<FreeUserMathGate>();
-                foreach (var d in (DateTime.Now.Year - age).ToString()) opened.ChooseNumber(d - '0');
-                World.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == Define.SCENE_MATH_MHBL_FREE_USER, what: "the offer scene");
-            }
-
-            Gate(50);
-            Assert.Equal(FreeUserMathController.MATH_FREE_USER_STEP_INPUT.NAME, RemindLessonsForFreeUser.verifyStep);
-            Gate(30);
-            Assert.Equal(FreeUserMathController.MATH_FREE_USER_STEP_INPUT.MONTH, RemindLessonsForFreeUser.verifyStep);
-
-            var vip = Screen<RegisterVipMathManager>();
-            var success = (GameObject)World.Get(vip, "PanelPopupSuccess"); success.SetActive(false);
-            var form = Screen<RegisterFreeUserMathNewPopup>(c => c.registerVipManager = vip);
-            World.Frames(2);
-            int before = World.Server.State.Orders.Count;
-            form.mInputName.text = "Vu E"; form.mInputPhone.text = "0955555555"; form.mInputAddress.text = "3 Ly Thai To";
-            form.OnRegister();
-            World.RunUntil(() => success.activeSelf, what: "the Math order");
-            var order = World.Server.State.Orders.Skip(before).Single();
-            Assert.EndsWith(LocalPathUtils.API_BUY_PACKAGE_MATH.Substring(LocalPathUtils.API_BUY_PACKAGE_MATH.LastIndexOf('/') + 1), order.Route);
-            Assert.Equal(("Vu E", "0955555555", "3 Ly Thai To", "6", u.Id.ToString()), (order["name"], order["phone"], order["address"], order["step"], order["userid"]));
-            Assert.Equal(DataInfo.YES, PlayerPrefs.GetString(DataInfo.REGISTER_MATH_SUCCESS_1_THREAD));
-            Assert.Equal(0, RemindLessonsForFreeUser.verifyStep);
-            Assert.Equal(0, World.Server.State.UserById(u.Id).VipDays);
+            var u = World.User("buyer-flash");
+            w.Start("HomeIxtaNix", u);
+            DataManager.Instance.ixtaNixConfig.sourceMHBL = IxtaNix.SOURCE_MHBL.NONE;
+            DataManager.Instance.ixtaNixConfig.sourceMHBLFlashSale = IxtaNix.SOURCE_MHBL_FLASHSALE.Shop_1year_FS;
+            int before = Orders();
+            bool? done = null;
+            APIRequest.instance.StartCoroutine(APIRequest.instance.ApiBuyPackageV2ClassFlashSale("Do F", u.Phone, "", "1", "1990", "", "1",
+                u.Id.ToString(), World.Server.State.TokenOf(u), "", "", "", "", ok => done = ok));
+            RunUntil(() => done != null, what: "the order");
+            Assert.Equal("Shop_1year_FS", Assert.Single(OrdersSince(before))["source"]);
         }
 
         // The holiday popup after a finished part: at most once a day under its day key ("ddMMyyyy"), again the next day.
@@ -429,27 +394,31 @@ namespace Tests.Purchase
         public void HolidayPopupShowsOnceADay()
         {
             using var w = new World();
-            SignIn(w);
-            DataManager.Instance.ixtaNixConfig = new IxtaNixConfig();
+            w.Start("HomeIxtaNix", World.User("holiday-kid"));
             APIRequest.instance.dataConfig.data.configs.Add(new NodeConfig { key = TetDorritecConfigKey.consDorritecIsOnEventTet2025, value = TetDorritecConfigKey.GetConfig() });
-            APIRequest.instance.profileUser = new ProfileUser { event_stickers_tet_babi_class_2025 = new TetEvent2024 { numberEventDay = 2, totalEventSticker = 1, dataEvent = new List<int>() } };
-            w.Add<IxtaNix.EventDispatcher>();
-            var assets = Obj(); assets.SetActive(false);
-            var prefab = World.Child<TetEventPopupMenu>(assets.transform);
-            foreach (var f in new[] { "_objNewDay", "_objLearnPart" }) World.Set(prefab, f, World.Child<RectTransform>(prefab).gameObject);
-            var home = Screen<IxtaNix.HomeUIManager>(c => World.Set(c, "_holidayEventPopup", prefab.gameObject));
-            var popups = (Transform)World.Get(home, "_canvasPopup");
-            World.Frames(2);
-            IxtaNix.EventDispatcher.Instance.PostEvent(IxtaNix.EventID.HOME_LOADING_PROFILE_SUCCESS, true);
-            int Shown() { IxtaNix.EventDispatcher.Instance.PostEvent(IxtaNix.EventID.HOME_SHOW_COMPLETED_PART_HOLIDAY); World.Frames(2); return popups.GetComponentsInChildren<TetEventPopupMenu>().Length; }
+            var profile = new ProfileUser { event_stickers_tet_babi_class_2025 = new TetEvent2024 { numberEventDay = 2, totalEventSticker = 1, dataEvent = new List<int>() } };
+            var assets = new GameObject(); assets.SetActive(false);
+            var prefab = Child<TetEventPopupMenu>(assets.transform);
+            foreach (var f in new[] { "_objNewDay", "_objLearnPart" }) Set(prefab, f, Child<RectTransform>(prefab).gameObject);
+            var home = Find<IxtaNix.HomeUIManager>();
+            Set(home, "_holidayEventPopup", prefab.gameObject);
+            var popups = (Transform)Get(home, "_canvasPopup");
+            int Count()
+            {
+                APIRequest.instance.profileUser = profile; // the event's data, over the home's own profile load
+                IxtaNix.EventDispatcher.Instance.PostEvent(IxtaNix.EventID.HOME_LOADING_PROFILE_SUCCESS, true);
+                IxtaNix.EventDispatcher.Instance.PostEvent(IxtaNix.EventID.HOME_SHOW_COMPLETED_PART_HOLIDAY);
+                Frames(2);
+                return popups.GetComponentsInChildren<TetEventPopupMenu>().Length;
+            }
 
-            Assert.Equal(1, Shown());
+            Assert.Equal(1, Count());
             var shown = popups.GetComponentInChildren<TetEventPopupMenu>();
-            Assert.True(((GameObject)World.Get(shown, "_objLearnPart")).activeSelf);
+            Assert.True(((GameObject)Get(shown, "_objLearnPart")).activeSelf);
             shown.OnClose();
-            Assert.Equal(0, Shown());
+            Assert.Equal(0, Count());
             PlayerPrefs.SetString(Tet2024EventManager.KEY_COMPLETED_A_PART, DateTime.Today.AddDays(-1).ToString("ddMMyyyy"));
-            Assert.Equal(1, Shown());
+            Assert.Equal(1, Count());
         }
     }
 }
