@@ -223,7 +223,15 @@ namespace Server
             });
             Map("updateFlowNonePhone", r => { var u = Auth(r) ?? State.UserById(r.I("profileid")); if (u == null) return Fail("Unknown profile"); u.FlowNonePhone = true; return Ok(); });
 
-            Map("profile/info", r => { var u = Auth(r); return u == null ? Unauthorized() : ProfileJson(u); });
+            Map("profile/info", r =>
+            {
+                var u = Auth(r);
+                if (u == null) return Unauthorized();
+                // A profile with no progress yet (a new account) has no data.
+                var j = ProfileJson(u);
+                if (State.PointsOf(u.ProfileId).Count == 0) j["data"] = null;
+                return j;
+            });
             Map("user/info", r =>
             {
                 var u = State.UserById(r.I("userid"));

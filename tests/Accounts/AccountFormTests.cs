@@ -25,24 +25,6 @@ namespace Tests.Accounts
         }
 
         [Fact]
-        public void ParentGate_TheRightAnswerOpensTheGate()
-        {
-            using var w = new World(online: false);
-            var gate = Gate(w);
-            bool? result = null;
-            gate.CallbackResultEquation = ok => result = ok;
-            var answer = Answer(gate).ToString();
-            Assert.Equal(2, answer.Length);
-
-            gate.OnValueChangeClicked(answer.Substring(0, 1));
-            Assert.Null(result);
-            gate.OnValueChangeClicked(answer.Substring(1));
-
-            Assert.True(result);
-            Assert.Equal(answer, ((TMP_Text)World.Get(gate, "txtResult")).text);
-        }
-
-        [Fact]
         public void ParentGate_AWrongAnswerClearsShowsTheErrorAndFails()
         {
             using var w = new World(online: false);
@@ -126,7 +108,8 @@ namespace Tests.Accounts
         public void OtpCountdown_HidesResendForSixtySeconds_BackShowsItAtOnce()
         {
             using var w = new World(online: false);
-            var panel = AccountJobTests.Screen<IxtaNix.UpdatePhoneController>();
+            var panel = World.Screen<IxtaNix.UpdatePhoneController>();
+            World.Frames();
             var resend = ((Button)World.Get(panel, "reSend")).gameObject;
             var timer = (TMP_Text)World.Get(panel, "timer");
 

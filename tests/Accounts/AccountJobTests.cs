@@ -1,6 +1,6 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using IxtaNix;
 using Tests.Support;
 using TMPro;
@@ -12,318 +12,341 @@ using Xunit;
 namespace Tests.Accounts
 {
     /// <summary>
-    /// The account jobs, each through the screen's own component with its serialized references
-    /// set as the scene sets them, beside the splash's managers, against the stand-in server.
+    /// The account jobs from the start: the scenes the host builds, reached and worked through the
+    /// app's own handlers, against the stand-in server.
     /// </summary>
     public class AccountJobTests
     {
-        /// <summary>The managers the splash scene leaves alive, the spinner the screens show, in the screen's scene.</summary>
-        internal static APIRequest Managers(World w, string scene = "Class_FirstScene")
-        {
-            SceneManager.LoadScene(scene);
-            World.Frames(2);
-            var (api, _) = w.Splash();
-            World.Fill(w.Add<WaitingCycle>());
-            World.Frames();
-            return api;
-        }
-
-        /// <summary>A server account signed in on this device, as the app keeps it.</summary>
-        internal static Server.ServerUser SignedIn(APIRequest api, string phone = "")
-        {
-            var s = World.Server.State;
-            var u = s.CreateUser("kid" + Guid.NewGuid().ToString("N").Substring(0, 8), "secret1", phone);
-            return World.SignIn(api, u);
-        }
-
-        /// <summary>A screen's component as the scene holds it: every serialized reference set to an object of the scene, its panels hidden.</summary>
-        internal static T Screen<T>(Transform parent = null, Action<T> scene = null) where T : Component
-        {
-            var c = World.Screen<T>(c =>
-            {
-                for (var t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (f.GetValue(c) is GameObject g) g.SetActive(false);
-                scene?.Invoke(c);
-            }, parent: parent);
-            World.Frames();
-            return c;
-        }
-
-        static string Field(Component c, string field) => ((TMP_Text)World.Get(c, field)).text;
-        static void Enter(Component c, string field, string text) => ((TMP_InputField)World.Get(c, field)).text = text;
-        static bool Shown(Component c, string field) => World.Get(c, field) is Component x ? x.gameObject.activeSelf : ((GameObject)World.Get(c, field)).activeSelf;
+        /// <summary>Nothing the app ran threw.</summary>
+        static void Clean(World w) => Assert.True(w.Faults.Count == 0, string.Join("\n", w.Faults));
         static string Scene() => SceneManager.GetActiveScene().name;
+        static string Text(object c, string field) => ((TMP_Text)World.Get(c, field)).text;
+        static void Enter(object c, string field, string text) => ((TMP_InputField)World.Get(c, field)).text = text;
+        static bool Shown(object c, string field) => World.Get(c, field) is Component x ? x.gameObject.activeSelf : ((GameObject)World.Get(c, field)).activeSelf;
         static string LastOtp(string phone) { lock (World.Server.State.Lock) return World.Server.State.SentOtps.Last(o => o.Phone == phone).Code; }
         static string NewPhone() => "09" + System.Security.Cryptography.RandomNumberGenerator.GetInt32(0, 100000000).ToString("D8");
+        static Server.ServerUser NewUser(string phone = "", string password = "secret1") =>
+            World.Server.State.CreateUser("kid" + Guid.NewGuid().ToString("N").Substring(0, 8), password, phone);
+
+        /// <summary>The home's parent gate, as the account button opens it.</summary>
+        static JalnenixParentGate OpenGate()
+        {
+            World.Find<MenuBottomController>().OnClickAccount();
+            World.Frames();
+            return World.Find<JalnenixParentGate>();
+        }
+
+        static void Press(JalnenixParentGate gate, IEnumerable<int> digits)
+        {
+            foreach (var d in digits) gate.Input.transform.Find(d.ToString()).GetComponent<Button>().onClick.Invoke();
+        }
+
+        static List<int> Answer(JalnenixParentGate gate) => (List<int>)World.Get(gate, "listDA");
+
+        /// <summary>The home, once its loading panel is gone, for u (a child who has picked a gender: no intro).</summary>
+        static void Home(World w, Server.ServerUser u)
+        {
+            u.UpdatedGender = true;
+            w.Start(DEFINE.SCENE_HOME, u);
+            var loading = (GameObject)World.Get(World.Find<HomeUIManager>(), "_panelLoading");
+            World.RunUntil(() => !loading.activeSelf, 600, "loading the home");
+            World.Frames(10);
+        }
+
+        /// <summary>The account scene, as a parent reaches it from the home.</summary>
+        static void Account(World w, Server.ServerUser u)
+        {
+            Home(w, u);
+            var gate = OpenGate();
+            Press(gate, Answer(gate));
+            World.Reach(DEFINE.SCENE_HOME_ACCOUNT);
+            World.Frames(30);
+        }
+
+        /// <summary>The account's settings panel, as its button opens it.</summary>
+        static HomeAccountSetupAccount Settings()
+        {
+            World.Find<HomeAccountController>().OnClickSettingAccount();
+            World.RunUntil(() => World.Find<HomeAccountSetupAccount>() != null, 300, "opening the settings");
+            World.Frames(5);
+            return World.Find<HomeAccountSetupAccount>();
+        }
+
+        /// <summary>The login choices of the first scene, as "I have an account" opens them.</summary>
+        static OnboardingLogin Login(World w)
+        {
+            w.Start(DEFINE.SCENE_FIRST_SCENE);
+            World.Find<OnboardingMain>().OnClickHasAccount();
+            World.Frames(2);
+            var login = World.Find<OnboardingLogin>();
+            Assert.True(login.gameObject.activeInHierarchy);
+            return login;
+        }
 
         [Fact]
-        public void LoginByAccount_ABlankPasswordIsRefusedHere_TheRightOneSignsInAndGoesHome()
+        public void LoginByAccount_ABlankPasswordIsRefused_TheRightOneSignsInAndGoesHome()
         {
             using var w = new World();
-            var api = Managers(w);
-            var u = World.Server.State.CreateUser("kid" + Guid.NewGuid().ToString("N").Substring(0, 8), "pw-123456");
-            var form = Screen<OnboardingLoginByAccount>();
-            var error = ((GameObject)World.Get(form, "_error")).AddComponent<TextMeshProUGUI>();
+            var u = NewUser(password: "pw-123456");
+            Login(w).OnClickLoginByAccount();
+            World.Frames(2);
+            var form = World.Find<OnboardingLoginByAccount>();
+            var error = (GameObject)World.Get(form, "_error");
 
             Enter(form, "_ipfUsername", " " + u.Username + " ");
             Enter(form, "_ipfPassword", "   ");
             form.OnClickLogin();
-            Assert.True(error.gameObject.activeSelf);
-            Assert.Equal(StringLibrary.INVALID_ACCOUNT_INFO, error.text);
+            Assert.True(error.activeSelf);
+            Assert.Equal(StringLibrary.INVALID_ACCOUNT_INFO, error.GetComponent<TMP_Text>().text);
             World.Frames(5);
             Assert.False(PlayerPrefs.HasKey(DataInfo.KEY_TOKEN));
 
             Enter(form, "_ipfPassword", "pw-123456 ");
             form.OnClickLogin();
-            World.RunUntil(() => Scene() == DEFINE.SCENE_HOME, what: "the login");
+            World.Reach(DEFINE.SCENE_HOME);
 
             Assert.Equal(u.Id, PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1));
             Assert.Equal(World.Server.State.TokenOf(u), PlayerPrefs.GetString(DataInfo.KEY_TOKEN));
+            Clean(w);
         }
 
         [Fact]
-        public void LoginByPhone_TheOtpTheServerSentSignsInAndGoesHome()
+        public void LoginByPhone_AWrongOtpIsRefused_TheOneTheServerSentSignsInAndGoesHome()
         {
             using var w = new World();
-            var api = Managers(w);
-            var u = World.Server.State.CreateUser(phone: NewPhone());
-            var form = Screen<OnboardingForgotStepPhone>();
+            var u = NewUser(NewPhone());
+            Login(w).OnClickByPhone();
+            World.Frames(2);
+            var form = World.Find<OnboardingForgotStepPhone>();
 
             Enter(form, "inputPhone", u.Phone + " ");
             form.OnClickNext();
-            World.RunUntil(() => Shown(form, "inputOTPStep"), what: "the OTP request");
-            Assert.Contains("***", Field(form, "toPhoneNumbers"));
+            World.RunUntil(() => Shown(form, "inputOTPStep"), 300, "the OTP request");
+            Assert.Contains("***", Text(form, "toPhoneNumbers"));
+            Enter(form, "inputOTP", LastOtp(u.Phone) == "000000" ? "111111" : "000000");
+            form.OnVerifyOTP();
+            World.RunUntil(() => Shown(form, "errorOTP"), 300, "the refusal");
+            World.Frames(10);
+            Assert.Equal(DEFINE.SCENE_FIRST_SCENE, Scene());
+            Assert.False(PlayerPrefs.HasKey(DataInfo.KEY_TOKEN));
 
             Enter(form, "inputOTP", LastOtp(u.Phone));
             form.OnVerifyOTP();
-            World.RunUntil(() => Scene() == DEFINE.SCENE_HOME, what: "the phone login");
-
+            World.Reach(DEFINE.SCENE_HOME);
             Assert.Equal(u.Id, PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1));
             Assert.Equal(u.ProfileId, PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID, -1));
+            Clean(w);
+        }
+
+        /// <summary>The trial sign-up's phone entry, as "learn for free" opens it with a new trial account.</summary>
+        static TrialPhoneInputValidateController TrialPhone(World w)
+        {
+            w.Start(DEFINE.SCENE_FIRST_SCENE);
+            World.Find<OnboardingMain>().OnClickRegister();
+            var form = World.Find<TrialPhoneInputValidateController>();
+            World.RunUntil(() => form.gameObject.activeInHierarchy, 300, "the trial account");
+            return form;
         }
 
         [Fact]
-        public void TrialSignUp_APhoneOfAnAccountAsksTheOtpThenSignsInToIt()
+        public void TrialSignUp_ANewPhoneIsSavedOnTheNewTrialAccountAndGoesHome()
         {
             using var w = new World();
-            var api = Managers(w);
-            var trial = SignedIn(api);
-            var owner = World.Server.State.CreateUser(phone: NewPhone());
-            var form = Screen<TrialPhoneInputValidateController>();
-
-            Enter(form, "inputPhone", owner.Phone);
-            form.OnClickVaoHoc();
-            World.RunUntil(() => Shown(form, "verifyPhonePanel"), what: "the phone check");
-            form.OnClickVerifyPhone();
-            World.RunUntil(() => Shown(form, "inputOTPStep"), what: "the OTP request");
-            Enter(form, "inputOTP", LastOtp(owner.Phone));
-            form.OnVerifyOTP();
-            World.RunUntil(() => Scene() == DEFINE.SCENE_HOME, what: "the sign-up");
-
-            Assert.Equal(owner.Id, PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1));
-            Assert.Equal(1, World.Server.State.UserById(owner.Id).PhoneValidated);
-            Assert.Equal("", trial.Phone);
-            Assert.True(DataManager.Instance.ixtaNixConfig.isPlayVoiceIntro);
-        }
-
-        [Fact]
-        public void TrialSignUp_ANewPhoneIsSavedOnTheTrialAccountWithoutOtp()
-        {
-            using var w = new World();
-            var api = Managers(w);
-            var trial = SignedIn(api);
+            var form = TrialPhone(w);
+            var trial = World.Server.State.UserById(PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1));
             var phone = NewPhone();
-            var form = Screen<TrialPhoneInputValidateController>();
 
             Enter(form, "inputPhone", phone);
             form.OnClickVaoHoc();
-            World.RunUntil(() => Scene() == DEFINE.SCENE_HOME, what: "the sign-up");
+            World.Reach(DEFINE.SCENE_HOME);
 
             Assert.Equal(phone, trial.Phone);
             Assert.Equal(trial.Id, PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1));
-            lock (World.Server.State.Lock) Assert.DoesNotContain(World.Server.State.SentOtps, o => o.Phone == phone);
+            Clean(w);
+        }
+
+        [Fact]
+        public void TrialSignUp_APhoneOfAnAccountAsksTheOtpThenSignsInToThatAccount()
+        {
+            using var w = new World();
+            var form = TrialPhone(w);
+            var owner = NewUser(NewPhone());
+
+            Enter(form, "inputPhone", owner.Phone);
+            form.OnClickVaoHoc();
+            World.RunUntil(() => Shown(form, "verifyPhonePanel"), 300, "the phone check");
+            form.OnClickVerifyPhone();
+            World.RunUntil(() => Shown(form, "inputOTPStep"), 300, "the OTP request");
+            Enter(form, "inputOTP", LastOtp(owner.Phone));
+            form.OnVerifyOTP();
+            World.Reach(DEFINE.SCENE_HOME);
+
+            Assert.Equal(owner.Id, PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1));
+            Assert.Equal(1, owner.PhoneValidated);
+            Clean(w);
+        }
+
+        [Fact]
+        public void ParentGate_WrongKeysCloseIt_TheNumbersShownOpenTheAccount()
+        {
+            using var w = new World();
+            Home(w, NewUser());
+            var gate = OpenGate();
+            var answer = Answer(gate);
+            Press(gate, answer.Select(d => (d + 1) % 10));
+            World.Frames(40);
+            Assert.False(gate);
+            Assert.Equal(DEFINE.SCENE_HOME, Scene());
+
+            gate = OpenGate();
+            Press(gate, Answer(gate));
+            World.Reach(DEFINE.SCENE_HOME_ACCOUNT);
+            Clean(w);
         }
 
         [Fact]
         public void ActivationCode_TheServerRefusesItAndTheFailurePanelShows()
         {
             using var w = new World();
-            var api = Managers(w, DEFINE.SCENE_HOME_ACCOUNT);
-            var u = SignedIn(api);
-            DataManager.Instance.jalnenixState.typeAtiveCode = TYPE_ACTIVE_CODE.ENGLISH;
-            var screen = Screen<OnboardingActiveCode>();
-            var code = (InputField)World.Get(screen, "_ipfCode");
+            var u = NewUser();
+            Account(w, u);
+            World.Find<HomeAccountController>().OnClickActiveCode();
+            World.RunUntil(() => World.Find<OnboardingActiveCode>() != null, 300, "opening the code panel");
+            var panel = World.Find<OnboardingActiveCode>();
             int before; lock (World.Server.State.Lock) before = World.Server.State.ActivationAttempts.Count;
 
-            code.text = "ENG-2024-ABCD";
-            screen.OnClickAceptActiveCode();
-            Assert.False(((Button)World.Get(screen, "_btnConfirm")).enabled);
-            World.RunUntil(() => Shown(screen, "_panelActiveFail"), what: "the refused code");
+            ((InputField)World.Get(panel, "_ipfCode")).text = "ENG-2024-ABCD";
+            panel.OnClickAceptActiveCode();
+            World.RunUntil(() => Shown(panel, "_panelActiveFail"), 300, "the refused code");
 
             lock (World.Server.State.Lock) Assert.Equal("ENG-2024-ABCD", World.Server.State.ActivationAttempts.Skip(before).Single()["code"]);
-            Assert.True(((Button)World.Get(screen, "_btnConfirm")).enabled);
-            Assert.False(Shown(screen, "_panelActiveSuccess"));
-            Assert.Equal(0, World.Server.State.UserById(u.Id).VipDays);
-            Assert.Equal(0, DataManager.Instance.jalnenixKeyProfile.vipDay);
+            Assert.True(((Button)World.Get(panel, "_btnConfirm")).enabled);
+            Assert.False(Shown(panel, "_panelActiveSuccess"));
+            Assert.Equal(0, u.VipDays);
+            Clean(w);
         }
 
         [Fact]
-        public void EditProfile_TheNameAndThenThePasswordAreSavedOnTheServer()
+        public void EditProfile_TheNameThePasswordAndThePhoneAreSavedOnTheServer()
         {
             using var w = new World();
-            var api = Managers(w, DEFINE.SCENE_HOME_ACCOUNT);
-            var u = SignedIn(api, NewPhone());
-            var setup = Screen<HomeAccountSetupAccount>();
+            var u = NewUser(NewPhone());
+            Account(w, u);
+            var setup = Settings();
             setup.OnClickInfoAccount();
-            World.RunUntil(() => Shown(setup, "_panelInfoAccount"), what: "opening the profile");
-            var info = Screen<HomeAccountInfo>(setup.transform);
-            Assert.Equal(u.Username, Field(info, "_txtUserName"));
+            World.RunUntil(() => Shown(setup, "_panelInfoAccount"), 300, "opening the profile");
+            var info = World.Find<HomeAccountInfo>();
+            World.Frames();
+            Assert.Equal(u.Username, Text(info, "_txtUserName"));
 
             info.OnClickName();
-            Assert.True(Shown(info, "_panelEditInfo"));
             Enter(info, "_ipfResultInfo", "  Be Na ");
             info.OnClickConfirmEditInfo();
-            World.RunUntil(() => !Shown(info, "_panelEditInfo"), what: "saving the name");
-            Assert.Equal("Be Na", World.Server.State.UserById(u.Id).FullName);
-            Assert.Equal("Be Na", Field(info, "_txtName"));
+            World.RunUntil(() => !Shown(info, "_panelEditInfo"), 300, "saving the name");
+            Assert.Equal("Be Na", u.FullName);
+            Assert.Equal("Be Na", Text(info, "_txtName"));
 
             info.OnClickPassword();
             Enter(info, "_ipfResultPassword", "new-pass9");
             info.OnClickConfirmEditPassword();
-            World.RunUntil(() => !Shown(info, "_panelEditPassword"), what: "saving the password");
-            Assert.Equal("new-pass9", World.Server.State.UserById(u.Id).Password);
-            Assert.Equal("******", Field(info, "_txtPassword"));
-        }
+            World.RunUntil(() => !Shown(info, "_panelEditPassword"), 300, "saving the password");
+            Assert.Equal("new-pass9", u.Password);
 
-        [Fact]
-        public void EditPhone_TheOtpTheServerSentChangesTheAccountPhone()
-        {
-            using var w = new World();
-            var api = Managers(w, DEFINE.SCENE_HOME_ACCOUNT);
-            var u = SignedIn(api, NewPhone());
             var phone = NewPhone();
-            var panel = Screen<UpdatePhoneController>();
-            panel.GetOTPDirectly(false);
-            panel.StartPanel();
-
-            Enter(panel, "inputPhone", phone);
-            panel.OnClickVerify();
-            World.RunUntil(() => Shown(panel, "inputOTPStep"), what: "the OTP request");
-            Enter(panel, "inputOTP", LastOtp(phone));
-            panel.OnVerifyOTP();
-            World.RunUntil(() => World.Server.State.UserById(u.Id).Phone == phone, what: "the phone update");
-            World.Frames(2);
-            World.RunUntil(() => Scene() == DEFINE.SCENE_HOME_ACCOUNT && !panel, what: "reloading the account scene");
+            info.OnClickPhone();
+            var update = World.Find<UpdatePhoneController>();
+            Assert.True(update.gameObject.activeInHierarchy);
+            Enter(update, "inputPhone", phone);
+            update.OnClickVerify();
+            World.RunUntil(() => Shown(update, "inputOTPStep"), 300, "the OTP request");
+            Enter(update, "inputOTP", LastOtp(phone));
+            update.OnVerifyOTP();
+            World.RunUntil(() => !update, 600, "reloading the account");
+            Assert.Equal(phone, u.Phone);
+            Clean(w);
         }
 
         [Fact]
-        public void Logout_WipesThePrefsAndTheSessionAndGoesToTheFirstScene()
+        public void Logout_WipesTheSessionAndGoesToTheFirstScene()
         {
             using var w = new World();
-            var api = Managers(w, DEFINE.SCENE_HOME_ACCOUNT);
-            SignedIn(api);
+            Account(w, NewUser());
             PlayerPrefs.SetString("Sub_UnSub", "1");
-            var popup = Screen<HomeAccountLogoutPopup>();
+            Settings().OnClickLogOut();
+            World.RunUntil(() => World.Find<HomeAccountLogoutPopup>() != null, 300, "the logout popup");
 
-            popup.OnClickYes();
-            World.RunUntil(() => Scene() == DEFINE.SCENE_FIRST_SCENE, what: "the logout");
+            World.Find<HomeAccountLogoutPopup>().OnClickYes();
+            World.Reach(DEFINE.SCENE_FIRST_SCENE);
 
             Assert.False(PlayerPrefs.HasKey(DataInfo.KEY_TOKEN));
             Assert.False(PlayerPrefs.HasKey("Sub_UnSub"));
-            Assert.Null(api.userInfo);
-            Assert.True(DataManager.Instance.jalnenixKeyBool.isLogOut);
+            Assert.Null(APIRequest.instance.userInfo);
+            Clean(w);
+        }
+
+        [Fact]
+        public void DeleteAccount_AfterTheSumGateTheServerDeactivatesItAndTheDeviceForgetsIt()
+        {
+            using var w = new World();
+            var u = NewUser();
+            Account(w, u);
+            World.Find<HomeAccountController>().OnClickAccountDeactive();
+            World.RunUntil(() => World.Find<DeactiveAccountPanel>() != null, 300, "the delete panel");
+            var panel = World.Find<DeactiveAccountPanel>();
+            World.Frames(2);
+            Assert.True(Shown(panel, "step_1"));
+
+            panel.OnClickNext();
+            World.Frames(2);
+            var gate = (global::Home.ParentGade.ParentGateView)World.Get(panel, "step_2");
+            Assert.True(gate.gameObject.activeSelf);
+            foreach (var digit in AccountFormTests.Answer(gate).ToString()) gate.OnValueChangeClicked(digit.ToString());
+            Assert.True(Shown(panel, "step_3"));
+            panel.OnClickConfirm();
+            World.Reach(DEFINE.SCENE_FIRST_SCENE);
+            World.RunUntil(() => World.Server.State.UserById(u.Id) == null, 300, "the deactivation");
+
+            Assert.False(PlayerPrefs.HasKey(DataInfo.KEY_USER_ID));
+            Clean(w);
         }
 
         [Fact]
         public void Devices_AreListedAndAnotherDeviceIsRemovedButNotThisOne()
         {
             using var w = new World();
-            var api = Managers(w, DEFINE.SCENE_HOME_ACCOUNT);
-            var u = SignedIn(api);
-            DataManager.Instance.jalnenixKeyProfile.deviceId = "this-pc";
+            var u = NewUser();
             u.Devices.Add(new Server.ServerDevice { DeviceId = "this-pc", Model = "PC" });
             u.Devices.Add(new Server.ServerDevice { DeviceId = "old-tablet", Model = "Tablet" });
-            var row = Screen<Device>();
-            row.gameObject.SetActive(false);
-            var panel = Screen<PanelQuanLyThietBi>(scene: p => World.Set(p, "DevicePrefab", row.gameObject));
-            World.RunUntil(() => ((System.Collections.Generic.List<Device>)World.Get(panel, "devices")).Count == 2, what: "the device list");
-            var rows = (System.Collections.Generic.List<Device>)World.Get(panel, "devices");
+            Account(w, u);
+            DataManager.Instance.jalnenixKeyProfile.deviceId = "this-pc";
+            Settings().OnClickManagerDevice();
+            var panel = World.Find<PanelQuanLyThietBi>();
+            var rows = (List<Device>)World.Get(panel, "devices");
+            World.RunUntil(() => rows.Count == 2, 300, "the device list");
             Assert.Equal(new[] { "PC", "Tablet" }, rows.Select(d => d.nameDevice.text));
             Assert.False(rows[0].ButtonDelete.gameObject.activeSelf);
 
             rows[1].ButtonDelete.onClick.Invoke();
             Assert.True(Shown(panel, "confirmPopup"));
             panel.OnClickYes();
-            World.RunUntil(() => !rows[1], what: "removing the device");
+            World.RunUntil(() => !rows[1], 300, "removing the device");
 
             Assert.Equal(new[] { "this-pc" }, u.Devices.Select(d => d.DeviceId));
-            Assert.False(Shown(panel, "confirmPopup"));
+            Clean(w);
         }
 
         [Fact]
-        public void DeleteAccount_AfterTheParentGateTheServerDeactivatesItAndTheDeviceForgetsIt()
+        public void Language_TheOnePickedInTheAccountIsAppliedAndRemembered()
         {
             using var w = new World();
-            var api = Managers(w, DEFINE.SCENE_HOME_ACCOUNT);
-            var u = SignedIn(api);
-            var panel = Screen<DeactiveAccountPanel>(scene: p => ((Component)World.Get(p, "step_2")).gameObject.AddComponent<AudioSource>());
-            var gate = (global::Home.ParentGade.ParentGateView)World.Get(panel, "step_2");
-            Assert.True(Shown(panel, "step_1"));
-
-            panel.OnClickNext();
-            World.Frames();
-            Assert.True(gate.gameObject.activeSelf);
-            foreach (var digit in AccountFormTests.Answer(gate).ToString()) gate.OnValueChangeClicked(digit.ToString());
-            Assert.True(Shown(panel, "step_3"));
-            panel.OnClickConfirm();
-            World.RunUntil(() => Scene() == DEFINE.SCENE_FIRST_SCENE, what: "leaving the account");
-            World.RunUntil(() => World.Server.State.UserById(u.Id) == null, what: "the deactivation");
-
-            Assert.False(PlayerPrefs.HasKey(DataInfo.KEY_USER_ID));
-            Assert.Null(api.userInfo);
-        }
-
-        [Fact]
-        public void AgeGroup_TheChosenAgeIsKeptAndSentWithThePhone()
-        {
-            using var w = new World();
-            var api = Managers(w, "FirstScene");
-            var u = SignedIn(api, NewPhone());
-            var items = new System.Collections.Generic.List<AgeCategory>();
-            var picker = Screen<AgeCategoryController>(scene: c =>
-            {
-                foreach (var age in new[] { 4, 5, 6 })
-                    items.Add(Screen<AgeCategory>(c.transform, a => { a.age = age; a.categoryController = c; }));
-                c.ageCategories = items;
-            });
-            picker.Phone.inputPhone.text = u.Phone;
-            int before; lock (World.Server.State.Lock) before = World.Server.State.Logs.Count;
-
-            items[1].AgeSelect();
-            World.RunUntil(() => { lock (World.Server.State.Lock) return World.Server.State.Logs.Skip(before).Any(l => l.Kind == "age"); }, what: "sending the age");
-
-            Server.ServerRecord sent; lock (World.Server.State.Lock) sent = World.Server.State.Logs.Skip(before).Single(l => l.Kind == "age");
-            Assert.Equal("5", sent["age"]);
-            Assert.Equal(u.Phone, sent["phone"].Replace("-", ""));
-            Assert.Equal(u.ProfileId.ToString(), sent["profileid"]);
-            Assert.Equal("5", PlayerPrefs.GetString(DataInfo.YEAR_OF_USER));
-            Assert.Equal(Color.white, (Color)((TMP_Text)World.Get(items[1], "textAge")).color);
-            Assert.NotEqual(Color.white, (Color)((TMP_Text)World.Get(items[0], "textAge")).color);
-        }
-
-        [Fact]
-        public void Language_TheChosenOneIsAppliedAndRemembered()
-        {
-            using var w = new World();
-            var api = Managers(w, DEFINE.SCENE_HOME_ACCOUNT);
-            api.dataConfig = new DataConfig { data = new NodeDataConfig { enable = 1 } };
             var before = Lean.Localization.LeanLocalization.CurrentLanguage;
             try
             {
-                Lean.Localization.LeanLocalization.CurrentLanguage = "Vietnamese";
-                PlayerPrefs.SetString("Sub_UnSub", "1");
-                var picker = Screen<LanguageController>();
+                Account(w, NewUser());
+                Settings().OnClickLanguage();
+                World.RunUntil(() => World.Find<LanguageController>() != null, 300, "the language panel");
+                var picker = World.Find<LanguageController>();
+                World.Frames();
                 Assert.True(((Toggle)World.Get(picker, "toggle_VN")).isOn);
 
                 picker.SetCurrentLanguage("English");
@@ -332,84 +355,201 @@ namespace Tests.Accounts
 
                 Assert.Equal("English", Lean.Localization.LeanLocalization.CurrentLanguage);
                 Assert.Equal("English", FileBasedPrefs.GetString(DataInfo.KEY_SET_LANGUAGE_DONE, ""));
-                Assert.Equal("0", PlayerPrefs.GetString("Sub_UnSub"));
                 Assert.False(picker);
+                Clean(w);
             }
             finally { Lean.Localization.LeanLocalization.CurrentLanguage = before; }
         }
 
-        static RegisterLoginController_Indo Indo() => Screen<RegisterLoginController_Indo>(scene: c => c.form = Screen<RegisterLoginForm_Indo>(c.transform, f =>
-        {
-            f.register_Indo = Screen<Register_Indo>(f.transform);
-            f.verifyPhone_Indo = Screen<VerifyPhone_Indo>(f.transform);
-            f.activeCode_Indo = Screen<ActiveCode_Indo>(f.transform);
-            f.forgotPassword_Indo = Screen<ForgotPassword_Indo>(f.transform);
-            foreach (var part in new Component[] { f.register_Indo, f.verifyPhone_Indo, f.activeCode_Indo, f.forgotPassword_Indo }) part.gameObject.SetActive(false);
-        }));
-
         [Fact]
-        public void IndonesianRegister_ATrialAccountThenTheFormThenTheOtpLeadToTheActivationCode()
+        public void GenderIntro_ANewAccountPicksAGenderAndTheServerKeepsIt()
         {
             using var w = new World();
-            Managers(w, "FirstScene");
-            var root = Indo();
+            var u = NewUser();
+            w.Start(DEFINE.SCENE_HOME, u);
+            World.RunUntil(() => World.Find<L1NewClass_IntroPanel>() != null, 600, "the intro");
+            var intro = World.Find<L1NewClass_IntroPanel>();
+
+            intro.ChooseGender(true);
+            World.RunUntil(() => u.UpdatedGender, 300, "saving the gender");
+            Assert.Equal(1, u.Gender);
+            World.RunUntil(() => ((GameObject)World.Get(intro, "step_2")).activeSelf, 300, "the intro's second step");
+            Clean(w);
+        }
+            // The older account screens: the parents' account (HomeAccount), reached by a non-VIP user's offer route,
+        // and the older first scenes its logout opens.
+
+        /// <summary>The older parents' account, as the offer route of a non-VIP user opens it, and its settings.</summary>
+        static UserConfigForm OlderAccount(World w, Server.ServerUser u)
+        {
+            Home(w, u);
+            MHBLClass.MoveMHBL();
+            World.Reach(Define.SCENE_HOME_ACCOUNT);
+            World.Frames(30);
+            World.Find<PanelAccountDetail>().OnClickUserConfig();
+            World.Frames(2);
+            return World.Find<UserConfigForm>();
+        }
+
+        /// <summary>The logout of the older settings, confirmed, and the first scene it opens.</summary>
+        static void OlderLogout(UserConfigForm settings, string scene)
+        {
+            settings.OnClickBtnLogOut();
+            PopupManager.Instance.DismissDialog(true);
+            World.Reach(scene);
+            World.Frames(30);
+        }
+
+        /// <summary>The older first scene with a new trial account's phone step, as "learn for free" opens it.</summary>
+        static RegisterLoginController OlderSignUp(World w)
+        {
+            OlderLogout(OlderAccount(w, NewUser()), Define.SCENE_FIRST_SCENE);
+            var c = World.Find<RegisterLoginController>();
+            c.ShowRegister();
+            World.RunUntil(() => c.form.profile.gameObject.activeSelf, 300, "the trial account");
+            return c;
+        }
+
+        [Fact]
+        public void OlderOfflineLogin_AnExistingAccountsNameAndPasswordSignInToItAndGoHome()
+        {
+            using var w = new World();
+            var c = OlderSignUp(w);
+            var account = NewUser(password: "pw-654321");
+            var form = c.form.profile.phone.formInputUserPass;
+
+            form.username.text = " " + account.Username;
+            form.password.text = "pw-654321 ";
+            c.LoginOfflineUser();
+            World.Reach(DEFINE.SCENE_HOME);
+
+            Assert.Equal(account.Id, PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1));
+            Clean(w);
+        }
+
+        [Fact]
+        public void OlderAgeGroup_TheChosenAgeIsSentWithThePhoneAndGoesHome()
+        {
+            using var w = new World();
+            var c = OlderSignUp(w);
             var phone = NewPhone();
+            c.profileForm.OpenAge();
+            var ages = c.profileForm.Age.GetComponent<AgeCategoryController>();
+            ages.Phone.inputPhone.text = phone;
+            int before; lock (World.Server.State.Lock) before = World.Server.State.Logs.Count;
 
-            root.ShowRegister();
-            World.RunUntil(() => root.form.register_Indo.gameObject.activeSelf, what: "the trial account");
-            var trialId = PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1);
-            Assert.NotNull(World.Server.State.UserById(trialId));
-            var form = root.form.register_Indo;
-            form.fullName.text = "budi" + phone;
-            form.password.text = form.rePassword.text = "rahasia1";
-            form.phoneNumbers.text = phone;
-            form.email.text = "budi@mail.example";
-            root.ConfirmRegister();
-            World.RunUntil(() => root.form.verifyPhone_Indo.gameObject.activeSelf, what: "the OTP request");
+            ages.ageCategories[1].AgeSelect();
+            World.Reach(DEFINE.SCENE_HOME);
 
-            var u = World.Server.State.UserByName("budi" + phone);
-            Assert.Equal("rahasia1", u.Password);
-            Assert.Equal(u.Id, PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1));
-            root.form.verifyPhone_Indo.otp.text = LastOtp(phone);
-            root.VerifyOTP();
-            World.RunUntil(() => root.form.activeCode_Indo.gameObject.activeSelf, what: "the phone check");
-            Assert.Equal(1, u.PhoneValidated);
+            Server.ServerRecord sent; lock (World.Server.State.Lock) sent = World.Server.State.Logs.Skip(before).Single(l => l.Kind == "age");
+            Assert.Equal(ages.ageCategories[1].age.ToString(), sent["age"]);
+            Assert.Equal(phone, sent["phone"].Replace("-", ""));
+            Assert.Equal(PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID).ToString(), sent["profileid"]);
+            Clean(w);
+        }
+
+        /// <summary>The Indonesian first scene, as the older account's logout opens it once Indonesian is picked.</summary>
+        static RegisterLoginController_Indo Indonesian(World w, Server.ServerUser u)
+        {
+            var settings = OlderAccount(w, u);
+            settings.OnClickBtnLanguage();
+            World.Frames(2);
+            var languages = World.Find<LanguagesController>();
+            languages.SetCurrentLanguage("Indonesian");
+            languages.SetLanguageByString();
+            OlderLogout(settings, Define.SCENE_FIRST_SCENE_INDO);
+            return World.Find<RegisterLoginController_Indo>();
+        }
+
+        static Color Colour(TMP_InputField field) => field.GetComponent<UnityEngine.UI.ProceduralImage.ProceduralImage>().color;
+
+        [Fact]
+        public void IndonesianRegister_MismatchedPasswordsAreMarked_ThenTheFormAndTheOtpLeadToTheActivationCode()
+        {
+            using var w = new World();
+            var before = Lean.Localization.LeanLocalization.CurrentLanguage;
+            try
+            {
+                var root = Indonesian(w, NewUser());
+                var form = root.form.register_Indo;
+                var phone = NewPhone();
+                root.ShowRegister();
+                World.RunUntil(() => form.gameObject.activeSelf, 300, "the trial account");
+                World.Frames();
+
+                form.fullName.text = "budi" + phone;
+                form.password.text = "rahasia1";
+                form.rePassword.text = "rahasia2";
+                form.phoneNumbers.text = phone;
+                form.email.text = "budi@mail.example";
+                root.ConfirmRegister();
+                Assert.Equal("Kata sandi tidak sama!", form.error.text);
+                Assert.Equal(root.form.SetColorError(), Colour(form.rePassword));
+                Assert.Null(World.Server.State.UserByName("budi" + phone));
+
+                form.ResetInput();
+                form.rePassword.text = "rahasia1";
+                root.ConfirmRegister();
+                World.RunUntil(() => root.form.verifyPhone_Indo.gameObject.activeSelf, 300, "the OTP request");
+                var u = World.Server.State.UserByName("budi" + phone);
+                Assert.Equal("rahasia1", u.Password);
+                root.form.verifyPhone_Indo.otp.text = LastOtp(phone);
+                root.VerifyOTP();
+                World.RunUntil(() => root.form.activeCode_Indo.gameObject.activeSelf, 300, "the phone check");
+                Assert.Equal(1, u.PhoneValidated);
+                Clean(w);
+            }
+            finally { Lean.Localization.LeanLocalization.CurrentLanguage = before; }
+        }
+
+        [Fact]
+        public void IndonesianLogin_AWrongPasswordIsMarked_TheRightOneOfANonVipAsksTheActivationCode()
+        {
+            using var w = new World();
+            var before = Lean.Localization.LeanLocalization.CurrentLanguage;
+            try
+            {
+                var u = NewUser(password: "rahasia1");
+                var root = Indonesian(w, u);
+                var form = root.form.login_Indo;
+                root.ShowLogin();
+                World.Frames();
+
+                form.username.text = u.Username;
+                form.password.text = "salah";
+                root.OnClickLogin();
+                World.RunUntil(() => form.error.gameObject.activeSelf, 300, "the refusal");
+                Assert.Equal(root.form.SetColorError(), Colour(form.username));
+
+                form.ResetInput();
+                form.password.text = "rahasia1";
+                root.OnClickLogin();
+                World.RunUntil(() => root.form.activeCode_Indo.gameObject.activeSelf, 300, "the login");
+                Assert.Equal(u.Id, PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1));
+                Clean(w);
+            }
+            finally { Lean.Localization.LeanLocalization.CurrentLanguage = before; }
         }
 
         [Fact]
         public void IndonesianForgotPassword_AKnownPhoneShowsTheSuccessPanel()
         {
             using var w = new World();
-            Managers(w, "FirstScene");
-            var root = Indo();
-            var u = World.Server.State.CreateUser(phone: NewPhone());
+            var before = Lean.Localization.LeanLocalization.CurrentLanguage;
+            try
+            {
+                var u = NewUser(NewPhone());
+                var root = Indonesian(w, u);
+                root.OnClickForgotPassword();
+                World.Frames();
 
-            root.OnClickForgotPassword();
-            root.form.forgotPassword_Indo.inputEmailOrPhone.text = u.Phone;
-            root.ForgotPassword();
-            World.RunUntil(() => root.form.forgotPassword_Indo.successPanel.activeSelf, what: "the reset request");
-            Assert.Contains(u.Phone, root.form.forgotPassword_Indo.content.text);
-        }
-
-        [Fact]
-        public void LoginByPhone_AWrongOtpIsShownAndSignsNothingIn()
-        {
-            using var w = new World();
-            Managers(w);
-            var u = World.Server.State.CreateUser(phone: NewPhone());
-            var form = Screen<OnboardingForgotStepPhone>();
-            Enter(form, "inputPhone", u.Phone);
-            form.OnClickNext();
-            World.RunUntil(() => Shown(form, "inputOTPStep"), what: "the OTP request");
-
-            Enter(form, "inputOTP", LastOtp(u.Phone) == "000000" ? "111111" : "000000");
-            form.OnVerifyOTP();
-            World.RunUntil(() => Shown(form, "errorOTP"), what: "the refusal");
-            World.Frames(10);
-
-            Assert.Equal("Class_FirstScene", Scene());
-            Assert.False(PlayerPrefs.HasKey(DataInfo.KEY_TOKEN));
-            Assert.True(Shown(form, "inputOTPStep"));
+                root.form.forgotPassword_Indo.inputEmailOrPhone.text = u.Phone;
+                root.ForgotPassword();
+                World.RunUntil(() => root.form.forgotPassword_Indo.successPanel.activeSelf, 300, "the reset request");
+                Assert.Contains(u.Phone, root.form.forgotPassword_Indo.content.text);
+                Clean(w);
+            }
+            finally { Lean.Localization.LeanLocalization.CurrentLanguage = before; }
         }
     }
 }

@@ -455,8 +455,15 @@ namespace UnityEngine
         {
             if (m_Destroyed) return;
             bool wasActive = activeInHierarchy;
+            // As in Unity: every script of the tree gets OnDisable, parents first, before any object of it goes.
+            DisableTree();
             foreach (Transform ch in transform.m_Children.ToArray()) ch.gameObject.DestroyTree(wasActive);
             DestroyTree(wasActive, true);
+        }
+        void DisableTree()
+        {
+            foreach (var c in m_Components.ToArray()) if (c is MonoBehaviour mb && IsAlive(mb) && mb.m_On) { mb.m_On = false; Messages.Call(mb, "OnDisable"); }
+            foreach (Transform ch in transform.m_Children.ToArray()) if (IsAlive(ch.gameObject)) ch.gameObject.DisableTree();
         }
         void DestroyTree(bool parentActive, bool top = false)
         {
