@@ -347,7 +347,7 @@ public class ActiveCodeController : MonoBehaviour
  
     void GoToHomeScene()
     {
-        SceneManager.LoadSceneAsync("Home").completed += LoadSceneCompleted;
+        SceneManager.LoadSceneAsync(IxtaNix.DEFINE.SCENE_HOME).completed += LoadSceneCompleted;
     }
 
     void LoadSceneCompleted(AsyncOperation asyncOperation)

@@ -305,7 +305,7 @@ public class RegisterLoginController_Indo : MonoBehaviour
 	public void GoToHomeScene()
     {
 		// The cycle is hidden once loading finishes, so it stays visible across the scene switch.
-		SceneManager.LoadSceneAsync("Home").completed += LoadSceneCompleted;
+		SceneManager.LoadSceneAsync(IxtaNix.DEFINE.SCENE_HOME).completed += LoadSceneCompleted;
 	}
 	private void LoadSceneCompleted(AsyncOperation asyncOperation)
 	{
