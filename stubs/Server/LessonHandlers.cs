@@ -50,7 +50,7 @@ namespace Server
         {
             ["info"] = UnitInfo(u), ["lessons"] = new JArray(LessonsOf((int)u["id"]).Select(l => LessonJson(l))), ["activities"] = new JArray(), ["tutors"] = new JArray(),
             ["curentPartList"] = new JArray(),
-            ["liveclass"] = new JObject { ["id"] = 0, ["name"] = "", ["imagePath"] = "/img/part.png", ["videoPath"] = "", ["videoPath2"] = "", ["description"] = "", ["type"] = 0, ["duration"] = 0,
+            ["liveclass"] = u["liveclass"] is JObject live ? LiveInfo(live, (int)u["id"]) : new JObject { ["id"] = 0, ["name"] = "", ["imagePath"] = "/img/part.png", ["videoPath"] = "", ["videoPath2"] = "", ["description"] = "", ["type"] = 0, ["duration"] = 0,
                 ["num_star"] = 0, ["num_gift"] = 0, ["processed"] = false, ["start_time_1st"] = "", ["end_time_1st"] = "", ["start_time_2nd"] = "", ["end_time_2nd"] = "" }
         };
 
@@ -62,7 +62,7 @@ namespace Server
             var first = GamesOf((int)p["id"]).FirstOrDefault();
             return new JObject
             {
-                ["id"] = p["id"], ["name"] = p["name"], ["description"] = "", ["isActive"] = true, ["slug"] = "part-" + p["id"], ["imgPart"] = p["imgPart"], ["lessonId"] = p["lessonId"],
+                ["id"] = p["id"], ["name"] = p["name"], ["description"] = p["description"] ?? "", ["isActive"] = true, ["slug"] = "part-" + p["id"], ["imgPart"] = p["imgPart"], ["lessonId"] = p["lessonId"],
                 ["partCode"] = p["partCode"], ["position"] = p["position"], ["versionMatch"] = 1, ["target"] = p["target"], ["vietnameseSubtile"] = "",
                 ["step"] = new JObject { ["id"] = first?["id"] ?? 0, ["partId"] = p["id"], ["name"] = (string)first?["name"] ?? "", ["video"] = "", ["video2"] = "", ["partCode"] = p["partCode"] },
                 ["lesson"] = l == null ? null : LessonJson(l, false)
@@ -211,9 +211,24 @@ namespace Server
             Map("getStickerTopicsMath", stickers);
 
             Map("getTime", r => Ok("Success", new { data = new { current_time = Now(), time = Now() } }));
-            Map("getLiveClassDetailForCyroTo", r => Ok("Success", new { data = new { info = LiveInfo(1), games = new object[0] } }));
-            Map("liveClass/list", r => Ok("Success", new { data = new[] { LiveInfo(1) } }));
-            Map("liveClass/gameRanking", r => Ok("Success", new { data = new object[0] }));
+            // The live class of the level's week (the unit's "liveclass": its video and games, each game's data with its appearance and ranking times).
+            Map("getLiveClassDetailForCyroTo", r =>
+            {
+                var u = Units().FirstOrDefault(x => (int)x["levelId"] == LevelOf(r) && (int)x["weekIndex"] == r.I("weekindex") && x["liveclass"] is JObject);
+                if (u == null) return Fail("No live class this week");
+                var live = (JObject)u["liveclass"];
+                return Ok("Success", new { data = new { info = LiveInfo(live, (int)u["id"]), games = new JArray(live["games"].Select(g => ById("games", (int)g)["data"])) } });
+            });
+            Map("liveClass/list", r => Ok("Success", new { data = Units().Where(u => u["liveclass"] is JObject).Select(u => LiveInfo((JObject)u["liveclass"], (int)u["id"])) }));
+            // The game's ranking: the best points sent for it, top three.
+            Map("liveClass/gameRanking", r =>
+            {
+                List<ServerRecord> sent;
+                lock (State.Lock) sent = State.Points.Where(p => p.Kind == "liveclass" && p["liveid"] == r.P("liveid") && p["gameid"] == r.P("gameid")).ToList();
+                var best = sent.GroupBy(p => p["profileid"]).Select(g => (user: State.UserById(int.Parse(g.Key)), point: g.Max(p => float.Parse(p["point"], CultureInfo.InvariantCulture))))
+                    .Where(x => x.user != null).OrderByDescending(x => x.point).Take(3);
+                return Ok("Success", new { data = best.Select((x, i) => new { rank = i + 1, profileid = x.user.ProfileId, image = x.user.Avatar, name = x.user.ProfileName }) });
+            });
             Map("liveClass/reactInfo", r => Ok("Success", new { data = new { list = new string[0], number = 0 } }));
             Map("liveClass/pushReact", r => Ok());
 
@@ -238,16 +253,19 @@ namespace Server
             MapHost("api.wordservice.example", "/api/wordsInfo", words);
         }
 
-        object LiveInfo(int id)
+        /// <summary>A unit's live class: two half-hour sessions (tomorrow and the day after at 19:00); its status and session from the server's clock.</summary>
+        JObject LiveInfo(JObject live, int unitId)
         {
-            var now = DateTime.Now;
+            var day = DateTime.Now.Date.AddDays(1);
+            DateTime s1 = day.AddHours(19), e1 = s1.AddMinutes(30), s2 = s1.AddDays(1), e2 = s2.AddMinutes(30), now = DateTime.Now + State.ClockOffset;
             string F(DateTime t) => t.ToString("yyyy-MM-dd HH:mm:ss");
-            return new
+            return new JObject
             {
-                id, name = "Live class " + id, description = "", imagePath = "/img/part.png", videoPath = "", videoPath2 = "", playingTime = "30", status = 0, num_star = 0, num_gift = 0,
-                start_time_1st = F(now.Date.AddDays(1).AddHours(19)), end_time_1st = F(now.Date.AddDays(1).AddHours(19.5)), start_time_2nd = F(now.Date.AddDays(2).AddHours(19)),
-                end_time_2nd = F(now.Date.AddDays(2).AddHours(19.5)), current_time = Now(), live_index = 1, numReact = 0, view_type = 0, lesson_id = 0, sortType = 0, isCommercial = 0,
-                startTimeCommercial = 0, endTimeCommercial = 0
+                ["id"] = live["id"], ["unitId"] = unitId, ["name"] = live["name"], ["description"] = live["description"], ["imagePath"] = live["imagePath"], ["videoPath"] = live["videoPath"],
+                ["videoPath2"] = live["videoPath2"], ["playingTime"] = live["playingTime"], ["status"] = now < s1 ? 0 : now < e1 ? 1 : now < s2 ? 0 : now < e2 ? 1 : 2, ["live_index"] = now < e1 ? 1 : 2,
+                ["start_time_1st"] = F(s1), ["end_time_1st"] = F(e1), ["start_time_2nd"] = F(s2), ["end_time_2nd"] = F(e2), ["current_time"] = Now(), ["num_star"] = 0, ["num_gift"] = 0,
+                ["numReact"] = 0, ["view_type"] = 0, ["lesson_id"] = 0, ["sortType"] = 0, ["type"] = 0, ["duration"] = 0, ["processed"] = false, ["isCommercial"] = 0,
+                ["startTimeCommercial"] = 0, ["endTimeCommercial"] = 0
             };
         }
 
