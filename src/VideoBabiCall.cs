@@ -340,6 +340,7 @@ public class VideoBabiCall : MonoBehaviour
     private void GetURLVideo()
     {
         urlVideo = DataManager.Instance.jalnenixKeyString.urlIxtaNixCall;
+        idLevel = DataManager.Instance.getIdLevel();
         idLesson = DataManager.Instance.jalnenixKeyInt.idLesson;
         idStep = DataManager.Instance.jalnenixKeyInt.idStep;
         idUnit = DataManager.Instance.jalnenixKeyInt.idUnit;
@@ -550,9 +551,9 @@ public class VideoBabiCall : MonoBehaviour
     private void CalculateUnlockLessons()
     {        
         // Assumes at least one unit with at least one lesson; an empty list throws.
-        int unitIdLastRemote = APIRequest.instance.dataUnit.data.Count - 1; //last unit remote index
-        int lessonLastRemoteIndex = APIRequest.instance.dataUnit.data[unitIdLastRemote].lessons.Count - 1;
-        int lastRemoteLessonId = APIRequest.instance.dataUnit.data[unitIdLastRemote].lessons[lessonLastRemoteIndex].id;
+        int unitIdLastRemote = APIRequest.instance.allUnit.data.Count - 1; //last unit remote index
+        int lessonLastRemoteIndex = APIRequest.instance.allUnit.data[unitIdLastRemote].lessons.Count - 1;
+        int lastRemoteLessonId = APIRequest.instance.allUnit.data[unitIdLastRemote].lessons[lessonLastRemoteIndex].id;
 
         bool isCompleteLesson = false;
         isCompleteLesson = APIRequest.instance.IsCompleteLessonFromId(idLesson.ToString());
@@ -568,7 +569,7 @@ public class VideoBabiCall : MonoBehaviour
                 UsingFirebaseAnalytic.instance.CompletedUnit(nameUnit, unitComplete.info.unitCode);
                 LocalStickerProfile.Instance.DoUnlockSticker();
                 StickerManager.Instance.mIsUnlockStickerFromBabiCall = true;
-                int unitIdComplete = APIRequest.instance.dataUnit.data.FindIndex(b => b.info.id == idUnit);
+                int unitIdComplete = APIRequest.instance.allUnit.data.FindIndex(b => b.info.id == idUnit);
 
                 if (unitIdComplete == 0 && DataManager.Instance.getLevel() == 1)
                 {
@@ -578,7 +579,7 @@ public class VideoBabiCall : MonoBehaviour
 
                 // Reads the unit after the completed one; completing the last unit would go out of
                 // range.
-                Unit unitNext = APIRequest.instance.dataUnit.data[unitIdComplete + 1];
+                Unit unitNext = APIRequest.instance.allUnit.data[unitIdComplete + 1];
 
                 int numOfLessonNextUnit = 0;
                 // Counts completed lessons in the next unit, skipping its last lesson.
@@ -653,7 +654,7 @@ public class VideoBabiCall : MonoBehaviour
                 UsingFirebaseAnalytic.instance.CompletedUnit(nameUnit, unitComplete.info.unitCode);
                 LocalStickerProfile.Instance.DoUnlockSticker();
                 StickerManager.Instance.mIsUnlockStickerFromBabiCall = true;
-                int unitIdComplete = APIRequest.instance.dataUnit.data.FindIndex(b => b.info.id == idUnit);
+                int unitIdComplete = APIRequest.instance.allUnit.data.FindIndex(b => b.info.id == idUnit);
 
                 if (unitIdComplete == 0 && DataManager.Instance.getLevel() == 1)
                 {
@@ -667,7 +668,7 @@ public class VideoBabiCall : MonoBehaviour
                     UsingFirebaseAnalytic.instance.CompletedTrialUnit();
                 }
 
-                Unit unitNext = APIRequest.instance.dataUnit.data[unitIdComplete + 1];
+                Unit unitNext = APIRequest.instance.allUnit.data[unitIdComplete + 1];
 
                 int numOfLessonNextUnit = 0;
                 for (int i = 0; i < unitNext.lessons.Count - 1; i++)
