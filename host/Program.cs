@@ -87,6 +87,7 @@ namespace Host
         {
             Directory.CreateDirectory(dataFolder);
             Engine.Reset(dataFolder);
+            Microphone.Present = true; // a PC with a microphone (it records silence)
             UnityWebRequest.ServerOverride = serverUrl;
             Engine.SceneBuilder = SceneBuilder.Build;
             Engine.PrefabBuilder = SceneBuilder.BuildPrefab;

@@ -1,3 +1,12 @@
+using System.Collections.Generic;
+using System.Linq;
+using MiniGameFrameWork;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.UI.ProceduralImage;
+using UnityEngine.Video;
+
 namespace Host
 {
     /// <summary>The live class's files: its schedule, the live lesson, the video call, speaking and notifications.</summary>
@@ -5,7 +14,190 @@ namespace Host
     {
         static void LiveFiles()
         {
+            AudioClip Voice(string name) => AudioClip.Create(name, 8000, 1, 16000, false);
+            Sprite Art(string name) => Sprite.Create(new Texture2D(1, 1) { name = name }, new Rect(0, 0, 1, 1), Vector2.zero);
+
+            // LiveClassIxtaNix: the week's class, its two sessions, the countdown that joins it when it starts.
             Scene("LiveClassIxtaNix", canvas => Add<IxtaNix.HomeLiveClassController>(canvas));
+            Hold<IxtaNix.HomeLiveClassController>(c =>
+            {
+                Set(c, "BtnTime", Add<IxtaNix.LiveClassCounDown>(c.transform, "BtnTime", false).gameObject);
+                Set(c, "BtnThamGiaLiveClass", Object("BtnThamGiaLiveClass", c.transform, typeof(Image), typeof(Button)));
+                Set(c, "btnChuaDenGio", Object("BtnChuaDenGio", c.transform, typeof(AudioSource)));
+                foreach (var f in new[] { "BtnThamGiaLiveClass", "btnChuaDenGio" }) ((GameObject)Field(c.GetType(), f).GetValue(c)).SetActive(false);
+                foreach (var line in new[] { "TextTimeLine1", "TextTimeline2" }) Set(c, line, Object(line, c.transform, typeof(TextMeshProUGUI)));
+                c.anouncementVoice = new[] { Voice("SoonVoice"), Voice("LaterVoice") };
+            });
+
+            // GameIxtaNix: the live lesson's panel, shown instead of the steps when the part is a live class.
+            Hold<StatusManagerWhilePlayingGame>(player => player.PanelLiveClass = Add<LiveClassControler>(player.transform, "PanelLiveClass", false).gameObject);
+            Hold<LiveClassControler>(c =>
+            {
+                // The class's games are the player's steps: the scene's game root is the panel's game list.
+                var player = (StatusManagerWhilePlayingGame)Building.Last(b => b is StatusManagerWhilePlayingGame);
+                player.gameRoot ??= Object("GameRoot", player.transform).transform;
+                c.listGameObject = player.gameRoot.gameObject;
+                // The class video: [0] the player drawing into a raw image, [1] the tap that shows the title, [2] the cover picture.
+                c.Video = Prefab("Video");
+                Object("Player", c.Video, typeof(VideoPlayer), typeof(RawImage));
+                Object("Tap", c.Video, typeof(Image), typeof(Button));
+                Object("Cover", c.Video, typeof(Image));
+                c.mLoadingTxt = Object("LoadingTxt", c.transform, typeof(TextMeshProUGUI));
+                c.AvataUser = Object("AvataUser", c.transform, typeof(Image));
+                c.Progress = Object("Progress", c.transform);
+                for (int i = 0; i < 2; i++) Object("Bar" + i, c.Progress, typeof(Slider));
+                foreach (var popup in new[] { c.popupErrorInternet = Object("PopupErrorInternet", c.transform), c.mPopupFakeServerError = Object("PopupFakeServerError", c.transform), c.TopScore = Object("TopScore", c.transform) })
+                    popup.SetActive(false);
+                c.PanelXepHangPrefab = Prefab<PanelXepHangLiveClass>("PanelXepHang").gameObject;
+                c.ListImgTopScore = Enumerable.Range(0, 3).Select(i => Object("TopScore" + i, c.TopScore, typeof(Image)).GetComponent<Image>()).ToArray();
+                c.PanelFinalLiveClass = Prefab<PanelFinalLiveClass>("PanelFinal").gameObject;
+                c.GoodJob = Voice("GoodJob"); c.Perfect = Voice("Perfect"); c.Excelient = Voice("Excellent");
+            });
+            // The ranking after a game: praise (good, perfect, excellent), three stars each with its lit child, the top three's avatars and names.
+            Hold<PanelXepHangLiveClass>(c =>
+            {
+                c.ImgKhen = Object("Praise", c.transform, typeof(Image)).GetComponent<Image>();
+                c.ListSpriteKhen = new[] { Art("good"), Art("perfect"), Art("excellent") };
+                c.ListSao = Enumerable.Range(0, 3).Select(i => Object("Star" + i, c.transform)).ToArray();
+                foreach (var star in c.ListSao) Object("On", star).SetActive(false);
+                c.step1 = Object("Step1", c.transform);
+                c.step2 = Object("Step2", c.transform);
+                c.step2.SetActive(false);
+                c.ListImgAvata = Enumerable.Range(0, 3).Select(i => Object("Avatar" + i, c.step2, typeof(Image))).ToArray();
+                c.listTextName = Enumerable.Range(0, 3).Select(i => Object("Name" + i, c.step2, typeof(Text)).GetComponent<Text>()).ToArray();
+            });
+            // The class's end: one cup for each score band, hidden until chosen.
+            Hold<PanelFinalLiveClass>(c => c.listCupFinal = Enumerable.Range(0, 3).Select(i => { var cup = Object("Cup" + i, c.transform); cup.SetActive(false); return cup; }).ToArray());
+            // HomeLiveClass (the older list): the classes as scroller cells, each counting down to its next session.
+            Scene("HomeLiveClass", canvas => Add<LiveClassController>(canvas));
+            Hold<LiveClassController>(c => Set(c, "enhancedScrollerLiveClassController", Add<GameLiveClass.EnhancedScrollerLiveClassController>(c.transform, "Scroller")));
+            Hold<GameLiveClass.EnhancedScrollerLiveClassController>(c =>
+            {
+                c.scroller = Add<EnhancedUI.EnhancedScroller.EnhancedScroller>(c.transform, "Scroller");
+                c.cellViewPrefab = Prefab<GameLiveClass.ItemTopicLiveClassUser>("ItemLiveClass");
+            });
+            // A class's cell: background and picture, the live badge with its time, the start times (children 2 and 3), the score with its three stars.
+            Hold<GameLiveClass.ItemTopicLiveClassUser>(c =>
+            {
+                foreach (var img in new[] { "Bg", "ImgTitle" }) Set(c, img, Object(img, c.transform, typeof(ProceduralImage)));
+                Set(c, "IconLive", Object("IconLive", c.transform));
+                Object("Time", (GameObject)Field(c.GetType(), "IconLive").GetValue(c), typeof(Text));
+                var times = Object("GroupTime", c.transform);
+                for (int i = 0; i < 4; i++) Object("Time" + i, times, typeof(Text));
+                Set(c, "groupTime", times);
+                var score = Object("GroupScore", c.transform);
+                Object("Score", score, typeof(Text));
+                Set(c, "groupScore", score);
+                Set(c, "listStar", Enumerable.Range(0, 3).Select(i => { var star = Object("Star" + i, c.transform); Object("On", star).SetActive(false); return star; }).ToArray());
+            });
+
+            // The notification list (the account screen's form): one card per notification, read and unread backgrounds.
+            Hold<NofifyForm>(f =>
+            {
+                f.prefabNotifyLocal = Prefab<NotifyLocalController>("NotifyLocal").gameObject;
+                f.spBgRead = Art("Read");
+                f.spBgNotRead = Art("NotRead");
+            });
+
+            // VideoCall: a lesson's call, its intro playing while the lesson's video is fetched, then the video in a new player.
+            Scene("VideoCall", canvas => Add<VideoBabiCall>(canvas));
+            Hold<VideoBabiCall>(c =>
+            {
+                c.playerPrefab = Prefab("VideoPlayer", typeof(VideoPlayer), typeof(RawImage));
+                c.vpWait = Object("Intro", c.transform, typeof(VideoPlayer)).GetComponent<VideoPlayer>();
+                foreach (var hidden in new[] { c.groupBtnQuit = Object("GroupBtnQuit", c.transform), c.btnSkip = Object("BtnSkip", c.transform), c.btnEndCall = Object("BtnEndCall", c.transform) })
+                    hidden.SetActive(false);
+            });
+            // Speaking. The record button: its voice rings, its progress fill, the button (children 0, 1, 2).
+            Hold<RecordButtonCtrl>(c =>
+            {
+                c.Voice = Object("Voice", c.transform, typeof(ProceduralImage));
+                for (int i = 0; i < 4; i++) Object("Ring" + i, c.Voice, typeof(ProceduralImage));
+                c.mImageProcess = Object("Fill", c.transform, typeof(ProceduralImage));
+                c.mBtn = Object("Btn", c.transform, typeof(ProceduralImage));
+                Object("Press", c.mBtn, typeof(Image), typeof(Button));
+            });
+            // The speak-again voice that a low first take plays (SoundManager.DOC_TO_RO_RANG, by language).
+            Hold<SoundManager>(c => (c.clipFx ??= new List<AudioClip>()).AddRange(new[] { Voice("ConHayManhDanDocToVaRoRangHonNhe"), Voice("can_you_say_that_louder") }));
+            // GameType 8 (11 alike): the speaking step, its guide and its game panel (hidden until the step starts it).
+            GameObject SpeakStep()
+            {
+                var step = Prefab<GameISpeakManager>("GameISpeak");
+                step.gameObject.SetActive(false);
+                step.guide = Object("Guide", step.transform);
+                step.guide.SetActive(false);
+                step.gameplay = Add<GameSpeechController>(step.transform, "Gameplay", false).gameObject;
+                return step.gameObject;
+            }
+            Step(8, SpeakStep);
+            Step(11, SpeakStep);
+            Hold<GameSpeechController>(c =>
+            {
+                // The mic's rings; the button: [0] its fill, [1] the mic, [2] the icon, [3] the three waiting dots, [4] the seven wave bars, [5] the ring.
+                c.Voice = Object("Voice", c.transform);
+                for (int i = 0; i < 3; i++) Object("Ring" + i, c.Voice, typeof(ProceduralImage));
+                c.btnVoice = Object("BtnVoice", c.transform, typeof(Image), typeof(Button)).GetComponent<Button>();
+                Object("Fill", c.btnVoice.gameObject, typeof(ProceduralImage));
+                Object("Mic", c.btnVoice.gameObject);
+                Object("Icon", c.btnVoice.gameObject);
+                var dots = Object("Dots", c.btnVoice.gameObject);
+                for (int i = 0; i < 3; i++) Object("Dot" + i, dots, typeof(ProceduralImage));
+                var wave = Object("Wave", c.btnVoice.gameObject);
+                for (int i = 0; i < 7; i++) Object("Bar" + i, wave);
+                Object("Ring", c.btnVoice.gameObject);
+                c.ConHayDocTo = Object("ConHayDocTo", c.transform, typeof(Text));
+                c.ConHayDocTo.SetActive(false);
+                c.Progress = Object("Progress", c.transform);
+                for (int i = 0; i < 2; i++) Object("Bar" + i, c.Progress, typeof(Slider));
+                // The result panel: [0] the stars' place (moved out when the game starts), [1] its frame, [2] the owl's start; the 100 badge with its glow.
+                c.Panel100Diem = Object("Panel100Diem", c.transform);
+                foreach (var child in new[] { "StarPoint", "Frame", "Owl" }) Object(child, c.Panel100Diem);
+                c.Panel100Diem.SetActive(false);
+                c.Obj100d = Object("Obj100d", c.transform).transform;
+                Object("Glow", c.Obj100d, typeof(ProceduralImage));
+                c.ParticleStarPrefab = Prefab("StarFx", typeof(starFxController));
+                c.ParticlePhaoGiay = Prefab("Confetti");
+                c.audioGood = Voice("Good"); c.audioPerfect = Voice("Perfect"); c.audioExcellent = Voice("Excellent"); c.audioNotBad = Voice("NotBad"); c.AudioRight = Voice("Right");
+            });
+            // speak.bundle: a mini-game whose one turn is said: its speaking action records, sends and scores the take (one retry below 30).
+            Bundle("assets/speak/minigame.prefab", () =>
+            {
+                var game = Prefab<EduMiniGame>("MiniGame");
+                game.mListTurnContents = new List<string> { "red apple" };
+                Object("SoundPlayer", game.transform, typeof(AudioSource));
+                var panel = Object("IspeakPanel", game.transform);
+                Object("Frame", panel, typeof(Image));
+                panel.SetActive(false);
+                var speak = Object("Speak", game.transform, typeof(ActionSequence)).GetComponent<ActionSequence>();
+                speak.mListAction.Add(new GameAction
+                {
+                    mComponentType = AnimComponentType.ISPEAK_TYPE,
+                    mRunCondition = eComponentRunType.GAME_STATE_GAMEPLAY,
+                    mIspeakAttribute = new IspeakAttribute
+                    {
+                        mIspeakText = "red apple", mISpeakVoice = Voice("RedApple"), mRepeatVoice = Voice("SayAgain"), mGoodJobAudio = Voice("GoodJob"), mExellenAudio = Voice("Excellent"),
+                        mListConfestiAudio = new List<AudioClip>(), mIspeakPanel = panel, mRecordBtn = Add<RecordButtonCtrl>(game.transform, "Record", false),
+                        ParticleStarPrefab = Prefab("StarFx", typeof(starFxController)), mStartPlaceHolder = Object("Stars", game.transform),
+                    },
+                });
+                return game.gameObject;
+            });
+            // live.bundle: the class's game, one turn whose pictures send a right or a wrong answer.
+            Bundle("assets/live/minigame.prefab", () =>
+            {
+                var game = Prefab<EduMiniGame>("MiniGame");
+                game.mListTurnContents = new List<string> { "cat" };
+                foreach (var (name, right) in new[] { ("Right", true), ("Wrong", false) })
+                    Object(name, game.transform, typeof(ActionSequence)).GetComponent<ActionSequence>().mListAction.Add(new GameAction
+                    {
+                        mComponentType = AnimComponentType.Anim_Type_Visible,
+                        mRunCondition = eComponentRunType.USER_CLICK,
+                        mVisibleAttribute = new VisibleAttribute { mIsVisible = true },
+                        mIsSendPlayerAnswer = true,
+                        mPlayerAnswer = right,
+                    });
+                return game.gameObject;
+            });
         }
     }
 }
