@@ -1,80 +1,44 @@
+using System.Collections.Generic;
 using System.Linq;
 using Tests.Support;
-using UnityEngine;
-using UnityEngine.UI;
-using VoiceKids;
 using Xunit;
 
 namespace Tests.Live
 {
     public class SpeakingTests
     {
-        /// <summary>An iSpeak step as the lesson prefab holds it: panel, record button, star effect, prompt voices.</summary>
-        static iSpeekAttribute Step(World w, string text)
-        {
-            LiveScene.Managers(w);
-            w.Add<EventISpeekManager>();
-            var canvas = w.Add<Canvas>("Game");
-            var step = World.Child<iSpeekAttribute>(canvas, "ISpeak");
-            step.gameObject.SetActive(false);
-            step.mRecordBtn = LiveScene.RecordButton(step);
-            step.mIspeakPanel = new GameObject("Panel");
-            step.mStartPlaceHolder = new GameObject("Stars");
-            step.ParticleStarPrefab = new GameObject("StarFx");
-            step.ParticleStarPrefab.AddComponent<starFxController>();
-            step.mISpeakVoice = AudioClip.Create("prompt", 16000, 1, 16000, false);
-            step.mRepeatVoice = AudioClip.Create("repeat", 16000, 1, 16000, false);
-            step.mIspeakText = text;
-            return step;
-        }
-
-        static VoiceKidsAttribute Recorder(iSpeekAttribute step) => (VoiceKidsAttribute)World.Get(step, "voiceKids");
-
-        static void Stop(iSpeekAttribute step) => step.mRecordBtn.GetComponentInChildren<Button>().onClick.Invoke();
-
-        static int VoiceRequests() { lock (World.Server.State.Lock) return World.Server.State.Points.Count(p => p.Kind == "voice"); }
-
+        /// <summary>
+        /// The week-3 lesson's speaking part, from the start: a speaking step (GameType 8) whose first take the server
+        /// scores 0 (nothing said) is taken again and scored, then a mini-game's speaking action is scored, and the
+        /// part's point reaches the server with both steps' scores.
+        /// </summary>
         [Fact]
-        public void ARecordingIsSentAndItsScoreShownAsStars()
+        public void ASpeakingPartsTakesAreRecordedSentAndScoredAndAnEmptyTakeIsTakenAgain()
         {
             using var w = new World();
-            var step = Step(w, "red apple");
-            int stars = -1, before = VoiceRequests();
-            step.gameObject.SetActive(true);
-            EventISpeekManager.instance.RegisterListener(EventISpeakID.OnFinishSuccess, p => stars = (int)p);
+            var u = World.User("speak-kid");
+            var state = World.Server.State;
+            var home = LiveClassTests.Home(w, u);
+            home._lessonClassCurrent.OnClickLesson();
+            var parts = (List<IxtaNix.HomePart>)World.Get(home, "_partList");
+            World.RunUntil(() => parts.Count > 0, 300, "the lesson's parts");
+            List<Server.ServerRecord> Sent(string kind) { lock (state.Lock) return state.Points.Where(p => p.Kind == kind && p["profileid"] == u.ProfileId.ToString()).ToList(); }
 
-            World.RunUntil(() => Recorder(step) != null && Recorder(step).IsRecording, 600, "the recording start");
-            World.Set(Recorder(step), "mAudioClipRecord", LiveScene.Take());
-            Stop(step);
+            lock (state.Lock) state.NextVoiceScore = 0f;
+            parts.Single(p => p._data._idPart == 6011).OnClickPart();
+            World.Reach(IxtaNix.DEFINE.SCENE_GAME);
+            GameISpeakManager step = null;
+            World.RunUntil(() => (step = World.Find<GameISpeakManager>()) != null && step.guide && step.guide.activeInHierarchy, 600, "the speaking step's guide");
+            step.StartFirstStep(); // past the speaking guide, shown the first times
+            World.RunUntil(() => Sent("class").Count > 0, 3000, "the part's point");
 
-            World.RunUntil(() => stars >= 0, 900, "the score");
-            Assert.Equal(2, stars); // the stand-in scores 0.8: 80 points
-            Assert.Equal(80, step.GetScore());
-            Assert.Equal(before + 1, VoiceRequests());
-            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(Application.persistentDataPath, "sample1.wav")));
-            Assert.False(step.gameObject.activeSelf);
-        }
-
-        [Fact]
-        public void AnEmptyRecordingIsNotSentAndScoresZeroAfterOneRetry()
-        {
-            using var w = new World();
-            var step = Step(w, "red apple");
-            int stars = -1, repeats = 0, before = VoiceRequests();
-            step.gameObject.SetActive(true);
-            EventISpeekManager.instance.RegisterListener(EventISpeakID.OnFinishSuccess, p => stars = (int)p);
-            EventISpeekManager.instance.RegisterListener(EventISpeakID.OnSpeakRepeat, p => repeats++);
-
-            for (int take = 0; take < 2; take++)
-            {
-                World.RunUntil(() => Recorder(step) != null && Recorder(step).IsRecording, 900, "recording " + take);
-                Stop(step); // no microphone here: the take is empty
-            }
-            World.RunUntil(() => stars >= 0, 900, "the end of the step");
-
-            Assert.Equal(0, stars);
-            Assert.Equal(1, repeats);
-            Assert.Equal(before, VoiceRequests());
+            var takes = Sent("ispeak");
+            Assert.Equal(new[] { ("60111", "0"), ("60111", "80"), ("60112", "80") }, takes.Select(t => (t["stepid"], t["point"])));
+            Assert.All(takes, t => Assert.Equal("red apple", t["target"]));
+            var part = Sent("class").Single();
+            Assert.Equal(("6011", "90"), (part["partid"], part["point"]));
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "sample1.wav")));
+            Assert.Empty(w.Faults);
         }
     }
 }

@@ -6,46 +6,42 @@ using Newtonsoft.Json;
 using NotificationSamples;
 using Tests.Support;
 using UnityEngine;
-using UnityEngine.Networking;
 using Xunit;
 
 namespace Tests.Live
 {
     public class ThemeAndCacheTests
     {
+        /// <summary>
+        /// The seasonal theme from the start: the config switches it on, the splash downloads its bundle, whose art the
+        /// config names loads; the next start finds the bundle on disk and downloads nothing.
+        /// </summary>
         [Fact]
-        public void TheThemeIsDownloadedOnceThenServedFromTheCache()
+        public void TheThemeIsDownloadedAtTheFirstStartAndReusedAtTheNext()
         {
             using var w = new World();
-            LiveScene.Managers(w);
+            var u = World.User("theme-kid");
             var state = World.Server.State;
             lock (state.Lock) { state.ThemeName = "tet"; state.ThemeUrl = "/theme/tet.bundle"; }
             try
             {
+                w.Start("HomeIxtaNix", u);
+                World.RunUntil(ThemeController.Instance.IsThemePrepare, 600, "the theme download");
                 var theme = ThemeController.Instance;
-                World.Set(theme, "receivedThemeAPI", false); // a fresh start: the singleton outlives the other tests' splash
-                theme.mIsUsingTheme = true;
-                theme.GetThemeEvent();
-                World.RunUntil(theme.IsThemePrepare, 600, "the theme download");
                 Assert.Equal("#E53935", theme.GetColorCodeTheme());
+                Assert.Equal("bg_home", theme.LoadTexture(theme.MConfigObject.bgFolder.bg_Home_long)?.name);
                 string local = Path.Combine(Application.persistentDataPath, "theme", "tet.bundle");
-                Assert.True(File.Exists(local));
+                var downloaded = File.GetLastWriteTimeUtc(local);
+                theme.ReleaseLoadedBundle();
 
-                // Next start, offline: the same bundle comes from disk.
-                theme.ReleaseLoadedBundle();
-                theme.mDownloadBundleSuccess = false;
-                UnityWebRequest.ServerOverride = null;
-                theme.GetThemeEvent();
-                World.RunUntil(theme.IsThemePrepare, 600, "the cached theme");
-                Assert.Equal("#E53935", theme.GetColorCodeTheme());
-                theme.ReleaseLoadedBundle();
+                w.Start("HomeIxtaNix", u);
+                World.RunUntil(ThemeController.Instance.IsThemePrepare, 600, "the theme at the next start");
+                Assert.Equal(downloaded, File.GetLastWriteTimeUtc(local));
+                Assert.Equal("bg_home", ThemeController.Instance.LoadTexture("bg_home.png")?.name);
+                ThemeController.Instance.ReleaseLoadedBundle();
             }
-            finally
-            {
-                lock (state.Lock) { state.ThemeName = ""; state.ThemeUrl = ""; }
-                ThemeController.Instance.mIsUsingTheme = false;
-                ThemeController.Instance.mDownloadBundleSuccess = false;
-            }
+            finally { lock (state.Lock) { state.ThemeName = ""; state.ThemeUrl = ""; } }
+            Assert.Empty(w.Faults);
         }
 
         [Fact]

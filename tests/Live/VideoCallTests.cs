@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -8,69 +9,72 @@ namespace Tests.Live
 {
     public class VideoCallTests
     {
-        static VideoBabiCall CallAfterLesson(World w, int vipClassDays)
+        /// <summary>
+        /// Lesson 601 from the start, its speaking part already scored: the child plays its last part, the lesson's report
+        /// opens, then its call part plays as a video call whose points reach the server, and the home's next lesson is 602.
+        /// </summary>
+        [Fact]
+        public void TheCallPartPlaysAfterTheLessonsPartsAndItsPointsFinishTheLessonAndUnlockTheNext()
         {
-            var api = LiveScene.Managers(w);
+            using var w = new World();
+            var u = World.User("call-kid");
+            var state = World.Server.State;
+            var spoken = new Server.ServerRecord { Route = "upClassPartPoint", Kind = "class" };
+            foreach (var (k, v) in new[] { ("profileid", u.ProfileId.ToString()), ("lessonid", "601"), ("partid", "6011"), ("point", "80") }) spoken.Fields[k] = v;
+            lock (state.Lock) state.Points.Add(spoken);
+            var home = LiveClassTests.Home(w, u);
+            home._lessonClassCurrent.OnClickLesson();
+            var parts = (List<IxtaNix.HomePart>)World.Get(home, "_partList");
+            World.RunUntil(() => parts.Count > 0, 300, "the lesson's parts");
+            parts.Single(p => p._data._idPart == 6012).OnClickPart();
+            World.Reach(IxtaNix.DEFINE.SCENE_GAME);
+            World.Reach(IxtaNix.DEFINE.SCENE_HOME);
+            World.RunUntil(() => DataManager.Instance.jalnenixKeyBool.isLessonComplete, 600, "the lesson's report");
+
+            World.Find<IxtaNix.HomeManager>()._partJalnenixCall.OnClickPart();
+            World.Reach(IxtaNix.DEFINE.SCENE_VIDEO_CALL);
+            World.Reach(IxtaNix.DEFINE.SCENE_HOME, 1200);
+
+            Server.ServerRecord call;
+            lock (state.Lock) call = state.Points.Single(p => p["profileid"] == u.ProfileId.ToString() && p["partid"] == "6013");
+            Assert.Equal(("601", "60", "100"), (call["lessonid"], call["unitid"], call["point"]));
+            home = World.Find<IxtaNix.HomeManager>();
+            World.RunUntil(() => home._lessonNormal.Count > 0, 600, "the home's lessons");
+            Assert.Equal(601, home._lessonLearned.Single()._id);
+            Assert.Equal(602, home._lessonNormal[0]._id);
+            // A free child's next part unlocks from today (level 124's keys).
+            Assert.Equal(1, PlayerPrefs.GetInt("IndexPartMax124", 0));
+            Assert.Equal(DateTime.Now.Date, Convert.ToDateTime(PlayerPrefs.GetString("TimeUnlockPart124", "")));
+            Assert.Empty(w.Faults);
+        }
+
+        /// <summary>
+        /// On the weekly home the unit list holds only the week's unit; a VIP child's call finds the next unit in the
+        /// level's units, unlocks the sticker and needs no timed unlock.
+        /// </summary>
+        [Fact]
+        public void AVipChildsCallFindsTheNextUnitInTheLevelsUnitsAndNeedsNoTimedUnlock()
+        {
+            using var w = new World(online: false);
+            var (api, dm) = w.Splash();
             Lesson L(int id) => new Lesson { id = id, name = "L" + id };
-            api.dataUnit = new DataUnit { data = new List<Unit>
-            {
-                new Unit { info = new InfoUnit { id = 11, name = "Unit 1" }, lessons = new List<Lesson> { L(101), L(102) } },
-                new Unit { info = new InfoUnit { id = 12, name = "Unit 2" }, lessons = new List<Lesson> { L(201), L(202) } },
-            } };
+            Unit U(int id, params int[] lessons) => new Unit { info = new InfoUnit { id = id, name = "Unit " + id }, lessons = lessons.Select(L).ToList() };
+            api.allUnit = new DataUnit { data = new List<Unit> { U(11, 101, 102), U(12, 201, 202) } };
+            api.dataUnit = new DataUnit { data = new List<Unit> { U(11, 101, 102) } };
             api.profileUser = new ProfileUser();
-            api.userInfo = new UserInfo { info = new MainInfo { days_vip_class = vipClassDays } };
-            DataManager.Instance.ixtaNixConfig.currentLevel = 5;
+            api.userInfo = new UserInfo { info = new MainInfo { days_vip_class = 30 } };
+            dm.jalnenixState.JalnenixEdu = JALNENIX_EDU_FOR.ENGLISH;
+            dm.ixtaNixConfig.currentLevel = 5;
             VideoBabiCall.idLevel = 5; VideoBabiCall.idUnit = 11; VideoBabiCall.idLesson = 101;
             LocalStickerProfile.Instance.ResetDataLocalStickerData(); // the profile outlives a scene
             var call = w.Add<VideoBabiCall>();
             call.enabled = false;
-            return call;
-        }
 
-        [Fact]
-        public void AFreeUsersCallLessonUnlocksTheNextPartFromToday()
-        {
-            using var w = new World(online: false);
-            var call = CallAfterLesson(w, 0);
             World.Call(call, "CalculateUnlockLessons");
-            Assert.Equal(1, PlayerPrefs.GetInt("IndexPartMax5", 0));
-            Assert.Equal(DateTime.Now.Date, Convert.ToDateTime(PlayerPrefs.GetString("TimeUnlockPart5", "")));
+
             Assert.True(StickerManager.Instance.mIsUnlockStickerFromBabiCall);
-        }
-
-        [Fact]
-        public void AVipUsersCallLessonNeedsNoTimedUnlock()
-        {
-            using var w = new World(online: false);
-            var call = CallAfterLesson(w, 30);
-            World.Call(call, "CalculateUnlockLessons");
             Assert.Equal(0, PlayerPrefs.GetInt("IndexPartMax5", 0));
             Assert.Equal("", PlayerPrefs.GetString("TimeUnlockPart5", ""));
-            Assert.True(StickerManager.Instance.mIsUnlockStickerFromBabiCall);
-        }
-
-        [Fact]
-        public void TheLessonsPointsReachTheServerWhenTheCallEnds()
-        {
-            using var w = new World();
-            var state = World.Server.State;
-            var user = LiveScene.SignIn("caller");
-            var call = CallAfterLesson(w, 30);
-            var popup = World.Child<PopupBabiCallController>(call, "Popup");
-            popup.popupQuit = new GameObject("Quit");
-            popup.popupError = new GameObject("Error");
-            call.popUpController = popup;
-            World.Set(call, "loading", new GameObject("Loading"));
-            var keys = DataManager.Instance.jalnenixKeyInt;
-            keys.idLevel = 5; keys.idUnit = 11; keys.idLesson = 101; keys.idPart = 7;
-
-            World.Call(call, "EndVideo", (UnityEngine.Video.VideoPlayer)null);
-            Server.ServerRecord sent = null;
-            World.RunUntil(() => { lock (state.Lock) sent = state.Points.Find(p => p.Kind == "class" && p["profileid"] == user.ProfileId.ToString()); return sent != null; }, 600, "the point upload");
-
-            Assert.Equal("101", sent["lessonid"]);
-            Assert.Equal("100", sent["point"]);
-            Assert.True(StickerManager.Instance.mIsUnlockStickerFromBabiCall);
         }
     }
 }
