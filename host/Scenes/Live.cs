@@ -92,6 +92,7 @@ namespace Host
             });
 
             // The notification list (the account screen's form): one card per notification, read and unread backgrounds.
+            Hold<PanelAccountDetail>(c => c.notifyPanelPrefab = Prefab<NofifyForm>().gameObject);
             Hold<NofifyForm>(f =>
             {
                 f.prefabNotifyLocal = Prefab<NotifyLocalController>("NotifyLocal").gameObject;

@@ -27,6 +27,9 @@ namespace Tests.Live
                 state.Notifications.Add(new Server.ServerNotification { id = 9200 + u.Id, UserId = u.Id + 100000, title = "Someone else's" });
             }
             w.Start("HomeIxtaNix", u);
+            var loading = (GameObject)World.Get(World.Find<IxtaNix.HomeUIManager>(), "_panelLoading");
+            World.RunUntil(() => !loading.activeSelf, 600, "loading the home");
+            World.Frames(10);
             MHBLClass.MoveMHBL();
             World.Reach(Define.SCENE_HOME_ACCOUNT);
             World.Find<PanelAccountDetail>().OnClickNotifyBtn();
@@ -44,7 +47,7 @@ namespace Tests.Live
             cards[0].ReadNotify();
             World.RunUntil(() => { lock (state.Lock) return unread.isRead; }, 300, "marking it read");
             Assert.Same(form.spBgRead, ((Image)World.Get(cards[0], "background")).sprite);
-            Assert.Empty(w.Faults);
+            Assert.True(w.Faults.Count == 0, string.Join("\n", w.Faults));
         }
     }
 }
