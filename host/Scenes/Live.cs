@@ -183,6 +183,40 @@ namespace Host
                 });
                 return game.gameObject;
             });
+            // ispeak.bundle: the speak-along game: the teacher's turn on video, the model answer, then the child's take, which the
+            // server scores as stars. Its speaking panel sits under its own canvas, with the record button, the picture and the owl.
+            Bundle("assets/ispeak/minigame.prefab", () =>
+            {
+                var game = Prefab<NewIspeakGame.GameManager>("MiniGame");
+                Set(game, "textResult", "red apple");
+                Set(game, "voiceResult", Voice("RedApple"));
+                var ispeak = (NewIspeakGame.IspeakController)Field(game.GetType(), "ispeakController").GetValue(game);
+                ispeak.mISpeakVoice = Voice("SayIt"); ispeak.mRepeatVoice = Voice("SayAgain");
+                return game.gameObject;
+            });
+            Hold<NewIspeakGame.GameManager>(g =>
+            {
+                g.gameObject.AddComponent<AudioSource>();
+                Set(g, "eduMiniGame", Held(g.gameObject.AddComponent<EduMiniGame>()));
+                Set(g, "highlightList", Enumerable.Range(0, 3).Select(i => Object("Highlight" + i, g.transform, typeof(Image)).GetComponent<Image>()).ToList());
+                Set(g, "talkBoxXTarget", new List<float> { 0, 200, 400 });
+                Set(g, "ispeakController", Add<NewIspeakGame.IspeakController>(Object("Canvas", g.transform, typeof(Canvas)).transform, "Ispeak", false));
+            });
+            Hold<NewIspeakGame.IspeakController>(c =>
+            {
+                c.audioSource = c.gameObject.AddComponent<AudioSource>();
+                c.mRecordBtn = Add<RecordButtonCtrl>(c.transform, "Record");
+                c.procedualImage = Object("ProceduralImage", c.transform);
+                Object("Picture", c.procedualImage, typeof(Image));
+                c.ParticleStarPrefab = Prefab("StarFx", typeof(starFxController));
+                c.MrPink = Add<NewIspeakGame.MrPinkIspeak>(c.transform, "MrPink");
+            });
+            Hold<NewIspeakGame.MrPinkIspeak>(m =>
+            {
+                m.anim = m.gameObject.AddComponent<Animator>();
+                m.gameObject.AddComponent<AudioSource>();
+                m.InstructionVoice = Voice("Instruction"); m.GuildingVoice = Voice("Guiding");
+            });
             // live.bundle: the class's game, one turn whose pictures send a right or a wrong answer.
             Bundle("assets/live/minigame.prefab", () =>
             {

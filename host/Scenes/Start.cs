@@ -18,6 +18,7 @@ namespace Host
                 Root<SoundManager>();
                 Root<CasePushNotificationCtrls>();
                 Root<BabiGameLoader>();
+                Root<EventISpeekManager>();
                 Add<SplashController>(canvas);
             });
 
@@ -44,6 +45,8 @@ namespace Host
             Step(7, () =>
             {
                 var video = Prefab<VideoGame>();
+                // Saved hidden: the player shows a step when its turn comes.
+                video.gameObject.SetActive(false);
                 video.playerPrefab = Object("VideoPlane", video.transform, typeof(VideoPlayer), typeof(RawImage));
                 video.playerPrefab.GetComponent<VideoPlayer>().targetTexture = new RenderTexture(16, 16, 0);
                 Object("Length", video.playerPrefab, typeof(Text));
