@@ -973,6 +973,9 @@ namespace  IxtaNix
             if (DataManager.Instance.ixtaNixConfig.sourceDataFrom != SOURCE_DATA_FROM.NONE)
             {
                 EventDispatcher.Instance.PostEvent(EventID.HOME_SHOW_BLOCK_INPUT,true);
+            }
+            else
+            {
                 DataManager.Instance.ixtaNixConfig.sourceLesson = SOURCE_LESSON_FROM.HOME;
             }
             DataManager.Instance.jalnenixKeyBool.isLessonComplete = APIRequest.instance.IsCompleteLessonClass(DataManager.Instance._homeLessonCurrent._id.ToString());
@@ -1538,7 +1541,7 @@ namespace  IxtaNix
             {
                 EventDispatcher.Instance.PostEvent(EventID.SHOW_LOADING_CIRCLE,true);
                 DataManager.Instance._homePartData = null;
-                DataManager.Instance._homeLessonCurrent = null;
+                DataManager.Instance._homeLessonCurrent = new LessonInfo();
                 DataManager.Instance.jalnenixKeyBool.isIgnoreDisable = false;
                 DataManager.Instance.ResetDataPart();
                 DataManager.Instance.jalnenixKeyInt.idLesson = 0;
@@ -1966,6 +1969,7 @@ namespace  IxtaNix
             CheckPlayIntro();
             CheckShowBGV();
             CheckShowPopupTotal();
+            CheckShowDailyLessonsPopup();
             CheckTutorial().Forget();
             CheckShowGift();
         }
