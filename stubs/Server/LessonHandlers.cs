@@ -82,8 +82,8 @@ namespace Server
             Func<Req, object> levels = r => Ok("Success", new { data = Levels() });
             Map("product", levels);
             Map("classProduct", levels);
-            Map("mathProduct", r => Ok("Success", new { data = Levels().Select(l => new { id = (int)l["id"], name = (string)l["name"], description = (string)l["description"], slug = (string)l["slug"], levelCode = "LV" + l["id"], song = 0, vocabulary = 0, spSentences = 0, levelId = (int)l["levelId"], position = (int)l["id"], isActive = true, courseId = 1 }) }));
-            Func<Req, object> unitsOfLevel = r => DataUnit(Units().Where(u => (int)u["levelId"] == LevelOf(r)));
+            Map("mathProduct", r => Ok("Success", new { data = Items("mathLevels").Select(l => new { id = (int)l["id"], name = (string)l["name"], description = (string)l["description"], slug = (string)l["slug"], levelCode = "LV" + l["id"], song = 0, vocabulary = 0, spSentences = 0, levelId = (int)l["levelId"], position = (int)l["position"], isActive = true, courseId = 1 }) }));
+            Func<Req, object> unitsOfLevel = r => DataUnit(Units().Where(u => (int)u["levelId"] == LevelOf(r)).OrderBy(u => (int)u["weekIndex"]));
             Map("level", unitsOfLevel);
             Map("getCourseClassInfo", unitsOfLevel);
             Map("getCourseMathInfo", r =>
@@ -147,7 +147,22 @@ namespace Server
             });
             Map("partAllFlow", r => new JObject());
             Map("getTextLesson", r => Ok("Success", new { data = new { textLesson = new Dictionary<string, string>() } }));
-            Map("getConfigCyroToFreeTrialNextStep", r => Ok("Success", new { data = new JObject() }));
+            // The trial lesson's swaps: for its part n and step m ("P0n", "S0m"), each flow the lesson has offers a swap to the next flow, or a skip.
+            Map("getConfigCyroToFreeTrialNextStep", r =>
+            {
+                var data = new JObject();
+                foreach (var l in Items("lessons").Where(l => l["flows"] != null))
+                {
+                    var flows = l["flows"].Select(f => (string)f).ToList();
+                    foreach (var (p, pi) in PartsOf((int)l["id"]).OrderBy(p => (int)p["position"]).Select((p, i) => (p, i)))
+                        data[$"P{pi + 1:D2}"] = new JObject(GamesOf((int)p["id"]).Select((g, si) => new JProperty($"S{si + 1:D2}", new JArray(flows.Select((f, fi) => new JObject
+                        {
+                            ["currentFlow"] = f,
+                            ["action"] = new JArray(new JObject { ["type"] = "SWAP", ["nextFLow"] = flows[(fi + 1) % flows.Count], ["imgThumb"] = p["imgPart"] }, new JObject { ["type"] = "SKIP", ["nextFLow"] = f, ["imgThumb"] = p["imgPart"] })
+                        })))));
+                }
+                return Ok("Success", new { data });
+            });
 
             // Points: recorded with every field sent; a sticker id unlocks that sticker.
             void Point(string route, string kind)
@@ -278,10 +293,11 @@ namespace Server
             return Ok("Success", new { data });
         }
 
-        JObject ProfileJson(ServerUser u)
+        /// <summary>Each level's progress (finished lessons, lesson and part points) from the points u sent for its units' lessons.</summary>
+        JObject LevelInfos(ServerUser u, IEnumerable<JObject> levelList)
         {
             var levels = new JObject();
-            foreach (var lv in Levels())
+            foreach (var lv in levelList)
             {
                 int lid = (int)lv["id"];
                 var lessonPts = new JObject(); var partPts = new JObject(); var finished = new JArray();
@@ -300,6 +316,12 @@ namespace Server
                     ["unitPoints"] = new JObject(), ["lessonPoints"] = lessonPts, ["partPoints"] = partPts, ["totalWordLearned"] = finished.Count * 2, ["totalWordOfLevel"] = 8, ["isFinishedLevel"] = false
                 };
             }
+            return levels;
+        }
+
+        JObject ProfileJson(ServerUser u)
+        {
+            var levels = LevelInfos(u, Levels());
             var allFinished = new JArray(levels.Properties().SelectMany(p => p.Value["lessonFinished"]));
             return new JObject
             {
@@ -310,7 +332,7 @@ namespace Server
                 ["gender_class_info"] = new JObject { ["gender"] = u.Gender, ["flow"] = u.Flow }, ["days_register_package_special"] = 0, ["is_buy_package_special"] = false, ["is_flow_math_business"] = false,
                 ["data"] = new JObject
                 {
-                    ["levelInfos"] = levels.DeepClone(), ["levelInfosMath"] = new JObject(), ["levelInfosClass"] = levels, ["name"] = u.ProfileName,
+                    ["levelInfos"] = levels.DeepClone(), ["levelInfosMath"] = LevelInfos(u, Items("mathLevels")), ["levelInfosClass"] = levels, ["name"] = u.ProfileName,
                     ["lastweekStatistical"] = new JObject { ["lessonFinished"] = allFinished.DeepClone(), ["totalWordLearned"] = allFinished.Count * 2, ["totalSentenceLearned"] = 0 },
                     ["profileStatistical"] = new JObject { ["lessonFinished"] = allFinished, ["totalWordLearned"] = allFinished.Count * 2, ["totalSentenceLearned"] = 0 },
                     ["liveClassInfo"] = new JObject { ["numGamesFinished"] = new JObject(), ["avgPoints"] = new JObject() },

@@ -1,31 +1,60 @@
+using System.Collections.Generic;
 using System.Linq;
 using Tests.Support;
-using UnityEngine;
+using TMPro;
 using Xunit;
 
 namespace Tests.Home
 {
     public class HomeTests
     {
-        /// <summary>HomeIxtaNix's HomeManager, once the profile has loaded, lists the current week's lessons that the server holds: finished ones as learned with their score.</summary>
+        /// <summary>
+        /// The home shows the child's level, week and unit with the week's lessons; the level list shows the server's levels (the
+        /// child's own open, the next locked); All lessons lists every week with its lessons, a lesson chosen there opens its parts
+        /// on the home, and back from them goes to All lessons again, where the next choice opens too.
+        /// </summary>
         [Fact]
-        public void Home_ListsTheWeeksLessonsFromTheServer()
+        public void Home_LevelWeekAndLessons_TheLevelList_AllLessonsAndBack()
         {
-            using var s = new HomeScene("home-kid");
-            s.Scored(112, 1121, 70); s.Scored(112, 1122, 90);
-            var home = World.Fill(new GameObject("HomeManager", typeof(RectTransform)).AddComponent<IxtaNix.HomeManager>());
-            var lesson = World.Prefab<IxtaNix.LessonClass>();
-            for (int i = 0; i < 3; i++) lesson.GetComponent<IxtaNix.LessonClass>()._star.Add(World.Child<UnityEngine.UI.Image>(lesson.transform, "Star"));
-            World.Set(home, "_lessonPrefab", lesson);
-            home.gameObject.AddComponent<IxtaNix.ProfileRequestController>();
+            using var w = new World();
+            var home = Kid.Home(w, Kid.New("home-kid"));
+            var ui = World.Find<IxtaNix.HomeUIManager>();
+            Assert.Equal("Level 1", ((TMP_Text)World.Get(ui, "_txtLevel")).text);
+            Assert.Equal("WEEK 1 - Unit 1", ((TMP_Text)World.Get(ui, "_txtTitle")).text);
+            Assert.Equal(new[] { 111, 112 }, home._lessonNormal.Select(l => l._id));
 
-            World.RunUntil(() => home._lessonLearned.Count > 0 && ((Transform)World.Get(home, "_parentHome")).childCount >= 2, 600, "the home list");
+            home.OnClickListLevel();
+            World.Reach("LevelIxtaNix");
+            var levels = World.Find<IxtaNix.HomeLevelController>()._level;
+            World.RunUntil(() => levels.All(l => l._levelInfo?._levelId > 0), 300, "the level list");
+            Assert.Equal(new[] { (1, 124, false), (2, 125, true) }, levels.Select(l => (l._levelInfo._id, l._levelInfo._levelId, l._levelInfo._isLock)));
+            World.Find<IxtaNix.HomeLevelController>().OnClickBack();
 
-            Assert.Equal(new[] { 111 }, home._lessonNormal.Select(l => l._id));
-            Assert.Equal(new[] { 112 }, home._lessonLearned.Select(l => l._id));
-            Assert.Equal(80, home._lessonLearned[0]._score);
-            Assert.Equal(IxtaNix.LessonType.LEARN_NOW, home._lessonNormal[0].typeLesson);
-            Assert.Empty(s.Faults);
+            Kid.Shown().OnClickTopicList();
+            var topic = AllLessons();
+            Assert.Equal(new[] { "Trial week: 12084", "Unit 1: 111 112", "Unit 2: 121 122" },
+                topic._topicUnitControllers.Select(u => u._topicUnitInfo._unit + ": " + string.Join(" ", u._items.Select(i => i._topicInfo._id))));
+            // Week 2 is past the child's week.
+            Assert.Equal(new[] { false, false, true }, topic._topicUnitControllers.Select(u => u._topicUnitInfo._isLockByWeek));
+            topic._topicUnitControllers[1]._items[1].OnClickTopic();
+            home = Kid.Shown();
+            var parts = (List<IxtaNix.HomePart>)World.Get(home, "_partList");
+            World.RunUntil(() => parts.Count > 0, 600, "lesson 112's parts");
+            Assert.Equal(new[] { 1121, 1122 }, parts.Select(p => p._data._idPart));
+
+            home.OnClickBackPart();
+            AllLessons()._topicUnitControllers[1]._items[0].OnClickTopic();
+            World.RunUntil(() => ((List<IxtaNix.HomePart>)World.Get(Kid.Shown(), "_partList")).Count > 0, 600, "lesson 111's parts");
+            Assert.Equal(111, DataManager.Instance.jalnenixKeyInt.idLesson);
+            Assert.Empty(w.Faults);
+        }
+
+        static IxtaNix.HomeTopicController AllLessons()
+        {
+            World.Reach("TopicIxtaNix");
+            var topic = World.Find<IxtaNix.HomeTopicController>();
+            World.RunUntil(() => topic._topicUnitControllers.Count > 0, 300, "all lessons");
+            return topic;
         }
     }
 }

@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using System;
 using Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -7,42 +7,49 @@ namespace Tests.Home
 {
     public class LimitTests
     {
-        /// <summary>A free user whose Math parts for the day are used up is stopped at the current part; with Math VIP days on the server the same click opens it.</summary>
+        /// <summary>
+        /// A free child who finished the trial's last part (CYROTO_FINISH_PART_L1MKT): the home suggests registering with its
+        /// full popup, and a part not yet open shows the VIP offer (instead of the usual "finish the part before") and stays shut.
+        /// </summary>
         [Fact]
-        public void MathPart_FreeUserMeetsTheDailyLimit_VipGetsPast()
+        public void FreeUserPastTheTrial_IsSuggestedToRegister_AndAPartNotYetOpenShowsTheVipOffer()
         {
-            using var s = new HomeScene("math-limit-kid");
-            Assert.True(World.Await(s.Api.RequestConfig(), "the splash's config"));
-            s.LoadProfile();
-            var seen = new List<MATH_JALNENIX.EventID>();
-            s.Dm.jalnenixState.JalnenixEdu = JALNENIX_EDU_FOR.MATH;
-            var math = new GameObject("MathManager", typeof(RectTransform)).AddComponent<MathManager>();
-            World.Set(math, "objMap", World.Prefab<MathLevelMap>());
-            World.Fill(math.gameObject.AddComponent<MathUIManager>());
-            // A new run: an earlier test's engine reset played the quit that this static remembers.
-            WaitingCycle.isShuttingDown = false;
-            World.Fill(math.gameObject.AddComponent<WaitingCycle>());
-            World.Fill(math);
-            foreach (var e in new[] { MATH_JALNENIX.EventID.SHOW_MATH_MHBL_POPUP_1, MATH_JALNENIX.EventID.LIMIT_PART_COMPLETE_PREVIOUS })
-                MATH_JALNENIX.EventDispatcher.Instance.RegisterListener(e, _ => seen.Add(e));
-            PlayerPrefs.SetInt(DataInfo.KEY_LENGTH_PART_FREE_USER_MATH, 1);
-            s.Dm.GetNumGameFreeUser();
-            s.Dm.SaveNumLessonFreeUser();   // the day's one free part is played
-            void Click() => World.Call(math, "DoActionPart", 3111, "Part 1", "P3111", false, true, false, 1);
+            using var w = new World();
+            var u = Kid.New("limit-kid");
+            Kid.Scored(u, 12084, 3001, 80); Kid.Scored(u, 12084, 3002, 80);
+            var home = Kid.Home(w, u);
+            Assert.Single(Shown<IxtaNix.PopupFullController>());
 
-            Click();
-            Assert.NotEmpty(seen);
-
-            World.Server.State.SetVipDays(s.User.Id, 30, "math");
-            bool? ok = null;
-            s.Api.StartCoroutine(s.Api.ApiUserInfo(s.User.Id.ToString(), r => ok = r));
-            World.RunUntil(() => ok != null, 300, "the user info");
-            seen.Clear();
-            // Past the gate the part opens (GoPart); its loading circle needs the scene's Resources prefab, which the test scene lacks.
-            var opened = Record.Exception(Click);
-            Assert.True(opened == null || opened.InnerException?.StackTrace?.Contains("MathManager.GoPart") == true, opened?.ToString());
-            Assert.Empty(seen);
-            Assert.Equal(0, PlayerPrefs.GetInt(DataInfo.KEY_LENGTH_PART_FREE_USER_MATH, -1));
+            var parts = Kid.Parts(home, 111);
+            parts[1].OnClickPart();
+            World.Frames(5);
+            Assert.Single(Shown<IxtaNix.PanelOpenVip>());
+            Assert.Equal("HomeIxtaNix", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal(0, DataManager.Instance.jalnenixKeyInt.idPart);
+            Assert.Empty(w.Faults);
         }
+
+        /// <summary>
+        /// HomeManager.CheckShowDailyLessonsPopup: an English VIP without Math, past the configured days since the package
+        /// (IS_ON_POPUP_RECOMMEND_CLASS, DAY_ON_POPUP_RECOMMEND_KTD_CLASS: 3), gets the daily English-or-Math popup on the home.
+        /// </summary>
+        [Fact]
+        public void EnglishVip_GetsTheDailyEnglishOrMathPopup()
+        {
+            using var w = new World();
+            var u = Kid.New("daily-kid");
+            World.Server.State.SetVipDays(u.Id, 30);
+            // The server's clock four days after the package's activation.
+            World.Server.State.ClockOffset = TimeSpan.FromDays(4);
+            try
+            {
+                Kid.Home(w, u);
+                Assert.Single(Shown<StudyEnglishOrMathPanel>());
+            }
+            finally { World.Server.State.ClockOffset = default; }
+            Assert.Empty(w.Faults);
+        }
+
+        static T[] Shown<T>() where T : Component => Array.FindAll(UnityEngine.Object.FindObjectsOfType<T>(), p => p.gameObject.scene.handle != 0);
     }
 }

@@ -1,59 +1,52 @@
+using System.Collections.Generic;
 using System.Linq;
 using Tests.Support;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.Home
 {
     public class ReportTests
     {
-        static GameObject Line<T>() where T : Component
+        /// <summary>
+        /// A finished lesson's report tile opens the lesson report with the words, sentences and rank the server reports and a
+        /// row per word; the final test's lesson (CYROTO_FINAL_TEST_ID_LIST) opens the final report with its score and the
+        /// teacher's comment for its rank.
+        /// </summary>
+        [Fact]
+        public void LessonReport_AndTheFinalTestsReport()
         {
-            var p = World.Prefab<T>();
-            foreach (var f in new[] { "_txtName", "_txtScore" }) try { World.Set(p.GetComponent<T>(), f, World.Child<TextMeshProUGUI>(p.transform, f)); } catch (System.MissingFieldException) { }
-            return p;
+            using var w = new World();
+            var u = Kid.New("report-kid");
+            u.WeekIndex = 2;
+            Kid.Scored(u, 121, 1211, 40); Kid.Scored(u, 121, 1212, 80); Kid.Scored(u, 121, 1213, 90);
+            Kid.Scored(u, 122, 1221, 100); Kid.Scored(u, 122, 1222, 50);
+            var home = Kid.Home(w, u);
+
+            Kid.Parts(home, 121);
+            home._partReport.OnClickPart();
+            var report = Opened<IxtaNix.LesonReportController>();
+            // The six words of its steps, no sentences, and a rank of the parts' average, 70.
+            Assert.Equal(new[] { "6", "0", "70%" }, new[] { "_txtSkill1", "_txtSkill2", "_txtSkill3" }.Select(f => ((List<TextMeshProUGUI>)World.Get(report, f))[0].text));
+            Assert.Equal(6, ((Transform)World.Get(report, "_listenParent")).childCount);
+
+            home.OnClickBackPart();
+            Kid.Parts(Kid.Shown(), 122);
+            home._partReport.OnClickPart();
+            var final = Opened<IxtaNix.LessonReportFinalController>();
+            // Listening and reading count each of the four words passed (100), speaking its average (75): 91, a gold rank.
+            Assert.Equal("91", ((TextMeshProUGUI)World.Get(final, "_txtPoint")).text);
+            Assert.Equal("Outstanding result", ((TMP_Text)World.Get(((Transform)World.Get(final, "_teacherParent")).GetComponentInChildren<IxtaNix.LineTeacherComment>(), "_txtContent")).text);
+            Assert.Empty(w.Faults);
         }
 
-        /// <summary>The lesson report, fetched as the home fetches it, shows the words, the rank, each word's score and the star bands of the scores the server gave.</summary>
-        [Fact]
-        public void LessonReport_ShowsTheScoresItWasGiven()
+        static T Opened<T>() where T : Component
         {
-            using var s = new HomeScene("report-kid");
-            s.Scored(112, 1121, 40); s.Scored(112, 1122, 80);
-            s.LoadProfile();
-            bool? ok = null;
-            s.Api.StartCoroutine(s.Api.ApiLessonReport("112", r => ok = r));
-            World.RunUntil(() => ok != null, 300, "the lesson report");
-
-            var c = new GameObject("Report", typeof(RectTransform)).AddComponent<IxtaNix.LesonReportController>();
-            Sprite S() => Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), default);
-            Sprite on = S(), off = S(), onSmall = S(), offSmall = S();
-            World.Set(c, "_starON", on); World.Set(c, "_starOFF", off); World.Set(c, "_starONSmall", onSmall); World.Set(c, "_starOFFSmall", offSmall);
-            var skill1 = World.Child<TextMeshProUGUI>(c); var skill3 = World.Child<TextMeshProUGUI>(c);
-            World.Set(c, "_txtSkill1", new System.Collections.Generic.List<TextMeshProUGUI> { skill1 });
-            World.Set(c, "_txtSkill3", new System.Collections.Generic.List<TextMeshProUGUI> { skill3 });
-            var stars = Enumerable.Range(0, 3).Select(_ => World.Child<Image>(c)).ToList();
-            World.Set(c, "_starDetails", stars);
-            var listenStars = Enumerable.Range(0, 5).Select(_ => World.Child<Image>(c)).ToList();
-            World.Set(c, "_starListening", listenStars);
-            World.Set(c, "_listeningPrefabs", Line<IxtaNix.LineListening>());
-            World.Set(c, "_speakPrefabs", Line<IxtaNix.LineSpeak>());
-            World.Set(c, "_readingPrefabs", Line<IxtaNix.LineReading>());
-            World.Fill(c);
+            T panel = null;
+            World.RunUntil(() => (panel = Object.FindObjectsOfType<T>().FirstOrDefault(p => p.gameObject.scene.handle != 0)) != null, 300, typeof(T).Name);
             World.Frames(3);
-
-            Assert.True(ok);
-            Assert.Equal("4", skill1.text);
-            Assert.Equal("60%", skill3.text);
-            var listen = (Transform)World.Get(c, "_listenParent");
-            Assert.Equal(4, listen.childCount);
-            Assert.All(Enumerable.Range(0, 4), i => Assert.Equal("60", ((TextMeshProUGUI)World.Get(listen.GetChild(i).GetComponent<IxtaNix.LineListening>(), "_txtScore")).text));
-            // 60 is two of three stars overall and four of five in listening.
-            Assert.Equal(new[] { on, on, off }, stars.Select(i => i.sprite));
-            Assert.Equal(new[] { onSmall, onSmall, onSmall, onSmall, offSmall }, listenStars.Select(i => i.sprite));
-            Assert.Empty(s.Faults);
+            return panel;
         }
     }
 }
