@@ -7,6 +7,7 @@ using UnityEngine;
 /// Holds one round of the matching game; the item lists and the zone lists are read by index, so
 /// each group must be the same length.
 /// </summary>
+[System.Serializable]
 public class DataGameKeoThaNew
 {
     public AudioClip voiceQues;

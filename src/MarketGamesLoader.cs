@@ -1,3 +1,4 @@
+using Cysharp.Threading.Tasks;
 using IxtaNix;
 using System.Collections;
 using System.Collections.Generic;
@@ -61,6 +62,10 @@ public class MarketGamesLoader : MonoBehaviour
         timerLoad99 = 0.0f;
 
         cortinFakeLoading = StartCoroutine(FakeLoading(false));
+        // The scene's lobby is an IBabiGame: it starts as the lesson player starts one, and the
+        // bar completes once it has.
+        FindObjectOfType<SupermarketLobyGame>().InitGame(0).Forget();
+        isStartGetResourcesGame = true;
     }
 
     private void OnDestroy()

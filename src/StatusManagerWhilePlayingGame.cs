@@ -892,13 +892,13 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
             int GameTypeId = int.Parse(APIRequest.instance.dicData[partResouces.listStepsId[i].ToString()].platform_code.Split('.', StringSplitOptions.None)[0]);
             if (!string.IsNullOrEmpty(assetBundleName))
             {
-                // The racing extra game (type 100) runs on its own camera and canvas, so the
-                // defaults are switched off. It is not added to listGame, so later steps shift by
-                // one.
+                // The racing extra game (type 100) runs on its own camera and canvas, so once it
+                // has loaded the defaults are switched off. It is not added to listGame, so later
+                // steps shift by one.
                 if (IsExtraGame((eGamePlatform)GameTypeId))
                 {
                     yield return StartCoroutine(LoadExtraGame((eGamePlatform)GameTypeId, partResouces.listStepsId[i], assetBundleName, gameRoot));
-                    if (GameTypeId == 100)
+                    if (GameTypeId == 100 && mGamePlaceholder)
                     {
                         mDefaultCamera.SetActive(false);
                         mDefaultCanvas.SetActive(false);
