@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using DuaNguaCategory;
 using Tests.Support;
 using UnityEngine;
@@ -24,23 +25,30 @@ namespace Tests.Games
             return wheel;
         }
 
+        /// <summary>
+        /// The home's gift opens the lucky wheel (the home's spin box); a tap spins it, a tap while it
+        /// spins is ignored, it stops on a prize and shows it, and a tap then opens the offer.
+        /// </summary>
         [Fact]
-        public void LuckyWheel_SpinStopsOnAPrizeAndHandsItOn()
+        public void LuckyWheel_TheHomesGiftSpinsToAPrizeAndItsTapOpensTheOffer()
         {
-            using var w = new World(online: false);
-            var wheel = Wheel(w, 0, 1, 0);
-            Sprite prize = null;
-            wheel.RegisterCallBack(s => prize = s);
-            World.Frames();
-
-            wheel.TurnWheelButtonClick();
-            Assert.False(wheel.FreeTurnButton.GetComponent<Image>().raycastTarget);
-            World.RunUntil(() => prize != null, 300, "the spin");
-
-            Assert.Same(wheel.Sectors[1].ImageReward, prize);
-            Assert.False(wheel.Sectors[1].BackgroundFade.activeSelf);
-            Assert.True(wheel.Sectors[0].BackgroundFade.activeSelf);
-            Assert.True(wheel.FreeTurnButton.GetComponent<Image>().raycastTarget);
+            using var w = new World();
+            w.Start("HomeIxtaNix", World.User("wheel-" + System.Guid.NewGuid().ToString("N").Substring(0, 6)));
+            World.Find<IxtaNix.GiftBox>().OnClickGift();
+            IxtaNix.LuckyWheelController wheel = null;
+            World.RunUntil(() => (wheel = Object.FindObjectOfType<IxtaNix.LuckyWheelController>()) != null, 60, "the wheel");
+            World.Frames(2);
+            var spinner = wheel.GetComponentInChildren<FortuneWheelManager>();
+            wheel.OnClickWheel();
+            Assert.Equal(Spin.WHEEL_STATE.START, Spin.SpinGift.stateWheel);
+            Assert.False(spinner.FreeTurnButton.GetComponent<Image>().raycastTarget);
+            wheel.OnClickWheel();
+            World.RunUntil(() => Spin.SpinGift.stateWheel == Spin.WHEEL_STATE.END, 300, "the prize");
+            Assert.Contains(((Image)World.Get(wheel, "imgRewards")).sprite, spinner.Sectors.Select(s => s.ImageReward));
+            Assert.Single(spinner.Sectors, s => !s.BackgroundFade.activeSelf);
+            Assert.Empty(w.Faults);
+            wheel.OnClickWheel();
+            World.Reach("MHBLIxtaNix");
         }
 
         [Fact]
