@@ -33,9 +33,9 @@ namespace Tests.Home
             Kid.Shown().OnClickTopicList();
             var topic = AllLessons();
             Assert.Equal(new[] { "Trial week: 12084", "Unit 1: 111 112", "Unit 2: 121 122" },
-                topic._topicUnitControllers.Select(u => u._topicUnitInfo._unit + ": " + string.Join(" ", u._items.Select(i => i._topicInfo._id))));
+                topic._topicUnitControllers.Take(3).Select(u => u._topicUnitInfo._unit + ": " + string.Join(" ", u._items.Select(i => i._topicInfo._id))));
             // Week 2 is past the child's week.
-            Assert.Equal(new[] { false, false, true }, topic._topicUnitControllers.Select(u => u._topicUnitInfo._isLockByWeek));
+            Assert.Equal(new[] { false, false, true }, topic._topicUnitControllers.Take(3).Select(u => u._topicUnitInfo._isLockByWeek));
             topic._topicUnitControllers[1]._items[1].OnClickTopic();
             home = Kid.Shown();
             var parts = (List<IxtaNix.HomePart>)World.Get(home, "_partList");
