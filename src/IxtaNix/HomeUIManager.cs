@@ -364,6 +364,7 @@ namespace IxtaNix
 
                 // The holiday data is fetched before the holiday UI and the intro are shown.
                 Tet2024EventManager.FetchTet2024EventData();
+                Tet2024EventManager.CheckAndEnableEvent();
                 ShowUIHoliday();
 
                 CheckConditionToShowIntro();
@@ -768,6 +769,9 @@ namespace IxtaNix
         #region Holiday
         private void ShowUIHoliday()
         {
+            _btnHoliday.SetActive(Tet2024EventManager.MIsEventAvalable);
+            if (Tet2024EventManager.MIsEventAvalable)
+                ShowHolidayPopup();
         }
 
         /// <summary>

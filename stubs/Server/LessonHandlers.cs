@@ -278,6 +278,25 @@ namespace Server
             return Ok("Success", new { data });
         }
 
+        /// <summary>
+        /// The Tet 2025 event of a VIP class user: envelopes granted today (one for the day, one more
+        /// once a part is finished: two at most), those left unopened, and the stickers opened so far
+        /// (saveStickerEventTetCyroTo2025). Others are granted none.
+        /// </summary>
+        JObject TetEvent(ServerUser u)
+        {
+            List<ServerRecord> opened;
+            int parts;
+            lock (State.Lock)
+            {
+                opened = State.Logs.Where(l => l.Route == "/api/saveStickerEventTetCyroTo2025" && l["userid"] == u.Id.ToString()).ToList();
+                parts = State.Points.Count(p => p["profileid"] == u.ProfileId.ToString() && (p.Kind == "class" || p.Kind == "english") && p.At.Date == DateTime.Today);
+            }
+            int today = u.VipDaysClass > 0 ? Math.Min(2, 1 + parts) : 0;
+            int openedToday = opened.Count(l => l.At.Date == DateTime.Today && l["stickerid"] != "99");
+            return new JObject { ["numberEventDay"] = today, ["totalEventSticker"] = Math.Max(0, today - openedToday), ["dataEvent"] = new JArray(opened.Select(l => int.Parse(l["stickerid"])).Distinct()) };
+        }
+
         JObject ProfileJson(ServerUser u)
         {
             var levels = new JObject();
@@ -306,7 +325,7 @@ namespace Server
                 ["resultCode"] = 1, ["message"] = "Success", ["is_tutor"] = 0, ["level_tutor"] = "", ["days_complete_l1_cyroto"] = 0, ["is_finish_form3_cyroto"] = false,
                 ["days_register_mhbl_math"] = 0, ["days_register_mhbl_cyroto"] = 0, ["days_register_mhbl_flashsale"] = 0, ["day_register_mhbl_renretec"] = 0, ["is_age_correct_in_range"] = true,
                 ["days_finish_package_level2"] = 0, ["is_package_level2"] = false, ["is_new_class_version_over_2025"] = true, ["is_updated_class_gender"] = u.UpdatedGender,
-                ["is_updated_gender"] = u.UpdatedGender, ["is_flow_nonephone"] = u.FlowNonePhone, ["event_stickers_tet"] = null, ["event_stickers_tet_babi_class_2025"] = null,
+                ["is_updated_gender"] = u.UpdatedGender, ["is_flow_nonephone"] = u.FlowNonePhone, ["event_stickers_tet"] = null, ["event_stickers_tet_babi_class_2025"] = TetEvent(u),
                 ["gender_class_info"] = new JObject { ["gender"] = u.Gender, ["flow"] = u.Flow }, ["days_register_package_special"] = 0, ["is_buy_package_special"] = false, ["is_flow_math_business"] = false,
                 ["data"] = new JObject
                 {
