@@ -48,6 +48,22 @@ namespace Host
                 Set(c, "PanelPopupSuccess", Add<RegisterVipMathSuccess>(popups, "PanelPopupSuccess", false).gameObject);
             });
 
+            // The Math screen's ways to the offers: its parent gate (three digits, a keypad of buttons named by their key,
+            // child 0 the panel it scales) and the special-offer popup with its two join buttons.
+            Hold<MathUIManager>(c =>
+            {
+                Set(c, "PanelParentGate", Prefab<ParentGateMath>("PanelParentGate").gameObject);
+                Set(c, "PanelSpecialPackage", Prefab<SpecialPackageController>("PanelSpecialPackage").gameObject);
+            });
+            Hold<ParentGateMath>(c =>
+            {
+                Object("Body", c.transform);
+                c.NUM = Slots<Text>(c.transform, 3, "Num");
+                c.Input = Object("Input", c.transform);
+                foreach (var key in Enumerable.Range(0, 10).Select(i => i.ToString()).Append("Delete").Append("OK")) Object(key, c.Input.transform, typeof(Image), typeof(Button));
+            });
+            Hold<SpecialPackageController>(c => Set(c, "btnJoinMHBL", Enumerable.Range(0, 2).Select(i => Object("BtnJoin" + i, c.transform)).ToList()));
+
             Scene("StoryMhbl", canvas => Add<RegisterVipStoryManager>(canvas, "StoryMHBL"));
             Hold<RegisterVipStoryManager>(c =>
             {

@@ -21,9 +21,10 @@ namespace Tests.Purchase
         static bool Shown(object c, string field) => ((GameObject)Get(c, field)).activeSelf;
 
         /// <summary>The English sales page as a signed-in user reaches it: the account's Register (HomeAccountController.OnClickRegister).</summary>
-        static IxtaNix.IxtaNixMHBLController SalesPage(World w, Server.ServerUser u)
+        static IxtaNix.IxtaNixMHBLController SalesPage(World w, Server.ServerUser u, Action atHome = null)
         {
             w.Start("HomeIxtaNix", u);
+            atHome?.Invoke();
             IxtaNix.EventDispatcher.Instance.PostEvent(IxtaNix.EventID.HOME_SHOW_ACCOUNT, true); // what the menu's account button posts
             Reach("Class_Account");
             Find<IxtaNix.HomeAccountController>().OnClickRegister();
@@ -31,6 +32,30 @@ namespace Tests.Purchase
             RunUntil(() => Find<IxtaNix.IxtaNixMHBLController>() != null, what: "the page");
             Frames(2);
             return Find<IxtaNix.IxtaNixMHBLController>();
+        }
+
+        /// <summary>The Math screen as the home's Math icon opens it, its map drawn.</summary>
+        static MathManager MathScreen(World w, Server.ServerUser u)
+        {
+            w.Start("HomeIxtaNix", u);
+            Find<IxtaNix.HomeManager>().OnClickMath();
+            return MathMap();
+        }
+
+        static MathManager MathMap()
+        {
+            Reach("Math_1");
+            var math = Find<MathManager>();
+            RunUntil(() => math.mathLessons.Count > 0, what: "the Math map");
+            return math;
+        }
+
+        /// <summary>Answers the Math screen's parent gate with the three digits it shows, on its keypad.</summary>
+        static void PassGate()
+        {
+            ParentGateMath gate = null;
+            RunUntil(() => (gate = Find<ParentGateMath>()) != null && ((List<int>)Get(gate, "listDA")).Count == 3, what: "the parent gate");
+            foreach (var d in (List<int>)Get(gate, "listDA")) gate.Input.transform.Find(d.ToString()).GetComponent<Button>().onClick.Invoke();
         }
 
         [Fact]
@@ -76,6 +101,7 @@ namespace Tests.Purchase
             using var w = new World();
             var u = World.User("buyer-story");
             w.Start("HomeIxtaNix", u);
+            // Direct: its opener, the older Categories screen, opens only from a Math lesson past the content limit (none in the host's data) or from its own offers.
             Define.loadScene(Define.SCENE_STORY_MHBL);
             Reach(Define.SCENE_STORY_MHBL);
             Frames(2);
@@ -230,18 +256,27 @@ namespace Tests.Purchase
             Assert.False(freeButton.interactable);
         }
 
-        // The special offer's page (PackageMhbl): the first exit shows the keep-user panel and stays, leaving from it counts
-        // a quit; a parent who already registered leaves on the first tap. After two quits the offer popup hides its join
-        // buttons.
+        // The special offer (PackageMhbl) from the Math screen's offer popup (its button, MathManager.ShowSpecialPackage, shows
+        // when the server's config turns the offer on), through the parent gate: the first exit shows the keep-user panel and
+        // stays, leaving from it counts a quit and goes back to Math; a parent who already registered leaves on the first
+        // tap. After two quits the popup hides its join buttons.
         [Fact]
         public void LeavingTheSpecialOffer_CountsQuits_AndTwoHideTheOffersJoinButtons()
         {
             using var w = new World();
-            w.Start("HomeIxtaNix", World.User("offer-quits"));
-            APIRequest.instance.profileUser ??= new ProfileUser();
+            MathScreen(w, World.User("offer-quits"));
+            List<GameObject> JoinButtons()
+            {
+                Find<MathManager>().ShowSpecialPackage(false);
+                RunUntil(() => Find<SpecialPackageController>() != null, what: "the offer popup");
+                Frames(1);
+                return (List<GameObject>)Get(Find<SpecialPackageController>(), "btnJoinMHBL");
+            }
             PackageMHBLController Offer()
             {
-                Define.loadScene(Define.SCENE_PACKAGE_MHBL);
+                Assert.True(JoinButtons().All(b => b.activeSelf));
+                Find<SpecialPackageController>().OnMoveToPackageMHBL(1);
+                PassGate();
                 Reach(Define.SCENE_PACKAGE_MHBL);
                 Frames(2);
                 return Find<PackageMHBLController>();
@@ -254,25 +289,44 @@ namespace Tests.Purchase
             Assert.Equal(0, Quits());
             Find<KeepUserPackageSpecial>().OnExit();
             RunUntil(() => Quits() == 1, what: "the quit");
-            Reach("HomeIxtaNix");
+            MathMap();
 
             page = Offer();
             PlayerPrefs.SetString(SpecialPackage.KEY_REGISTER_PACKAGE_MHBL_ONE_TIMES, DataInfo.YES);
             page.OnExit();
             Assert.False(Shown(page, "PanelKeepUser"));
             Assert.Equal(2, Quits());
-            Reach("HomeIxtaNix");
+            MathMap();
+            Assert.True(JoinButtons().All(b => !b.activeSelf));
+            Assert.Empty(w.Faults);
+        }
 
-            // The offer popup (a Math screen's) as its prefab holds it.
-            var buttons = new List<GameObject> { new GameObject(), new GameObject() };
-            var offer = new GameObject(); offer.SetActive(false);
-            var c = offer.AddComponent<SpecialPackageController>();
-            Set(c, "btnJoinMHBL", buttons); Set(c, "points", new List<Image>());
-            Set(c, "btnNext", new GameObject()); Set(c, "btnPreview", new GameObject());
-            Set(c, "horizontalScroll", new GameObject().AddComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>());
-            offer.SetActive(true);
-            Frames(2);
-            Assert.True(buttons.All(b => !b.activeSelf));
+        // The Math offer from the Math screen (MathManager.OnMoveToMHBL): an English VIP without Math passes the parent gate to
+        // the Math page (MathMhbl), whose form refuses an empty name and then records the order unpaid.
+        [Fact]
+        public void MathOrderFormFromTheMathScreen_RefusesAnEmptyName_ThenOrdersUnpaid()
+        {
+            using var w = new World();
+            var u = World.User("buyer-math-vip");
+            World.Server.State.SetVipDays(u.Id, 30);
+            MathScreen(w, u).OnMoveToMHBL();
+            PassGate();
+            Reach(Define.SCENE_MATH_MHBL);
+            var form = Find<RegisterPopupMath>();
+            Frames(40); // the form's delayed reset
+            Assert.Equal(u.Phone, form.mInputPhone.text);
+            int before = Orders();
+
+            form.OnRegister();
+            Assert.True(form.errorName.activeSelf);
+            form.mInputName.text = "Le C";
+            form.OnRegister();
+            RunUntil(() => Shown(Find<RegisterVipMathManager>(), "PanelPopupSuccess"), what: "the Math order");
+            var order = Assert.Single(OrdersSince(before));
+            Assert.EndsWith(LocalPathUtils.API_BUY_PACKAGE_MATH.Substring(LocalPathUtils.API_BUY_PACKAGE_MATH.LastIndexOf('/') + 1), order.Route);
+            Assert.Equal(("Le C", u.Phone, u.Id.ToString()), (order["name"], order["phone"], order["userid"]));
+            Assert.Equal(0, World.Server.State.UserById(u.Id).VipDaysMath);
+            Assert.Empty(w.Faults);
         }
 
         // Level 2 (PackageLevel2Mhbl, loaded after the parent gate): a parent who passed the gate orders as verified ("PH").
@@ -285,6 +339,7 @@ namespace Tests.Purchase
             SpecialPackageLevel2.IsCompleteParentGate = true;
             try
             {
+                // Direct: its opener, the older home (CallbackResultEquation after PopupDirectPackageLevel2View's gate), is in no scene the host builds.
                 UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("PackageLevel2Mhbl");
                 Reach("PackageLevel2Mhbl");
                 Frames(40);
@@ -313,6 +368,7 @@ namespace Tests.Purchase
             var u = World.User("buyer-math");
             w.Start("HomeIxtaNix", u);
             RemindLessonsForFreeUser.verifyStep = FreeUserMathController.MATH_FREE_USER_STEP_INPUT.MONTH; // as the gate leaves it
+            // Direct: the Math screen opens its gate (FreeUserMathGate) only with IS_ON_MATH_FREE, which the app's remote defaults turn OFF.
             Define.loadScene(Define.SCENE_MATH_MHBL_FREE_USER);
             Reach(Define.SCENE_MATH_MHBL_FREE_USER);
             Frames(40);
@@ -339,6 +395,7 @@ namespace Tests.Purchase
             w.Start("HomeIxtaNix", World.User("buyer-year"));
             MHBLClass.NORMAL_MHBL2_FORM3_WARNING_AGE = "18-100";
             MHBLClass.NORMAL_MHBL2_FORM3_VERIFY_AGE = "21-50";
+            // Direct: MHBLClass.MoveMHBL opens it only with the remote IS_ON_MHBL_VER2 or IS_ON_MHBL_NORMAL_VER3 on, and both are empty.
             Define.loadScene(Define.SCENE_MHBL_NORMAL_VER_2);
             Reach(Define.SCENE_MHBL_NORMAL_VER_2);
             RunUntil(() => Find<MHBLNormalNew.MHBLForm3Controller>() != null, what: "the page");
@@ -353,23 +410,22 @@ namespace Tests.Purchase
             Assert.Equal(before, Orders());
         }
 
-        // The sales page when the bundle list is refused (the config's default is to use a bundle): the page builds from its
+        // The sales page from the account when the bundle list is refused (the config's default is to use a bundle): the page builds from its
         // built-in copy and drops its loading view.
         [Fact]
         public void SalesPageOpensFromItsBackupWhenTheBundleIsRefused()
         {
             using var w = new World();
-            w.Start("HomeIxtaNix", World.User("buyer-bundle"));
-            IxtaNix.JalnenixMHBLClass.CYROTO_USING_BUNDLE_MHBL_NORMAL = true;
-            IxtaNix.JalnenixMHBLClass.bundleMHBL = null;
-            DataManager.Instance.GetComponent<IxtaNix.IxtaNixDownloadMHBLForce>().InitData();
-            RunUntil(() => DataManager.Instance.ixtaNixConfig.stateDownloadMHBL == IxtaNix.STATE_DOWNLOAD_BUNDLE_MHBL.ERR, what: "the bundle list");
-
-            IxtaNix.DEFINE.LoadScene(IxtaNix.DEFINE.SCENE_MHBL);
-            Reach(IxtaNix.DEFINE.SCENE_MHBL);
+            var page = SalesPage(w, World.User("buyer-bundle"), () =>
+            {
+                IxtaNix.JalnenixMHBLClass.CYROTO_USING_BUNDLE_MHBL_NORMAL = true;
+                IxtaNix.JalnenixMHBLClass.bundleMHBL = null;
+                DataManager.Instance.GetComponent<IxtaNix.IxtaNixDownloadMHBLForce>().InitData();
+                RunUntil(() => DataManager.Instance.ixtaNixConfig.stateDownloadMHBL == IxtaNix.STATE_DOWNLOAD_BUNDLE_MHBL.ERR, what: "the bundle list");
+            });
             var total = Find<IxtaNix.IxtaNixMHBLTotal>();
-            RunUntil(() => Find<IxtaNix.IxtaNixMHBLController>() != null && !Shown(total, "_loading"), what: "the page");
-            Assert.Same(Get(total, "_transParent"), Find<IxtaNix.IxtaNixMHBLController>().transform.parent);
+            RunUntil(() => !Shown(total, "_loading"), what: "the page");
+            Assert.Same(Get(total, "_transParent"), page.transform.parent);
         }
 
         // The flash sale's second order step sends the flash-sale source (the flash-sale path sets only that one).
