@@ -60,6 +60,12 @@ namespace Tests.Support
             ThemeController.Instance = (ThemeController)Activator.CreateInstance(typeof(ThemeController), true);
             if (user != null) Host.Start.SaveLogin(Server.State, user, DataFolder);
             Assert.True(Host.Start.Run(DataFolder, s_url, "SplashScene", scene, 3000), $"the start did not reach {scene}");
+            if (scene == IxtaNix.DEFINE.SCENE_HOME)
+            {
+                // A child taps once the home has loaded: its loading view gone, the profile read.
+                var loading = (GameObject)Get(Find<IxtaNix.HomeUIManager>(), "_panelLoading");
+                RunUntil(() => !loading.activeSelf && APIRequest.instance.profileUser != null, 900, "loading the home");
+            }
             Frames(30);
         }
 
