@@ -115,8 +115,17 @@ namespace UnityEngine
 
         static void Safe(Action a) { try { a(); } catch (Exception e) { Debug.LogException(e); } }
 
+        /// <summary>Requests sent on the network and not yet answered (UnityWebRequest counts them).</summary>
+        internal static int s_NetPending;
+        static readonly System.Diagnostics.Stopwatch s_Clock = System.Diagnostics.Stopwatch.StartNew();
+        static double s_LastFrame;
+
         static void Frame()
         {
+            // While a request is on the network a frame lasts its real time, as on a player running in real
+            // time, so the game's clock doesn't run ahead of the answer.
+            while (Volatile.Read(ref s_NetPending) > 0 && s_Clock.Elapsed.TotalSeconds - s_LastFrame < FrameStep) Thread.Sleep(1);
+            s_LastFrame = s_Clock.Elapsed.TotalSeconds;
             Time.s_Delta = FrameStep * Time.timeScale; Time.s_UnscaledDelta = FrameStep;
             Time.s_Time += Time.s_Delta; Time.s_Unscaled += FrameStep; Time.s_Fixed = Time.s_Time;
             Time.s_Frame++;

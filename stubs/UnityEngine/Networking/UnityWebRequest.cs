@@ -36,6 +36,7 @@ namespace UnityEngine.Networking
         CancellationTokenSource cts;
         UnityWebRequestAsyncOperation op;
         volatile bool done, aborted;
+        bool counted;
         long received, expected = -1;
 
         public string url { get; set; }
@@ -128,7 +129,7 @@ namespace UnityEngine.Networking
             cts = new CancellationTokenSource();
             if (timeout > 0) cts.CancelAfter(TimeSpan.FromSeconds(timeout));
             if (Target(url, out _, out var failure) == null) Fail(Result.ConnectionError, failure);
-            else Task.Run(RunAsync);
+            else { counted = true; Interlocked.Increment(ref Engine.s_NetPending); Task.Run(RunAsync); }
             return op;
         }
 
@@ -246,6 +247,7 @@ namespace UnityEngine.Networking
             if (done) return;
             result = r; error = err;
             done = true;
+            if (counted) Interlocked.Decrement(ref Engine.s_NetPending);
             finished.Enqueue(op);
         }
     }
