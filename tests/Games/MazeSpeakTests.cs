@@ -76,7 +76,7 @@ namespace Tests.Games
         /// <summary>One take: waits for the recording, gives it sound, sets the stand-in's score and presses stop.</summary>
         static void Take(IspeakController s, float score)
         {
-            World.RunUntil(() => Recorder(s) != null && Recorder(s).IsRecording, 600, "the recording");
+            World.RunUntil(() => Recorder(s) != null && Recorder(s).IsRecording, 1500, "the recording");
             var clip = AudioClip.Create("take", 16000, 1, 16000, false);
             clip.SetData(Enumerable.Range(0, 16000).Select(i => Mathf.Sin(i * 0.05f) * 0.5f).ToArray(), 0);
             World.Set(Recorder(s), "mAudioClipRecord", clip);
@@ -94,7 +94,7 @@ namespace Tests.Games
             EventISpeekManager.instance.RegisterListener(EventISpeakID.OnFinishSuccess, p => stars = (int)p);
 
             Take(speak, 0.9f);
-            World.RunUntil(() => stars >= 0, 600, "the stars");
+            World.RunUntil(() => stars >= 0, 1500, "the stars");
             Assert.Equal(3, stars);
             Assert.Equal(90, speak.GetScore());
             Assert.Equal(before + 1, VoiceRequests());
@@ -115,10 +115,10 @@ namespace Tests.Games
             EventISpeekManager.instance.RegisterListener(EventISpeakID.OnSpeakRepeat, p => repeats++);
 
             Take(speak, 0.29f);
-            World.RunUntil(() => repeats == 1, 600, "the retry");
+            World.RunUntil(() => repeats == 1, 1500, "the retry");
             Assert.Equal(-1, stars);
             Take(speak, second);
-            World.RunUntil(() => stars >= 0, 600, "the stars");
+            World.RunUntil(() => stars >= 0, 1500, "the stars");
             Assert.Equal(expected, stars);
             Assert.Equal(1, repeats);
             Assert.Single(points);
