@@ -25,17 +25,17 @@ namespace Host
             // The phone panels open on the phone step: the OTP step and the errors are hidden.
             Hold<IxtaNix.PhoneValidateNewController>(c =>
             {
-                Set(c, "inputOTPStep", Hidden(c, "InputOTPStep"));
+                Set(c, "inputOTPStep", Hidden("InputOTPStep", c.transform));
                 Set(c, "errorPhone", Text(c, "ErrorPhone", false));
                 Set(c, "errorOTP", Text(c, "ErrorOTP", false));
             });
-            Hold<IxtaNix.TrialPhoneInputValidateController>(c => Set(c, "verifyPhonePanel", Hidden(c, "VerifyPhonePanel")));
+            Hold<IxtaNix.TrialPhoneInputValidateController>(c => Set(c, "verifyPhonePanel", Hidden("VerifyPhonePanel", c.transform)));
             Hold<IxtaNix.OnboardingActiveCode>(c =>
             {
-                Set(c, "_panelActiveFail", Hidden(c, "PanelActiveFail"));
-                Set(c, "_panelActiveSuccess", Hidden(c, "PanelActiveSuccess"));
-                Set(c, "_panelOldCode", Hidden(c, "PanelOldCode"));
-                Set(c, "_panelConfirmPhone", Hidden(c, "PanelConfirmPhone"));
+                Set(c, "_panelActiveFail", Hidden("PanelActiveFail", c.transform));
+                Set(c, "_panelActiveSuccess", Hidden("PanelActiveSuccess", c.transform));
+                Set(c, "_panelOldCode", Hidden("PanelOldCode", c.transform));
+                Set(c, "_panelConfirmPhone", Hidden("PanelConfirmPhone", c.transform));
             });
 
             // Class_Account: the account home and the panels its buttons open.
@@ -51,14 +51,14 @@ namespace Host
             Hold<IxtaNix.HomeAccountSetupAccount>(c => Set(c, "_panelInfoAccount", Add<IxtaNix.HomeAccountInfo>(c.transform, "PanelInfoAccount", false).gameObject));
             Hold<IxtaNix.HomeAccountInfo>(c =>
             {
-                Set(c, "_panelEditInfo", Hidden(c, "PanelEditInfo"));
-                Set(c, "_panelEditPassword", Hidden(c, "PanelEditPassword"));
+                Set(c, "_panelEditInfo", Hidden("PanelEditInfo", c.transform));
+                Set(c, "_panelEditPassword", Hidden("PanelEditPassword", c.transform));
             });
             Hold<PanelQuanLyThietBi>(c => Set(c, "DevicePrefab", Prefab<Device>("Device").gameObject));
             // The delete gate's sum: its keypad view plays its voice from the object's AudioSource.
             Hold<DeactiveAccountPanel>(c =>
             {
-                var gate = Hidden(c, "Step2");
+                var gate = Hidden("Step2", c.transform);
                 gate.AddComponent<AudioSource>();
                 Set(c, "step_2", Held(gate.AddComponent<global::Home.ParentGade.ParentGateView>()));
             });
@@ -97,7 +97,7 @@ namespace Host
                 c.panelLanguages = Prefab<LanguagesController>("PanelLanguages").gameObject;
             });
             Hold<UserInfoConfig>(c => c.listInfo = Enumerable.Range(0, 6).Select(i => (TMP_Text)Text(c, "Info" + i, true)).ToList());
-            Hold<PhoneNumbersController>(c => c.panel_2 = Hidden(c, "Panel2"));
+            Hold<PhoneNumbersController>(c => c.panel_2 = Hidden("Panel2", c.transform));
             Scene("PhoneValidate", canvas => Add<PhoneValidateController>(canvas));
             Hold<PhoneValidateController>(c => c.updatePhone = Add<PhoneNumbersController>(c.transform, "UpdatePhone"));
 
@@ -114,7 +114,7 @@ namespace Host
                 c.phone = Add<PhoneForm>(c.transform, "Phone");
                 c.Phone = c.phone.gameObject;
                 c.Background = Object("Background", c.transform, typeof(Image)).GetComponent<Image>();
-                var age = Hidden(c, "Age").AddComponent<AgeCategoryController>();
+                var age = Hidden("Age", c.transform).AddComponent<AgeCategoryController>();
                 age.Phone = c.phone;
                 c.Age = Held(age).gameObject;
             });
@@ -153,22 +153,14 @@ namespace Host
             Hold<ActiveCode_Indo>(c =>
             {
                 c.inputActiveCode = Field(c, "Code");
-                c.failedActiveCodePanel = Hidden(c, "FailedPanel");
+                c.failedActiveCodePanel = Hidden("FailedPanel", c.transform);
             });
             Hold<ForgotPassword_Indo>(c =>
             {
                 c.inputEmailOrPhone = Field(c, "EmailOrPhone");
                 c.errorText = Text(c, "Error", false);
-                c.successPanel = Hidden(c, "SuccessPanel");
+                c.successPanel = Hidden("SuccessPanel", c.transform);
             });
-        }
-
-        /// <summary>A panel of owner's that starts hidden.</summary>
-        static GameObject Hidden(Component owner, string name)
-        {
-            var go = Object(name, owner.transform);
-            go.SetActive(false);
-            return go;
         }
 
         /// <summary>A text of owner's, shown or hidden.</summary>

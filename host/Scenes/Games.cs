@@ -19,13 +19,7 @@ namespace Host
         static void GameFiles()
         {
             // minigame.bundle: the framework's two-turn choose game, whose pictures send a right or a wrong answer.
-            Bundle("assets/minigame.prefab", () =>
-            {
-                var game = GameAssets.MiniGame("hat", "cat");
-                GameAssets.Answer(game.transform, "Right", true, eComponentRunType.USER_CLICK);
-                GameAssets.Answer(game.transform, "Wrong", false, eComponentRunType.USER_CLICK);
-                return game.gameObject;
-            });
+            Bundle("assets/minigame.prefab", () => GameAssets.ChooseGame("hat", "cat"));
             Bundle("assets/finaltest/minigame.prefab", GameAssets.FinalTest);
             Bundle("assets/arrangeletters/minigame.prefab", GameAssets.ArrangeLetters);
             Bundle("assets/racingrun/minigame.prefab", GameAssets.RacingRun);
@@ -56,13 +50,13 @@ namespace Host
             Hold<MarketGamesLoader>(c =>
             {
                 c.panelLoading = Add<IxtaNix.PanelLoadingGameController>(c.transform, "PanelLoading");
-                Set(c, "PanelLoadingQuit", GameAssets.Hidden(c.transform, "PanelLoadingQuit"));
+                Set(c, "PanelLoadingQuit", Hidden("PanelLoadingQuit", c.transform));
             });
             Hold<SupermarketLobyGame>(c =>
             {
                 Set(c, "_configFile", new TextAsset(@"{""_listItem"":[],""limitCharacter"":3,""limitChoosingStall"":1,""delaySpawnCharacter"":2}"));
                 var lobby = GameAssets.New<LobbyGame.LobbyGameManager>(c.transform, "LobbyGameManager");
-                lobby.gameAudioClip = new List<AudioClip> { GameAssets.Clip("hello"), GameAssets.Clip("bye") };
+                lobby.gameAudioClip = new List<AudioClip> { Sound("hello"), Sound("bye") };
                 Set(c, "_gameMng", Held(lobby));
             });
 
@@ -76,9 +70,9 @@ namespace Host
             {
                 var wheel = Object("Wheel", c.transform, typeof(FortuneWheelManager)).GetComponent<FortuneWheelManager>();
                 wheel.FreeTurnButton = Object("Spin", wheel.transform, typeof(Image), typeof(Button)).GetComponent<Button>();
-                wheel.Sectors = new[] { "star", "gift" }.Select(p => new FortuneWheelSector { BackgroundFade = GameAssets.Hidden(wheel.transform, "Fade"), ImageReward = GameAssets.Pic(p) }).ToArray();
+                wheel.Sectors = new[] { "star", "gift" }.Select(p => new FortuneWheelSector { BackgroundFade = Hidden("Fade", wheel.transform), ImageReward = Art(p) }).ToArray();
                 Set(c, "wheelManager", Held(wheel));
-                Set(c, "effectSmoke", GameAssets.Hidden(c.transform, "Smoke", typeof(ParticleSystem)));
+                Set(c, "effectSmoke", Hidden("Smoke", c.transform, typeof(ParticleSystem)));
                 Set(c, "soucre", c.gameObject.AddComponent<AudioSource>());
             });
         }
@@ -86,10 +80,6 @@ namespace Host
         /// <summary>The games' prefabs as their bundles and the player's step list hold them, and the helpers that build them.</summary>
         static class GameAssets
         {
-            internal static Sprite Pic(string name) { var s = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero); s.name = name; return s; }
-
-            internal static AudioClip Clip(string name, int samples = 100) => AudioClip.Create(name, samples, 1, 1000, false);
-
             /// <summary>The step's root as its bundle holds it: an EduMiniGame named MiniGame, one turn per content.</summary>
             internal static EduMiniGame MiniGame(params string[] turns)
             {
@@ -98,16 +88,18 @@ namespace Host
                 return game;
             }
 
+            /// <summary>The framework's choose game: its pictures, tapped, send a right or a wrong answer.</summary>
+            internal static GameObject ChooseGame(params string[] turns)
+            {
+                var game = MiniGame(turns);
+                Answer(game.transform, "Right", true, eComponentRunType.USER_CLICK);
+                Answer(game.transform, "Wrong", false, eComponentRunType.USER_CLICK);
+                return game.gameObject;
+            }
+
             /// <summary>A component of a game, not yet filled: its references are set first, then Held fills the rest.</summary>
             internal static T New<T>(Transform parent, string name, params Type[] others) where T : Component =>
                 Object(name, parent, others.Append(typeof(T)).ToArray()).GetComponent<T>();
-
-            internal static GameObject Hidden(Transform parent, string name, params Type[] components)
-            {
-                var go = Object(name, parent, components);
-                go.SetActive(false);
-                return go;
-            }
 
             /// <summary>
             /// The framework's answer object: an action that sends the child's answer (right or not) to the
@@ -137,7 +129,7 @@ namespace Host
                 Set(gm, "eduMiniGame", game);
                 Set(gm, "audioSource", gm.GetComponent<AudioSource>());
                 Set(gm, "delayPerSendAnswer", 0.1f);
-                foreach (var f in new[] { "submitButton", "turnOnReviewButton", "turnOffReviewButton", "finishButton" }) Set(gm, f, Hidden(gm.transform, f));
+                foreach (var f in new[] { "submitButton", "turnOnReviewButton", "turnOffReviewButton", "finishButton" }) Set(gm, f, Hidden(f, gm.transform));
                 var results = Object("Results", gm.transform);
                 var rounds = Object("Rounds", gm.transform);
                 Set(gm, "resultOnboardingGroup", results);
@@ -148,7 +140,7 @@ namespace Host
                     var correct = Object("Correct", result.transform, typeof(Text)).GetComponent<Text>();
                     correct.text = word;
                     Set(result, "correctText", correct);
-                    foreach (var f in new[] { "correctBox", "wrongBox" }) Set(result, f, Hidden(result.transform, f));
+                    foreach (var f in new[] { "correctBox", "wrongBox" }) Set(result, f, Hidden(f, result.transform));
                     Held(result);
                     var round = New<FinalTest_DienTu.RoundManager>(rounds.transform, "Round", typeof(AudioSource));
                     Set(round, "gameManager", gm);
@@ -162,7 +154,7 @@ namespace Host
                         Set(choice, "roundManager", round);
                         Held(choice);
                     }
-                    foreach (var f in new[] { "moveLeftButton", "moveRightButton", "blockInput" }) Set(round, f, Hidden(round.transform, f));
+                    foreach (var f in new[] { "moveLeftButton", "moveRightButton", "blockInput" }) Set(round, f, Hidden(f, round.transform));
                     Held(round);
                 }
                 Held(gm);
@@ -180,20 +172,20 @@ namespace Host
                 m.turnDuration = 30; m.timeCountDown = 10; m.repeatSoundTurnOnAfter = 5;
                 m.sendTrue = Answer(m.transform, "SendTrue", true);
                 m.sendFalse = Answer(m.transform, "SendFalse", false);
-                m.submitButton = Hidden(m.transform, "Submit");
-                m.blockInput = Hidden(m.transform, "Block");
-                m.pressButtonGuilding = Hidden(m.transform, "Finger");
+                m.submitButton = Hidden("Submit", m.transform);
+                m.blockInput = Hidden("Block", m.transform);
+                m.pressButtonGuilding = Hidden("Finger", m.transform);
                 var flicker = New<FlickerOrScale>(m.transform, "SlotsBox", typeof(AudioSource));
-                flicker.congratSound = new[] { Clip("yay0"), Clip("yay1"), Clip("yay2") };
+                flicker.congratSound = new[] { Sound("yay0"), Sound("yay1"), Sound("yay2") };
                 m.SlotsBox = Held(flicker).gameObject;
-                m.turnTimeOut = Hidden(m.transform, "TimeOut", typeof(GameTimeOut)).GetComponent<GameTimeOut>();
-                m.countDownSlider = Hidden(m.transform, "CountDown", typeof(GameCountDown)).GetComponent<GameCountDown>();
+                m.turnTimeOut = Hidden("TimeOut", m.transform, typeof(GameTimeOut)).GetComponent<GameTimeOut>();
+                m.countDownSlider = Hidden("CountDown", m.transform, typeof(GameCountDown)).GetComponent<GameCountDown>();
                 m.isFull = new bool[answer.Length];
                 m.slots = Enumerable.Range(0, answer.Length).Select(i =>
                 {
                     var slot = New<Slot>(m.transform, "Slot" + i);
                     slot.image = Object("Dark", slot.transform);
-                    slot.showText = Hidden(slot.transform, "Shown");
+                    slot.showText = Hidden("Shown", slot.transform);
                     slot.slotImage = New<SlotImage>(slot.transform, "Image", typeof(Image));
                     slot.slotImage.targetImage = slot.slotImage.GetComponent<Image>();
                     return Held(slot);
@@ -240,11 +232,11 @@ namespace Host
                     var player = runner.AddComponent<RacingVer2.Player>();
                     Set(player, "runAudioSource", runner.GetComponent<AudioSource>());
                     Held(player);
-                    runners.Add(new RacingVer2.CharacterPrefab { name = name, prefab = runner, avatar = Pic(name), animRanking = Prefab(name + "Ranking") });
+                    runners.Add(new RacingVer2.CharacterPrefab { name = name, prefab = runner, avatar = Art(name), animRanking = Prefab(name + "Ranking") });
                 }
                 Set(scene, "selectCharacterGroup", characters);
                 Set(scene, "selectCharacterButtonTargets", new List<Vector2> { Vector2.zero, Vector2.zero });
-                Set(scene, "chooseCharacterRequestVoice", Clip("choose"));
+                Set(scene, "chooseCharacterRequestVoice", Sound("choose"));
                 Set(scene, "BGMAudioSource", intro.GetComponent<AudioSource>());
                 foreach (var f in new[] { "loadingBackground", "loadingBarMove", "gameTitleImage" }) Set(scene, f, Object(f, intro.transform, typeof(Image)));
                 Held(scene);
@@ -291,15 +283,15 @@ namespace Host
                     Object("Stars", box.transform, typeof(ParticleSystem));
                     Set(q, f, box);
                 }
-                var slider = Hidden(q.transform, "CountDown");
+                var slider = Hidden("CountDown", q.transform);
                 Object("L", slider.transform, typeof(Slider));
                 Object("R", slider.transform, typeof(Slider));
                 Set(q, "countDownSlider", slider);
                 Set(q, "blockQuestionUIGroupInput", Object("Block", q.transform));
                 Set(q, "timeOut", 15); Set(q, "timeGuildingAnswer", 10); Set(q, "timeGuildingReplayQuestion", 5); Set(q, "timeStartCountDown", 10);
                 Set(q, "questionTextList", new List<string> { "Which is a cat?,cat,dog", "Which is a dog?,dog,cat" });
-                Set(q, "answerImageList", new List<Sprite> { Pic("cat"), Pic("dog") });
-                Set(q, "answerVoiceList", new List<AudioClip> { Clip("cat"), Clip("dog") });
+                Set(q, "answerImageList", new List<Sprite> { Art("cat"), Art("dog") });
+                Set(q, "answerVoiceList", new List<AudioClip> { Sound("cat"), Sound("dog") });
                 return Held(q);
             }
 
@@ -322,7 +314,7 @@ namespace Host
                 answer.contentImg = Object("Img", answer.transform, typeof(Image));
                 Set(answer, "outActivePos", -5000f);
                 var box = Object("CollectBox", root.transform);
-                var ending = Hidden(root.transform, "Leaderboard");
+                var ending = Hidden("Leaderboard", root.transform);
                 var end = ending.AddComponent<DinosourRun.EndingGame>();
                 end.playerStart = Enumerable.Range(0, 3).Select(i =>
                 {
@@ -333,12 +325,12 @@ namespace Host
                 Set(end, "contentBox", Object("Words", ending.transform).transform);
                 Held(end);
                 gm.endingLeaderboard = ending;
-                gm.allContentData = new[] { new DinosourRun.DinoRunManager.ContentInfo { content = "cat", audioContent = Clip("cat", 500), contentSprites = Pic("cat") } };
-                gm.listAudioLetter = Enumerable.Range(0, 26).Select(i => Clip(((char)('a' + i)).ToString(), 500)).ToArray();
-                gm.mLeftCountdown = Hidden(root.transform, "L", typeof(Slider)).GetComponent<Slider>();
-                gm.mRightCountdown = Hidden(root.transform, "R", typeof(Slider)).GetComponent<Slider>();
-                gm.guildingHand = Hidden(root.transform, "Hand");
-                gm.vavaodoi = Clip("vavaodoi");
+                gm.allContentData = new[] { new DinosourRun.DinoRunManager.ContentInfo { content = "cat", audioContent = Sound("cat", 0.5f), contentSprites = Art("cat") } };
+                gm.listAudioLetter = Enumerable.Range(0, 26).Select(i => Sound(((char)('a' + i)).ToString(), 500)).ToArray();
+                gm.mLeftCountdown = Hidden("L", root.transform, typeof(Slider)).GetComponent<Slider>();
+                gm.mRightCountdown = Hidden("R", root.transform, typeof(Slider)).GetComponent<Slider>();
+                gm.guildingHand = Hidden("Hand", root.transform);
+                gm.vavaodoi = Sound("vavaodoi");
                 gm.timeBettwenPooling = 0.5f;
                 Set(gm, "eduGameController", game);
                 Set(gm, "bgManager", bg);
@@ -364,7 +356,7 @@ namespace Host
                 for (int i = 0; i < 6; i++) Object("Cell" + i, board.transform).GetComponent<RectTransform>().anchoredPosition = new Vector2(i % 3 * 100, i / 3 * 100);
                 var results = Object("Results", gm.transform);
                 Object("Picture", Object("Frame", Object("Cat", results.transform).transform).transform);
-                var countDown = Hidden(gm.transform, "CountDown");
+                var countDown = Hidden("CountDown", gm.transform);
                 Object("L", countDown.transform, typeof(Slider));
                 Object("R", countDown.transform, typeof(Slider));
                 Set(gm, "timeOut", 60); Set(gm, "timeGuilding", 1); Set(gm, "timeReplayQuestion", 30);
@@ -375,7 +367,7 @@ namespace Host
                 Set(gm, "arrowPrefab", Prefab("Arrow"));
                 Set(gm, "player", Object("Player", gm.transform, typeof(Animator)));
                 Set(gm, "eduMiniGame", game);
-                Set(gm, "resultInfoList", new List<Dichuyentimdo.ResultInfo> { new Dichuyentimdo.ResultInfo { name = "Cat", voice = Clip("cat") } });
+                Set(gm, "resultInfoList", new List<Dichuyentimdo.ResultInfo> { new Dichuyentimdo.ResultInfo { name = "Cat", voice = Sound("cat") } });
                 Set(gm, "itemsList", new List<Dichuyentimdo.Item>
                 {
                     new Dichuyentimdo.Item { prefab = Prefab("Obstacle"), cellPositions = new List<Vector2> { new Vector2(1, 0) } },
@@ -394,8 +386,8 @@ namespace Host
                 var game = MiniGame("A");
                 var gm = New<NewTracingGame.GameManager>(game.transform, "Tracing", typeof(AudioSource));
                 var letter = Prefab("A", typeof(Image), typeof(Mask));
-                Hidden(letter.transform, "Result", typeof(Image));
-                var stroke = Hidden(letter.transform, "S1");
+                Hidden("Result", letter.transform, typeof(Image));
+                var stroke = Hidden("S1", letter.transform);
                 Object("Ink", stroke.transform, typeof(Image));
                 for (int n = 1; n <= 3; n++)
                 {
@@ -403,12 +395,12 @@ namespace Host
                     node.GetComponent<CircleCollider2D>().radius = 0.1f;
                     node.transform.localPosition = new Vector3(n - 1, 0);
                 }
-                Hidden(Object("Pointer", stroke.transform).transform, "PointerInk", typeof(Image));
+                Hidden("PointerInk", Object("Pointer", stroke.transform).transform, typeof(Image));
                 var star = Prefab("Star", typeof(NewTracingGame.StarTracingGame), typeof(Animation), typeof(AudioSource));
                 Object("Img", star.transform, typeof(Image));
                 var arrow = Prefab("Arrow", typeof(NewTracingGame.PathFollowerTracingGame));
                 Object("Img", arrow.transform, typeof(Image));
-                var hand = Hidden(gm.transform, "Hand", typeof(NewTracingGame.PathFollowerGuildingHand));
+                var hand = Hidden("Hand", gm.transform, typeof(NewTracingGame.PathFollowerGuildingHand));
                 Set(gm, "resultInput", "A");
                 Set(gm, "letterResourse", new List<NewTracingGame.Letter> { new NewTracingGame.Letter { name = "A", prefab = letter, inkColor = Color.red } });
                 Set(gm, "starPrefab", star); Set(gm, "arrowPrefab", arrow);
@@ -417,7 +409,7 @@ namespace Host
                 Set(gm, "pathCreator", Object("Path", gm.transform, typeof(PathCreation.PathCreator)).GetComponent<PathCreation.PathCreator>());
                 Set(gm, "sendAnswerCorrect", Answer(gm.transform, "SendAnswerCorrect", true));
                 Set(gm, "maxMouseToNodeDistance", 0.4f); Set(gm, "maxSquareMovePerFrame", 2);
-                Set(gm, "endLetterSound", Clip("end"));
+                Set(gm, "endLetterSound", Sound("end"));
                 Held(gm);
                 return game.gameObject;
             }
@@ -441,7 +433,7 @@ namespace Host
                     Set(tool, "gameManager", gm);
                 }
                 Set(gm, "colorButtonGroup", colours); Set(gm, "toolButtonGroup", tools);
-                Set(gm, "blockColorButtonInput", Hidden(gm.transform, "BlockColours"));
+                Set(gm, "blockColorButtonInput", Hidden("BlockColours", gm.transform));
                 Set(gm, "colorButtonTargetY", 30f); Set(gm, "blockColorButtonInputTime", 0.5f);
                 Held(gm);
                 Answer(game.transform, "Done", true, eComponentRunType.USER_CLICK);
@@ -501,7 +493,7 @@ namespace Host
                 Set(gm, "charResultGroup", word);
                 Set(gm, "robot", robot.gameObject);
                 Set(gm, "audioSource", gm.GetComponent<AudioSource>());
-                Set(gm, "blockInput", Hidden(gm.transform, "Block"));
+                Set(gm, "blockInput", Hidden("Block", gm.transform));
                 Set(gm, "OnRoundEnding", Answer(gm.transform, "OnRoundEnding", true));
                 Held(gm);
                 return game.gameObject;
@@ -527,7 +519,7 @@ namespace Host
             {
                 var game = Prefab("IBabiGame").AddComponent<buyToy.BuyToysGame>();
                 game.maxToyBuy = 2; game.maxToySellInRow = 2;
-                Set(game, "toyConfigList", new List<BuyItemConfig> { new BuyItemConfig { itemName = "ball", sprite = Pic("ball") }, new BuyItemConfig { itemName = "doll", sprite = Pic("doll") } });
+                Set(game, "toyConfigList", new List<BuyItemConfig> { new BuyItemConfig { itemName = "ball", sprite = Art("ball") }, new BuyItemConfig { itemName = "doll", sprite = Art("doll") } });
                 Object("ToyBuy", Object("NoteBox", game.transform).transform);
                 var buy = Prefab("ToyBuyPrefab", typeof(buyToy.ToyBuy), typeof(Image));
                 Object("txt_name", buy.transform, typeof(Text));
@@ -565,11 +557,11 @@ namespace Host
                 var game = Prefab("IBabiGame", typeof(AudioSource)).AddComponent<BuyItemsGame>();
                 Set(game, "_configFile", new TextAsset(config));
                 Set(game, "gameAudio", game.GetComponent<AudioSource>());
-                Set(game, "gameAudioClip", Enumerable.Range(0, 8).Select(i => Clip("v" + i)).ToList());
-                Set(game, "gameCongratsClip", new List<AudioClip> { Clip("yay") });
+                Set(game, "gameAudioClip", Enumerable.Range(0, 8).Select(i => Sound("v" + i)).ToList());
+                Set(game, "gameCongratsClip", new List<AudioClip> { Sound("yay") });
                 var buy = Prefab("ItemBuy", typeof(ParticleSystem), typeof(ItemBuy));
                 Object("item", buy.transform, typeof(Image));
-                foreach (var n in new[] { "checkDone", "background" }) Hidden(buy.transform, n);
+                foreach (var n in new[] { "checkDone", "background" }) Hidden(n, buy.transform);
                 Object("txt_name", buy.transform, typeof(Text));
                 var sell = Prefab("Slot");
                 Object("Item", sell.transform, typeof(Image), typeof(Animator), typeof(Canvas), typeof(ItemSelling));
@@ -593,13 +585,13 @@ namespace Host
                 game.VungChon = Prefab("VungChon", typeof(Image), typeof(BoxCollider2D), typeof(VungChonGameKeoThaMoi));
                 Object("Text", game.VungChon.transform, typeof(Text));
                 game.PlaceVungChon = Object("Place", game.transform, typeof(PlaceDropGameKeoTha)).transform;
-                game.LopPhu = Hidden(game.transform, "Cover");
+                game.LopPhu = Hidden("Cover", game.transform);
                 game.delayNextRound = 0.2f;
                 game.listDataGameKeoThaNew.Add(new DataGameKeoThaNew
                 {
-                    voiceQues = Clip("question"), spriteQues = Pic("question"),
-                    spriteItem = { Pic("dog"), Pic("cat") }, textItem = { "false", "true" }, localPosItem = { Vector3.left, Vector3.right },
-                    spriteVungChon = { Pic("zone") }, textVungChon = { "cat" }, localPosVungChon = { Vector3.up },
+                    voiceQues = Sound("question"), spriteQues = Art("question"),
+                    spriteItem = { Art("dog"), Art("cat") }, textItem = { "false", "true" }, localPosItem = { Vector3.left, Vector3.right },
+                    spriteVungChon = { Art("zone") }, textVungChon = { "cat" }, localPosVungChon = { Vector3.up },
                 });
                 return Held(game).gameObject;
             }

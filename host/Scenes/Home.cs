@@ -84,10 +84,10 @@ namespace Host
             });
             Hold<IxtaNix.L1New_QuitGamePopup>(c =>
             {
-                Set(c, "mSwap", Unshown(Object("Swap", c.transform)));
-                Set(c, "guiding", Unshown(Object("Guiding", c.transform)));
+                Set(c, "mSwap", Hidden("Swap", c.transform));
+                Set(c, "guiding", Hidden("Guiding", c.transform));
                 // The child's character, girl (0) or boy (1), shown on the swap view.
-                Set(c, "genderList", Enumerable.Range(0, 2).Select(i => Unshown(Object("Gender" + i, c.transform))).ToList());
+                Set(c, "genderList", Enumerable.Range(0, 2).Select(i => Hidden("Gender" + i, c.transform)).ToList());
             });
 
             // The level list: one level slot for each level the server holds.
@@ -168,19 +168,11 @@ namespace Host
                 }).ToArray();
                 foreach (var f in new[] { "lvBaihat", "lvTuvung", "lvPercent" }) Set(c, f, Slots<TextMeshProUGUI>(c.transform, 5, f).ToArray());
                 c.listLevel = Slots<Home_Level>(c.transform, 5).Select(l => l.gameObject).ToList();
-                c.listLevelDetail = Enumerable.Range(0, 5).Select(i => Unshown(Object("Detail" + i, c.transform))).ToList();
+                c.listLevelDetail = Enumerable.Range(0, 5).Select(i => Hidden("Detail" + i, c.transform)).ToList();
                 Set(c, "ItemListLevelPrefab", Prefab<ItemLevel>().gameObject);
             });
             Scene("ShowLoadingMain", canvas => Add<ShowLoadingController>(canvas));
             Scene("Game", canvas => LessonPlayer<StatusManagerWhilePlayingGame>(canvas));
-        }
-
-        /// <summary>A lesson player's scene root, drawing with the scene's camera and canvas.</summary>
-        static void LessonPlayer<T>(Transform canvas) where T : StatusManagerWhilePlayingGame
-        {
-            var player = Add<T>(canvas, "GameManager");
-            player.mDefaultCamera = SceneCamera.gameObject;
-            player.mDefaultCanvas = canvas.gameObject;
         }
 
         static GameObject QuitPanel<T>() where T : PanelQuit
@@ -189,13 +181,6 @@ namespace Host
             panel.tag = "PanelQuit";
             Held(panel.AddComponent<T>());
             return panel;
-        }
-
-        /// <summary>An object the prefab leaves hidden.</summary>
-        static GameObject Unshown(GameObject go)
-        {
-            go.SetActive(false);
-            return go;
         }
 
         /// <summary>A tile's three stars.</summary>

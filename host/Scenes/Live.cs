@@ -14,8 +14,6 @@ namespace Host
     {
         static void LiveFiles()
         {
-            AudioClip Voice(string name) => AudioClip.Create(name, 8000, 1, 16000, false);
-            Sprite Art(string name) => Sprite.Create(new Texture2D(1, 1) { name = name }, new Rect(0, 0, 1, 1), Vector2.zero);
 
             // LiveClassIxtaNix: the week's class, its two sessions, the countdown that joins it when it starts.
             Scene("LiveClassIxtaNix", canvas => Add<IxtaNix.HomeLiveClassController>(canvas));
@@ -26,7 +24,7 @@ namespace Host
                 Set(c, "btnChuaDenGio", Object("BtnChuaDenGio", c.transform, typeof(AudioSource)));
                 foreach (var f in new[] { "BtnThamGiaLiveClass", "btnChuaDenGio" }) ((GameObject)Field(c.GetType(), f).GetValue(c)).SetActive(false);
                 foreach (var line in new[] { "TextTimeLine1", "TextTimeline2" }) Set(c, line, Object(line, c.transform, typeof(TextMeshProUGUI)));
-                c.anouncementVoice = new[] { Voice("SoonVoice"), Voice("LaterVoice") };
+                c.anouncementVoice = new[] { Sound("SoonVoice", 0.5f), Sound("LaterVoice", 0.5f) };
             });
 
             // GameIxtaNix: the live lesson's panel, shown instead of the steps when the part is a live class.
@@ -51,7 +49,7 @@ namespace Host
                 c.PanelXepHangPrefab = Prefab<PanelXepHangLiveClass>("PanelXepHang").gameObject;
                 c.ListImgTopScore = Enumerable.Range(0, 3).Select(i => Object("TopScore" + i, c.TopScore, typeof(Image)).GetComponent<Image>()).ToArray();
                 c.PanelFinalLiveClass = Prefab<PanelFinalLiveClass>("PanelFinal").gameObject;
-                c.GoodJob = Voice("GoodJob"); c.Perfect = Voice("Perfect"); c.Excelient = Voice("Excellent");
+                c.GoodJob = Sound("GoodJob", 0.5f); c.Perfect = Sound("Perfect", 0.5f); c.Excelient = Sound("Excellent", 0.5f);
             });
             // The ranking after a game: praise (good, perfect, excellent), three stars each with its lit child, the top three's avatars and names.
             Hold<PanelXepHangLiveClass>(c =>
@@ -119,7 +117,7 @@ namespace Host
                 Object("Press", c.mBtn, typeof(Image), typeof(Button));
             });
             // The speak-again voice that a low first take plays (SoundManager.DOC_TO_RO_RANG, by language).
-            Hold<SoundManager>(c => (c.clipFx ??= new List<AudioClip>()).AddRange(new[] { Voice("ConHayManhDanDocToVaRoRangHonNhe"), Voice("can_you_say_that_louder") }));
+            Hold<SoundManager>(c => (c.clipFx ??= new List<AudioClip>()).AddRange(new[] { Sound("ConHayManhDanDocToVaRoRangHonNhe", 0.5f), Sound("can_you_say_that_louder", 0.5f) }));
             // GameType 8 (11 alike): the speaking step, its guide and its game panel (hidden until the step starts it).
             GameObject SpeakStep()
             {
@@ -158,13 +156,12 @@ namespace Host
                 Object("Glow", c.Obj100d, typeof(ProceduralImage));
                 c.ParticleStarPrefab = Prefab("StarFx", typeof(starFxController));
                 c.ParticlePhaoGiay = Prefab("Confetti");
-                c.audioGood = Voice("Good"); c.audioPerfect = Voice("Perfect"); c.audioExcellent = Voice("Excellent"); c.audioNotBad = Voice("NotBad"); c.AudioRight = Voice("Right");
+                c.audioGood = Sound("Good", 0.5f); c.audioPerfect = Sound("Perfect", 0.5f); c.audioExcellent = Sound("Excellent", 0.5f); c.audioNotBad = Sound("NotBad", 0.5f); c.AudioRight = Sound("Right", 0.5f);
             });
             // speak.bundle: a mini-game whose one turn is said: its speaking action records, sends and scores the take (one retry below 30).
             Bundle("assets/speak/minigame.prefab", () =>
             {
-                var game = Prefab<EduMiniGame>("MiniGame");
-                game.mListTurnContents = new List<string> { "red apple" };
+                var game = GameAssets.MiniGame("red apple");
                 Object("SoundPlayer", game.transform, typeof(AudioSource));
                 var panel = Object("IspeakPanel", game.transform);
                 Object("Frame", panel, typeof(Image));
@@ -176,7 +173,7 @@ namespace Host
                     mRunCondition = eComponentRunType.GAME_STATE_GAMEPLAY,
                     mIspeakAttribute = new IspeakAttribute
                     {
-                        mIspeakText = "red apple", mISpeakVoice = Voice("RedApple"), mRepeatVoice = Voice("SayAgain"), mGoodJobAudio = Voice("GoodJob"), mExellenAudio = Voice("Excellent"),
+                        mIspeakText = "red apple", mISpeakVoice = Sound("RedApple", 0.5f), mRepeatVoice = Sound("SayAgain", 0.5f), mGoodJobAudio = Sound("GoodJob", 0.5f), mExellenAudio = Sound("Excellent", 0.5f),
                         mListConfestiAudio = new List<AudioClip>(), mIspeakPanel = panel, mRecordBtn = Add<RecordButtonCtrl>(game.transform, "Record", false),
                         ParticleStarPrefab = Prefab("StarFx", typeof(starFxController)), mStartPlaceHolder = Object("Stars", game.transform),
                     },
@@ -189,9 +186,9 @@ namespace Host
             {
                 var game = Prefab<NewIspeakGame.GameManager>("MiniGame");
                 Set(game, "textResult", "red apple");
-                Set(game, "voiceResult", Voice("RedApple"));
+                Set(game, "voiceResult", Sound("RedApple", 0.5f));
                 var ispeak = (NewIspeakGame.IspeakController)Field(game.GetType(), "ispeakController").GetValue(game);
-                ispeak.mISpeakVoice = Voice("SayIt"); ispeak.mRepeatVoice = Voice("SayAgain");
+                ispeak.mISpeakVoice = Sound("SayIt", 0.5f); ispeak.mRepeatVoice = Sound("SayAgain", 0.5f);
                 return game.gameObject;
             });
             Hold<NewIspeakGame.GameManager>(g =>
@@ -215,24 +212,10 @@ namespace Host
             {
                 m.anim = m.gameObject.AddComponent<Animator>();
                 m.gameObject.AddComponent<AudioSource>();
-                m.InstructionVoice = Voice("Instruction"); m.GuildingVoice = Voice("Guiding");
+                m.InstructionVoice = Sound("Instruction", 0.5f); m.GuildingVoice = Sound("Guiding", 0.5f);
             });
             // live.bundle: the class's game, one turn whose pictures send a right or a wrong answer.
-            Bundle("assets/live/minigame.prefab", () =>
-            {
-                var game = Prefab<EduMiniGame>("MiniGame");
-                game.mListTurnContents = new List<string> { "cat" };
-                foreach (var (name, right) in new[] { ("Right", true), ("Wrong", false) })
-                    Object(name, game.transform, typeof(ActionSequence)).GetComponent<ActionSequence>().mListAction.Add(new GameAction
-                    {
-                        mComponentType = AnimComponentType.Anim_Type_Visible,
-                        mRunCondition = eComponentRunType.USER_CLICK,
-                        mVisibleAttribute = new VisibleAttribute { mIsVisible = true },
-                        mIsSendPlayerAnswer = true,
-                        mPlayerAnswer = right,
-                    });
-                return game.gameObject;
-            });
+            Bundle("assets/live/minigame.prefab", () => GameAssets.ChooseGame("cat"));
         }
     }
 }

@@ -158,12 +158,5 @@ namespace Host
             Set(page, field, go);
             return go.transform;
         }
-
-        static GameObject Hidden(string name, Transform parent)
-        {
-            var go = Object(name, parent);
-            go.SetActive(false);
-            return go;
-        }
     }
 }

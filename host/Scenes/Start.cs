@@ -22,12 +22,7 @@ namespace Host
                 Add<SplashController>(canvas);
             });
 
-            Scene("GameIxtaNix", canvas =>
-            {
-                var player = Add<StatusManagerWhilePlayingGame>(canvas, "GameManager");
-                player.mDefaultCamera = SceneCamera.gameObject;
-                player.mDefaultCanvas = canvas.gameObject;
-            });
+            Scene("GameIxtaNix", canvas => LessonPlayer<StatusManagerWhilePlayingGame>(canvas));
             Hold<StatusManagerWhilePlayingGame>(player =>
             {
                 player.buttonPause = Object("ButtonPause", player.transform, typeof(Image), typeof(Button));
@@ -58,6 +53,15 @@ namespace Host
 
             Resource<PopupManager>("PopupManager");
             Resource<WaitingCycle>("CircleLoading");
+        }
+
+        /// <summary>A lesson player's scene root, drawing with the scene's camera and canvas.</summary>
+        static T LessonPlayer<T>(Transform canvas) where T : StatusManagerWhilePlayingGame
+        {
+            var player = Add<T>(canvas, "GameManager");
+            player.mDefaultCamera = SceneCamera.gameObject;
+            player.mDefaultCanvas = canvas.gameObject;
+            return player;
         }
     }
 }

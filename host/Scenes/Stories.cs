@@ -38,8 +38,8 @@ namespace Host
             Hold<StoryPanelController>(c =>
             {
                 var cell = Cell<Class_CategoryStoryItem>("StoryItem");
-                Set(cell, "vipIndicator", Hidden(Object("Vip", cell.transform)));
-                Set(cell, "finishedIndicator", Hidden(Object("Finished", cell.transform)));
+                Set(cell, "vipIndicator", Hidden("Vip", cell.transform));
+                Set(cell, "finishedIndicator", Hidden("Finished", cell.transform));
                 Set(c, "storyPrefab", Hidden(Held(cell).gameObject));
             });
             Hold<SongPanelController>(c =>
@@ -58,7 +58,7 @@ namespace Host
                 {
                     var tab = Object("Tab" + i, c.transform).AddComponent<StickerTypeButton>();
                     Set(tab, "currentIndex", i);
-                    return Set(tab, "_slider", Hidden(Object("Slider", tab.transform)));
+                    return Set(tab, "_slider", Hidden("Slider", tab.transform));
                 }).ToList());
                 var topic = Prefab("TopicSticker", typeof(Image));
                 Held(topic.AddComponent<TopicStickerClass>());
@@ -77,12 +77,7 @@ namespace Host
             });
 
             // A category's exercise: the player of one step, its loader downloading the exercise.
-            Scene("Class_CategoryGame", canvas =>
-            {
-                var player = Add<CategoryDetailController>(canvas, "GameManager");
-                player.mDefaultCamera = SceneCamera.gameObject;
-                player.mDefaultCanvas = canvas.gameObject;
-            });
+            Scene("Class_CategoryGame", canvas => LessonPlayer<CategoryDetailController>(canvas));
             Hold<CategoryDetailController>(c =>
             {
                 // The lesson player's loading panel gives way to the exercise's loader.
@@ -144,7 +139,7 @@ namespace Host
             Hold<TetEventManager>(c =>
             {
                 var collection = Add<Tet2024StickerListMenu>(c.transform, "Collection", false);
-                var envelopes = Hidden(Object("OpenSticker", c.transform)).AddComponent<Tet2024ListLixiMenu>();
+                var envelopes = Hidden("OpenSticker", c.transform).AddComponent<Tet2024ListLixiMenu>();
                 Set(envelopes, "stickerCollection", collection);
                 Held(envelopes);
                 var menu = Add<Tet2024HomeMenu>(c.transform, "MainMenu", false);
@@ -170,12 +165,6 @@ namespace Host
             Scene("Tet2024", canvas => Add<TetEventHomeMenu>(canvas));
         }
 
-        static GameObject Hidden(GameObject go)
-        {
-            go.SetActive(false);
-            return go;
-        }
-
         /// <summary>A list's cell: a rounded picture holding T.</summary>
         static T Cell<T>(string name) where T : Component => Prefab(name, typeof(ProceduralImage)).AddComponent<T>();
 
@@ -199,7 +188,7 @@ namespace Host
             page.mAuthor = Object("Author", page.mCoverpageUI, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
             page.ParticleStarPrefab = Prefab("Stars", typeof(starFxController));
             page.mStransitionDuration = 0.5f;
-            page.mRetryAudio = AudioClip.Create("retry", 8000, 1, 8000, false);
+            page.mRetryAudio = Sound("retry", 1f);
 
             var story = Prefab("StoryGameCtrl", typeof(AudioSource)).AddComponent<StoryCtrl>();
             story.mPagePref = page.gameObject;
@@ -230,10 +219,10 @@ namespace Host
             var race = game.GetComponent<DuaNguaCategoryManager>();
             race.boxCoinCollect = Object("CoinBox", game.transform).transform;
             race.coinText = Object("Coins", game.transform, typeof(Text)).GetComponent<Text>();
-            race.blockInput = Hidden(Object("BlockInput", game.transform));
-            race.finishPanel = Answering(Hidden(Object("Finish", game.transform)), false);
+            race.blockInput = Hidden("BlockInput", game.transform);
+            race.finishPanel = GameAssets.Answer(game.transform, "Finish", false);
             var horse = Object("Horse", game.transform, typeof(Animator), typeof(AudioSource)).AddComponent<DuaNguaCategoryPlayer>();
-            horse.correctEffect = Answering(Hidden(Object("CorrectEffect", horse.transform)), true);
+            horse.correctEffect = GameAssets.Answer(horse.transform, "CorrectEffect", true);
             Held(horse);
             foreach (var (word, right) in new[] { ("cat", true), ("dog", false) })
             {
@@ -243,22 +232,8 @@ namespace Host
             }
             var line = Object("FinishLine", game.transform, typeof(BoxCollider2D)).AddComponent<DuaNguaCategoryFinishObj>();
             line.ribbon = Object("Ribbon", line.transform);
-            line.crackedRibbon = Hidden(Object("Cracked", line.transform));
+            line.crackedRibbon = Hidden("Cracked", line.transform);
             return game;
-        }
-
-        /// <summary>go, which answers the game's turn (right or wrong) each time it shows.</summary>
-        static GameObject Answering(GameObject go, bool right)
-        {
-            go.AddComponent<ActionSequence>().mListAction.Add(new GameAction
-            {
-                mComponentType = AnimComponentType.Anim_Type_Visible,
-                mRunCondition = eComponentRunType.AUTO_RUN,
-                mVisibleAttribute = new VisibleAttribute { mIsVisible = true },
-                mIsSendPlayerAnswer = true,
-                mPlayerAnswer = right,
-            });
-            return go;
         }
     }
 }
