@@ -48,8 +48,6 @@ namespace Tests.Accounts
         {
             u.UpdatedGender = true;
             w.Start(DEFINE.SCENE_HOME, u);
-            var loading = (GameObject)World.Get(World.Find<HomeUIManager>(), "_panelLoading");
-            World.RunUntil(() => !loading.activeSelf, 600, "loading the home");
             World.Frames(10);
         }
 

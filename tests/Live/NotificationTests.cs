@@ -27,9 +27,6 @@ namespace Tests.Live
                 state.Notifications.Add(new Server.ServerNotification { id = 9200 + u.Id, UserId = u.Id + 100000, title = "Someone else's" });
             }
             w.Start("HomeIxtaNix", u);
-            var loading = (GameObject)World.Get(World.Find<IxtaNix.HomeUIManager>(), "_panelLoading");
-            World.RunUntil(() => !loading.activeSelf, 600, "loading the home");
-            World.Frames(10);
             MHBLClass.MoveMHBL();
             World.Reach(Define.SCENE_HOME_ACCOUNT);
             World.Find<PanelAccountDetail>().OnClickNotifyBtn();

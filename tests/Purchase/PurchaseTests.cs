@@ -38,10 +38,6 @@ namespace Tests.Purchase
         static MathManager MathScreen(World w, Server.ServerUser u)
         {
             w.Start("HomeIxtaNix", u);
-            // The child taps Math once the home has loaded (its profile with it).
-            var loading = (GameObject)Get(Find<IxtaNix.HomeUIManager>(), "_panelLoading");
-            RunUntil(() => !loading.activeSelf && APIRequest.instance.profileUser != null, what: "loading the home");
-            Frames(30);
             Find<IxtaNix.HomeManager>().OnClickMath();
             return MathMap();
         }

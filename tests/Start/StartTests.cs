@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using Tests.Support;
@@ -16,26 +15,12 @@ namespace Tests.Start
     public class StartTests : IDisposable
     {
         readonly World w = new World();
-        readonly List<string> exceptions = new List<string>();
-
-        public StartTests()
-        {
-            // Each test is a fresh start of the app: the theme singleton is created once per process.
-            ThemeController.Instance = (ThemeController)Activator.CreateInstance(typeof(ThemeController), true);
-            Application.logMessageReceived += Logged;
-        }
-
-        void Logged(string message, string stack, LogType type)
-        {
-            if (type == LogType.Exception) exceptions.Add(message);
-        }
 
         /// <summary>Runs the splash until the scene loads, then a few frames of that scene's Start; nothing may throw.</summary>
         void Route(string scene)
         {
-            Assert.True(Host.Start.Run(w.DataFolder, World.Server.BaseUrl, "SplashScene", scene, 3000));
-            World.Frames(30);
-            Assert.Empty(exceptions);
+            w.Start(scene);
+            Assert.Empty(w.Faults);
         }
 
         [Fact]
@@ -75,12 +60,6 @@ namespace Tests.Start
             Assert.Equal("Thử lại", popup.okLabel.text);
         }
 
-        public void Dispose()
-        {
-            Application.logMessageReceived -= Logged;
-            Engine.SceneBuilder = null;
-            Engine.PrefabBuilder = null;
-            w.Dispose();
-        }
+        public void Dispose() => w.Dispose();
     }
 }
