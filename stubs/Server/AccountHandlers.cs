@@ -18,6 +18,14 @@ namespace Server
                 var u = State.CreateUser((string)s["username"], (string)s["password"], (string)s["phone"]);
                 u.FullName = (string)s["full_name"] ?? "";
                 u.Email = (string)s["email"] ?? "";
+                u.WeekIndex = (int?)s["weekIndex"] ?? u.WeekIndex;
+                // The parts the account has played before: recorded as the app's upClassPartPoint would.
+                foreach (JObject p in (JArray)s["points"] ?? new JArray())
+                {
+                    var fields = p.Properties().ToDictionary(f => f.Name, f => (string)f.Value);
+                    fields["profileid"] = u.ProfileId.ToString();
+                    State.Record(State.Points, "upClassPartPoint", "class", fields);
+                }
             }
         }
 
