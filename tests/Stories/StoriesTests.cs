@@ -139,6 +139,21 @@ namespace Tests.Stories
             Assert.Equal("20", PointSent(u, 901));
         }
 
+        [Fact]
+        public void Story_LeftFromThePauseMenu_GoesBackToItsPage_WithNoException()
+        {
+            using var w = new World();
+            OpenStory(w, World.User("story-leaver"));
+            var player = World.Find<CategoryDetailController>();
+            World.RunUntil(() => player.buttonPause.activeInHierarchy, 600, "the pause button");
+            player.buttonPause.GetComponent<Button>().onClick.Invoke();
+            World.Frames();
+            Live<PanelQuit>().btnQuit.onClick.Invoke();
+            World.Reach("Class_StoryDetail"); // the book goes with the exercise's scene
+            World.Frames(5);
+            Assert.Empty(w.Faults);
+        }
+
         // ---- Songs and category games -----------------------------------------------------------
 
         [Fact]

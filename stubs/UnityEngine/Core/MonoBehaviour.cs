@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public class MonoBehaviour : Behaviour
     {
-        internal bool m_Awoken, m_Started, m_On;
+        internal bool m_Awoken, m_Started, m_On, m_Ended;
         internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
         public bool useGUILayout { get; set; } = true;
 
@@ -37,12 +37,19 @@ namespace UnityEngine
         internal override void DestroyComponent(bool wasActive)
         {
             if (m_Destroyed) return;
+            CallOnDestroy();
+            base.DestroyComponent(wasActive);
+            Engine.s_Behaviours.Remove(this);
+        }
+        /// <summary>Its OnDisable and OnDestroy, once (a destroyed tree calls every script's before any of its objects goes).</summary>
+        internal override void CallOnDestroy()
+        {
+            if (m_Ended) return;
+            m_Ended = true;
             if (m_On) { m_On = false; Messages.Call(this, "OnDisable"); }
             StopAllCoroutines();
             CancelInvoke();
             if (m_Awoken) Messages.Call(this, "OnDestroy");
-            base.DestroyComponent(wasActive);
-            Engine.s_Behaviours.Remove(this);
         }
 
         // coroutines

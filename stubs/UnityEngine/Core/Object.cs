@@ -457,8 +457,15 @@ namespace UnityEngine
             bool wasActive = activeInHierarchy;
             // As in Unity: every script of the tree gets OnDisable, parents first, before any object of it goes.
             DisableTree();
+            // As in Unity: the tree's objects are all still there while its scripts' OnDestroy run; then they go.
+            CallOnDestroyTree();
             foreach (Transform ch in transform.m_Children.ToArray()) ch.gameObject.DestroyTree(wasActive);
             DestroyTree(wasActive, true);
+        }
+        void CallOnDestroyTree()
+        {
+            foreach (Transform ch in transform.m_Children.ToArray()) if (IsAlive(ch.gameObject)) ch.gameObject.CallOnDestroyTree();
+            foreach (var c in m_Components.ToArray()) if (IsAlive(c)) c.CallOnDestroy();
         }
         void DisableTree()
         {
@@ -522,6 +529,7 @@ namespace UnityEngine
             if (this is Transform) { m_GameObject?.DestroyNow(); return; }
             DestroyComponent(m_GameObject != null && m_GameObject.activeInHierarchy);
         }
+        internal virtual void CallOnDestroy() { }
         internal virtual void OnBecameActive() { }
         internal virtual void OnBecameInactive() { }
         internal virtual void DestroyComponent(bool wasActive)
