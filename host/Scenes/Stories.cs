@@ -73,6 +73,7 @@ namespace Host
             Hold<StoryDetailPanel>(c =>
             {
                 Set(c, "loader", Add<LoadCategoryItem>(c.transform, "Loader"));
+                Set(c, "vocabPrefab", Prefab("Word", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>());
                 Set(c, "MHBLPanelPrefab", Prefab<IxtaNix.RegisterMHBLFromStoryClass>().gameObject);
             });
 

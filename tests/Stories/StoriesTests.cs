@@ -79,6 +79,10 @@ namespace Tests.Stories
             World.Frames(5);
             var detail = World.Find<StoryDetailPanel>();
             Assert.True(((GameObject)World.Get(detail, "vipIndicator")).activeSelf);
+            // The story's subjects and words, as the server lists them.
+            Assert.Equal("Food, Family.", ((TMP_Text)World.Get(detail, "storyTagsText")).text);
+            Assert.Equal("Vocabulary(3 words):", ((TMP_Text)World.Get(detail, "vocabulariesCountText")).text);
+            Assert.Equal(new[] { "apple", "milk", "mother" }, ((Transform)World.Get(detail, "vocabulariesParent")).GetComponentsInChildren<TMP_Text>().Select(t => t.text));
             ((Button)World.Get(detail, "listenButton")).onClick.Invoke();
             World.Frames();
             var offer = Live<IxtaNix.RegisterMHBLFromStoryClass>();
