@@ -114,9 +114,13 @@ namespace Host
                 Held(pic.AddComponent<StickerImgCtrl>());
                 Set(c, "mImgStickPref", pic);
                 Set(c, "mTopicNameTxt", Object("TopicName", c.transform, typeof(TextMeshProUGUI)));
-                var pin = Object("NewSticker", c.transform, typeof(Image));
-                Held(pin.AddComponent<UnpinedStickerCtrl>());
-                Set(c, "mNewStickerImg", pin);
+                // A new sticker shows on its panel until the child drops it on the board, where it bursts.
+                var newPanel = Object("NewStickerPanel", c.transform);
+                Set(c, "mNewStickerPanel", newPanel);
+                var pin = Object("NewSticker", newPanel, typeof(Image)).AddComponent<UnpinedStickerCtrl>();
+                pin.mPinPanel = newPanel;
+                pin.mVFX = Object("Vfx", c.transform, typeof(ParticleSystem), typeof(ParticleSystemRenderer));
+                Set(c, "mNewStickerImg", Held(pin).gameObject);
                 // A locked topic shows the first six stickers' shadows.
                 var shadows = Object("ShadowStickers", c.transform);
                 for (int i = 0; i < 6; i++) Object("Shadow" + i, shadows, typeof(Image));

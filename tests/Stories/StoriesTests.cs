@@ -22,6 +22,7 @@ namespace Tests.Stories
         static void Home(World w, Server.ServerUser u)
         {
             CategoriesManager.openDirectly = Open_Category.NONE; // a fresh start of the app
+            LocalStickerProfile.Instance = (LocalStickerProfile)Activator.CreateInstance(typeof(LocalStickerProfile), true);
             w.Start("HomeIxtaNix", u);
             World.RunUntil(() => Live<IxtaNix.LessonClass>() != null, 600, "the home's lessons");
             World.Frames(30);
@@ -298,11 +299,10 @@ namespace Tests.Stories
         static ItemSticker StickerOn(StickerDetailController board, int id) => board.GetComponentsInChildren<ItemSticker>(true).First(s => s.id == id);
 
         [Fact]
-        public void StickerBoard_ALockedTopicOffersVip_AChosenStickerAsksForALesson_APlacedOneIsSavedAndRestored()
+        public void StickerBoard_ALockedTopicOffersVip_AStickerChosenIsEarnedByALessonsLastPart_PinnedAndKeptInItsPlace()
         {
             using var w = new World();
-            var u = World.User("sticker-kid");
-            lock (World.Server.State.Lock) if (!u.UnlockedStickers.Contains("111")) u.UnlockedStickers.Add("111"); // earned by a lesson
+            var u = World.Server.State.UserByName("stickerkid"); // has played lesson 111's first two parts
             Categories(w, u).ShowStickerMenu();
             World.Frames(5);
             var topics = Shown<TopicStickerClass>(World.Find<StickerPanelController>());
@@ -314,26 +314,49 @@ namespace Tests.Stories
             topics[0].OnClickTopic(false);
             var board = OpenedBoard();
 
-            var unlock = (GameObject)World.Get(board, "mUnlockStickerPopup");
+            // The chosen sticker asks for a lesson: the home opens the lesson's next part, its last.
             board.OnUserChooseSticker(112, null);
-            Assert.True(unlock.activeSelf);
-            board.CloseChooseStickerPopup();
+            Assert.True(((GameObject)World.Get(board, "mUnlockStickerPopup")).activeSelf);
+            board.OnGoToLession();
+            World.Reach("HomeIxtaNix");
+            var parts = (List<IxtaNix.HomePart>)World.Get(World.Find<IxtaNix.HomeManager>(), "_partList");
+            World.RunUntil(() => parts.Count == 3, 600, "the lesson's parts");
+            Assert.True(parts[2]._data._isCurrentActive && parts[2]._data._isPartFinal);
+            parts[2].OnClickPart();
+            World.Reach("GameIxtaNix");
+            Tests.Home.Kid.PlayChooseStep();
+            World.Reach("PartRating");
+            World.RunUntil(() => { lock (World.Server.State.Lock) return u.UnlockedStickers.Contains("112"); }, 600, "the sticker's unlock");
 
-            var mine = StickerOn(board, 111);
-            mine.OnPointerDown(Drag(0, 0));
-            mine.OnDrag(Drag(120, -40));
-            mine.OnPointerUp(Drag(0, 0));
-            board.OnClickBack();
-            World.Reach("Class_Categories");
-            World.Frames(5);
-            Assert.Contains("\"111\":[120.0,-40.0,0.0]", u.Settings[Tet2024EventManager.KEY_SAVE_STICKER_CYROTO + "/1"]);
-            var panel = World.Find<StickerPanelController>();
-            Assert.True(panel.gameObject.activeSelf); // back on the sticker panel
-
-            Shown<TopicStickerClass>(panel)[0].OnClickTopic(false);
+            // The lesson's report, then the sticker's box, then its board with the new sticker to pin.
+            World.Reach("HomeIxtaNix");
+            IxtaNix.LesonReportController report = null;
+            World.RunUntil(() => (report = Live<IxtaNix.LesonReportController>()) != null, 600, "the lesson's report");
+            report.OnClickBack(); // a free user is first offered the sales page
+            report.OnClickBack();
+            World.Reach("Class_AddSticker");
             board = OpenedBoard();
-            World.RunUntil(() => StickerOn(board, 111).GetComponent<RectTransform>().anchoredPosition == new Vector2(120, -40), 600, "the saved place");
-            Assert.Equal(Vector2.zero, StickerOn(board, 112).GetComponent<RectTransform>().anchoredPosition);
+            var newSticker = (GameObject)World.Get(board, "mNewStickerPanel");
+            World.RunUntil(() => newSticker.activeInHierarchy, 600, "the new sticker");
+            Assert.Equal(Vector3.zero, StickerOn(board, 112).transform.localScale); // pinned
+            Input.SetMouse(true, new Vector3(100, 100));
+            World.Find<UnpinedStickerCtrl>().OnPointerDown();
+            Input.SetMouse(true, new Vector3(220, 60));
+            World.Frames(2);
+            Input.SetMouse(false, new Vector3(220, 60));
+            World.Frames(2);
+            Assert.False(newSticker.activeSelf);
+            Assert.Equal(Vector3.one, StickerOn(board, 112).transform.localScale);
+            Assert.Equal(new Vector2(120, -40), StickerOn(board, 112).GetComponent<RectTransform>().anchoredPosition);
+            board.OnClickBack(); // from the sticker's box, back goes home
+            World.Reach("HomeIxtaNix");
+            Assert.Contains("\"112\":[120.0,-40.0,0.0]", u.Settings[Tet2024EventManager.KEY_SAVE_STICKER_CYROTO + "/1"]);
+
+            // The next start finds it unlocked, where it was left.
+            board = StickerBoard(w, u);
+            Assert.False(((GameObject)World.Get(board, "mNewStickerPanel")).activeSelf);
+            World.RunUntil(() => StickerOn(board, 112).GetComponent<RectTransform>().anchoredPosition == new Vector2(120, -40), 600, "the saved place");
+            Assert.True((bool)World.Get(StickerOn(board, 112), "mIsUnlocked"));
             Assert.Empty(w.Faults);
         }
 
