@@ -64,6 +64,13 @@ namespace Host
                 c.ListImgAvata = Enumerable.Range(0, 3).Select(i => Object("Avatar" + i, c.step2, typeof(Image))).ToArray();
                 c.listTextName = Enumerable.Range(0, 3).Select(i => Object("Name" + i, c.step2, typeof(Text)).GetComponent<Text>()).ToArray();
             });
+            // The home's live card: its three stars, lit or not.
+            Hold<IxtaNix.LiveClassWeekly>(c =>
+            {
+                Set(c, "_star", Slots<Image>(c.transform, 3, "Star"));
+                Set(c, "_spEnable", Art("StarOn"));
+                Set(c, "_spDisable", Art("StarOff"));
+            });
             // The class's end: one cup for each score band, hidden until chosen.
             Hold<PanelFinalLiveClass>(c => c.listCupFinal = Enumerable.Range(0, 3).Select(i => { var cup = Object("Cup" + i, c.transform); cup.SetActive(false); return cup; }).ToArray());
             // HomeLiveClass (the older list): the classes as scroller cells, each counting down to its next session.
@@ -104,6 +111,9 @@ namespace Host
             {
                 c.playerPrefab = Prefab("VideoPlayer", typeof(VideoPlayer), typeof(RawImage));
                 c.vpWait = Object("Intro", c.transform, typeof(VideoPlayer)).GetComponent<VideoPlayer>();
+                // The intros that play while the lesson's video is fetched: the usual one and the trial lesson's.
+                Set(c, "normalIntro", new VideoClip("Assets/Video/NormalIntro.mp4", 5, 30, 720, 1280));
+                Set(c, "introL1New", new VideoClip("Assets/Video/IntroL1New.mp4", 5, 30, 720, 1280));
                 foreach (var hidden in new[] { c.groupBtnQuit = Object("GroupBtnQuit", c.transform), c.btnSkip = Object("BtnSkip", c.transform), c.btnEndCall = Object("BtnEndCall", c.transform) })
                     hidden.SetActive(false);
             });
@@ -125,6 +135,7 @@ namespace Host
                 step.gameObject.SetActive(false);
                 step.guide = Object("Guide", step.transform);
                 step.guide.SetActive(false);
+                OnClick(Object("BtnStart", step.guide, typeof(Image), typeof(Button)), step, nameof(GameISpeakManager.StartFirstStep));
                 step.gameplay = Add<GameSpeechController>(step.transform, "Gameplay", false).gameObject;
                 return step.gameObject;
             }

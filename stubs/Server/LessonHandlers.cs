@@ -286,6 +286,10 @@ namespace Server
 
         IEnumerable<float> AllPoints(ServerUser u) => State.PointsOf(u.ProfileId).Select(p => float.TryParse(p["point"], NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : float.NaN).Where(v => !float.IsNaN(v));
 
+        /// <summary>Each live class's point: the average of the last point u sent for each of its games (liveClass/upPoint).</summary>
+        JObject LiveClassPoints(ServerUser u) => new JObject(State.PointsOf(u.ProfileId).Where(p => p.Kind == "liveclass" && p["liveid"] != null).GroupBy(p => p["liveid"])
+            .Select(live => new JProperty(live.Key, live.GroupBy(p => p["gameid"]).Average(g => float.TryParse(g.Last()["point"], NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : 0))));
+
         /// <summary>Last point sent for each part of a lesson.</summary>
         Dictionary<int, float> PartPoints(ServerUser u, int lessonId)
         {
@@ -372,7 +376,7 @@ namespace Server
                     ["levelInfos"] = levels.DeepClone(), ["levelInfosMath"] = LevelInfos(u, Items("mathLevels")), ["levelInfosClass"] = levels, ["name"] = u.ProfileName,
                     ["lastweekStatistical"] = new JObject { ["lessonFinished"] = allFinished.DeepClone(), ["totalWordLearned"] = allFinished.Count * 2, ["totalSentenceLearned"] = 0 },
                     ["profileStatistical"] = new JObject { ["lessonFinished"] = allFinished, ["totalWordLearned"] = allFinished.Count * 2, ["totalSentenceLearned"] = 0 },
-                    ["liveClassInfo"] = new JObject { ["numGamesFinished"] = new JObject(), ["avgPoints"] = new JObject() },
+                    ["liveClassInfo"] = new JObject { ["numGamesFinished"] = new JObject(), ["avgPoints"] = LiveClassPoints(u) },
                     ["unlockedStickers"] = new JArray(u.UnlockedStickers.ToArray()), ["eventStickers"] = new JArray(),
                     ["profileid"] = u.ProfileId.ToString(), ["userid"] = u.Id.ToString()
                 }

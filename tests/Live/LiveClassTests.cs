@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using GameLiveClass;
 using MiniGameFrameWork;
@@ -43,10 +44,12 @@ namespace Tests.Live
         }
 
         [Fact]
-        public void TheClassCountsDownJoinsWhenItStartsAndItsGameScoreReachesTheServerAndTheRanking()
+        public void TheClassCountsDownJoinsWhenItStartsItsGameScoreReachesTheServerAndTheRankingAndItEndsWithItsCupAndTheCardsScore()
         {
             using var w = new World();
             var u = World.User("live-kid");
+            List<Server.ServerRecord> Sent() { lock (World.Server.State.Lock) return World.Server.State.Points.Where(p => p.Kind == "liveclass" && p["profileid"] == u.ProfileId.ToString()).ToList(); }
+            int before = Sent().Count;
             AtClassTime(TimeSpan.FromSeconds(-5), () =>
             {
                 OpenTheClassFromItsCard(w, u);
@@ -61,8 +64,8 @@ namespace Tests.Live
                     && game.GetGameState() == GameState.State_GamePlay, 600, "the class's game at 2 s");
                 game.GetComponentsInChildren<ActionSequence>().First(a => a.name == "Right").OnPointerDown(null);
 
-                Server.ServerRecord sent = null;
-                World.RunUntil(() => { lock (World.Server.State.Lock) sent = World.Server.State.Points.Find(p => p.Kind == "liveclass" && p["profileid"] == u.ProfileId.ToString()); return sent != null; }, 600, "the score at 6 s");
+                World.RunUntil(() => Sent().Count > before, 600, "the score at 6 s");
+                var sent = Sent()[before];
                 Assert.Equal(("60", "60001", "100"), (sent["liveid"], sent["gameid"], sent["point"]));
 
                 PanelXepHangLiveClass ranking = null;
@@ -70,6 +73,16 @@ namespace Tests.Live
                 Assert.All(ranking.ListSao, star => Assert.True(star.transform.GetChild(0).gameObject.activeSelf));
                 Assert.Equal("excellent", ranking.ImgKhen.sprite.texture.name);
                 Assert.Equal(u.ProfileName, ranking.listTextName[0].text);
+
+                // The class's video ends (20 s): the cup of its score, then the home, whose live card shows the class's score.
+                PanelFinalLiveClass final = null;
+                World.RunUntil(() => (final = UnityEngine.Object.FindObjectOfType<PanelFinalLiveClass>()) != null, 900, "the class's end");
+                Assert.Equal(new[] { false, false, true }, final.listCupFinal.Select(c => c.activeSelf));
+                World.Reach(IxtaNix.DEFINE.SCENE_HOME, 600);
+                var home = World.Find<IxtaNix.HomeManager>();
+                World.RunUntil(() => home._liveClassCurrent._liveClassInfo._id == 60, 600, "the home's live card");
+                Assert.Equal(100, home._liveClassCurrent._liveClassInfo._score);
+                Assert.All((List<Image>)World.Get(home._liveClassCurrent, "_star"), star => Assert.Equal("StarOn", star.sprite.name));
             });
             Assert.Empty(w.Faults);
         }
@@ -89,10 +102,9 @@ namespace Tests.Live
                 UnityEngine.Video.VideoPlayer Vp() => (UnityEngine.Video.VideoPlayer)World.Get(player, "vp");
                 World.RunUntil(() => Vp() != null && Vp().isPlaying, 600, "the class video");
 
-                // The primary stream is gone (its reload fails too); the backup plays.
+                // The primary stream is gone (its reload fails too); the class's backup plays.
                 var info = APIRequest.instance.dataGameLiveClass.data.info;
                 info.videoPath = System.IO.Path.Combine(Application.persistentDataPath, "gone.mp4");
-                info.videoPath2 = "https://cdn.learnapp.example/live/60-backup.mp4";
                 var first = Vp();
                 World.Call(player, "FakeVideoStuck");
                 World.RunUntil(() => player.mLoadingTxt.activeSelf, 200, "the stall notice");

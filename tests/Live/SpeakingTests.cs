@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Tests.Support;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.Live
@@ -23,19 +24,20 @@ namespace Tests.Live
             var parts = (List<IxtaNix.HomePart>)World.Get(home, "_partList");
             World.RunUntil(() => parts.Count > 0, 300, "the lesson's parts");
             List<Server.ServerRecord> Sent(string kind) { lock (state.Lock) return state.Points.Where(p => p.Kind == kind && p["profileid"] == u.ProfileId.ToString()).ToList(); }
+            int takesBefore = Sent("ispeak").Count, partsBefore = Sent("class").Count;
 
             lock (state.Lock) state.NextVoiceScore = 0f;
             parts.Single(p => p._data._idPart == 6011).OnClickPart();
             World.Reach(IxtaNix.DEFINE.SCENE_GAME);
             GameISpeakManager step = null;
             World.RunUntil(() => (step = World.Find<GameISpeakManager>()) != null && step.guide && step.guide.activeInHierarchy, 600, "the speaking step's guide");
-            step.StartFirstStep(); // past the speaking guide, shown the first times
-            World.RunUntil(() => Sent("class").Count > 0, 3000, "the part's point");
+            step.guide.GetComponentInChildren<Button>().OnPointerClick(null); // the guide's button (the guide is shown the first times)
+            World.RunUntil(() => Sent("class").Count > partsBefore, 3000, "the part's point");
 
-            var takes = Sent("ispeak");
+            var takes = Sent("ispeak").Skip(takesBefore).ToList();
             Assert.Equal(new[] { ("60111", "0"), ("60111", "80"), ("60112", "80") }, takes.Select(t => (t["stepid"], t["point"])));
             Assert.All(takes, t => Assert.Equal("red apple", t["target"]));
-            var part = Sent("class").Single();
+            var part = Sent("class").Skip(partsBefore).Single();
             Assert.Equal(("6011", "90"), (part["partid"], part["point"]));
             Assert.True(System.IO.File.Exists(System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "sample1.wav")));
             Assert.Empty(w.Faults);

@@ -22,6 +22,8 @@ namespace Tests.Live
             var spoken = new Server.ServerRecord { Route = "upClassPartPoint", Kind = "class" };
             foreach (var (k, v) in new[] { ("profileid", u.ProfileId.ToString()), ("lessonid", "601"), ("partid", "6011"), ("point", "80") }) spoken.Fields[k] = v;
             lock (state.Lock) state.Points.Add(spoken);
+            List<Server.ServerRecord> Calls() { lock (state.Lock) return state.Points.Where(p => p["profileid"] == u.ProfileId.ToString() && p["partid"] == "6013").ToList(); }
+            int callsBefore = Calls().Count;
             var home = LiveClassTests.Home(w, u);
             home._lessonClassCurrent.OnClickLesson();
             var parts = (List<IxtaNix.HomePart>)World.Get(home, "_partList");
@@ -33,10 +35,13 @@ namespace Tests.Live
 
             World.Find<IxtaNix.HomeManager>()._partJalnenixCall.OnClickPart();
             World.Reach(IxtaNix.DEFINE.SCENE_VIDEO_CALL);
+            // The call's intro plays while the lesson's video is fetched.
+            var intro = World.Find<VideoBabiCall>().vpWait;
+            World.RunUntil(() => intro.isPlaying, 30, "the call's intro");
+            Assert.Equal("NormalIntro", intro.clip.name);
             World.Reach(IxtaNix.DEFINE.SCENE_HOME, 1200);
 
-            Server.ServerRecord call;
-            lock (state.Lock) call = state.Points.Single(p => p["profileid"] == u.ProfileId.ToString() && p["partid"] == "6013");
+            var call = Calls().Skip(callsBefore).Single();
             Assert.Equal(("601", "60", "100"), (call["lessonid"], call["unitid"], call["point"]));
             home = World.Find<IxtaNix.HomeManager>();
             World.RunUntil(() => home._lessonNormal.Count > 0, 600, "the home's lessons");

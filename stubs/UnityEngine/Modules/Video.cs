@@ -1,4 +1,4 @@
-// Stand-in for Unity (UnityEngine.Video): VideoPlayer (decodes nothing; time advances with the frame loop, MP4 length read from the file), VideoClip and enums.
+// Stand-in for Unity (UnityEngine.Video): VideoPlayer (decodes nothing; time advances with the frame loop, MP4 length read from the file, a URL's file fetched as it streams), VideoClip and enums.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,7 +15,8 @@ namespace UnityEngine.Video
     public sealed class VideoClip : Object
     {
         VideoClip() { }
-        internal VideoClip(string path, double len, double fps, uint w, uint h) { originalPath = path; length = len; frameRate = fps; width = w; height = h; name = Path.GetFileNameWithoutExtension(path ?? ""); }
+        /// <summary>A clip asset of the given length, as a scene or prefab file holds one (made by the host; Unity has no runtime constructor).</summary>
+        public VideoClip(string path, double len, double fps, uint w, uint h) { originalPath = path; length = len; frameRate = fps; width = w; height = h; name = Path.GetFileNameWithoutExtension(path ?? ""); }
         public string originalPath { get; private set; } = "";
         public double length { get; private set; }
         public double frameRate { get; private set; } = 30;
@@ -103,15 +104,20 @@ namespace UnityEngine.Video
             if (m_Prepared) { Later(() => prepareCompleted?.Invoke(this)); return; }
             if (m_Preparing) return;
             m_Preparing = true;
-            Later(() =>
+            // A URL video streams from its server: it is prepared once its file has come.
+            var fetch = m_Source == VideoSource.Url && m_Url.Contains("://") && !m_Url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? Networking.UnityWebRequest.Get(m_Url) : null;
+            fetch?.SendWebRequest();
+            void Prepared()
             {
+                if (fetch != null && !fetch.isDone) { Later(Prepared); return; }
                 m_Preparing = false;
-                if (!Probe(out string err)) { m_PlayWhenPrepared = false; errorReceived?.Invoke(this, err); return; }
+                if (!Probe(fetch, out string err)) { m_PlayWhenPrepared = false; errorReceived?.Invoke(this, err); return; }
                 m_Prepared = true; prepareCompleted?.Invoke(this);
                 if (m_PlayWhenPrepared) { m_PlayWhenPrepared = false; m_Playing = true; }
-            });
+            }
+            Later(Prepared);
         }
-        bool Probe(out string err)
+        bool Probe(Networking.UnityWebRequest fetch, out string err)
         {
             err = null; m_Fps = 30; m_Len = 0; m_W = m_H = 0;
             if (m_Source == VideoSource.VideoClip)
@@ -120,11 +126,19 @@ namespace UnityEngine.Video
                 m_Len = m_Clip.length; m_Fps = m_Clip.frameRate; m_W = m_Clip.width; m_H = m_Clip.height; return true;
             }
             if (string.IsNullOrEmpty(m_Url)) { err = "VideoPlayer cannot play url: url is empty"; return false; }
+            if (fetch != null)
+            {
+                using (fetch)
+                {
+                    if (fetch.result != Networking.UnityWebRequest.Result.Success) { err = "VideoPlayer cannot play url : " + m_Url + " (" + fetch.error + ")"; return false; }
+                    Mp4.Read(() => new MemoryStream(fetch.downloadHandler.data), out m_Len, out m_W, out m_H);
+                    return true;
+                }
+            }
             string path = m_Url;
             if (path.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) path = Uri.UnescapeDataString(new Uri(path).LocalPath);
-            else if (path.Contains("://")) return true;
             if (!File.Exists(path)) { err = "VideoPlayer cannot play url : " + m_Url; return false; }
-            Mp4.Read(path, out m_Len, out m_W, out m_H);
+            Mp4.Read(() => File.OpenRead(path), out m_Len, out m_W, out m_H);
             return true;
         }
 
@@ -165,10 +179,10 @@ namespace UnityEngine.Video
 
     static class Mp4
     {
-        public static void Read(string path, out double len, out uint w, out uint h)
+        public static void Read(Func<Stream> open, out double len, out uint w, out uint h)
         {
             len = 0; w = h = 0;
-            try { using (var f = File.OpenRead(path)) { double l = 0; uint ww = 0, hh = 0; Scan(new BinaryReader(f), 0, f.Length, ref l, ref ww, ref hh); len = l; w = ww; h = hh; } }
+            try { using (var f = open()) { double l = 0; uint ww = 0, hh = 0; Scan(new BinaryReader(f), 0, f.Length, ref l, ref ww, ref hh); len = l; w = ww; h = hh; } }
             catch (Exception) { }
         }
         static uint U32(BinaryReader r) { var b = r.ReadBytes(4); return (uint)(b[0] << 24 | b[1] << 16 | b[2] << 8 | b[3]); }
