@@ -5,9 +5,9 @@ using UnityEngine;
 /// Scene-wide loader for downloaded mini-game bundles; only the first instance survives scene
 /// changes.
 /// </summary>
-public class BabiGameLoader : MonoBehaviour
+public class GameLoader : MonoBehaviour
 {
-    public static BabiGameLoader Instance;
+    public static GameLoader Instance;
 	public Material newMat2;
 	
 	private void Awake()
@@ -53,5 +53,14 @@ public class BabiGameLoader : MonoBehaviour
 	public AssetBundle GetAssetBundle(string bundlePath)
     {
 		return AssetBundle.LoadFromFile(bundlePath);
+	}
+
+	/// <summary>
+	/// Instantiates the bundle's "IBabiGame" prefab under parent, as the lesson player loads a big
+	/// game (platform 200 and up); the caller hands it the bundle.
+	/// </summary>
+	public IBigGame LoadGame(AssetBundle b, eGamePlatform p, Transform parent)
+	{
+		return GameObject.Instantiate(b.LoadAsset<GameObject>("IBabiGame"), parent).GetComponent<IBabiGame>();
 	}
 }

@@ -69,6 +69,7 @@ public class GameKeoThaNewController : MonoBehaviour
 
             _newItem.transform.localPosition = listDataGameKeoThaNew[cauHoiHienTai].localPosItem[i];
             _newItem.transform.GetChild(0).GetComponent<Text>().text = listDataGameKeoThaNew[cauHoiHienTai].textItem[i];
+            _newItem.GetComponent<ItemDragDropGameKeoTha>().idInRound = i;
 
 
             // Every item pulses between scale 1 and 1.1 with no end until its tweens are killed.

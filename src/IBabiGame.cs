@@ -8,13 +8,15 @@ using DG.Tweening;
 /// Base for downloaded mini-games. It counts play time between start and finish, fans out start and
 /// end callbacks, and holds the content bundle the game came from.
 /// </summary>
-public abstract class IBabiGame : MonoBehaviour, BabiGameInteface
+public abstract class IBabiGame : MonoBehaviour, BabiGameInteface, IBigGame
 {
     public delegate void GameEndCallback(int gameID, float playTime, bool isDone);
     public delegate void StarGameCallback(int gameID);
 
     private List<GameEndCallback> mListEndGameCallback = new List<GameEndCallback>();
     private List<StarGameCallback> mListStartGameCallback = new List<StarGameCallback>();
+    private List<IBigGame.UpPointHanler> mListUpPointHandler = new List<IBigGame.UpPointHanler>();
+    private List<IBigGame.UpFinalPointHanler> mListUpFinalPointHandler = new List<IBigGame.UpFinalPointHanler>();
 
     public int _gameId { get; set; }
     public int _level  { get; private set; }
@@ -39,6 +41,46 @@ public abstract class IBabiGame : MonoBehaviour, BabiGameInteface
     public void BindEndGameCallback(GameEndCallback callback)
     {
         mListEndGameCallback.Add(callback);
+    }
+
+    public void SetGameID(int id)
+    {
+        _gameId = id;
+    }
+
+    public void SetAssetBundle(AssetBundle b)
+    {
+        SetBundle(b);
+    }
+
+    /// <summary>The lesson player's end handler, called at the game's end, finished or quit.</summary>
+    public void RegisterEndgame(IBigGame.GameEndCallback cb)
+    {
+        BindEndGameCallback((gameID, playTime, isDone) => cb(gameID));
+    }
+
+    public void RegisterUpPointHandler(IBigGame.UpPointHanler h)
+    {
+        mListUpPointHandler.Add(h);
+    }
+
+    public void RegisterUpFinalPointHandler(IBigGame.UpFinalPointHanler h)
+    {
+        mListUpFinalPointHandler.Add(h);
+    }
+
+    public void SetupGame()
+    {
+        InitGame(_level).Forget();
+    }
+
+    /// <summary>A turn's point, to the handlers registered for it, with the play time so far.</summary>
+    protected void UpTurnPoint(int turn, string turnContent, int score)
+    {
+        foreach (var h in mListUpPointHandler)
+        {
+            h(_gameId, turn, turnContent, score, (int)PlayTime(), _stringGameType, "0");
+        }
     }
 
     /// <summary>
@@ -118,8 +160,9 @@ public abstract class IBabiGame : MonoBehaviour, BabiGameInteface
         Define.loadScene(Define.SCENE_HOME_ACCOUNT);
     }
     /// <summary>
-    /// Uploads a fixed score of 100 under _trackingGameId, then notifies listeners with isDone
-    /// true. Unload(false) keeps assets already in use alive, unlike the quit paths.
+    /// Uploads a fixed score of 100 under _trackingGameId, hands it as the final score to its
+    /// handlers, then notifies listeners with isDone true. Unload(false) keeps assets already in
+    /// use alive, unlike the quit paths.
     /// </summary>
     protected virtual void GameDone()
     {
@@ -135,6 +178,10 @@ public abstract class IBabiGame : MonoBehaviour, BabiGameInteface
        
         StartCoroutine(APIRequest.instance.ApiCategoryUpPoint(profileId, userId, gameId, score, exScore, levelId, token, UpPointCallback));
 
+        foreach (var h in mListUpFinalPointHandler)
+        {
+            h(_gameId, int.Parse(score), (int)PlayTime(), _stringGameType, "0");
+        }
         foreach (var cb in mListEndGameCallback)
         {
             cb?.Invoke(_gameId, PlayTime(), true);

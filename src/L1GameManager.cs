@@ -604,17 +604,16 @@ public class L1GameManager : StatusManagerWhilePlayingGame
 				}
 				else if (gameType >= 200)
 				{
-					// BabiGameLoader hands the bundle to the game; IBabiGame uploads its own points.
-					IBabiGame myLoadedGame = null;
-					yield return BabiGameLoader.Instance.LoadGame(bundleDatapath, currentPartAllStep.listStepsId[i], (eGamePlatform)gameType, gameRoot.transform).ToCoroutine(g => myLoadedGame = g);
-					if (myLoadedGame != null)
-					{
-						myLoadedGame._gameId = currentPartAllStep.listStepsId[i];
-						myLoadedGame.BindEndGameCallback((id, playTime, isDone) => NextStep(id));
-						myLoadedGame.InitGame(0).Forget();
-						myLoadedGame.gameObject.SetActive(false);
-						listGame.Add(myLoadedGame.gameObject);
-					}
+					AssetBundle myLoadedAssetBundle = GameLoader.Instance.GetAssetBundle(bundleDatapath);
+					IBigGame myLoadedGame = GameLoader.Instance.LoadGame(myLoadedAssetBundle, (eGamePlatform)gameType, gameRoot.transform);
+					myLoadedGame.SetGameID(currentPartAllStep.listStepsId[i]);
+					myLoadedGame.SetAssetBundle(myLoadedAssetBundle);
+					myLoadedGame.RegisterEndgame(NextStep);
+					myLoadedGame.RegisterUpPointHandler(SetGamePointObject);
+					myLoadedGame.RegisterUpFinalPointHandler(SetFinalGameScore);
+					myLoadedGame.SetupGame();
+					myLoadedGame.gameObject.SetActive(false);
+					listGame.Add(myLoadedGame.gameObject);
 				}
 				else
 				{

@@ -3,9 +3,12 @@ using IxtaNix;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using System.Threading;
 using DG.Tweening;
+using Newtonsoft.Json;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.UI;
 
 
@@ -62,9 +65,39 @@ public class MarketGamesLoader : MonoBehaviour
         timerLoad99 = 0.0f;
 
         cortinFakeLoading = StartCoroutine(FakeLoading(false));
-        // The scene's lobby is an IBabiGame: it starts as the lesson player starts one, and the
-        // bar completes once it has.
-        FindObjectOfType<SupermarketLobyGame>().InitGame(0).Forget();
+        LoadMarketGames().Forget();
+    }
+
+    /// <summary>
+    /// The stall games on the supermarket's list are downloaded, each once into its version's
+    /// folder, and their bundle paths handed to the lobby, which then starts; the bar completes
+    /// once it has. A failed list leaves the lobby with no stall games.
+    /// </summary>
+    private async UniTaskVoid LoadMarketGames()
+    {
+        List<string> paths = new List<string>();
+        using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_MARKET_GAMES, new WWWForm()))
+        {
+            await www.SendWebRequest();
+            if (www.isNetworkError || www.isHttpError)
+            {
+                Debug.Log(www.error + LocalPathUtils.API_MARKET_GAMES);
+            }
+            else
+            {
+                foreach (MarketGameInfo game in JsonConvert.DeserializeObject<MarketGameList>(www.downloadHandler.text).data)
+                {
+                    string localPath = LocalPathUtils.GetMarketGamesData(game.version, game.id.ToString());
+                    if (await Downloader.Instance.DownloadFile(LocalPathUtils.domain + game.pack_file_window, localPath, new CancellationTokenSource(), null, game.id, true))
+                    {
+                        paths.Add(localPath);
+                    }
+                }
+            }
+        }
+        SupermarketLobyGame lobby = FindObjectOfType<SupermarketLobyGame>();
+        lobby.InitBundlePathList(paths);
+        lobby.InitGame(0).Forget();
         isStartGetResourcesGame = true;
     }
 
@@ -266,4 +299,18 @@ public class MarketGamesLoader : MonoBehaviour
             popupPrefab.textPopUp1.text = "Download failed.";
         }
     }
+}
+
+/// <summary>The supermarket's stall games, as its list (API_MARKET_GAMES) gives them.</summary>
+public class MarketGameList
+{
+    public List<MarketGameInfo> data;
+}
+
+/// <summary>A stall game: its exercise id, its bundle's version and the PC bundle's path on the static host.</summary>
+public class MarketGameInfo
+{
+    public int id;
+    public string version;
+    public string pack_file_window;
 }

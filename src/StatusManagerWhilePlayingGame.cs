@@ -892,13 +892,13 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
             int GameTypeId = int.Parse(APIRequest.instance.dicData[partResouces.listStepsId[i].ToString()].platform_code.Split('.', StringSplitOptions.None)[0]);
             if (!string.IsNullOrEmpty(assetBundleName))
             {
-                // The racing extra game (type 100) runs on its own camera and canvas, so once it
-                // has loaded the defaults are switched off. It is not added to listGame, so later
-                // steps shift by one.
+                // The racing extra game (type 100) runs on its own camera and canvas, so the
+                // defaults are switched off. It is not added to listGame, so later steps shift by
+                // one.
                 if (IsExtraGame((eGamePlatform)GameTypeId))
                 {
                     yield return StartCoroutine(LoadExtraGame((eGamePlatform)GameTypeId, partResouces.listStepsId[i], assetBundleName, gameRoot));
-                    if (GameTypeId == 100 && mGamePlaceholder)
+                    if (GameTypeId == 100)
                     {
                         mDefaultCamera.SetActive(false);
                         mDefaultCanvas.SetActive(false);
@@ -917,17 +917,16 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
                 }
                 else if (GameTypeId >= 200)
                 {
-                    // BabiGameLoader hands the bundle to the game; IBabiGame uploads its own points.
-                    IBabiGame game = null;
-                    yield return BabiGameLoader.Instance.LoadGame(assetBundleName, partResouces.listStepsId[i], (eGamePlatform)GameTypeId, gameRoot).ToCoroutine(g => game = g);
-                    if (game != null)
-                    {
-                        game._gameId = partResouces.listStepsId[i];
-                        game.BindEndGameCallback((id, playTime, isDone) => NextStep(id));
-                        game.InitGame(0).Forget();
-                        game.gameObject.SetActive(false);
-                        listGame.Add(game.gameObject);
-                    }
+                    AssetBundle bundle = GameLoader.Instance.GetAssetBundle(assetBundleName);
+                    IBigGame game = GameLoader.Instance.LoadGame(bundle, (eGamePlatform)GameTypeId, gameRoot);
+                    game.SetGameID(partResouces.listStepsId[i]);
+                    game.SetAssetBundle(bundle);
+                    game.RegisterEndgame(NextStep);
+                    game.RegisterUpPointHandler(SetGamePointObject);
+                    game.RegisterUpFinalPointHandler(SetFinalGameScore);
+                    game.SetupGame();
+                    game.gameObject.SetActive(false);
+                    listGame.Add(game.gameObject);
                 }
                 else
                 {

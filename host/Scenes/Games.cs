@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 namespace Host
 {
     /// <summary>
-    /// The mini-games' files: each game's bundle asset (the framework's MiniGame steps, GameExtra,
+    /// The mini-games' files: each game's bundle asset (the framework's MiniGame steps,
     /// TracingGame, IBabiGame), the player's drag-drop and flash-card steps, the supermarket scene
     /// and the home's lucky wheel. Each game holds the plainest content for one round.
     /// </summary>
@@ -29,19 +29,16 @@ namespace Host
             Bundle("assets/painting/minigame.prefab", GameAssets.Painting);
             Bundle("assets/carhitletter/minigame.prefab", GameAssets.CarHitLetters);
             Bundle("assets/clawmachine/minigame.prefab", GameAssets.ClawMachine);
-            // GameExtra (platform 100) and TracingGame (102): the bundles' game roots, which their gameplay reports through.
-            Bundle("assets/racing/gameextra.prefab", () => Prefab<RacingGame.GameManager>("GameExtra").gameObject);
+            // TracingGame (platform 102): its root, the shape it builds and the helping hand.
             Bundle("assets/tracing/tracinggame.prefab", GameAssets.Tracing);
             // IBabiGame (200 and up): the toy shop of a lesson step and the supermarket's stall.
             Bundle("assets/toyshop/ibabigame.prefab", GameAssets.ToyShop);
             Bundle("assets/supermarket/ibabigame.prefab", GameAssets.Supermarket);
-            // The racing game (GameExtra) plays on its own camera and canvas, in a root of the player's scene outside the canvas it hides.
-            Hold<StatusManagerWhilePlayingGame>(c => c.mExtraPlaceholder = Object("ExtraGame", (Transform)null));
             Step(3, GameAssets.DragDrop);
             Step(14, GameAssets.FlashCards);
 
             // SupperMarketGame (loaded from the categories): its loader with the loading panel, the play
-            // counter and the popups' root, and the lobby whose stalls are the supermarket's games.
+            // counter and the popups' root, and the lobby whose stall buttons open the supermarket's games.
             Scene("SupperMarketGame", canvas =>
             {
                 Add<MarketGamesLoader>(canvas, "MarketGamesLoader");
@@ -57,6 +54,7 @@ namespace Host
                 Set(c, "_configFile", new TextAsset(@"{""_listItem"":[],""limitCharacter"":3,""limitChoosingStall"":1,""delaySpawnCharacter"":2}"));
                 var lobby = GameAssets.New<LobbyGame.LobbyGameManager>(c.transform, "LobbyGameManager");
                 lobby.gameAudioClip = new List<AudioClip> { Sound("hello"), Sound("bye") };
+                Object("Stall0", lobby.transform, typeof(Image), typeof(Button)).GetComponent<Button>().onClick.AddListener(() => lobby.OnClickStall(0));
                 Set(c, "_gameMng", Held(lobby));
             });
 
@@ -346,7 +344,7 @@ namespace Host
 
             /// <summary>
             /// Move-and-find on a 3x2 board: the player at (0,0), a wall at (1,0), the answer "AnswerCat"
-            /// at (2,0), so the way round is up, right, right, down.
+            /// at (2,0), so the way round is up, right, right, down; the answer found, its speak turn.
             /// </summary>
             internal static GameObject MoveAndFind()
             {
@@ -367,7 +365,9 @@ namespace Host
                 Set(gm, "arrowPrefab", Prefab("Arrow"));
                 Set(gm, "player", Object("Player", gm.transform, typeof(Animator)));
                 Set(gm, "eduMiniGame", game);
-                Set(gm, "resultInfoList", new List<Dichuyentimdo.ResultInfo> { new Dichuyentimdo.ResultInfo { name = "Cat", voice = Sound("cat") } });
+                Set(gm, "resultInfoList", new List<Dichuyentimdo.ResultInfo> { new Dichuyentimdo.ResultInfo { name = "Cat", voice = Sound("cat"), ispeakSprite = Art("cat") } });
+                Set(gm, "haveIspeak", true);
+                Set(gm, "ispeakController", SpeakPanel(game.transform, gm));
                 Set(gm, "itemsList", new List<Dichuyentimdo.Item>
                 {
                     new Dichuyentimdo.Item { prefab = Prefab("Obstacle"), cellPositions = new List<Vector2> { new Vector2(1, 0) } },
@@ -375,6 +375,41 @@ namespace Host
                 });
                 Held(gm);
                 return game.gameObject;
+            }
+
+            /// <summary>
+            /// The maze's speak panel on the step's canvas, hidden until an answer is found: Mr Pink with his
+            /// two voices, the picture, the record button (its voice rings, fill and button), the frame, the
+            /// stars and the turn's voices.
+            /// </summary>
+            internal static Dichuyentimdo.IspeakController SpeakPanel(Transform game, Dichuyentimdo.GameManager gm)
+            {
+                var canvas = Object("Canvas", game, typeof(Canvas));
+                var speak = New<Dichuyentimdo.IspeakController>(canvas.transform, "Ispeak", typeof(AudioSource));
+                speak.gameObject.SetActive(false);
+                Set(speak, "gameManager", gm);
+                speak.audioSource = speak.GetComponent<AudioSource>();
+                var pink = New<Dichuyentimdo.MrPinkIspeak>(speak.transform, "MrPink", typeof(Animator), typeof(AudioSource));
+                pink.gameObject.SetActive(false);
+                pink.anim = pink.GetComponent<Animator>();
+                pink.InstructionVoice = Sound("instruction"); pink.GuildingVoice = Sound("guiding");
+                speak.MrPink = Held(pink);
+                speak.mISpeakVoice = Sound("prompt"); speak.mRepeatVoice = Sound("repeat");
+                speak.mGoodJobAudio = Sound("good"); speak.mExcellentAudio = Sound("excellent");
+                speak.imageIspeak = Object("Picture", speak.transform, typeof(Image)).GetComponent<Image>();
+                speak.ispeakBackGround = Object("Background", canvas.transform, typeof(Image)).GetComponent<Image>();
+                var record = New<RecordButtonCtrl>(canvas.transform, "Record");
+                record.gameObject.SetActive(false);
+                record.Voice = Object("Voice", record.transform, typeof(UnityEngine.UI.ProceduralImage.ProceduralImage));
+                for (int i = 0; i < 4; i++) Object("Ring" + i, record.Voice.transform, typeof(UnityEngine.UI.ProceduralImage.ProceduralImage));
+                record.mImageProcess = Object("Fill", record.transform, typeof(UnityEngine.UI.ProceduralImage.ProceduralImage));
+                record.mBtn = Object("Btn", record.transform, typeof(UnityEngine.UI.ProceduralImage.ProceduralImage));
+                Object("Press", record.mBtn.transform, typeof(Image), typeof(Button));
+                speak.mRecordBtn = Held(record);
+                speak.procedualImage = Hidden("Frame", canvas.transform, typeof(Image));
+                speak.ParticleStarPrefab = Hidden(Prefab("StarFx", typeof(starFxController)));
+                speak.mStarPlaceHolder = Object("Stars", canvas.transform);
+                return Held(speak);
             }
 
             /// <summary>
@@ -499,12 +534,13 @@ namespace Host
                 return game.gameObject;
             }
 
-            /// <summary>The tracing game (platform 102): its root, a shape of three nodes and the helping hand that walks them once the shape is built.</summary>
+            /// <summary>The tracing game (platform 102): its root, the shape it builds (a line of three nodes) and the helping hand that walks them once the shape is built.</summary>
             internal static GameObject Tracing()
             {
-                var gm = Prefab<TracingGame.GameManager>("TracingGame");
-                var shape = Object("Shape", gm.transform);
-                for (int n = 0; n < 3; n++) Object("Node" + n, shape.transform, typeof(TracingGame.NodeBehaviour));
+                var gm = Prefab("TracingGame").AddComponent<TracingGame.GameManager>();
+                gm.ShapePrefab = Prefab("Line");
+                for (int n = 0; n < 3; n++) Object("Node" + n, gm.ShapePrefab.transform, typeof(TracingGame.NodeBehaviour)).transform.localPosition = new Vector3(n * 100, 0);
+                Held(gm);
                 var hand = New<TracingGame.GameHelper>(gm.transform, "Hand", typeof(Image));
                 hand.GameManager = gm;
                 hand.HelpingHand = hand.GetComponent<Image>();
@@ -519,6 +555,7 @@ namespace Host
             {
                 var game = Prefab("IBabiGame").AddComponent<buyToy.BuyToysGame>();
                 game.maxToyBuy = 2; game.maxToySellInRow = 2;
+                Set(game, "_trackingGameId", "sm_buyToy");
                 Set(game, "toyConfigList", new List<BuyItemConfig> { new BuyItemConfig { itemName = "ball", sprite = Art("ball") }, new BuyItemConfig { itemName = "doll", sprite = Art("doll") } });
                 Object("ToyBuy", Object("NoteBox", game.transform).transform);
                 var buy = Prefab("ToyBuyPrefab", typeof(buyToy.ToyBuy), typeof(Image));

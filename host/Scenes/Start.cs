@@ -17,7 +17,7 @@ namespace Host
                 Add(null, "Firebase", typeof(UsingFirebaseAnalytic), typeof(UsingFirebaseAuth));
                 Root<SoundManager>();
                 Root<CasePushNotificationCtrls>();
-                Root<BabiGameLoader>();
+                Root<GameLoader>();
                 Root<EventISpeekManager>();
                 Add<SplashController>(canvas);
             });

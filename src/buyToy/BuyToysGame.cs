@@ -52,7 +52,8 @@ namespace buyToy
 
         /// <summary>
         /// A picked shelf toy named as the current goal is bought: the goal is ticked, the toy jumps
-        /// into the cart and the bar grows. Every pick leaves the selection, right or wrong.
+        /// into the cart, the bar grows and the turn's point goes out. Every pick leaves the
+        /// selection, right or wrong.
         /// </summary>
         private void CheckToyToBuy(GameObject toy)
         {
@@ -65,6 +66,7 @@ namespace buyToy
                 toyCart.AddBoughtItem(toy);
                 progressBar.SetVaLue(++boughtCount);
                 progressBar.PlayProgressBarIncreaseAnimation();
+                UpTurnPoint(boughtCount - 1, goal.name, 100);
             }
             toyController.CancelSelectItem(toy);
         }

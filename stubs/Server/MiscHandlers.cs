@@ -70,7 +70,7 @@ namespace Server
             Map("category/list", emptyList);
             Map("category/detail", emptyList);
             Map("category/unit/detail", emptyList);
-            Map("supermarketgame/list", emptyList);
+            Map("supermarketgame/list", r => Ok("Success", new { data = Items("marketGames") }));
         }
     }
 }

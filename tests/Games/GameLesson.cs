@@ -32,6 +32,7 @@ namespace Tests.Games
             World.Reach("GameIxtaNix");
             T game = null;
             World.RunUntil(() => (game = Object.FindObjectsOfType<T>().FirstOrDefault(g => g.gameObject.activeInHierarchy)) != null, 1500, "the step's game");
+            s_pointsBefore = World.Server.State.PointsOf(kid.ProfileId).Count;
             return game;
         }
 
@@ -45,8 +46,14 @@ namespace Tests.Games
         public static (float step, string part) Result(Server.ServerUser kid, int part)
         {
             Server.ServerRecord sent = null;
-            World.RunUntil(() => (sent = World.Server.State.PointsOf(kid.ProfileId).LastOrDefault(p => p["partid"] == part.ToString())) != null, 3000, "the part's point upload");
+            World.RunUntil(() => (sent = Sent(kid).LastOrDefault(p => p.Kind == "class" && p["partid"] == part.ToString())) != null, 3000, "the part's point upload");
             return (APIRequest.instance.upPoint.steps[(part * 10).ToString()].point, sent["point"]);
         }
+
+        /// <summary>The kid's records on the server when the step's game showed: the ones after them are this run's.</summary>
+        static int s_pointsBefore;
+
+        /// <summary>The kid's records that this run's play of the part has sent.</summary>
+        public static System.Collections.Generic.List<Server.ServerRecord> Sent(Server.ServerUser kid) => World.Server.State.PointsOf(kid.ProfileId).Skip(s_pointsBefore).ToList();
     }
 }

@@ -110,28 +110,6 @@ namespace Tests.Games
         }
 
         [Fact]
-        public void MoveAndFind_AWallStopsAndTheWayRoundReachesTheAnswer()
-        {
-            using var w = new World();
-            var gm = GameLesson.Play<Dichuyentimdo.GameManager>(w, 4005, out var kid);
-            var block = Get<GameObject>(gm, "blockInput");
-            var arrows = Get<GameObject>(gm, "arrowGroup");
-            World.RunUntil(() => arrows.transform.childCount > 0, 120, "the hint");
-            Assert.Equal(4, arrows.transform.childCount);
-            void Move(string way)
-            {
-                gm.Move(way);
-                World.RunUntil(() => !block.activeSelf, 60, "the move " + way);
-            }
-            Move("Right");
-            Assert.Equal(Vector2.zero, Get<Vector2>(gm, "currentPosition"));
-            foreach (var way in new[] { "Up", "Right", "Right" }) Move(way);
-            gm.Move("Down");
-            Assert.Equal((100f, "100"), GameLesson.Result(kid, 4005));
-            Assert.Empty(w.Faults);
-        }
-
-        [Fact]
         public void TracingLetters_ASkippedNodeIsRefusedAndTheStrokeInOrderFinishesTheLetter()
         {
             using var w = new World();
@@ -209,16 +187,15 @@ namespace Tests.Games
         }
 
         [Fact]
-        public void DragDrop_AWrongCardHalvesTheRoundAndTheRightCardEndsTheStep()
+        public void DragDrop_AWrongCardHalvesTheRoundAndTheRightCardEndsTheStepReportedAsTheDroppedCard()
         {
             using var w = new World();
-            var game = GameLesson.Play<GameKeoThaController>(w, 4013, out var kid);
+            var game = GameLesson.Play<GameKeoThaController>(w, 4012, out var kid);
             World.Frames(2);
             var place = game.PlaceVungChon.GetComponent<PlaceDropGameKeoTha>();
             void Drop(int index)
             {
                 var card = game.ParentItem.GetChild(index).gameObject;
-                card.GetComponent<ItemDragDropGameKeoTha>().idInRound = index;
                 var e = new PointerEventData(null) { pointerDrag = card };
                 card.GetComponent<ItemDragDropGameKeoTha>().OnPointerDown(e);
                 place.OnDrop(e);
@@ -228,7 +205,8 @@ namespace Tests.Games
             Assert.True(game.checkNuaDiem);
             World.RunUntil(() => !game.LopPhu.activeSelf, 60, "the wrong card's sound");
             Drop(1);
-            Assert.Equal((50f, "50"), GameLesson.Result(kid, 4013));
+            Assert.Equal((50f, "50"), GameLesson.Result(kid, 4012));
+            Assert.Equal("true", APIRequest.instance.upPoint.steps["40120"].result["0"].content);
             Assert.Empty(w.Faults);
         }
 
@@ -256,55 +234,32 @@ namespace Tests.Games
         }
 
         [Fact]
-        public void Racing_TheGameExtraRunsOnItsOwnCameraAndItsEndEndsThePart()
+        public void Tracing_TheHandWalksTheBuiltShapeASkippedNodeIsRefusedAndTheShapeTracedInOrderEndsTheStep()
         {
             using var w = new World();
-            var race = GameLesson.Play<RacingGame.GameManager>(w, 4010, out var kid);
-            var player = World.Find<StatusManagerWhilePlayingGame>();
-            World.Frames(2);
-            Assert.True(race.gameObject.activeInHierarchy);
-            Assert.False(player.mDefaultCamera.activeSelf || player.mDefaultCanvas.activeSelf);
-            race.DeliverPoint(0, "cat", 0, 3, "Racing", "0/2");
-            race.DeliverPoint(1, "dog", 100, 6, "Racing", "0/2");
-            race.DeliverFinalPoint(50, 6, "Racing", "0/2");
-            race.EndGame();
-            Assert.Equal((50f, "50"), GameLesson.Result(kid, 4010));
-            Assert.Empty(w.Faults);
-        }
-
-        [Fact]
-        public void Racing_ABundleWithoutTheGameLeavesThePlayersCameraAndCanvasShown()
-        {
-            using var w = new World();
-            GameLesson.Play<StatusManagerWhilePlayingGame>(w, 4015, out _);
-            var player = World.Find<StatusManagerWhilePlayingGame>();
-            World.RunUntil(() => player.loadingPanelController == null, 600, "the part's load");
-            Assert.True(player.mDefaultCamera.activeSelf && player.mDefaultCanvas.activeSelf);
-        }
-
-        [Fact]
-        public void Tracing_TheHandWalksTheBuiltShapeAndTheGamesEndGoesOnToTheNextStep()
-        {
-            using var w = new World();
-            var tracing = GameLesson.Play<TracingGame.GameManager>(w, 4011, out var kid);
+            var tracing = GameLesson.Play<TracingGame.GameManager>(w, 4010, out var kid);
             var hand = tracing.GetComponentInChildren<TracingGame.GameHelper>();
-            var shape = tracing.transform.Find("Shape").gameObject;
+            World.RunUntil(() => hand.transform.parent != tracing.transform, 60, "the built shape");
+            World.RunUntil(() => hand.transform.localPosition.x is > 0 and < 200, 60, "the hand's walk between the nodes");
+            var nodes = hand.transform.parent.GetComponentsInChildren<TracingGame.NodeBehaviour>();
+            Input.SetMouse(true, Vector3.zero);
+            nodes[1].OnPointerDown(null);
+            nodes[2].OnPointerEnter(null);
             World.Frames(2);
-            tracing.FinishInitializing(shape);
-            Assert.Same(shape.transform, hand.transform.parent);
-            tracing.DeliverPoint(0, "line", 0, 2, "Tracing", "0/1");
-            tracing.DeliverPoint(0, "line", 100, 4, "Tracing", "0/1");
-            tracing.DeliverFinalPoint(100, 4, "Tracing", "0/1");
-            tracing.EndGame();
-            Assert.Equal((100f, "100"), GameLesson.Result(kid, 4011));
+            Assert.Empty(APIRequest.instance.upPoint.steps["40100"].result);
+            nodes[0].OnPointerDown(null);
+            nodes[1].OnPointerEnter(null);
+            nodes[2].OnPointerEnter(null);
+            Input.SetMouse(false, Vector3.zero);
+            Assert.Equal((100f, "100"), GameLesson.Result(kid, 4010));
             Assert.Empty(w.Faults);
         }
 
         [Fact]
-        public void ToyShop_AWrongToyIsLeftAndTheListBoughtEndsTheStepAndUploadsItsPoint()
+        public void ToyShop_AWrongToyIsLeftAndTheListBoughtEndsTheStepWithTheGamesScore()
         {
             using var w = new World();
-            GameLesson.Play<buyToy.BuyToysGame>(w, 4012, out var kid);
+            GameLesson.Play<buyToy.BuyToysGame>(w, 4011, out var kid);
             buyToy.ToySelling OnShelf(System.Func<string, bool> which) =>
                 Object.FindObjectsOfType<buyToy.ToySelling>().FirstOrDefault(t => t.transform.parent.parent == buyToy.ToyController.Instance.transform && which(t.name));
             World.Frames(2);
@@ -323,8 +278,8 @@ namespace Tests.Games
                 World.Frames(1);
                 Assert.True(goal.GetComponent<buyToy.ToyBuy>().IsBought());
             }
-            GameLesson.Result(kid, 4012);
-            Assert.Contains(World.Server.State.PointsOf(kid.ProfileId), p => p.Kind == "category" && p["point"] == "100");
+            Assert.Equal((100f, "100"), GameLesson.Result(kid, 4011));
+            Assert.Contains(GameLesson.Sent(kid), p => p.Kind == "category" && p["stepid"] == "sm_buyToy" && p["point"] == "100");
             Assert.Empty(w.Faults);
         }
 
@@ -332,7 +287,7 @@ namespace Tests.Games
         public void FlashCards_OneCardPerQuestionOfTheStepNextAndBackAround()
         {
             using var w = new World();
-            var cards = GameLesson.Play<GameFlashCardManager>(w, 4014, out _);
+            var cards = GameLesson.Play<GameFlashCardManager>(w, 4013, out _);
             World.Frames(2);
             var content = cards.ParentImagesContent.transform;
             Assert.Equal(2, content.childCount);

@@ -1,71 +1,39 @@
-using System.Collections.Generic;
 using System.Linq;
 using Dichuyentimdo;
 using Tests.Support;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.ProceduralImage;
 using VoiceKids;
 using Xunit;
 
 namespace Tests.Games
 {
+    /// <summary>
+    /// The move-and-find game of the games' lesson (part 4005), from the start: the child walks round
+    /// the wall to the answer, whose speak turn the bundle's maze then shows.
+    /// </summary>
     public class MazeSpeakTests
     {
-        static AudioClip Clip(string name) => AudioClip.Create(name, 100, 1, 1000, false);
+        static T Get<T>(object o, string field) => (T)World.Get(o, field);
 
-        /// <summary>
-        /// The move-and-find game with its last answer found, and its speak panel as the scene holds it
-        /// (record button, Mr Pink, star effect), turned on as the game does when the answer is reached.
-        /// </summary>
-        static IspeakController Speak(World w, List<(string content, int score)> points)
+        /// <summary>The maze from the lesson, walked to its answer: a wall stops the first move, the way round reaches it.</summary>
+        static IspeakController Found(World w, out Server.ServerUser kid)
         {
-            w.Splash();
-            w.Add<EventISpeekManager>();
-            var lesson = w.Add<MiniGameFrameWork.EduMiniGame>("MiniGame");
-            lesson.mListTurnContents = new List<string> { "cat" };
-            lesson.RegisterUpPointHandler((id, turn, content, score, time, type, rate) => points.Add((content, score)));
-            lesson.StartIntro();
-            var maze = new GameObject("Maze");
-            maze.SetActive(false);
-            maze.transform.SetParent(lesson.transform);
-            var gm = maze.AddComponent<GameManager>();
-            var results = new GameObject("Results");
-            new GameObject("Answered*").transform.SetParent(results.transform);
-            World.Set(gm, "resultBox", results); World.Set(gm, "currentAnswerNumber", 1);
-            World.Set(gm, "eduMiniGame", lesson); World.Set(gm, "blockInput2", new GameObject("Block2"));
-            World.Set(gm, "player", new GameObject("Player", typeof(Animator)));
-
-            var canvas = World.Child<Canvas>(lesson, "Canvas");
-            var panel = new GameObject("Ispeak");
-            panel.SetActive(false);
-            panel.transform.SetParent(canvas.transform);
-            var speak = panel.AddComponent<IspeakController>();
-            World.Set(speak, "gameManager", gm);
-            speak.audioSource = panel.AddComponent<AudioSource>();
-            var pink = new GameObject("MrPink", typeof(RectTransform), typeof(Animator), typeof(AudioSource));
-            pink.SetActive(false);
-            pink.transform.SetParent(panel.transform);
-            speak.MrPink = pink.AddComponent<MrPinkIspeak>();
-            speak.MrPink.anim = pink.GetComponent<Animator>();
-            speak.MrPink.InstructionVoice = Clip("instruction"); speak.MrPink.GuildingVoice = Clip("guiding");
-            speak.mISpeakVoice = Clip("prompt"); speak.mRepeatVoice = Clip("repeat");
-            speak.mGoodJobAudio = Clip("good"); speak.mExcellentAudio = Clip("excellent");
-            speak.imageIspeak = World.Child<Image>(speak, "Picture");
-            speak.ispeakBackGround = World.Child<Image>(canvas, "Background");
-            var rec = World.Child<RecordButtonCtrl>(canvas, "Record");
-            var voice = World.Child<ProceduralImage>(rec, "Voice");
-            for (int i = 0; i < 4; i++) World.Child<ProceduralImage>(voice, "Ring" + i);
-            rec.Voice = voice.gameObject;
-            rec.mImageProcess = World.Child<ProceduralImage>(rec, "Fill").gameObject;
-            rec.mBtn = World.Child<ProceduralImage>(rec, "Btn").gameObject;
-            World.Child<Button>(rec.mBtn.GetComponent<Image>(), "Press");
-            speak.mRecordBtn = rec;
-            speak.procedualImage = new GameObject("Frame", typeof(RectTransform), typeof(Image));
-            speak.ParticleStarPrefab = new GameObject("StarFx", typeof(starFxController));
-            speak.ParticleStarPrefab.SetActive(false);
-            speak.mStarPlaceHolder = new GameObject("Stars");
-            speak.TurnOnIspeak("cat", Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero), Clip("cat"));
+            var gm = GameLesson.Play<GameManager>(w, 4005, out kid);
+            var block = Get<GameObject>(gm, "blockInput");
+            var arrows = Get<GameObject>(gm, "arrowGroup");
+            World.RunUntil(() => arrows.transform.childCount > 0, 120, "the hint");
+            void Move(string way)
+            {
+                gm.Move(way);
+                World.RunUntil(() => !block.activeSelf, 60, "the move " + way);
+            }
+            Move("Right");
+            Assert.Equal(Vector2.zero, Get<Vector2>(gm, "currentPosition"));
+            foreach (var way in new[] { "Up", "Right", "Right" }) Move(way);
+            gm.Move("Down");
+            IspeakController speak = null;
+            World.RunUntil(() => (speak = Object.FindObjectOfType<IspeakController>()) != null, 300, "the speak turn");
             return speak;
         }
 
@@ -85,21 +53,21 @@ namespace Tests.Games
         }
 
         [Fact]
-        public void SpeakTurn_AGoodTakeGetsThreeStarsAndTheGameGoesOn()
+        public void Maze_TheWayRoundReachesTheAnswerAndAGoodTakeOfItsSpeakTurnGetsThreeStarsAndEndsTheStep()
         {
             using var w = new World();
-            var points = new List<(string content, int score)>();
-            var speak = Speak(w, points);
+            var speak = Found(w, out var kid);
+            Assert.Equal("Cat", speak.mIspeakText);
             int stars = -1, before = VoiceRequests();
             EventISpeekManager.instance.RegisterListener(EventISpeakID.OnFinishSuccess, p => stars = (int)p);
 
             Take(speak, 0.9f);
             World.RunUntil(() => stars >= 0, 1500, "the stars");
-            Assert.Equal(3, stars);
-            Assert.Equal(90, speak.GetScore());
+            Assert.Equal((3, 90), (stars, speak.GetScore()));
             Assert.Equal(before + 1, VoiceRequests());
             Assert.False(speak.gameObject.activeSelf);
-            Assert.Equal(("cat", 100), Assert.Single(points));
+            Assert.Equal((100f, "100"), GameLesson.Result(kid, 4005));
+            Assert.Empty(w.Faults);
         }
 
         [Theory]
@@ -108,8 +76,7 @@ namespace Tests.Games
         public void SpeakTurn_AWeakTakeIsRetriedOnceAndTheSecondDecides(float second, int expected)
         {
             using var w = new World();
-            var points = new List<(string content, int score)>();
-            var speak = Speak(w, points);
+            var speak = Found(w, out _);
             int stars = -1, repeats = 0;
             EventISpeekManager.instance.RegisterListener(EventISpeakID.OnFinishSuccess, p => stars = (int)p);
             EventISpeekManager.instance.RegisterListener(EventISpeakID.OnSpeakRepeat, p => repeats++);
@@ -119,9 +86,7 @@ namespace Tests.Games
             Assert.Equal(-1, stars);
             Take(speak, second);
             World.RunUntil(() => stars >= 0, 1500, "the stars");
-            Assert.Equal(expected, stars);
-            Assert.Equal(1, repeats);
-            Assert.Single(points);
+            Assert.Equal((expected, 1), (stars, repeats));
         }
     }
 }

@@ -1,8 +1,7 @@
-using System.IO;
 using System.Linq;
-using Cysharp.Threading.Tasks;
 using Tests.Support;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.Games
@@ -10,14 +9,14 @@ namespace Tests.Games
     public class SupermarketTests
     {
         /// <summary>
-        /// From the home's categories tab the supermarket opens; its loader starts the lobby and
-        /// finishes loading. A stall's game (the supermarket bundle's IBabiGame) is then opened as
-        /// the app opens an IBabiGame, through BabiGameLoader and InitGame (src holds no lobby code
-        /// that opens one): a wrong pick is refused, the right one fills the cart and the checklist
-        /// ends the game, whose point reaches the server.
+        /// From the home's categories tab the supermarket opens; its loader downloads the stall games on
+        /// the server's list, hands them to the lobby, starts it and finishes loading. A stall tapped in
+        /// the lobby opens its game (one at a time): a wrong pick is refused, the right one fills the
+        /// cart and the checklist ends the game, whose point reaches the server, and the child is back
+        /// in the lobby.
         /// </summary>
         [Fact]
-        public void Supermarket_FromTheCategoriesTheLobbyStartsAndAStallsGameIsBoughtToItsEnd()
+        public void Supermarket_AStallTappedInTheLobbyOpensItsGameBoughtToItsEndThenBackInTheLobby()
         {
             using var w = new World();
             var kid = World.User("market-" + System.Guid.NewGuid().ToString("N").Substring(0, 6));
@@ -30,14 +29,16 @@ namespace Tests.Games
             w.Faults.Clear(); // the home's and the categories' own faults are their parts' tests' business
             var loader = World.Find<MarketGamesLoader>();
             World.RunUntil(() => !loader.panelLoading.gameObject.activeSelf, 300, "the market's loading");
-            Assert.True((bool)World.Get(World.Find<SupermarketLobyGame>(), "_isGameStarted"));
+            var lobby = World.Find<SupermarketLobyGame>();
+            Assert.True((bool)World.Get(lobby, "_isGameStarted"));
 
-            var bundle = Path.Combine(World.Server.DataFolder, "static", "bundle", "supermarket.bundle");
-            var game = World.Await(BabiGameLoader.Instance.LoadGame(bundle, 5, eGamePlatform.G_PLATFORM_LVL4_G1, loader.getCanvasPopup()), "the stall's game");
+            var stall = lobby.GetComponentInChildren<Button>();
+            stall.onClick.Invoke();
+            stall.onClick.Invoke();
+            World.Frames(2);
+            var game = Assert.Single(Object.FindObjectsOfType<BuyItemsGame>());
             bool? done = null;
             game.BindEndGameCallback((id, time, isDone) => done = isDone);
-            game.InitGame(0).Forget();
-            World.Frames(2);
             var goal = Object.FindObjectOfType<CheckNote>().GetListBuyItems().Single().GetComponent<ItemBuy>();
             Assert.Equal("Apple", goal.GetTxtName());
             var shelf = Object.FindObjectOfType<Stall>().GetComponentsInChildren<ItemSelling>();
@@ -56,6 +57,10 @@ namespace Tests.Games
             World.RunUntil(() => done != null, 900, "the checklist readout and the end of the game");
             Assert.True(done);
             World.RunUntil(() => World.Server.State.PointsOf(kid.ProfileId).Any(p => p.Kind == "category" && p["point"] == "100"), 300, "the stall's point");
+            Assert.Null(Object.FindObjectOfType<BuyItemsGame>());
+            stall.onClick.Invoke();
+            World.Frames(2);
+            Assert.NotNull(Object.FindObjectOfType<CheckNote>());
             Assert.Empty(w.Faults);
         }
     }
