@@ -112,6 +112,7 @@ namespace Host
                 c.lessonPrefab = Prefab<MathLesson>().gameObject;
                 c.partPrefab = Prefab<MathPart>().gameObject;
                 c.partReportPrefab = Prefab<MathPartReport>().gameObject;
+                c.lessonReportPrefab = Prefab<MathLessonReport>().gameObject;
                 c.mathLevels = Slots<MathLevel>(c.transform, 7);
                 c.gameListScrollView = Add(c.transform, "LessonScroll", typeof(MathListScrollView), typeof(CustomScrollSnap)).GetComponent<MathListScrollView>();
             });
@@ -137,6 +138,14 @@ namespace Host
             Hold<MathLesson>(c => Set(c, "StarsEnable", Stars(c.transform)));
             Hold<MathPart>(c => Set(c, "StartsEnable", Stars(c.transform)));
             Hold<MathPartReport>(c => Set(c, "listStar", Stars(c.transform)));
+            // The lesson report: the child's avatar, and the part, word and comment rows it lists.
+            Hold<MathLessonReport>(c =>
+            {
+                Set(c, "icons", Slots<Image>(c.transform, 1, "Avatar"));
+                Set(c, "partInfoPrefab", Prefab<MartPartInfoReport>().gameObject);
+                Set(c, "vocabularyPrefab", Prefab<MathVocabularyReport>().gameObject);
+                Set(c, "teacherCommentPrefab", Prefab("TeacherComment", typeof(Text)));
+            });
 
             // The older lesson screens: the trial lesson's parts (L1New), its player (L1Game) and result (L1PartRating),
             // the older level list (HomeLevel), the loading bird between scenes (ShowLoadingMain) and the older player (Game).

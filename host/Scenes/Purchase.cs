@@ -19,6 +19,7 @@ namespace Host
                 Set(c, "panelKeepUser", Add<IxtaNix.IxtaNixKeepUser>(c.transform, "panelKeepUser", false).gameObject);
                 Set(c, "panelForm2", Add<IxtaNix.IxtaNixForm2Controller>(c.transform, "panelForm2", false).gameObject);
             });
+            Hold<IxtaNix.IxtaNixFormRegister>(c => Errors(c, "_errorName", "_errorPhone", "_errorAdress"));
             Hold<IxtaNix.IxtaNixForm2Controller>(c => { Set(c, "textAges", Digits(c)); Set(c, "boderTextAges", Enumerable.Range(0, 4).Select(i => Object("Border" + i, c.transform)).ToList()); });
 
             Scene("ShopIxtaNix", canvas =>
@@ -47,14 +48,19 @@ namespace Host
                 Set(c, "PanelKeepUser", Set(Add<KeepUserMathManager>(popups, "PanelKeepUser", false), "Canvas2", popups.gameObject).gameObject);
                 Set(c, "PanelPopupSuccess", Add<RegisterVipMathSuccess>(popups, "PanelPopupSuccess", false).gameObject);
             });
+            Hold<RegisterPopupMath>(c => Errors(c, "errorName", "errorPhone", "errorAddress"));
 
             // The Math screen's ways to the offers: its parent gate (three digits, a keypad of buttons named by their key,
-            // child 0 the panel it scales) and the special-offer popup with its two join buttons.
+            // child 0 the panel it scales), the special-offer button (hidden until the screen shows it) and popup with its two join buttons,
+            // and the referral benefit popup, which knows it is the Math screen's.
             Hold<MathUIManager>(c =>
             {
+                Set(c, "btnVAS", Hidden("BtnVAS", c.transform, typeof(Image), typeof(Button)));
                 Set(c, "PanelParentGate", Prefab<ParentGateMath>("PanelParentGate").gameObject);
                 Set(c, "PanelSpecialPackage", Prefab<SpecialPackageController>("PanelSpecialPackage").gameObject);
+                Set(c, "PanelBenefit", Prefab<BenefitPopupController>("PanelBenefit").gameObject);
             });
+            Hold<BenefitPopupController>(c => c.source = Benefit.BenefitClass.BENEFIT_SOURCE_SCENE.HOME_MATH);
             Hold<ParentGateMath>(c =>
             {
                 Object("Body", c.transform);
@@ -75,6 +81,7 @@ namespace Host
                 Set(c, "PanelKeepUser", Set(Add<KeepUserStoryManager>(popups, "PanelKeepUser", false), "Canvas2", popups.gameObject).gameObject);
                 Set(c, "PanelPopupSuccess", Add<RegisterVipStorySuccess>(popups, "PanelPopupSuccess", false).gameObject);
             });
+            Hold<RegisterPopupStoryManager>(c => Errors(c, "errorName", "errorPhone", "errorAddress"));
 
             // The special offer (VAS) and the level-2 offer share the page; the level-2 scene's forms ask the role.
             Scene("PackageMhbl", canvas => Add<PackageMHBLController>(canvas, "PackageMHBL"));
@@ -91,6 +98,8 @@ namespace Host
                 Set(c, "PanelKeepUser", Set(Add<KeepUserPackageSpecial>(popups, "PanelKeepUser", false), "Canvas2", popups.gameObject).gameObject);
                 Set(c, "PanelPopupSuccess", Hidden("PanelPopupSuccess", popups));
             });
+            Hold<RegisterPopupPackage>(c => Errors(c, "errorName", "errorPhone"));
+            Hold<RegisterPopupPackageLevel2View>(c => Errors(c, "errorInputLength"));
 
             // The English page, version 2/3 and the pro page: like MHBLIxtaNix, the scene loads the page from its bundle
             // or its built-in copy.
@@ -106,6 +115,7 @@ namespace Host
                 Set(c, "panelKeepUser", Add<MHBLNormalNew.MHBLKeepUser>(c.transform, "panelKeepUser", false).gameObject);
                 Set(c, "panelSuccess", Add<MHBLNormalNew.MHBLForm3Controller>(c.transform, "panelSuccess", false).gameObject);
             });
+            Hold<MHBLNormalNew.MHBLFormRegisterController>(c => Errors(c, "_errorName", "_errorPhone", "_errorAdress"));
             Hold<MHBLNormalNew.MHBLForm3Controller>(c =>
             {
                 Set(c, "textAges", Digits(c)); Set(c, "textAgesConfirm", Digits(c));
@@ -121,6 +131,7 @@ namespace Host
                 Set(c, "panelForm2", Add<ZalleBex.MHBLJalnenixProForm2Controller>(c.transform, "panelForm2", false).gameObject);
                 Set(c, "panelForm3", Add<ZalleBex.MHBLJalnenixProForm3Controller>(c.transform, "panelForm3", false).gameObject);
             });
+            Hold<ZalleBex.MHBLJalnenixProFormRegisterController>(c => Errors(c, "_errorName", "_errorPhone", "_errorAdress"));
             Hold<ZalleBex.MHBLJalnenixProForm3Controller>(c => { Set(c, "textAges", Digits(c)); Set(c, "textAgesConfirm", Digits(c)); });
 
             // The referral benefit page: its form (two error labels: name, phone), keep-user and success popups.
@@ -145,6 +156,12 @@ namespace Host
         {
             c.typeBanner = type;
             return c;
+        }
+
+        /// <summary>A form's error labels (its fields of those names), hidden until the form shows one.</summary>
+        static void Errors(Component form, params string[] fields)
+        {
+            foreach (var f in fields) Set(form, f, Hidden(f, form.transform));
         }
 
         /// <summary>A birth-year entry's four digit slots.</summary>

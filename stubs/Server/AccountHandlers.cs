@@ -52,7 +52,7 @@ namespace Server
             long now = DateTimeOffset.Now.ToUnixTimeSeconds();
             JObject Pack(string product, int days) => new JObject
             {
-                ["startTime"] = now, ["endTime"] = now + days * 86400L, ["lastTimeActivePackagePaid"] = now * 1000L, ["code"] = "", ["product"] = product,
+                ["startTime"] = now, ["endTime"] = now + days * 86400L, ["lastTimeActivePackagePaid"] = new DateTimeOffset(u.PaidAt.Value).ToUnixTimeMilliseconds(), ["code"] = "", ["product"] = product,
                 ["course"] = product, ["remainDay"] = days, ["userType"] = 1
             };
             if (u.VipDays > 0) data["BABI"] = Pack("BABI", u.VipDays);

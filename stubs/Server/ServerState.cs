@@ -10,6 +10,8 @@ namespace Server
         public int Id, ProfileId, Gender, PhoneValidated;
         public string Username, Password, Phone, FullName, Email, Address, ProfileName, Birthday = "2015-05-05", Avatar = "";
         public int VipDays, VipDaysClass, VipDaysMath, VipDaysStory;
+        /// <summary>When the user's packages were paid (their lastTimeActivePackagePaid): set with the VIP days by a test's SetVipDays; none while unpaid.</summary>
+        public DateTime? PaidAt;
         public bool Deactivated, FlowNonePhone, UpdatedGender;
         public string Flow = "";
         public DateTime CreatedAt = DateTime.Now;
@@ -91,8 +93,8 @@ namespace Server
         public ServerUser UserByName(string name) { lock (gate) return Users.FirstOrDefault(u => !u.Deactivated && !string.IsNullOrEmpty(name) && (u.Username == name || u.Email == name)); }
         public ServerUser UserByPhone(string phone) { lock (gate) return Users.FirstOrDefault(u => !u.Deactivated && !string.IsNullOrEmpty(phone) && u.Phone == phone); }
 
-        /// <summary>Only a test sets VIP days; no route of the server ever does.</summary>
-        public void SetVipDays(int userId, int days, string product = "class")
+        /// <summary>Only a test sets VIP days; no route of the server ever does. The paid date is paidDaysAgo days before the server's clock (0: now).</summary>
+        public void SetVipDays(int userId, int days, string product = "class", int paidDaysAgo = 0)
         {
             lock (gate)
             {
@@ -104,6 +106,8 @@ namespace Server
                     case "story": u.VipDaysStory = days; break;
                     default: u.VipDaysClass = days; u.VipDays = days; break;
                 }
+                var now = DateTime.Now + ClockOffset;
+                if (days > 0) u.PaidAt = new DateTime(now.Ticks - now.Ticks % TimeSpan.TicksPerSecond).AddDays(-paidDaysAgo); // to the second, as the server's clock reads
             }
         }
 

@@ -50,6 +50,21 @@ namespace Tests.Purchase
             return math;
         }
 
+        /// <summary>A form sent with its name empty shows the name's error label and sends nothing; sent again with a name, its order
+        /// is recorded once done() holds (its success shows).</summary>
+        static Server.ServerRecord NameRefusedThenOrdered(GameObject errorName, InputField nameField, Action register, string name, Func<bool> done)
+        {
+            int before = Orders();
+            Assert.False(errorName.activeSelf);
+            register();
+            Assert.True(errorName.activeSelf);
+            Assert.Equal(before, Orders());
+            nameField.text = name;
+            register();
+            RunUntil(done, what: "the order");
+            return Assert.Single(OrdersSince(before));
+        }
+
         /// <summary>Answers the Math screen's parent gate with the three digits it shows, on its keypad.</summary>
         static void PassGate()
         {
@@ -68,8 +83,10 @@ namespace Tests.Purchase
             Assert.Equal(u.Phone, ((InputField)Get(form, "_ipfPhone")).text);
             int before = Orders();
 
+            Assert.False(Shown(form, "_errorName"));
             page.OnClickBottom(true); // the footer's call to action, the name still empty
             Assert.True(Shown(form, "_errorName"));
+            Assert.Equal(before, Orders());
             ((InputField)Get(form, "_ipfName")).text = "Nguyen Van A";
             ((InputField)Get(form, "_ipfAddress")).text = "12 Hang Bac";
             page.OnClickBottom(true);
@@ -111,6 +128,7 @@ namespace Tests.Purchase
             Frames(2);
             int before = Orders();
 
+            Assert.False(form.errorPhone.activeSelf);
             form.mInputName.text = "Tran Thi B";
             form.mInputPhone.text = "09123";
             form.OnRegister();
@@ -181,58 +199,75 @@ namespace Tests.Purchase
             Reach("Class_Account");
         }
 
-        // The benefit (referral) entries ask BenefitClass: closed to an unpaid user, and to a VIP whose class package
-        // has just been activated (the stand-in's activation time is now).
+        // The referral benefit after a Math lesson's report: closing the report asks BenefitClass.isON_Math. A child with Math
+        // whose class package was paid 15 days ago gets the benefit popup, whose register passes the Math parent gate to the
+        // benefit page (MHBLBenefit); a free child who played the same lesson gets none.
         [Fact]
-        public void BenefitGate_StaysClosedForUnpaidAndNewlyPaidUsers()
+        public void BenefitAfterTheMathReport_ForAUserPaidLongEnough_NotForAFreeUser()
         {
-            foreach (var vipDays in new[] { 0, 30 })
+            foreach (var paid in new[] { true, false })
             {
                 using var w = new World();
-                var u = World.User("benefit-" + vipDays);
-                if (vipDays > 0) World.Server.State.SetVipDays(u.Id, vipDays);
-                w.Start("HomeIxtaNix", u);
-                BenefitClass.isShowBenefitOnHomeEnglish = true; // the home asks
-                Assert.Equal(vipDays > 0, Define.isUserVip());
-                Assert.False(BenefitClass.isON_English());
-                Assert.False(BenefitClass.isON_BannerFooter());
+                var math = MathScreen(w, paid ? Paid("benefit-paid", 15, "class", "math") : World.User("benefit-free"));
+                math.mathLessonCurrent.OnClickLesson();
+                for (int part = 0; part < 2; part++)
+                {
+                    RunUntil(() => math.mathParts.Count == 2, what: "the lesson's parts");
+                    math.mathParts.Single(p => p.isCurrentActive && !p.isComplete).OnClickPart();
+                    Reach("GameIxtaNix");
+                    Tests.Home.Kid.PlayChooseStep();
+                    Reach("PartRating");
+                    math = MathMap(); // back on the map, the lesson opens again
+                }
+                RunUntil(() => math.mathPartReports.Count == 1 && !((GameObject)Get(math.mathPartReports[0], "Lock")).activeSelf, what: "the open report tile");
+                math.mathPartReports[0].OnClickPartReport();
+                MathLessonReport report = null;
+                RunUntil(() => (report = Find<MathLessonReport>()) != null && !((GameObject)Get(report, "Loading")).activeSelf, what: "the lesson report");
+                report.OnClose();
+                RunUntil(() => !report, what: "closing the report");
+                Assert.Equal(paid, Find<BenefitPopupController>() != null);
+                if (paid)
+                {
+                    Find<BenefitPopupController>().OnRegister();
+                    PassGate();
+                    Reach(Define.SCENE_MHBL_BENEFIT);
+                    Frames(30);
+                }
+                Assert.Empty(w.Faults);
             }
         }
 
-        // The rules under the benefit gate: the class package active at least DAY_START_REFERRAL_BENEFIT days, held back
+        // The rules under the benefit gate: the class package paid at least DAY_START_REFERRAL_BENEFIT (15) days ago, held back
         // for 7 days after a registration, and once per source.
         [Fact]
         public void BenefitPopupShowsOnlyWhenItsRulesAllow()
         {
-            using var w = new World();
-            var u = World.User("benefit-rules");
-            World.Server.State.SetVipDays(u.Id, 300);
-            w.Start("HomeIxtaNix", u);
-            var p = DataManager.Instance.jalnenixConfigAPI.packageProducts.Single(x => x.product == "BABI_CLASS");
-            p.daysTimeAfterActive = 14; // as if activated 14 days ago
-            BenefitClass.DAY_START_REFERRAL_BENEFIT = 15;
-            BenefitClass.isShowBenefitOnHomeEnglish = true;
-            BenefitClass.source = BenefitClass.BENEFIT_SOUCRE.None;
+            foreach (var daysAgo in new[] { 14, 15 })
+            {
+                using var w = new World();
+                w.Start("HomeIxtaNix", Paid("benefit-rules-" + daysAgo, daysAgo, "class"));
+                BenefitClass.isShowBenefitOnHomeEnglish = true;
+                BenefitClass.source = BenefitClass.BENEFIT_SOUCRE.None;
+                Assert.Equal(daysAgo >= 15, BenefitClass.isON_English());
+                Assert.Equal(daysAgo >= 15, BenefitClass.isON_BannerFooter());
+                if (daysAgo < 15) continue;
 
-            Assert.False(BenefitClass.isON_English());
-            p.daysTimeAfterActive = 15;
-            Assert.True(BenefitClass.isON_English());
+                BenefitClass.source = BenefitClass.BENEFIT_SOUCRE.Categories;
+                PlayerPrefs.SetString(BenefitClass.KEY_SHOW_CATEGORIES_BENEFIT, DataInfo.YES);
+                Assert.False(BenefitClass.isON_English());
 
-            BenefitClass.source = BenefitClass.BENEFIT_SOUCRE.Categories;
-            PlayerPrefs.SetString(BenefitClass.KEY_SHOW_CATEGORIES_BENEFIT, DataInfo.YES);
-            Assert.False(BenefitClass.isON_English());
+                PlayerPrefs.SetString(BenefitClass.KEY_REGISTER_SUCCESS_ONLY_BENEFIT, DataInfo.YES);
+                PlayerPrefs.SetString(BenefitClass.KEY_TIME_SHOW_POPUP_BENEFIT, DateTime.Now.AddDays(-3).ToShortDateString());
+                BenefitClass.source = BenefitClass.BENEFIT_SOUCRE.None;
+                Assert.False(BenefitClass.isON_English());
+                PlayerPrefs.SetString(BenefitClass.KEY_TIME_SHOW_POPUP_BENEFIT, DateTime.Now.AddDays(-8).ToShortDateString());
+                BenefitClass.isShowBenefitOnHomeEnglish = true; // the home asks again, as HomeManager's callers do
+                Assert.True(BenefitClass.isON_English());
+                Assert.Equal(DataInfo.NO, PlayerPrefs.GetString(BenefitClass.KEY_SHOW_CATEGORIES_BENEFIT));
 
-            PlayerPrefs.SetString(BenefitClass.KEY_REGISTER_SUCCESS_ONLY_BENEFIT, DataInfo.YES);
-            PlayerPrefs.SetString(BenefitClass.KEY_TIME_SHOW_POPUP_BENEFIT, DateTime.Now.AddDays(-3).ToShortDateString());
-            BenefitClass.source = BenefitClass.BENEFIT_SOUCRE.None;
-            Assert.False(BenefitClass.isON_English());
-            PlayerPrefs.SetString(BenefitClass.KEY_TIME_SHOW_POPUP_BENEFIT, DateTime.Now.AddDays(-8).ToShortDateString());
-            BenefitClass.isShowBenefitOnHomeEnglish = true; // the home asks again, as HomeManager's callers do
-            Assert.True(BenefitClass.isON_English());
-            Assert.Equal(DataInfo.NO, PlayerPrefs.GetString(BenefitClass.KEY_SHOW_CATEGORIES_BENEFIT));
-
-            DataManager.Instance.jalnenixKeyProfile.vipDayClass = 0;
-            Assert.False(BenefitClass.isON_BannerFooter());
+                DataManager.Instance.jalnenixKeyProfile.vipDayClass = 0;
+                Assert.False(BenefitClass.isON_BannerFooter());
+            }
         }
 
         // A VIP user is not treated as registered-but-unpaid, so nothing blocks or re-offers; a free user who
@@ -256,48 +291,74 @@ namespace Tests.Purchase
             Assert.False(freeButton.interactable);
         }
 
-        // The special offer (PackageMhbl) from the Math screen's offer popup (its button, MathManager.ShowSpecialPackage, shows
-        // when the server's config turns the offer on), through the parent gate: the first exit shows the keep-user panel and
-        // stays, leaving from it counts a quit and goes back to Math; a parent who already registered leaves on the first
-        // tap. After two quits the popup hides its join buttons.
+        /// <summary>The Math screen's special-offer popup, opened by the screen's offer button, which the screen shows to a child
+        /// with English and Math when the server's config turns the offer on.</summary>
+        static SpecialPackageController OfferPopup()
+        {
+            var button = (GameObject)Get(Find<MathUIManager>(), "btnVAS");
+            RunUntil(() => button.activeSelf, what: "the offer's button");
+            Find<MathManager>().ShowSpecialPackage(true); // what the button calls
+            RunUntil(() => Find<SpecialPackageController>() != null, what: "the offer popup");
+            Frames(1);
+            return Find<SpecialPackageController>();
+        }
+
+        /// <summary>The special offer's page (PackageMhbl): the popup's join button, then the parent gate.</summary>
+        static PackageMHBLController OfferPage(SpecialPackageController popup)
+        {
+            popup.OnMoveToPackageMHBL(1);
+            PassGate();
+            Reach(Define.SCENE_PACKAGE_MHBL);
+            Frames(40); // the form's delayed reset
+            return Find<PackageMHBLController>();
+        }
+
+        static Server.ServerUser Paid(string name, int daysAgo = 0, params string[] products)
+        {
+            var u = World.User(name);
+            foreach (var p in products) World.Server.State.SetVipDays(u.Id, 300, p, daysAgo);
+            return u;
+        }
+
+        // The special offer (PackageMhbl) from the Math screen's button: its popup's join button and the parent gate lead to the
+        // page, whose form refuses an empty name, then records the order; nobody's VIP days change.
+        [Fact]
+        public void SpecialOfferFromTheMathScreensButton_RefusesAnEmptyName_ThenOrdersUnpaid()
+        {
+            using var w = new World();
+            var u = Paid("buyer-offer", 0, "class", "math");
+            MathScreen(w, u);
+            var page = OfferPage(OfferPopup());
+            var form = (RegisterPopupPackage)Get(page, "registerPopupPackage");
+            Assert.Equal(u.Phone, form.mInputPhone.text);
+            var order = NameRefusedThenOrdered(form.errorName, form.mInputName, form.OnRegister, "Hoang G", () => Shown(page, "PanelPopupSuccess"));
+            Assert.EndsWith("saveOrderLiveClassOrPackage", order.Route);
+            Assert.Equal(("Hoang G", u.Phone, "package", u.Id.ToString()), (order["fullName"], order["phone"], order["order"], order["userid"]));
+            Assert.Equal((300, 300), (World.Server.State.UserById(u.Id).VipDays, World.Server.State.UserById(u.Id).VipDaysMath));
+            Assert.Empty(w.Faults);
+        }
+
+        // Leaving the special offer: a child with Math (the only one its button shows to) skips the keep-user panel, each exit
+        // counts a quit and goes back to Math; after two quits the popup hides its join buttons.
         [Fact]
         public void LeavingTheSpecialOffer_CountsQuits_AndTwoHideTheOffersJoinButtons()
         {
             using var w = new World();
-            MathScreen(w, World.User("offer-quits"));
-            List<GameObject> JoinButtons()
-            {
-                Find<MathManager>().ShowSpecialPackage(false);
-                RunUntil(() => Find<SpecialPackageController>() != null, what: "the offer popup");
-                Frames(1);
-                return (List<GameObject>)Get(Find<SpecialPackageController>(), "btnJoinMHBL");
-            }
-            PackageMHBLController Offer()
-            {
-                Assert.True(JoinButtons().All(b => b.activeSelf));
-                Find<SpecialPackageController>().OnMoveToPackageMHBL(1);
-                PassGate();
-                Reach(Define.SCENE_PACKAGE_MHBL);
-                Frames(2);
-                return Find<PackageMHBLController>();
-            }
+            MathScreen(w, Paid("offer-quits", 0, "class", "math"));
+            List<GameObject> JoinButtons(SpecialPackageController popup) => (List<GameObject>)Get(popup, "btnJoinMHBL");
             int Quits() => PlayerPrefs.GetInt(SpecialPackage.KEY_NUM_TOTAL_QUIT_PACKAGE_MHBL, 0);
 
-            var page = Offer();
-            page.OnExit();
-            Assert.True(Shown(page, "PanelKeepUser"));
-            Assert.Equal(0, Quits());
-            Find<KeepUserPackageSpecial>().OnExit();
-            RunUntil(() => Quits() == 1, what: "the quit");
-            MathMap();
-
-            page = Offer();
-            PlayerPrefs.SetString(SpecialPackage.KEY_REGISTER_PACKAGE_MHBL_ONE_TIMES, DataInfo.YES);
-            page.OnExit();
-            Assert.False(Shown(page, "PanelKeepUser"));
-            Assert.Equal(2, Quits());
-            MathMap();
-            Assert.True(JoinButtons().All(b => !b.activeSelf));
+            for (int quit = 1; quit <= 2; quit++)
+            {
+                var popup = OfferPopup();
+                Assert.True(JoinButtons(popup).All(b => b.activeSelf));
+                var page = OfferPage(popup);
+                page.OnExit();
+                Assert.False(Shown(page, "PanelKeepUser"));
+                Assert.Equal(quit, Quits());
+                MathMap();
+            }
+            Assert.True(JoinButtons(OfferPopup()).All(b => !b.activeSelf));
             Assert.Empty(w.Faults);
         }
 
@@ -315,14 +376,7 @@ namespace Tests.Purchase
             var form = Find<RegisterPopupMath>();
             Frames(40); // the form's delayed reset
             Assert.Equal(u.Phone, form.mInputPhone.text);
-            int before = Orders();
-
-            form.OnRegister();
-            Assert.True(form.errorName.activeSelf);
-            form.mInputName.text = "Le C";
-            form.OnRegister();
-            RunUntil(() => Shown(Find<RegisterVipMathManager>(), "PanelPopupSuccess"), what: "the Math order");
-            var order = Assert.Single(OrdersSince(before));
+            var order = NameRefusedThenOrdered(form.errorName, form.mInputName, form.OnRegister, "Le C", () => Shown(Find<RegisterVipMathManager>(), "PanelPopupSuccess"));
             Assert.EndsWith(LocalPathUtils.API_BUY_PACKAGE_MATH.Substring(LocalPathUtils.API_BUY_PACKAGE_MATH.LastIndexOf('/') + 1), order.Route);
             Assert.Equal(("Le C", u.Phone, u.Id.ToString()), (order["name"], order["phone"], order["userid"]));
             Assert.Equal(0, World.Server.State.UserById(u.Id).VipDaysMath);
