@@ -38,8 +38,12 @@ namespace Host
                 Set(c, "_panelConfirmPhone", Hidden("PanelConfirmPhone", c.transform));
             });
 
-            // Class_Account: the account home and the panels its buttons open.
-            Scene("Class_Account", canvas => Add(canvas, "Account", typeof(IxtaNix.HomeAccountController), typeof(IxtaNix.HomeAccountUIController)));
+            // Class_Account: the account home and the panels its buttons open, and the bottom menu.
+            Scene("Class_Account", canvas =>
+            {
+                Add(canvas, "Account", typeof(IxtaNix.HomeAccountController), typeof(IxtaNix.HomeAccountUIController));
+                Add<IxtaNix.MenuBottomController>(canvas, "MenuBottom");
+            });
             Hold<IxtaNix.HomeAccountUIController>(c =>
             {
                 Set(c, "_panelSettingAccountPrefab", Prefab<IxtaNix.HomeAccountSetupAccount>("PanelSettingAccount").gameObject);
@@ -75,7 +79,14 @@ namespace Host
                     Object(key, c.Input, typeof(Image), typeof(Button));
             });
             Hold<IxtaNix.HomeUIManager>(c => Set(c, "_introL1New", Prefab<IxtaNix.L1NewClass_IntroPanel>("IntroL1New").gameObject));
-            Hold<IxtaNix.L1NewClass_IntroPanel>(c => Set(c, "fadePanel", Object("FadePanel", c.transform, typeof(Image))));
+            // The intro's first step holds the two gender buttons (girl, boy).
+            Hold<IxtaNix.L1NewClass_IntroPanel>(c =>
+            {
+                Set(c, "fadePanel", Object("FadePanel", c.transform, typeof(Image)));
+                var step1 = Object("Step1", c.transform);
+                Set(c, "step_1", step1);
+                Set(c, "genderButtons", new[] { "Girl", "Boy" }.Select(g => Object(g, step1, typeof(Image), typeof(Button)).GetComponent<Button>()).ToList());
+            });
 
             // The older account screens: the parents' account (HomeAccount), its settings and the phone check loaded over it.
             Scene("HomeAccount", canvas => Add<PanelAccountDetail>(canvas));
@@ -85,6 +96,26 @@ namespace Host
                 c.footer = Object("Footer", c.transform, typeof(Image), typeof(Button));
                 Set(c, "rectRegister", (RectTransform)Text(c, "Register", true).transform);
                 c.userConfigPrefab = Prefab<UserConfigForm>("UserConfig").gameObject;
+                c.NhapMaKichHoatPrefab = Prefab<ActiveCodeController>("NhapMaKichHoat").gameObject;
+                c.MHBL_Default_Prefab = Prefab<RegisterPanelCtrl>("MHBL_Default").gameObject;
+            });
+            // The order page: its scroll view, its form at the bottom and its popups (the form, details, keep-user: hidden); a form's
+            // three error labels (name, phone, address) are hidden.
+            Hold<RegisterPanelCtrl>(c =>
+            {
+                c.scrollRect = Add<MyScrollRect>(c.transform, "ScrollRect");
+                c.mScrollRect = c.scrollRect.gameObject;
+                c.mBottomForm = Add<RegisterPopupCtrl>(c.transform, "BottomForm");
+                c.mDetailPopup = Add<DetailPopupCtrl>(c.transform, "DetailPopup", false).gameObject;
+                c.mKeepUserPopup = Add<KeepUserPopupCtrl>(c.transform, "KeepUserPopup", false).gameObject;
+                var popup = Add<RegisterPopupCtrl>(c.transform, "RegisterPopup", false);
+                popup.mIsPopup = true;
+                c.mRegisterPopup = popup.gameObject;
+            });
+            Hold<RegisterPopupCtrl>(c =>
+            {
+                c.mErrorText = Object("Errors", c.transform);
+                foreach (var error in new[] { "ErrorName", "ErrorPhone", "ErrorAddress" }) Hidden(error, c.mErrorText.transform);
             });
             Hold<UserConfigForm>(c =>
             {

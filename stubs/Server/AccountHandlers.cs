@@ -113,13 +113,14 @@ namespace Server
             });
             Map("validate", r => { var u = Auth(r); return u == null ? Unauthorized() : UserInfoJson(u, r.P("token"), "Token valid"); });
 
-            Map("login", r =>
+            Func<Req, object> login = r =>
             {
                 var u = State.UserByName(r.P("username"));
                 if (u == null || string.IsNullOrEmpty(u.Password) || u.Password != r.P("password"))
                     return Fail("Wrong username or password", 0, new { errorCode = 1 });
                 return SignIn(u, r);
-            });
+            };
+            Map("login", login);
             Map("loginByEmailPassword", r =>
             {
                 var u = State.UserByName(r.P("email"));
@@ -143,18 +144,13 @@ namespace Server
                 lock (verifiedPhones) if (!verifiedPhones.Remove(phone)) return Fail("Phone number not verified by OTP");
                 return SignIn(u, r);
             });
-            Map("loginOfflineUser", r =>
-            {
-                var u = State.UserByName(r.P("username"));
-                if (u != null && !string.IsNullOrEmpty(u.Password) && u.Password == r.P("password")) return SignIn(u, r);
-                var t = Auth(r);
-                return t != null ? UserInfoJson(t, r.P("token")) : Fail("Wrong username or password", 0, new { errorCode = 1 });
-            });
+            Map("loginOfflineUser", login);
             Map("createNewUser", r =>
             {
                 var u = State.CreateUser();
                 u.Birthday = r.P("birthday") ?? u.Birthday;
-                u.CurrentLevel = r.I("level", u.CurrentLevel);
+                // The app sends the level's number (levelId); the account holds the level's id.
+                u.CurrentLevel = (int?)Levels().FirstOrDefault(l => (int)l["levelId"] == r.I("level"))?["id"] ?? u.CurrentLevel;
                 Write("created user " + u.Id);
                 return SignIn(u, r, "Created");
             });
@@ -262,7 +258,7 @@ namespace Server
                 var name = r.P("username");
                 if (name != null && name != u.Username && State.UserByName(name) != null) return Fail("Username taken");
                 var phone = r.Form.TryGetValue("phone", out var ph) ? ph : null;
-                if (phone != null) { if (!ValidPhone(phone)) return Fail("Invalid phone number"); var o = State.UserByPhone(phone); if (o != null && o != u) return Fail("Phone number used by another account"); u.Phone = phone; }
+                if (phone != null) { if (!ValidPhone(phone)) return Fail("Invalid phone number"); var o = State.UserByPhone(phone); if (o != null && o != u) return Fail("Phone number used by another account"); u.Phone = phone; lock (verifiedPhones) if (verifiedPhones.Remove(phone)) u.PhoneValidated = 1; }
                 if (r.Form.TryGetValue("fullname", out var v)) u.FullName = v;
                 if (name != null) u.Username = name;
                 if (r.Form.TryGetValue("email", out v)) u.Email = v;

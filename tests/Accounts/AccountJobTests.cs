@@ -36,9 +36,9 @@ namespace Tests.Accounts
             return World.Find<JalnenixParentGate>();
         }
 
-        static void Press(JalnenixParentGate gate, IEnumerable<int> digits)
+        static void Press(GameObject keypad, IEnumerable<int> digits)
         {
-            foreach (var d in digits) gate.Input.transform.Find(d.ToString()).GetComponent<Button>().onClick.Invoke();
+            foreach (var d in digits) keypad.transform.Find(d.ToString()).GetComponent<Button>().onClick.Invoke();
         }
 
         static List<int> Answer(JalnenixParentGate gate) => (List<int>)World.Get(gate, "listDA");
@@ -55,8 +55,14 @@ namespace Tests.Accounts
         static void Account(World w, Server.ServerUser u)
         {
             Home(w, u);
+            ToAccount();
+        }
+
+        /// <summary>From the loaded home to the account scene, through the parent gate.</summary>
+        internal static void ToAccount()
+        {
             var gate = OpenGate();
-            Press(gate, Answer(gate));
+            Press(gate.Input, Answer(gate));
             World.Reach(DEFINE.SCENE_HOME_ACCOUNT);
             World.Frames(30);
         }
@@ -81,14 +87,41 @@ namespace Tests.Accounts
             return login;
         }
 
+        /// <summary>The login by name and password, as its choice opens it.</summary>
+        static OnboardingLoginByAccount AccountLogin(World w)
+        {
+            Login(w).OnClickLoginByAccount();
+            World.Frames(2);
+            return World.Find<OnboardingLoginByAccount>();
+        }
+
+        /// <summary>The home, as the app loads it, once it holds the week's lessons.</summary>
+        static IxtaNix.HomeManager HomeLessons()
+        {
+            World.Reach(DEFINE.SCENE_HOME);
+            var home = World.Find<IxtaNix.HomeManager>();
+            World.RunUntil(() => home._lessonNormal.Count + home._lessonLearned.Count > 0, 900, "the home's lessons");
+            return home;
+        }
+
+        /// <summary>u signed in on this world's device (its data folder) by name and password; the home once it has loaded its lessons.</summary>
+        static void SignIn(World w, Server.ServerUser u)
+        {
+            var form = AccountLogin(w);
+            Enter(form, "_ipfUsername", u.Username);
+            Enter(form, "_ipfPassword", u.Password);
+            form.OnClickLogin();
+            HomeLessons();
+            // A second, as a child looks at the home before tapping (its delayed checks run).
+            World.Frames(30);
+        }
+
         [Fact]
         public void LoginByAccount_ABlankPasswordIsRefused_TheRightOneSignsInAndGoesHome()
         {
             using var w = new World();
             var u = NewUser(password: "pw-123456");
-            Login(w).OnClickLoginByAccount();
-            World.Frames(2);
-            var form = World.Find<OnboardingLoginByAccount>();
+            var form = AccountLogin(w);
             var error = (GameObject)World.Get(form, "_error");
 
             Enter(form, "_ipfUsername", " " + u.Username + " ");
@@ -147,7 +180,7 @@ namespace Tests.Accounts
         }
 
         [Fact]
-        public void TrialSignUp_ANewPhoneIsSavedOnTheNewTrialAccountAndGoesHome()
+        public void TrialSignUp_ANewPhoneIsSavedOnTheNewTrialAccountAndTheHomeLoadsItsLessons()
         {
             using var w = new World();
             var form = TrialPhone(w);
@@ -156,10 +189,12 @@ namespace Tests.Accounts
 
             Enter(form, "inputPhone", phone);
             form.OnClickVaoHoc();
-            World.Reach(DEFINE.SCENE_HOME);
+            var home = HomeLessons();
 
             Assert.Equal(phone, trial.Phone);
             Assert.Equal(trial.Id, PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1));
+            // Level 1's first week.
+            Assert.Equal(new[] { 111, 112 }, home._lessonNormal.Select(l => l._id));
             Clean(w);
         }
 
@@ -185,21 +220,33 @@ namespace Tests.Accounts
         }
 
         [Fact]
-        public void ParentGate_WrongKeysCloseIt_TheNumbersShownOpenTheAccount()
+        public void ParentGate_WrongKeysCloseIt_TheNumbersShownOpenTheAccount_WhoseMenuGoesHome()
         {
             using var w = new World();
             Home(w, NewUser());
             var gate = OpenGate();
             var answer = Answer(gate);
-            Press(gate, answer.Select(d => (d + 1) % 10));
+            Press(gate.Input, answer.Select(d => (d + 1) % 10));
             World.Frames(40);
             Assert.False(gate);
             Assert.Equal(DEFINE.SCENE_HOME, Scene());
 
             gate = OpenGate();
-            Press(gate, Answer(gate));
+            Press(gate.Input, Answer(gate));
             World.Reach(DEFINE.SCENE_HOME_ACCOUNT);
+            World.Frames(30);
+            World.Find<MenuBottomController>().OnClickHome();
+            World.Reach(DEFINE.SCENE_HOME);
             Clean(w);
+        }
+
+        static int Attempts() { lock (World.Server.State.Lock) return World.Server.State.ActivationAttempts.Count; }
+
+        /// <summary>The server got the one code sent since before, and u is still unpaid.</summary>
+        static void Refused(int before, Server.ServerUser u)
+        {
+            lock (World.Server.State.Lock) Assert.Equal("ENG-2024-ABCD", World.Server.State.ActivationAttempts.Skip(before).Single()["code"]);
+            Assert.Equal(0, u.VipDays);
         }
 
         [Fact]
@@ -211,16 +258,15 @@ namespace Tests.Accounts
             World.Find<HomeAccountController>().OnClickActiveCode();
             World.RunUntil(() => World.Find<OnboardingActiveCode>() != null, 300, "opening the code panel");
             var panel = World.Find<OnboardingActiveCode>();
-            int before; lock (World.Server.State.Lock) before = World.Server.State.ActivationAttempts.Count;
+            var before = Attempts();
 
             ((InputField)World.Get(panel, "_ipfCode")).text = "ENG-2024-ABCD";
             panel.OnClickAceptActiveCode();
             World.RunUntil(() => Shown(panel, "_panelActiveFail"), 300, "the refused code");
 
-            lock (World.Server.State.Lock) Assert.Equal("ENG-2024-ABCD", World.Server.State.ActivationAttempts.Skip(before).Single()["code"]);
+            Refused(before, u);
             Assert.True(((Button)World.Get(panel, "_btnConfirm")).enabled);
             Assert.False(Shown(panel, "_panelActiveSuccess"));
-            Assert.Equal(0, u.VipDays);
             Clean(w);
         }
 
@@ -309,27 +355,41 @@ namespace Tests.Accounts
         }
 
         [Fact]
-        public void Devices_AreListedAndAnotherDeviceIsRemovedButNotThisOne()
+        public void Devices_TheParentVerifiesThePhoneByOtp_ThenRemovesAnotherDeviceButNotThisOne()
         {
+            var u = NewUser(NewPhone());
+            u.UpdatedGender = true;
+            string tablet;
+            using (var before = new World()) { SignIn(before, u); tablet = SystemInfo.deviceUniqueIdentifier; }
             using var w = new World();
-            var u = NewUser();
-            u.Devices.Add(new Server.ServerDevice { DeviceId = "this-pc", Model = "PC" });
-            u.Devices.Add(new Server.ServerDevice { DeviceId = "old-tablet", Model = "Tablet" });
-            Account(w, u);
-            DataManager.Instance.jalnenixKeyProfile.deviceId = "this-pc";
+            SignIn(w, u);
+            ToAccount();
             Settings().OnClickManagerDevice();
             var panel = World.Find<PanelQuanLyThietBi>();
+            Assert.True(Shown(panel, "verifyPhonePopup"));
+
+            panel.OnClickVerifyPhone();
+            var update = World.Find<UpdatePhoneController>();
+            World.RunUntil(() => Shown(update, "inputOTPStep"), 300, "the OTP request");
+            Enter(update, "inputOTP", LastOtp(u.Phone));
+            update.OnVerifyOTP();
+            World.RunUntil(() => !update, 600, "reloading the account");
+            World.Frames(30);
+            Settings().OnClickManagerDevice();
+            panel = World.Find<PanelQuanLyThietBi>();
+            Assert.False(Shown(panel, "verifyPhonePopup"));
+            Assert.Equal(1, u.PhoneValidated);
+
             var rows = (List<Device>)World.Get(panel, "devices");
             World.RunUntil(() => rows.Count == 2, 300, "the device list");
-            Assert.Equal(new[] { "PC", "Tablet" }, rows.Select(d => d.nameDevice.text));
-            Assert.False(rows[0].ButtonDelete.gameObject.activeSelf);
-
-            rows[1].ButtonDelete.onClick.Invoke();
+            Assert.False(rows.Single(d => d.deviceID == SystemInfo.deviceUniqueIdentifier).ButtonDelete.gameObject.activeSelf);
+            var other = rows.Single(d => d.deviceID == tablet);
+            other.ButtonDelete.onClick.Invoke();
             Assert.True(Shown(panel, "confirmPopup"));
             panel.OnClickYes();
-            World.RunUntil(() => !rows[1], 300, "removing the device");
+            World.RunUntil(() => !other, 300, "removing the device");
 
-            Assert.Equal(new[] { "this-pc" }, u.Devices.Select(d => d.DeviceId));
+            Assert.Equal(new[] { SystemInfo.deviceUniqueIdentifier }, u.Devices.Select(d => d.DeviceId));
             Clean(w);
         }
 
@@ -360,7 +420,7 @@ namespace Tests.Accounts
         }
 
         [Fact]
-        public void GenderIntro_ANewAccountPicksAGenderAndTheServerKeepsIt()
+        public void GenderIntro_ANewAccountPicksAGender_TheButtonsLockAndTheServerKeepsIt()
         {
             using var w = new World();
             var u = NewUser();
@@ -369,22 +429,83 @@ namespace Tests.Accounts
             var intro = World.Find<L1NewClass_IntroPanel>();
 
             intro.ChooseGender(true);
+            Assert.Equal(new[] { false, false }, ((List<Button>)World.Get(intro, "genderButtons")).Select(b => b.interactable));
             World.RunUntil(() => u.UpdatedGender, 300, "saving the gender");
             Assert.Equal(1, u.Gender);
             World.RunUntil(() => ((GameObject)World.Get(intro, "step_2")).activeSelf, 300, "the intro's second step");
             Clean(w);
         }
-            // The older account screens: the parents' account (HomeAccount), reached by a non-VIP user's offer route,
-        // and the older first scenes its logout opens.
+        // The older account screens: the parents' account (HomeAccount), reached by a non-VIP user's gift box on the
+        // Math map, and the older first scenes its logout opens.
 
-        /// <summary>The older parents' account, as the offer route of a non-VIP user opens it, and its settings.</summary>
-        static UserConfigForm OlderAccount(World w, Server.ServerUser u)
+        /// <summary>The older parents' account, as the Math map's gift box opens it for a non-VIP user once the parent gate is passed.</summary>
+        static PanelAccountDetail OlderAccount(World w, Server.ServerUser u)
         {
             Home(w, u);
-            MHBLClass.MoveMHBL();
+            World.Find<IxtaNix.HomeManager>().OnClickMath();
+            World.Reach("Math_1");
+            var math = World.Find<MathManager>();
+            World.RunUntil(() => math.mathLessons.Count > 0, 600, "the Math map");
+            math.OnMoveToMHBLEnglish();
+            ParentGateMath gate = null;
+            World.RunUntil(() => (gate = World.Find<ParentGateMath>()) != null && ((List<int>)World.Get(gate, "listDA")).Count == 3, 300, "the parent gate");
+            Press(gate.Input, (List<int>)World.Get(gate, "listDA"));
             World.Reach(Define.SCENE_HOME_ACCOUNT);
             World.Frames(30);
-            World.Find<PanelAccountDetail>().OnClickUserConfig();
+            return World.Find<PanelAccountDetail>();
+        }
+
+        [Fact]
+        public void OlderActivationCode_TheServerRefusesItAndTheFailurePanelShows()
+        {
+            using var w = new World();
+            var u = NewUser();
+            OlderAccount(w, u).OnclikNhapMaKichHoat();
+            var entry = World.Find<ActiveCodeController>();
+            var before = Attempts();
+
+            entry.activeCode.text = "ENG-2024-ABCD";
+            entry.OnClickXacNhan();
+            World.RunUntil(() => entry.activeFail.gameObject.activeSelf, 300, "the refused code");
+
+            Refused(before, u);
+            Assert.Equal("Invalid activation code", entry.activeFail.content.text);
+            Assert.True(entry.confirm.enabled);
+            Assert.False(entry.successPanel.gameObject.activeSelf);
+            Clean(w);
+        }
+
+        [Fact]
+        public void OlderOrderPage_TheFormMarksEmptyFields_ThenOrdersUnpaid()
+        {
+            using var w = new World();
+            var u = NewUser(NewPhone());
+            var register = OlderAccount(w, u).ButtonDangKyMua.GetComponent<Button>();
+            Assert.True(register.interactable);
+            register.onClick.Invoke();
+            var form = World.Find<RegisterPanelCtrl>().mBottomForm;
+            World.Frames(2);
+            var errors = Enumerable.Range(0, 3).Select(i => form.mErrorText.transform.GetChild(i).gameObject).ToList();
+            Assert.Equal(u.Phone, form.mInputPhone.text);
+            int before; lock (World.Server.State.Lock) before = World.Server.State.Orders.Count;
+
+            form.OnRegister();
+            Assert.Equal(new[] { true, false, true }, errors.Select(e => e.activeSelf));
+            form.mInputName.text = "Tran B";
+            form.mInputAddress.text = "5 Hang Ma";
+            form.OnRegister();
+            Server.ServerRecord order = null;
+            World.RunUntil(() => { lock (World.Server.State.Lock) order = World.Server.State.Orders.Skip(before).SingleOrDefault(); return order != null; }, 300, "the order");
+
+            Assert.Equal(("Tran B", u.Phone, "5 Hang Ma", u.Id.ToString()), (order["name"], order["phone"], order["address"], order["userid"]));
+            Assert.Equal(0, u.VipDays);
+            Clean(w);
+        }
+
+        /// <summary>The older account's settings, as its button opens them.</summary>
+        static UserConfigForm OlderSettings(World w, Server.ServerUser u)
+        {
+            OlderAccount(w, u).OnClickUserConfig();
             World.Frames(2);
             return World.Find<UserConfigForm>();
         }
@@ -401,7 +522,7 @@ namespace Tests.Accounts
         /// <summary>The older first scene with a new trial account's phone step, as "learn for free" opens it.</summary>
         static RegisterLoginController OlderSignUp(World w)
         {
-            OlderLogout(OlderAccount(w, NewUser()), Define.SCENE_FIRST_SCENE);
+            OlderLogout(OlderSettings(w, NewUser()), Define.SCENE_FIRST_SCENE);
             var c = World.Find<RegisterLoginController>();
             c.ShowRegister();
             World.RunUntil(() => c.form.profile.gameObject.activeSelf, 300, "the trial account");
@@ -409,14 +530,22 @@ namespace Tests.Accounts
         }
 
         [Fact]
-        public void OlderOfflineLogin_AnExistingAccountsNameAndPasswordSignInToItAndGoHome()
+        public void OlderOfflineLogin_AWrongPasswordIsRefused_TheRightOneSignsInToTheAccountAndGoesHome()
         {
             using var w = new World();
             var c = OlderSignUp(w);
+            var trial = PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1);
             var account = NewUser(password: "pw-654321");
             var form = c.form.profile.phone.formInputUserPass;
 
             form.username.text = " " + account.Username;
+            form.password.text = "pw-654322";
+            c.LoginOfflineUser();
+            World.RunUntil(() => form.errror.text == "Wrong username or password", 300, "the refusal");
+            World.Frames(30);
+            Assert.Equal(Define.SCENE_FIRST_SCENE, Scene());
+            Assert.Equal(trial, PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1));
+
             form.password.text = "pw-654321 ";
             c.LoginOfflineUser();
             World.Reach(DEFINE.SCENE_HOME);
@@ -449,7 +578,7 @@ namespace Tests.Accounts
         /// <summary>The Indonesian first scene, as the older account's logout opens it once Indonesian is picked.</summary>
         static RegisterLoginController_Indo Indonesian(World w, Server.ServerUser u)
         {
-            var settings = OlderAccount(w, u);
+            var settings = OlderSettings(w, u);
             settings.OnClickBtnLanguage();
             World.Frames(2);
             var languages = World.Find<LanguagesController>();

@@ -25,8 +25,7 @@ namespace Tests.Purchase
         {
             w.Start("HomeIxtaNix", u);
             atHome?.Invoke();
-            IxtaNix.EventDispatcher.Instance.PostEvent(IxtaNix.EventID.HOME_SHOW_ACCOUNT, true); // what the menu's account button posts
-            Reach("Class_Account");
+            Accounts.AccountJobTests.ToAccount(); // the menu's account button and its parent gate
             Find<IxtaNix.HomeAccountController>().OnClickRegister();
             Reach(IxtaNix.DEFINE.SCENE_MHBL);
             RunUntil(() => Find<IxtaNix.IxtaNixMHBLController>() != null, what: "the page");
