@@ -83,15 +83,13 @@ public class MathLessonReport : MonoBehaviour
         PanelPart.SetActive(false);
         PanelVocabulary.SetActive(false);
         PanelTeacherComment.SetActive(false);
-        // CallBackReport is passed twice, once to the request and once as the continuation, so it
-        // may run twice on one request; that depends on what TaskGetMathReport does with it.
         CallReport(Instance.jalnenixMathConfig.idLessonMath.ToString(), Instance.jalnenixKeyProfile.profileid, CallBackReport).Forget();
     }
 
     public async UniTaskVoid CallReport(string lessonId, string profileId, Action<bool> callback)
     {
-        bool r = await APIRequest.instance.TaskGetMathReport(lessonId, profileId, CallBackReport);
-        callback(r);
+        // The request calls back once with its result.
+        await APIRequest.instance.TaskGetMathReport(lessonId, profileId, callback);
     }
 
     private void CallBackReport(bool isSuccess)

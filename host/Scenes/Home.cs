@@ -90,9 +90,13 @@ namespace Host
                 Set(c, "genderList", Enumerable.Range(0, 2).Select(i => Hidden("Gender" + i, c.transform)).ToList());
             });
 
-            // The level list: one level slot for each level the server holds.
+            // The level list: one level slot for each level the server holds, and a locked level's offer.
             Scene("LevelIxtaNix", canvas => Add<IxtaNix.HomeLevelController>(canvas));
-            Hold<IxtaNix.HomeLevelController>(c => c._level = Slots<IxtaNix.Level>(c.transform, 2));
+            Hold<IxtaNix.HomeLevelController>(c =>
+            {
+                c._level = Slots<IxtaNix.Level>(c.transform, 2);
+                Set(c, "_panelMHBL", Prefab<IxtaNix.PopupLevelMHBL>().gameObject);
+            });
 
             // All lessons: a week (its lessons' parent) and a lesson row with its stars.
             Scene("TopicIxtaNix", canvas => Add<IxtaNix.HomeTopicController>(canvas));
@@ -112,6 +116,7 @@ namespace Host
                 c.lessonPrefab = Prefab<MathLesson>().gameObject;
                 c.partPrefab = Prefab<MathPart>().gameObject;
                 c.partReportPrefab = Prefab<MathPartReport>().gameObject;
+                c.lessonReportPrefab = Prefab<MathLessonReport>().gameObject;
                 c.mathLevels = Slots<MathLevel>(c.transform, 7);
                 c.gameListScrollView = Add(c.transform, "LessonScroll", typeof(MathListScrollView), typeof(CustomScrollSnap)).GetComponent<MathListScrollView>();
             });
@@ -137,6 +142,21 @@ namespace Host
             Hold<MathLesson>(c => Set(c, "StarsEnable", Stars(c.transform)));
             Hold<MathPart>(c => Set(c, "StartsEnable", Stars(c.transform)));
             Hold<MathPartReport>(c => Set(c, "listStar", Stars(c.transform)));
+            // The lesson report: a row per part, a vocabulary row, the teacher's comment and the child's avatar.
+            Hold<MathLessonReport>(c =>
+            {
+                Set(c, "partInfoPrefab", Prefab<MartPartInfoReport>().gameObject);
+                Set(c, "vocabularyPrefab", Prefab<MathVocabularyReport>().gameObject);
+                Set(c, "teacherCommentPrefab", Prefab("TeacherComment", typeof(Text)));
+                Set(c, "icons", Slots<Image>(c.transform, 1, "Avatar"));
+            });
+            // The Math notices' asset: their texts, icons and voices, its lists empty (the art isn't here).
+            Hold<MathPopup>(c =>
+            {
+                var texts = ScriptableObject.CreateInstance<PanelPopupLockScriptsable>();
+                Fill(texts, null);
+                Set(c, "popupScripsable", texts);
+            });
 
             // The older lesson screens: the trial lesson's parts (L1New), its player (L1Game) and result (L1PartRating),
             // the older level list (HomeLevel), the loading bird between scenes (ShowLoadingMain) and the older player (Game).

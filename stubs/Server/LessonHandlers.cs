@@ -23,7 +23,8 @@ namespace Server
         IEnumerable<JObject> Units() => Items("units");
         IEnumerable<JObject> LessonsOf(int unitId) => Items("lessons").Where(l => (int)l["unitId"] == unitId);
         IEnumerable<JObject> PartsOf(int lessonId) => Items("parts").Where(p => (int)p["lessonId"] == lessonId);
-        IEnumerable<JObject> GamesOf(int partId) => Items("games").Where(g => (int)g["partId"] == partId);
+        /// <summary>A part's games: those of no flow, and those of the given flow (a trial part's steps differ by flow).</summary>
+        IEnumerable<JObject> GamesOf(int partId, string flow = null) => Items("games").Where(g => (int)g["partId"] == partId && (g["flow"] == null || (string)g["flow"] == flow));
         JObject ById(string k, int id) => Items(k).FirstOrDefault(x => (int)x["id"] == id);
 
         JObject UnitInfo(JObject u) => new JObject
@@ -135,7 +136,7 @@ namespace Server
                 var p = ById("parts", r.I("id"));
                 if (p == null) return Fail("Unknown part");
                 var o = Ok();
-                o["games"] = new JArray(GamesOf((int)p["id"]).Select(GameJson));
+                o["games"] = new JArray(GamesOf((int)p["id"], r.P("flow")).Select(GameJson));
                 var l = ById("lessons", (int)p["lessonId"]);
                 o["info"] = new JObject { ["id"] = p["id"], ["name"] = p["name"], ["description"] = "", ["slug"] = "part-" + p["id"], ["isActive"] = true, ["lessonId"] = p["lessonId"], ["imgPart"] = p["imgPart"], ["lessonCode"] = l["lessonCode"], ["lesson"] = LessonJson(l, false) };
                 return o;
@@ -155,11 +156,14 @@ namespace Server
                 {
                     var flows = l["flows"].Select(f => (string)f).ToList();
                     foreach (var (p, pi) in PartsOf((int)l["id"]).OrderBy(p => (int)p["position"]).Select((p, i) => (p, i)))
-                        data[$"P{pi + 1:D2}"] = new JObject(GamesOf((int)p["id"]).Select((g, si) => new JProperty($"S{si + 1:D2}", new JArray(flows.Select((f, fi) => new JObject
+                    {
+                        var steps = flows.Select(f => GamesOf((int)p["id"], f).Count()).ToList();
+                        data[$"P{pi + 1:D2}"] = new JObject(Enumerable.Range(0, steps.Max()).Select(si => new JProperty($"S{si + 1:D2}", new JArray(flows.Select((f, fi) => (f, fi)).Where(x => si < steps[x.fi]).Select(x => new JObject
                         {
-                            ["currentFlow"] = f,
-                            ["action"] = new JArray(new JObject { ["type"] = "SWAP", ["nextFLow"] = flows[(fi + 1) % flows.Count], ["imgThumb"] = p["imgPart"] }, new JObject { ["type"] = "SKIP", ["nextFLow"] = f, ["imgThumb"] = p["imgPart"] })
+                            ["currentFlow"] = x.f,
+                            ["action"] = new JArray(new JObject { ["type"] = "SWAP", ["nextFLow"] = flows[(x.fi + 1) % flows.Count], ["imgThumb"] = p["imgPart"] }, new JObject { ["type"] = "SKIP", ["nextFLow"] = x.f, ["imgThumb"] = p["imgPart"] })
                         })))));
+                    }
                 }
                 return Ok("Success", new { data });
             });
@@ -284,6 +288,14 @@ namespace Server
             };
         }
 
+        /// <summary>u's trial flow: on first asking, one of the flows the trial lessons name (in turn by account), then kept.</summary>
+        string FlowOf(ServerUser u)
+        {
+            var flows = Items("lessons").Where(l => l["flows"] != null).SelectMany(l => l["flows"].Select(f => (string)f)).Distinct().ToList();
+            lock (State.Lock) if (u.Flow == "" && flows.Count > 0) u.Flow = flows[State.Users.IndexOf(u) % flows.Count];
+            return u.Flow;
+        }
+
         IEnumerable<float> AllPoints(ServerUser u) => State.PointsOf(u.ProfileId).Select(p => float.TryParse(p["point"], NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : float.NaN).Where(v => !float.IsNaN(v));
 
         /// <summary>Last point sent for each part of a lesson.</summary>
@@ -366,7 +378,7 @@ namespace Server
                 ["days_register_mhbl_math"] = 0, ["days_register_mhbl_cyroto"] = 0, ["days_register_mhbl_flashsale"] = 0, ["day_register_mhbl_renretec"] = 0, ["is_age_correct_in_range"] = true,
                 ["days_finish_package_level2"] = 0, ["is_package_level2"] = false, ["is_new_class_version_over_2025"] = true, ["is_updated_class_gender"] = u.UpdatedGender,
                 ["is_updated_gender"] = u.UpdatedGender, ["is_flow_nonephone"] = u.FlowNonePhone, ["event_stickers_tet"] = null, ["event_stickers_tet_babi_class_2025"] = TetEvent(u),
-                ["gender_class_info"] = new JObject { ["gender"] = u.Gender, ["flow"] = u.Flow }, ["days_register_package_special"] = 0, ["is_buy_package_special"] = false, ["is_flow_math_business"] = false,
+                ["gender_class_info"] = new JObject { ["gender"] = u.Gender, ["flow"] = FlowOf(u) }, ["days_register_package_special"] = 0, ["is_buy_package_special"] = false, ["is_flow_math_business"] = false,
                 ["data"] = new JObject
                 {
                     ["levelInfos"] = levels.DeepClone(), ["levelInfosMath"] = LevelInfos(u, Items("mathLevels")), ["levelInfosClass"] = levels, ["name"] = u.ProfileName,

@@ -13,15 +13,14 @@ namespace Tests.Games
     internal static class GameLesson
     {
         /// <summary>
-        /// A new child at the lesson's week who has played the part before this one (the server's
-        /// record of it, so this part is the one to learn now), from the start: home, the lesson's
-        /// tile, the part's tile, then the lesson player until it shows the step's T.
+        /// The child of the lesson's week (week40kid, who has played every part of lesson 401 before;
+        /// week41kid), from the start: home, the lesson's tile, the part's tile, then the lesson
+        /// player until it shows the step's T.
         /// </summary>
         public static T Play<T>(World w, int part, out Server.ServerUser kid, int lesson = 401, int week = 40) where T : Component
         {
-            kid = World.User("games-" + part + "-" + System.Guid.NewGuid().ToString("N").Substring(0, 6));
-            kid.WeekIndex = week;
-            if (lesson == 401 && part > 4001) Played(kid, lesson, part - 1);
+            kid = World.User("week" + week + "kid");
+            before = World.Server.State.PointsOf(kid.ProfileId).Count;
             w.Start("HomeIxtaNix", kid);
             IxtaNix.LessonClass tile = null;
             World.RunUntil(() => (tile = Object.FindObjectsOfType<IxtaNix.LessonClass>().FirstOrDefault(l => l._lessonData?._id == lesson)) != null, 600, "the lesson's tile");
@@ -35,17 +34,14 @@ namespace Tests.Games
             return game;
         }
 
-        static void Played(Server.ServerUser kid, int lesson, int part)
-        {
-            var s = World.Server.State;
-            lock (s.Lock) s.Points.Add(new Server.ServerRecord { Route = "upClassPartPoint", Kind = "class", Fields = { ["profileid"] = kid.ProfileId.ToString(), ["lessonid"] = lesson.ToString(), ["partid"] = part.ToString(), ["point"] = "100" } });
-        }
+        /// <summary>The kid's points on the server when Play started (the kid is shared: its earlier points are not this part's).</summary>
+        static int before;
 
         /// <summary>The lesson player's score of the step, once the part has ended and its average reached the server: (step score, part point sent).</summary>
         public static (float step, string part) Result(Server.ServerUser kid, int part)
         {
             Server.ServerRecord sent = null;
-            World.RunUntil(() => (sent = World.Server.State.PointsOf(kid.ProfileId).LastOrDefault(p => p["partid"] == part.ToString())) != null, 3000, "the part's point upload");
+            World.RunUntil(() => (sent = World.Server.State.PointsOf(kid.ProfileId).Skip(before).LastOrDefault(p => p["partid"] == part.ToString())) != null, 3000, "the part's point upload");
             return (APIRequest.instance.upPoint.steps[(part * 10).ToString()].point, sent["point"]);
         }
     }

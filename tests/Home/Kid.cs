@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using MiniGameFrameWork;
 using Tests.Support;
@@ -16,14 +15,6 @@ namespace Tests.Home
             var u = World.User(name);
             u.UpdatedGender = true;
             return u;
-        }
-
-        /// <summary>The points the app would have sent for a part (kind "class" for English, "math" for Math).</summary>
-        public static void Scored(Server.ServerUser u, int lesson, int part, float point, string kind = "class")
-        {
-            var rec = new Server.ServerRecord { Route = kind == "math" ? "upMathPartPoint" : "upClassPartPoint", Kind = kind };
-            foreach (var (k, v) in new[] { ("profileid", u.ProfileId.ToString()), ("lessonid", lesson.ToString()), ("partid", part.ToString()), ("point", point.ToString(CultureInfo.InvariantCulture)) }) rec.Fields[k] = v;
-            lock (World.Server.State.Lock) World.Server.State.Points.Add(rec);
         }
 
         /// <summary>The app started with u signed in, its home showing the week's lesson tiles.</summary>

@@ -15,9 +15,7 @@ namespace Tests.Home
         public void FreeUserPastTheTrial_IsSuggestedToRegister_AndAPartNotYetOpenShowsTheVipOffer()
         {
             using var w = new World();
-            var u = Kid.New("limit-kid");
-            Kid.Scored(u, 12084, 3001, 80); Kid.Scored(u, 12084, 3002, 80);
-            var home = Kid.Home(w, u);
+            var home = Kid.Home(w, World.User("limitkid"));
             Assert.Single(Shown<IxtaNix.PopupFullController>());
 
             var parts = Kid.Parts(home, 111);

@@ -1,5 +1,7 @@
 using System.Linq;
 using Tests.Support;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.Home
@@ -15,8 +17,7 @@ namespace Tests.Home
         public void Math_FromItsIcon_LevelsALessonItsParts_UntilTheFreeDailyLimit()
         {
             using var w = new World();
-            var u = Kid.New("math-kid");
-            Kid.Scored(u, 311, 3111, 90, "math"); Kid.Scored(u, 311, 3112, 90, "math");
+            var u = World.User("mathkid");
             Kid.Home(w, u).OnClickMath();
 
             var math = Map();
@@ -43,6 +44,38 @@ namespace Tests.Home
             World.Frames(30);
             Assert.NotNull(World.Find<MathPopupRequireVip>());
             Assert.Equal("Math_1", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Empty(w.Faults);
+        }
+
+        /// <summary>
+        /// A Math subscriber who finished lesson 311 (mathreportkid): the report tile of the lesson she is on (312) is locked and
+        /// shows the lock notice; lesson 311's report tile opens its report, a row per part with its point.
+        /// </summary>
+        [Fact]
+        public void MathReport_LockedUntilTheLessonIsDone_ThenShowsTheLessonsParts()
+        {
+            using var w = new World();
+            var u = World.User("mathreportkid");
+            World.Server.State.SetVipDays(u.Id, 30, "math");
+            Kid.Home(w, u).OnClickMath();
+            var math = Map();
+            math.mathLessonCurrent.OnClickLesson();
+            World.RunUntil(() => math.mathPartReports.Count == 1, 600, "lesson 312's parts");
+            math.mathPartReports[0].OnClickPartReport();
+            World.Frames(5);
+            var notice = World.Find<MathPopup>();
+            Assert.Equal(STATE_POPUP_MATH.LIMIT_PART_COMPLETE_PREVIOUS, notice.statePopup);
+            notice.OnClose();
+
+            math.OnClickBackToLesson(true);
+            World.Frames(60);
+            math.mathLessons.Single(l => l.idLesson == 311).OnClickLesson();
+            World.RunUntil(() => math.mathParts.Count == 2 && math.mathPartReports.Count == 1, 600, "lesson 311's parts");
+            math.mathPartReports[0].OnClickPartReport();
+            MathLessonReport report = null;
+            World.RunUntil(() => (report = World.Find<MathLessonReport>()) != null, 600, "the report");
+            World.RunUntil(() => !((GameObject)World.Get(report, "Loading")).activeSelf, 600, "the report's sections");
+            Assert.Equal(new[] { ("Part 1", "90"), ("Part 2", "60") }, ((Transform)World.Get(report, "partInfoParent")).GetComponentsInChildren<MartPartInfoReport>().Select(p => (((Text)World.Get(p, "txtName")).text, ((Text)World.Get(p, "txtScore")).text)));
             Assert.Empty(w.Faults);
         }
 

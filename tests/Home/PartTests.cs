@@ -39,8 +39,7 @@ namespace Tests.Home
         public void LastPart_ResultShowsItsStars_TheStickerUnlocks_ThenTheReportOpens()
         {
             using var w = new World();
-            var u = Kid.New("last-part-kid");
-            Kid.Scored(u, 111, 1111, 40); Kid.Scored(u, 111, 1112, 80);
+            var u = World.User("lastpartkid");
             var parts = Kid.Parts(Kid.Home(w, u), 111);
             Assert.True(parts[2]._data._isCurrentActive && parts[2]._data._isPartFinal);
 

@@ -18,11 +18,8 @@ namespace Tests.Home
         public void LessonReport_AndTheFinalTestsReport()
         {
             using var w = new World();
-            var u = Kid.New("report-kid");
-            u.WeekIndex = 2;
-            Kid.Scored(u, 121, 1211, 40); Kid.Scored(u, 121, 1212, 80); Kid.Scored(u, 121, 1213, 90);
-            Kid.Scored(u, 122, 1221, 100); Kid.Scored(u, 122, 1222, 50);
-            var home = Kid.Home(w, u);
+            // A child of week 2 who has played lessons 121 (40, 80, 90) and 122 (100, 50).
+            var home = Kid.Home(w, World.User("week2kid"));
 
             Kid.Parts(home, 121);
             home._partReport.OnClickPart();

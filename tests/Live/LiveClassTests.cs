@@ -13,10 +13,9 @@ namespace Tests.Live
 {
     public class LiveClassTests
     {
-        /// <summary>The start to the home of u (a kid of week 3), its cards shown and its tutorial check (0.5 s after them) done.</summary>
+        /// <summary>The start to the home of u (a kid of week 3: week3kid), its cards shown and its tutorial check (0.5 s after them) done.</summary>
         internal static IxtaNix.HomeManager Home(World w, Server.ServerUser u)
         {
-            u.WeekIndex = 3;
             w.Start("HomeIxtaNix", u);
             var home = World.Find<IxtaNix.HomeManager>();
             World.RunUntil(() => home._lessonClassCurrent._lessonData._id == 601, 600, "the week's lessons");
@@ -46,7 +45,7 @@ namespace Tests.Live
         public void TheClassCountsDownJoinsWhenItStartsAndItsGameScoreReachesTheServerAndTheRanking()
         {
             using var w = new World();
-            var u = World.User("live-kid");
+            var u = World.User("week3kid");
             AtClassTime(TimeSpan.FromSeconds(-5), () =>
             {
                 OpenTheClassFromItsCard(w, u);
@@ -81,7 +80,7 @@ namespace Tests.Live
             AtClassTime(TimeSpan.FromMinutes(1), () =>
             {
                 // The class is live: its screen offers the join button.
-                OpenTheClassFromItsCard(w, World.User("stall-kid"));
+                OpenTheClassFromItsCard(w, World.User("week3kid"));
                 World.RunUntil(() => ((GameObject)World.Get(World.Find<IxtaNix.HomeLiveClassController>(), "BtnThamGiaLiveClass")).activeSelf, 300, "the join button");
                 World.Find<IxtaNix.HomeLiveClassController>().OnClickThamGiaLiveClass();
                 World.Reach(IxtaNix.DEFINE.SCENE_GAME, 600);
@@ -111,7 +110,7 @@ namespace Tests.Live
             using var w = new World();
             AtClassTime(TimeSpan.FromMinutes(-5), () =>
             {
-                Home(w, World.User("list-kid"));
+                Home(w, World.User("week3kid"));
                 SceneManager.LoadScene(Define.SCENE_HOME_LIVE_CLASS);
                 World.Reach(Define.SCENE_HOME_LIVE_CLASS);
                 ItemTopicLiveClassUser cell = null;

@@ -16,8 +16,7 @@ namespace Tests.Live
         public void TheSpeakAlongGamesTakeIsScoredByTheServerAsStarsAndEndsTheStep()
         {
             using var w = new World();
-            var u = World.User("ispeak-kid");
-            u.WeekIndex = 4;
+            var u = World.User("week4kid");
             var state = World.Server.State;
             lock (state.Lock) state.NextVoiceScore = 0.9f;
             w.Start("HomeIxtaNix", u);

@@ -16,7 +16,7 @@ namespace Tests.Live
         public void ASpeakingPartsTakesAreRecordedSentAndScoredAndAnEmptyTakeIsTakenAgain()
         {
             using var w = new World();
-            var u = World.User("speak-kid");
+            var u = World.User("week3kid");
             var state = World.Server.State;
             var home = LiveClassTests.Home(w, u);
             home._lessonClassCurrent.OnClickLesson();

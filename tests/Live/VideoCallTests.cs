@@ -17,11 +17,8 @@ namespace Tests.Live
         public void TheCallPartPlaysAfterTheLessonsPartsAndItsPointsFinishTheLessonAndUnlockTheNext()
         {
             using var w = new World();
-            var u = World.User("call-kid");
+            var u = World.User("callkid");
             var state = World.Server.State;
-            var spoken = new Server.ServerRecord { Route = "upClassPartPoint", Kind = "class" };
-            foreach (var (k, v) in new[] { ("profileid", u.ProfileId.ToString()), ("lessonid", "601"), ("partid", "6011"), ("point", "80") }) spoken.Fields[k] = v;
-            lock (state.Lock) state.Points.Add(spoken);
             var home = LiveClassTests.Home(w, u);
             home._lessonClassCurrent.OnClickLesson();
             var parts = (List<IxtaNix.HomePart>)World.Get(home, "_partList");
