@@ -13,15 +13,13 @@ namespace Tests.Games
     internal static class GameLesson
     {
         /// <summary>
-        /// A new child at the lesson's week who has played the part before this one (the server's
-        /// record of it, so this part is the one to learn now), from the start: home, the lesson's
-        /// tile, the part's tile, then the lesson player until it shows the step's T.
+        /// The child of the lesson's week (week40kid, who has played every part of lesson 401 before;
+        /// week41kid), from the start: home, the lesson's tile, the part's tile, then the lesson
+        /// player until it shows the step's T.
         /// </summary>
         public static T Play<T>(World w, int part, out Server.ServerUser kid, int lesson = 401, int week = 40) where T : Component
         {
-            kid = World.User("games-" + part + "-" + System.Guid.NewGuid().ToString("N").Substring(0, 6));
-            kid.WeekIndex = week;
-            if (lesson == 401 && part > 4001) Played(kid, lesson, part - 1);
+            kid = World.User("week" + week + "kid");
             w.Start("HomeIxtaNix", kid);
             IxtaNix.LessonClass tile = null;
             World.RunUntil(() => (tile = Object.FindObjectsOfType<IxtaNix.LessonClass>().FirstOrDefault(l => l._lessonData?._id == lesson)) != null, 600, "the lesson's tile");
@@ -34,12 +32,6 @@ namespace Tests.Games
             World.RunUntil(() => (game = Object.FindObjectsOfType<T>().FirstOrDefault(g => g.gameObject.activeInHierarchy)) != null, 1500, "the step's game");
             s_pointsBefore = World.Server.State.PointsOf(kid.ProfileId).Count;
             return game;
-        }
-
-        static void Played(Server.ServerUser kid, int lesson, int part)
-        {
-            var s = World.Server.State;
-            lock (s.Lock) s.Points.Add(new Server.ServerRecord { Route = "upClassPartPoint", Kind = "class", Fields = { ["profileid"] = kid.ProfileId.ToString(), ["lessonid"] = lesson.ToString(), ["partid"] = part.ToString(), ["point"] = "100" } });
         }
 
         /// <summary>The lesson player's score of the step, once the part has ended and its average reached the server: (step score, part point sent).</summary>
