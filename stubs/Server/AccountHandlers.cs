@@ -26,6 +26,14 @@ namespace Server
                     fields["profileid"] = u.ProfileId.ToString();
                     State.Record(State.Points, "upClassPartPoint", "class", fields);
                 }
+                // The notifications the app's operators have sent the account (notify/getall).
+                foreach (JObject n in (JArray)s["notifications"] ?? new JArray())
+                {
+                    var note = n.ToObject<ServerNotification>();
+                    note.id = State.Notifications.Count + 1;
+                    note.UserId = u.Id;
+                    State.Notifications.Add(note);
+                }
             }
         }
 

@@ -439,7 +439,7 @@ namespace Tests.Accounts
         // Math map, and the older first scenes its logout opens.
 
         /// <summary>The older parents' account, as the Math map's gift box opens it for a non-VIP user once the parent gate is passed.</summary>
-        static PanelAccountDetail OlderAccount(World w, Server.ServerUser u)
+        internal static PanelAccountDetail OlderAccount(World w, Server.ServerUser u)
         {
             Home(w, u);
             World.Find<IxtaNix.HomeManager>().OnClickMath();

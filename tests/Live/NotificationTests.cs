@@ -10,26 +10,18 @@ namespace Tests.Live
     public class NotificationTests
     {
         /// <summary>
-        /// From the start to the older account screen (a free child's offer route), its notification button opens the
-        /// list of the child's notifications from the server, and reading an unread card marks it read there.
+        /// From the start to the older account screen (the Math map's gift box), its notification button opens the
+        /// list of the child's notifications from the server (notifykid's), and reading an unread card marks it read there.
         /// </summary>
         [Fact]
         public void TheAccountsNotificationListShowsTheChildsNotificationsAndReadingOneMarksItRead()
         {
             using var w = new World();
-            var u = World.User("notify-kid");
+            var u = World.User("notifykid");
             var state = World.Server.State;
             Server.ServerNotification unread;
-            lock (state.Lock)
-            {
-                state.Notifications.Add(unread = new Server.ServerNotification { id = 9000 + u.Id, UserId = u.Id, title = "Live class", content = "Tonight at 19:00", time = "10:00" });
-                state.Notifications.Add(new Server.ServerNotification { id = 9100 + u.Id, UserId = u.Id, title = "Sticker", subTitle = "New", content = "You have a new sticker waiting for you in the album", time = "09:00", isRead = true });
-                state.Notifications.Add(new Server.ServerNotification { id = 9200 + u.Id, UserId = u.Id + 100000, title = "Someone else's" });
-            }
-            w.Start("HomeIxtaNix", u);
-            MHBLClass.MoveMHBL();
-            World.Reach(Define.SCENE_HOME_ACCOUNT);
-            World.Find<PanelAccountDetail>().OnClickNotifyBtn();
+            lock (state.Lock) unread = state.Notifications.Single(n => n.UserId == u.Id && !n.isRead);
+            Accounts.AccountJobTests.OlderAccount(w, u).OnClickNotifyBtn();
 
             NofifyForm form = null;
             World.RunUntil(() => (form = World.Find<NofifyForm>()) != null && form.root.childCount == 2, 300, "the list");
