@@ -98,7 +98,26 @@ namespace Host
                 c.userConfigPrefab = Prefab<UserConfigForm>("UserConfig").gameObject;
                 c.NhapMaKichHoatPrefab = Prefab<ActiveCodeController>("NhapMaKichHoat").gameObject;
                 c.MHBL_Default_Prefab = Prefab<RegisterPanelCtrl>("MHBL_Default").gameObject;
+                c.MHBLForm2 = Prefab<MHBLForm2Controller>("MHBLForm2").gameObject;
+                c.profilePrefab = Prefab<EditForm>("EditForm").gameObject;
+                c.DeActiveAccountPrefab = Prefab<DeactiveAccountPanel>("PanelDeactiveAccount").gameObject;
             });
+            // The order's second step: the birth year's four digits; its error and the input block hidden.
+            Hold<MHBLForm2Controller>(c =>
+            {
+                Set(c, "textAges", Digits(c));
+                Set(c, "Error", Hidden("Error", c.transform));
+                Set(c, "BlockInput", Hidden("BlockInput", c.transform));
+            });
+            // The child's profile: the card shown, the edit form hidden, its gender buttons (girl, boy) marked by their first child.
+            Hold<EditForm>(c => c.showListProfile = Add<ShowProfileForm>(c.transform, "ShowProfile"));
+            Hold<ShowProfileForm>(c => c.card = Add<ProfileCardController>(c.transform, "Card"));
+            Hold<EditProfileForm>(c => c.groupBtn = new[] { "Girl", "Boy" }.Select(g =>
+            {
+                var button = Object(g, c.transform, typeof(Image), typeof(Button));
+                Hidden("On", button.transform);
+                return button.GetComponent<Button>();
+            }).ToList());
             // The order page: its scroll view, its form at the bottom and its popups (the form, details, keep-user: hidden); a form's
             // three error labels (name, phone, address) are hidden.
             Hold<RegisterPanelCtrl>(c =>

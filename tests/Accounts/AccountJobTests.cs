@@ -476,7 +476,7 @@ namespace Tests.Accounts
         }
 
         [Fact]
-        public void OlderOrderPage_TheFormMarksEmptyFields_ThenOrdersUnpaid()
+        public void OlderOrderPage_TheFormMarksEmptyFields_OrdersUnpaid_ThenItsSecondStepRefusesAChildsBirthYearAndSendsAParents()
         {
             using var w = new World();
             var u = NewUser(NewPhone());
@@ -498,7 +498,61 @@ namespace Tests.Accounts
             World.RunUntil(() => { lock (World.Server.State.Lock) order = World.Server.State.Orders.Skip(before).SingleOrDefault(); return order != null; }, 300, "the order");
 
             Assert.Equal(("Tran B", u.Phone, "5 Hang Ma", u.Id.ToString()), (order["name"], order["phone"], order["address"], order["userid"]));
+
+            MHBLForm2Controller step = null;
+            World.RunUntil(() => (step = World.Find<MHBLForm2Controller>()) != null, 300, "the second step");
+            World.Frames();
+            Assert.True(Shown(step, "TypeUser"));
+            step.ChooseParent();
+            foreach (var d in (DateTime.Now.Year - 5).ToString()) step.ChooseNumber(d - '0'); // a parent of five
+            Assert.True(Shown(step, "Error"));
+            for (int i = 0; i < 4; i++) step.DeleteNumber();
+            foreach (var d in (DateTime.Now.Year - 30).ToString()) step.ChooseNumber(d - '0');
+            World.RunUntil(() => Shown(step, "AgeConfirm"), 300, "the year's confirmation");
+            step.ConfirmAge();
+            World.RunUntil(() => Shown(step, "PopupSuccess"), 300, "the second step's order");
+
+            List<Server.ServerRecord> sent; lock (World.Server.State.Lock) sent = World.Server.State.Orders.Skip(before + 1).ToList();
+            Assert.Equal(new[] { "orderPackageStep2Parent", "orderPackageStep2" }, sent.Select(o => o.Route.Split('/').Last()));
+            Assert.Equal(("yes", (DateTime.Now.Year - 30).ToString(), u.Id.ToString()), (sent[0]["isParent"], sent[1]["parentBirthday"], sent[1]["userid"]));
             Assert.Equal(0, u.VipDays);
+            Clean(w);
+        }
+
+        [Fact]
+        public void OlderProfileCard_TheEditedNameIsSavedOnTheServerAndShownOnTheCard()
+        {
+            using var w = new World();
+            var u = NewUser();
+            OlderAccount(w, u).OnClickShowProfile();
+            var profile = World.Find<EditForm>();
+            World.Frames(2);
+            var card = profile.showListProfile.card;
+            Assert.Equal(u.ProfileName, card.nameText.text);
+
+            card.OnEditButtonClicked();
+            Assert.Equal(u.ProfileName, profile.editProfile.nameProfileText.text);
+            profile.editProfile.nameProfileText.text = "Bong Bi ";
+            profile.SaveProfile();
+            World.RunUntil(() => !profile.editProfile.gameObject.activeSelf, 300, "saving the profile");
+
+            Assert.Equal(("Bong Bi", "2015-05-05", 0), (u.ProfileName, u.Birthday, u.Gender));
+            Assert.Equal("Bong Bi", card.nameText.text);
+            Clean(w);
+        }
+
+        [Fact]
+        public void OlderDeleteAccount_ThePanelGoesOnToItsParentGate()
+        {
+            using var w = new World();
+            OlderAccount(w, NewUser()).OnClickDeleteAccount();
+            var panel = World.Find<DeactiveAccountPanel>();
+            World.Frames(2);
+            Assert.True(Shown(panel, "step_1"));
+
+            panel.OnClickNext();
+            Assert.True(((global::Home.ParentGade.ParentGateView)World.Get(panel, "step_2")).gameObject.activeSelf);
+            Assert.False(Shown(panel, "step_1"));
             Clean(w);
         }
 
