@@ -1870,6 +1870,7 @@ public class DataGameMapper
               {
 				  GameDataPool.resources.Add(exerciseid, resourceUni);
               }
+              var stepState = LessonAndPartIdentity.statusDownloadStep.Find(x => x.exerciseId.Equals(exerciseid));
               if (!String.IsNullOrEmpty(APIRequest.instance.dicData[exerciseid].video))
               {
 	              int result = await LoadVideoPlayer(idLesson, exerciseid)
@@ -1884,6 +1885,10 @@ public class DataGameMapper
 		              list.Add(new Video_Details() {resourceName = "video", url_Video = url, isDownloadDone = true});
 		              resourceUni.allVideo.Add("video", list);
 		              ShowLogFilesDownloaded();
+		              if (stepState != null)
+		              {
+			              stepState.stateDownload = STATE_DOWNLOAD_PART.DOWNLOAD_SUCCESS;
+		              }
 	              }
               }
           }

@@ -5,14 +5,15 @@ using MiniGameFrameWork;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
+using UnityEngine.Video;
 using Object = UnityEngine.Object;
 
 namespace Host
 {
     /// <summary>
     /// The mini-games' files: each game's bundle asset (the framework's MiniGame steps,
-    /// TracingGame, IBabiGame), the player's drag-drop and flash-card steps, the supermarket scene
-    /// and the home's lucky wheel. Each game holds the plainest content for one round.
+    /// TracingGame, IBabiGame), the player's drag-drop, flash-card and presentation steps, the
+    /// supermarket scene and the home's lucky wheel. Each game holds the plainest content for one round.
     /// </summary>
     public static partial class SceneBuilder
     {
@@ -36,6 +37,7 @@ namespace Host
             Bundle("assets/supermarket/ibabigame.prefab", GameAssets.Supermarket);
             Step(3, GameAssets.DragDrop);
             Step(14, GameAssets.FlashCards);
+            Step(15, GameAssets.Presentation);
 
             // SupperMarketGame (loaded from the categories): its loader with the loading panel, the play
             // counter and the popups' root, and the lobby whose stall buttons open the supermarket's games.
@@ -644,6 +646,23 @@ namespace Host
                 scroll.GetComponent<ScrollRect>().content = cards.ParentImagesContent.GetComponent<RectTransform>();
                 cards.btnPrev = Object("Prev", cards.transform, typeof(Image), typeof(Button));
                 return Held(cards).gameObject;
+            }
+
+            /// <summary>GameType 15: the presentation, its prompt's text and voice, the content that takes a thumbnail per later
+            /// question, and the video player (VideoGameTT) that a thumbnail opens, its plane drawing into a RawImage.</summary>
+            internal static GameObject Presentation()
+            {
+                var game = Prefab("Presentation").AddComponent<GameThuyetTrinhManager>();
+                game.textQuestion = Object("Question", game.transform, typeof(Text)).GetComponent<Text>();
+                Set(game, "voiceSource", game.gameObject.AddComponent<AudioSource>());
+                game.ImgVideoPrefab = Prefab("Thumbnail", typeof(Image), typeof(Button));
+                game.ParentImagesContent = Object("Content", game.transform);
+                var video = Prefab("Video").AddComponent<VideoGameTT>();
+                var plane = Object("VideoPlane", video.transform, typeof(VideoPlayer), typeof(RawImage));
+                plane.GetComponent<VideoPlayer>().targetTexture = new RenderTexture(16, 16, 0);
+                Set(video, "videoPlayerObject", plane);
+                game.VideoPrefab = Held(video).gameObject;
+                return Held(game).gameObject;
             }
         }
     }

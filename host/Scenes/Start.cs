@@ -36,8 +36,9 @@ namespace Host
             });
             Hold<LoadingPanelController>(c => c.panelLoading = Add<IxtaNix.PanelLoadingGameController>(c.transform, "PanelLoading"));
             Hold<IxtaNix.PanelLoadingGameController>(c => c.FillFake = Object("FillFake", c.transform, typeof(Image)));
-            // GameType 7: a video step, its plane a VideoPlayer drawing into a RawImage, with its length text.
-            Step(7, () =>
+            // GameType 7: a video step, its plane a VideoPlayer drawing into a RawImage, with its length text;
+            // GameType 16, the karaoke, is the same VideoGame (the player sets its typeVideo 2).
+            GameObject VideoStep()
             {
                 var video = Prefab<VideoGame>();
                 // Saved hidden: the player shows a step when its turn comes.
@@ -46,7 +47,9 @@ namespace Host
                 video.playerPrefab.GetComponent<VideoPlayer>().targetTexture = new RenderTexture(16, 16, 0);
                 Object("Length", video.playerPrefab, typeof(Text));
                 return video.gameObject;
-            });
+            }
+            Step(7, VideoStep);
+            Step(16, VideoStep);
 
             Scene("PartRating", canvas => Add<IxtaNix.PartResultController>(canvas, "PartResult"));
             Hold<IxtaNix.PartResultController>(c => Set(c, "AnimationStar", Object("AnimationStar", c.transform, typeof(starFxController))));

@@ -302,5 +302,40 @@ namespace Tests.Games
             Assert.True(World.Find<StatusManagerWhilePlayingGame>().btnBack.transform.GetChild(0).gameObject.activeSelf);
             Assert.Empty(w.Faults);
         }
+
+        [Fact]
+        public void Presentation_ThePromptAThumbnailPerLaterQuestionWhoseTapPlaysItsSavedVideoAndBackMovesOn()
+        {
+            using var w = new World();
+            var game = GameLesson.Play<GameThuyetTrinhManager>(w, 4014, out var kid);
+            var player = World.Find<StatusManagerWhilePlayingGame>();
+            World.Frames(2);
+            Assert.Equal(("Tell about your pet", true, false), (game.textQuestion.text, player.btnBack.transform.GetChild(0).gameObject.activeSelf, player.buttonPause.activeSelf));
+            var thumbs = game.ParentImagesContent.transform;
+            Assert.Equal(2, thumbs.childCount);
+            Assert.NotNull(thumbs.GetChild(1).GetComponent<Image>().sprite);
+            thumbs.GetChild(1).GetComponent<Button>().onClick.Invoke();
+            var video = game.GetComponentInChildren<VideoGameTT>();
+            World.RunUntil(() => video.IsPlaying, 300, "the question's video");
+            var url = video.GetComponentInChildren<UnityEngine.Video.VideoPlayer>().url;
+            Assert.Equal((Application.persistentDataPath + "/VideoGame//video/live.mp4", 20ul, false), (url, video.Duration, player.btnBack.activeSelf));
+            Assert.True(System.IO.File.Exists(url));
+            video.OnClickButtonBack();
+            Assert.True(player.btnBack.activeSelf);
+            player.OnClickQuitGame();
+            Assert.Equal((100f, "100"), GameLesson.Result(kid, 4014));
+            Assert.Empty(w.Faults);
+        }
+
+        [Fact]
+        public void Karaoke_TheVideoPlaysToItsEndAndScoresFull()
+        {
+            using var w = new World();
+            var video = GameLesson.Play<VideoGame>(w, 4015, out var kid);
+            Assert.Equal(2, video.typeVideo);
+            World.RunUntil(() => video.IsPlaying, 60, "the karaoke's video, downloaded before the step");
+            Assert.Equal((100f, "100"), GameLesson.Result(kid, 4015));
+            Assert.Empty(w.Faults);
+        }
     }
 }
