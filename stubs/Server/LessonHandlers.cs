@@ -346,17 +346,18 @@ namespace Server
             return new JObject { ["numberEventDay"] = today, ["totalEventSticker"] = Math.Max(0, today - openedToday), ["dataEvent"] = new JArray(opened.Select(l => int.Parse(l["stickerid"])).Distinct()) };
         }
 
-        /// <summary>Each level's progress (finished lessons, lesson and part points) from the points u sent for its units' lessons.</summary>
+        /// <summary>Each level's progress (finished lessons, lesson and part points; finished once every lesson of its units is) from the points u sent for its units' lessons.</summary>
         JObject LevelInfos(ServerUser u, IEnumerable<JObject> levelList)
         {
             var levels = new JObject();
             foreach (var lv in levelList)
             {
                 int lid = (int)lv["id"];
-                var lessonPts = new JObject(); var partPts = new JObject(); var finished = new JArray();
+                var lessonPts = new JObject(); var partPts = new JObject(); var finished = new JArray(); int lessons = 0;
                 foreach (var unit in Units().Where(x => (int)x["levelId"] == lid))
                     foreach (var l in LessonsOf((int)unit["id"]))
                     {
+                        lessons++;
                         var pts = PartPoints(u, (int)l["id"]);
                         foreach (var kv in pts) partPts[kv.Key.ToString()] = kv.Value;
                         if (pts.Count == 0) continue;
@@ -366,12 +367,13 @@ namespace Server
                 levels[lid.ToString()] = new JObject
                 {
                     ["lessonFinished"] = finished, ["pointAvg"] = lessonPts.Count == 0 ? 0 : lessonPts.Values().Average(x => (float)x), ["listen"] = 0, ["speak"] = 0, ["read"] = 0, ["write"] = 0,
-                    ["unitPoints"] = new JObject(), ["lessonPoints"] = lessonPts, ["partPoints"] = partPts, ["totalWordLearned"] = finished.Count * 2, ["totalWordOfLevel"] = 8, ["isFinishedLevel"] = false
+                    ["unitPoints"] = new JObject(), ["lessonPoints"] = lessonPts, ["partPoints"] = partPts, ["totalWordLearned"] = finished.Count * 2, ["totalWordOfLevel"] = 8, ["isFinishedLevel"] = lessons > 0 && finished.Count == lessons
                 };
             }
             return levels;
         }
 
+        /// <summary>The profile; its Math levels only those u has played a part of (a new Math profile has none).</summary>
         JObject ProfileJson(ServerUser u)
         {
             var levels = LevelInfos(u, Levels());
@@ -385,7 +387,7 @@ namespace Server
                 ["gender_class_info"] = new JObject { ["gender"] = u.Gender, ["flow"] = FlowOf(u) }, ["days_register_package_special"] = 0, ["is_buy_package_special"] = false, ["is_flow_math_business"] = false,
                 ["data"] = new JObject
                 {
-                    ["levelInfos"] = levels.DeepClone(), ["levelInfosMath"] = LevelInfos(u, Items("mathLevels")), ["levelInfosClass"] = levels, ["name"] = u.ProfileName,
+                    ["levelInfos"] = levels.DeepClone(), ["levelInfosMath"] = new JObject(LevelInfos(u, Items("mathLevels")).Properties().Where(p => p.Value["partPoints"].HasValues)), ["levelInfosClass"] = levels, ["name"] = u.ProfileName,
                     ["lastweekStatistical"] = new JObject { ["lessonFinished"] = allFinished.DeepClone(), ["totalWordLearned"] = allFinished.Count * 2, ["totalSentenceLearned"] = 0 },
                     ["profileStatistical"] = new JObject { ["lessonFinished"] = allFinished, ["totalWordLearned"] = allFinished.Count * 2, ["totalSentenceLearned"] = 0 },
                     ["liveClassInfo"] = new JObject { ["numGamesFinished"] = new JObject(), ["avgPoints"] = LiveClassPoints(u) },
