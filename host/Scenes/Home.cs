@@ -150,10 +150,23 @@ namespace Host
                 Set(c, "teacherCommentPrefab", Prefab("TeacherComment", typeof(Text)));
                 Set(c, "icons", Slots<Image>(c.transform, 1, "Avatar"));
             });
-            // The Math notices' asset: their texts, icons and voices, its lists empty (the art isn't here).
+            // The Math notices' asset: a line of text for each notice (its icons and voices are art that isn't here).
             Hold<MathPopup>(c =>
             {
                 var texts = ScriptableObject.CreateInstance<PanelPopupLockScriptsable>();
+                List<string> Line(string s) => new List<string> { s };
+                texts.contentLesson = Line("Bé hãy học xong bài trước nhé!");
+                texts.contentGame = Line("Bé hãy chơi xong phần trước nhé!");
+                texts.contentLimitLesson = Line("Bé đã học hết bài của tuần này rồi!");
+                texts.contentLimitLessonVip = Line("Tuần sau bé học tiếp bài mới nhé!");
+                texts.contentLimitPart = Line("Hôm nay bé đã học hết phần miễn phí!");
+                texts.contentLimitPartNotRegister = Line("Đăng ký để bé học tiếp nhé!");
+                texts.contentCongratulation = Line("Chúc mừng bé đã hoàn thành cấp độ");
+                texts.contentLevelLimit = Line("Cấp độ này sắp ra mắt!");
+                texts.contentLevelRequireComplete = Line("Bé hãy hoàn thành cấp độ trước nhé!");
+                texts.contentLimitLessonProduct = Line("Bé hãy học thêm ở mục khác nhé!");
+                texts.contentMHBL = Line("Bố mẹ đăng ký để bé học tiếp nhé!");
+                texts.contentB2B = Line("Bé hãy học cùng lớp của mình nhé!");
                 Fill(texts, null);
                 Set(c, "popupScripsable", texts);
             });

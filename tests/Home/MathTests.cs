@@ -79,9 +79,45 @@ namespace Tests.Home
             Assert.Empty(w.Faults);
         }
 
-        static MathManager Map()
+        /// <summary>
+        /// A free child one part from the end of Math level 1 (mathlevelkid): the level is not finished until she plays lesson 312's
+        /// last part; then, leaving the lesson, its congratulation shows with the level's number, and its button opens level 2's map.
+        /// </summary>
+        [Fact]
+        public void MathLevel_LastPartPlayed_CongratulatesAndOpensTheNextLevel()
         {
-            World.Reach("Math_1");
+            using var w = new World();
+            var u = World.User("mathlevelkid");
+            Kid.Home(w, u).OnClickMath();
+            var math = Map();
+            Assert.False(DataManager.Instance.jalnenixMathConfig.isLevelCurrentCompleteMath);
+            math.mathLessonCurrent.OnClickLesson();
+            World.RunUntil(() => math.mathParts.Count == 3, 600, "the lesson's parts");
+            math.mathParts.Single(p => p.isCurrentActive && !p.isComplete).OnClickPart();
+            World.Reach("GameIxtaNix");
+            Assert.Equal(3123, DataManager.Instance.getIdPart());
+            Kid.PlayChooseStep();
+            World.Reach("PartRating");
+
+            // Back on the map, the lesson's report opens; she closes it and goes back from the lesson to the map.
+            math = Map();
+            MathLessonReport report = null;
+            World.RunUntil(() => (report = World.Find<MathLessonReport>()) != null, 600, "the report");
+            report.OnClose();
+            World.Frames(60);
+            math.OnClickBackToLesson(true);
+            MathPopup popup = null;
+            World.RunUntil(() => (popup = World.Find<MathPopup>()) != null && popup.statePopup == STATE_POPUP_MATH.CONGRATULATION_COMPLETE_LEVEL, 1200, "the congratulation");
+            Assert.EndsWith(" 1", ((Text)World.Get(popup, "txtContent")).text);
+            popup.OnAction();
+            math = Map("Math_2");
+            Assert.Equal(341, math.mathLessonCurrent.idLesson);
+            Assert.Empty(w.Faults);
+        }
+
+        static MathManager Map(string scene = "Math_1")
+        {
+            World.Reach(scene);
             var math = World.Find<MathManager>();
             World.RunUntil(() => math.mathLessons.Count > 0, 600, "the Math map");
             return math;
