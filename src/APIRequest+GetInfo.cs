@@ -72,7 +72,7 @@ public partial class APIRequest : MonoBehaviour {
 			if(gender >= 0 && this.partImagesL1New.data.Count > gender)
 			{
 				var flow = this.GetCurrentFlow();
-				if(this.partImagesL1New.data[gender].ContainsKey(flow))
+				if(flow != null && this.partImagesL1New.data[gender].ContainsKey(flow))
 				{
 					return this.partImagesL1New.data[gender][flow];
 				}
