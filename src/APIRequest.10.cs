@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
 using Cysharp.Threading.Tasks;
@@ -16,10 +17,9 @@ public partial class APIRequest : MonoBehaviour {
     {
         // With no stored user id this sends "-1" rather than skipping the call.
         string uuid = PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1) + "";
-        // The null-conditional chain yields null if there is no instance, user info or token list.
-        // Indexing [0] still throws when access_token is an empty list. That happens before the
-        // try block, so it escapes without reaching the callback.
-        string token = APIRequest.instance?.userInfo?.access_token[0]?.token;
+        // The null-conditional chain yields an empty token if there is no instance, user info or
+        // token, including an empty token list, so the request still reaches the callback.
+        string token = APIRequest.instance?.userInfo?.access_token?.FirstOrDefault()?.token ?? "";
         WWWForm form = new WWWForm();
         // Parameters
         form.AddField("name", fullName);
@@ -154,6 +154,7 @@ public partial class APIRequest : MonoBehaviour {
     public async UniTask<bool> update_point(string profileid,string userid,string token,string levelid,string unitid,string lessonid,string partid,string point,string json, int stickerId)
     {
         using var uwr = new UnityWebRequest(LocalPathUtils.API_UP_POINT, "POST");
+        uwr.downloadHandler = new DownloadHandlerBuffer();
 
         uwr.SetRequestHeader("profileid", profileid);
         uwr.SetRequestHeader("userid", userid);
@@ -369,7 +370,13 @@ public partial class APIRequest : MonoBehaviour {
         uwr.SetRequestHeader("lang", GetLanguageString());
         uwr.timeout = 3;
         
-        await uwr.SendWebRequest();
+        try
+        {
+            await uwr.SendWebRequest();
+        }
+        catch (UnityWebRequestException)
+        {
+        }
         
         if (uwr.isNetworkError || uwr.isHttpError)
         {
