@@ -189,7 +189,13 @@ public partial class APIRequest : MonoBehaviour
             // receives false.
             www.timeout = 5;
             var operation = www.SendWebRequest();
-            await operation;
+            try
+            {
+                await operation;
+            }
+            catch (UnityWebRequestException)
+            {
+            }
 
             if (www.isNetworkError || www.isHttpError)
             {
