@@ -249,7 +249,16 @@ public partial class APIRequest : MonoBehaviour
         // the response text.
         using var request = new UnityWebRequest(LocalPathUtils.API_GET_TIME_CURRENT_SERVER, "POST");
         request.downloadHandler = new DownloadHandlerBuffer();
-        await request.SendWebRequest();
+        try
+        {
+            await request.SendWebRequest();
+        }
+        catch (UnityWebRequestException exception)
+        {
+            Debug.Log(exception);
+            callback.Invoke(false);
+            return;
+        }
         if (request.isNetworkError || request.isHttpError)
         {
             Debug.Log(request.error + LocalPathUtils.API_GET_TIME_CURRENT_SERVER);
