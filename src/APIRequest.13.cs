@@ -12,7 +12,7 @@ public partial class APIRequest : MonoBehaviour
         using (UnityWebRequest www =
                UnityWebRequest.Post(LocalPathUtils.API_GET_BANNER_IXTANIX_FLASHSALE, wwwForm))
         {
-            await www.SendWebRequest();
+            try { await www.SendWebRequest(); } catch (UnityWebRequestException) { }
 
             if (www.isNetworkError || www.isHttpError)
             {
@@ -178,7 +178,7 @@ public partial class APIRequest : MonoBehaviour
             www.SetRequestHeader("product", "ixtanix");
             www.SetRequestHeader("lang", GetLanguageString());
             
-            await www.SendWebRequest();
+            try { await www.SendWebRequest(); } catch (UnityWebRequestException) { }
 
             if (www.isNetworkError || www.isHttpError)
             {
