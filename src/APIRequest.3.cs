@@ -648,7 +648,6 @@ public partial class APIRequest : MonoBehaviour
             if (www.isNetworkError || www.isHttpError)
             {
                 Debug.Log(www.error + LocalPathUtils.API_UP_POINT);
-                StartCoroutine(ApiUpPoint(profileid, token, levelid, unitid, lessonid, partid, point, json, userid, stickerId, callback));
                 callback(false, "");
             }
             else
