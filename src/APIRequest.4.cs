@@ -85,7 +85,6 @@ public partial class APIRequest : MonoBehaviour
             if (www.isNetworkError || www.isHttpError)
             {
                 Debug.Log(www.error + LocalPathUtils.API_UP_POINT_MATH);
-                StartCoroutine(ApiUpPointMath(profileid: profileid, userid: userid, token: token, levelid: levelid, unitid: unitid, lessonid: lessonid, partid: partid, point: point, json: json,  stickerId: stickerId, callback));
                 callback(false, "");
             }
             else
