@@ -276,12 +276,12 @@ public partial class APIRequest : MonoBehaviour
             webRequest.SetRequestHeader("devicetype", deviceOS);
             webRequest.SetRequestHeader("version", Application.version);
             webRequest.SetRequestHeader("lang", GetLanguageString());
-            // callback(false) fires here without leaving the coroutine, so the request is still
-            // sent afterwards. That means the callback can be invoked a second time with the
-            // request's own outcome.
+            // callback(false) fires here and the coroutine ends, so the request is not sent
+            // and the callback is invoked only once.
             if (Define.isNetworkError())
             {
                 callback(false);
+                yield break;
             }
             yield return webRequest.SendWebRequest();
 
