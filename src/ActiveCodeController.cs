@@ -136,9 +136,13 @@ public class ActiveCodeController : MonoBehaviour
                 DataManager.Instance.jalnenixKeyProfile.vipDayStory = APIRequest.instance.userInfo.info.days_vip_story;
                 DataManager.Instance.jalnenixKeyProfile.vipDayClass = APIRequest.instance.userInfo.info.days_vip_class;
                 DataManager.Instance.jalnenixKeyBool.checkVipDay = true;
-                // Needs a PanelAccountDetail among the parent objects; without one this throws
-                // after the success panel has already been shown.
-                this.GetComponentInParent<PanelAccountDetail>().Initialize(info.full_name, info.id.ToString(), APIRequest.instance.userInfo.info.days_vip_class.ToString());
+                // The account detail is refreshed only when a PanelAccountDetail is among the
+                // parent objects.
+                PanelAccountDetail accountDetail = this.GetComponentInParent<PanelAccountDetail>();
+                if (accountDetail != null)
+                {
+                    accountDetail.Initialize(info.full_name, info.id.ToString(), APIRequest.instance.userInfo.info.days_vip_class.ToString());
+                }
                 break;
             case 2:
                 if (Define.isIndoVersion())
@@ -230,6 +234,7 @@ public class ActiveCodeController : MonoBehaviour
                 updatePhoneThai.ToDefault();
                 updatePhoneThai.gameObject.SetActive(true);
                 successPanel.gameObject.SetActive(false);
+                return;
             }
             else if (DataManager.Instance.jalnenixState.typeAtiveCode == TYPE_ACTIVE_CODE.ENGLISH)
             {
@@ -238,9 +243,16 @@ public class ActiveCodeController : MonoBehaviour
             }
             
         }
-        // Runs for every state, including after the home scene load above: it shows a waiting
+        // Runs for every state except 6 and 9, including after the home scene load above: it shows a waiting
         // cycle on the account panel and fetches user info two seconds later.
-        WaitingCycle.WaitingForResponse(PanelAccountDetail.instance.Canvas2.transform);
+        if (PanelAccountDetail.instance != null)
+        {
+            WaitingCycle.WaitingForResponse(PanelAccountDetail.instance.Canvas2.transform);
+        }
+        else
+        {
+            WaitingCycle.WaitingForResponse();
+        }
         TaskUtil.Delay(this, () =>
         {
             StartCoroutine(APIRequest.instance.ApiUserInfo(PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1).ToString(), CallBackUserInfo));
