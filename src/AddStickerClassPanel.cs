@@ -27,7 +27,10 @@ public class AddStickerClassPanel : PanelAddSticker
     {
         // Uses user32 calls, so this only works on Windows; 3 is passed as the show command for
         // the active window.
-        ShowWindow(GetActiveWindow(), 3);
+        if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)
+        {
+            ShowWindow(GetActiveWindow(), 3);
+        }
     }
 
     void Start()
