@@ -72,6 +72,10 @@ public class AgeCalculator
     {
         DateTime dt = new DateTime(1970, 1, 1, 0, 0, 0).AddMilliseconds(time);
         TimeSpan span = DateTime.Today - dt;
+        if (span < TimeSpan.Zero)
+        {
+            return "";
+        }
         // Adding the span to DateTime.MinValue (year 1, month 1, day 1) turns it into calendar
         // parts; each part is then offset to count elapsed units.
         DateTime diff = DateTime.MinValue + span;
@@ -122,6 +126,10 @@ public class AgeCalculator
         {
 
             TimeSpan span = DateTime.Now - dt;
+            if (span < TimeSpan.Zero)
+            {
+                return str;
+            }
             DateTime diff = DateTime.MinValue + span;
             int y = diff.Year - 1;
             int m = diff.Month - 1;
