@@ -617,8 +617,8 @@ public class AnimtionStarRatingPart : MonoBehaviour
 
     private bool IsCompletedPart()
     {
-        // The level list is read without a null check, unlike CheckIsNewPartPointFromProfile.
-        if (APIRequest.instance.profileUser.data != null)
+        // The profile and its level list are checked for null, as in CheckIsNewPartPointFromProfile.
+        if (APIRequest.instance.profileUser != null && APIRequest.instance.profileUser.data != null && APIRequest.instance.profileUser.data.levelInfos != null)
         {
             if (APIRequest.instance.profileUser.data.levelInfos.ContainsKey(DataManager.Instance.getIdLevel().ToString()))
             {
