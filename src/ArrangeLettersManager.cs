@@ -197,6 +197,7 @@ public class ArrangeLettersManager : MonoBehaviour
         
        
         TaskUtil.Delay(this, () => {
+            if (stateChoose != STATE_CHOOSE.NONE) return;
             turnTimeOut.SetAliveTime(timeCountDown);
             turnTimeOut.enabled = true;
             turnTimeOut.gameObject.SetActive(true); 
