@@ -47,7 +47,10 @@ public class GameLoader : MonoBehaviour
 	private void OnDestroy()
     {
 		newMat2 = null;
-        Instance = null;
+        if (Instance == this)
+        {
+            Instance = null;
+        }
     }
 
 	public AssetBundle GetAssetBundle(string bundlePath)
