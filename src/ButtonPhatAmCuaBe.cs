@@ -29,8 +29,8 @@ public class ButtonPhatAmCuaBe : MonoBehaviour
         {
             if (audioClipUser == null)
             {
-                // Nothing in LoadAudioClip calls the callback, so playback and the error sprite in
-                // CallbackDownloadAudio don't happen through this path.
+                // LoadAudioClip reports the result to CallbackDownloadAudio, which plays the clip
+                // or shows the error sprite.
                 StartCoroutine(LoadAudioClip(urlUser, CallbackDownloadAudio));
             }
             else
@@ -89,10 +89,16 @@ public class ButtonPhatAmCuaBe : MonoBehaviour
         {
             yield return www.SendWebRequest();
 
+            if (!string.IsNullOrEmpty(www.error))
+            {
+                callback?.Invoke(false);
+                yield break;
+            }
+
             audioClipUser = DownloadHandlerAudioClip.GetContent(www);
-            // The clip goes to the lesson report listeners; the button itself doesn't play it
-            // after the first download.
+            // The clip goes to the lesson report listeners and the callback plays it.
             PanelLessonReportL1.actionSpeakOnClick?.Invoke(audioClipUser);
+            callback?.Invoke(audioClipUser != null);
 
             www.Dispose();
         }
