@@ -67,6 +67,8 @@ public class BuyItemsGame : IBabiGame
 
     private Coroutine quitCoroutine;
 
+    private bool isClosing = false;
+
     /// <summary>
     /// Returns the list the shopping note draws from. Any type other than food, drink or fruit
     /// gives null.
@@ -122,6 +124,13 @@ public class BuyItemsGame : IBabiGame
     /// </summary>
     public async void OnCloseButtionPressed()
     {
+        if (isClosing)
+        {
+            return;
+        }
+
+        isClosing = true;
+
         if (quitCoroutine != null)
         {
             StopCoroutine(quitCoroutine);
@@ -464,7 +473,6 @@ public class BuyItemsGame : IBabiGame
         gameAudio.PlayOneShot(gameAudioClip[3]);
 
         await UniTask.Delay((int)(gameAudioClip[3].length * 1000));
-        gameAudio.PlayOneShot(gameAudioClip[5]);
         StartCoroutine(StartVoiceChecklist());
     }
 
