@@ -26,8 +26,8 @@ namespace CarHitLetter
         }
 
         /// <summary>
-        /// Holds the hand at the car for the given time before it moves again. Overlapping calls
-        /// can turn guiding back on after HideGuiding.
+        /// Holds the hand at the car for the given time before it moves again. HideGuiding stops
+        /// any pending delay so guiding stays off.
         /// </summary>
         System.Collections.IEnumerator DelayMoving(float time)
         {
@@ -52,6 +52,7 @@ namespace CarHitLetter
         {
             if (this.gameObject.activeSelf)
             {
+                StopAllCoroutines();
                 renderer.enabled = false;
                 guiding = false;
             }
