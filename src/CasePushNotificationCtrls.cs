@@ -209,9 +209,9 @@ public class CasePushNotificationCtrls : MonoBehaviour
                     if (!pending.Any(x => IsExistPendingNotification(x.Notification, intentData, notificationTime)))
                     {
                         countNotiChecked++;
-                        // The ids are 1 to 30 by day offset, so each reschedule reuses the same
-                        // ids.
-                        SendNotification(GetNotifyChannelByType(TYPE_NOTIFICATION.US_1), (index + 1), notificationDetail.title, notificationDetail.content, notificationTime, intentData);
+                        // The ids are 1 to 30 by calendar date, so no two of the 30 scheduled
+                        // days share an id.
+                        SendNotification(GetNotifyChannelByType(TYPE_NOTIFICATION.US_1), (int)(notificationTime.Date.Ticks / TimeSpan.TicksPerDay % 30) + 1, notificationDetail.title, notificationDetail.content, notificationTime, intentData);
                     }
                 }
             }
@@ -222,7 +222,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
                     {
                         countNotiChecked++;
                         var notificationTime = notificationDatePush.ToLocalTime().AddDays(index);
-                        SendNotification(GetNotifyChannelByType(TYPE_NOTIFICATION.US_1), (index + 1), notificationDetail.title, notificationDetail.content, notificationTime, intentData);
+                        SendNotification(GetNotifyChannelByType(TYPE_NOTIFICATION.US_1), (int)(notificationTime.Date.Ticks / TimeSpan.TicksPerDay % 30) + 1, notificationDetail.title, notificationDetail.content, notificationTime, intentData);
                     }
                 }
             }
@@ -398,6 +398,11 @@ public class CasePushNotificationCtrls : MonoBehaviour
                 return;
             }
 
+            if (notifyTet2025 == null)
+            {
+                return;
+            }
+
             // This placeholder has null fields; a type outside US_TET_1 to 6 would reach
             // notificationDetail.timePush and SendNotification with null values.
             NotificationDetails notificationDetail = new NotificationDetails();
@@ -412,7 +417,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
             switch (type)
             {
                 case TYPE_NOTIFICATION.US_TET_1:
-                    // Throws if the list is empty, or if the holiday data was never deserialized.
+                    // Throws if the list is empty.
                     notificationDetail = notifyTet2025.notifyTet2024.N1TET[0];
                     break;
                 case TYPE_NOTIFICATION.US_TET_2:
@@ -439,7 +444,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
             string date = string.Empty;
             DateTime deliveryTime;
             // With no config data, the notification is delivered now plus the day offset.
-            if (APIRequest.instance.dataConfig.data == null)
+            if (APIRequest.instance.dataConfig?.data == null)
             {
                 deliveryTime = DateTime.Now;
             }
