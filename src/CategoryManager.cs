@@ -96,9 +96,12 @@ public class CategoryManager : MonoBehaviour
         {
             Instance = this;
         }
-        // Command 3 passed to ShowWindow maximizes the active window. This runs on every Awake,
-        // whether or not this instance became Instance.
-        ShowWindow(GetActiveWindow(),3);
+        // Command 3 passed to ShowWindow maximizes the active window. On Windows this runs on every
+        // Awake, whether or not this instance became Instance.
+        if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)
+        {
+            ShowWindow(GetActiveWindow(),3);
+        }
     }
 
 
