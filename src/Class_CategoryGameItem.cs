@@ -81,13 +81,20 @@ public class Class_CategoryGameItem : MonoBehaviour
     {
         using (UnityWebRequest www = UnityWebRequest.Get(url))
         {
-            // DownloadHandlerFile streams straight to localPath, so the texture is read back from
-            // disk only after a successful request.
+            // DownloadHandlerFile streams to a temporary file that is moved to localPath only after
+            // a successful request, so the texture is read back from disk only then.
+            string tempPath = localPath + ".part";
             www.disposeDownloadHandlerOnDispose = true;
-            www.downloadHandler = new DownloadHandlerFile(localPath);
+            www.downloadHandler = new DownloadHandlerFile(tempPath) { removeFileOnAbort = true };
             yield return www.SendWebRequest();
-            if (www.isNetworkError == false && www.isHttpError == false)
+            if (www.isNetworkError || www.isHttpError)
             {
+                if (File.Exists(tempPath)) File.Delete(tempPath);
+            }
+            else
+            {
+                File.Copy(tempPath, localPath, true);
+                File.Delete(tempPath);
                 Texture2D tex2d = new Texture2D(1, 1); // Width and height are replaced with data from PNG image
                 tex2d.LoadImage(File.ReadAllBytes(localPath), true);
                 target.GetComponent<ProceduralImage>().sprite = tex2d.ToSprite();
