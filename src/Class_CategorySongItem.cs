@@ -81,7 +81,7 @@ public class Class_CategorySongItem : MonoBehaviour
         using (UnityWebRequest www = UnityWebRequest.Get(url))
         {
             www.disposeDownloadHandlerOnDispose = true;
-            www.downloadHandler = new DownloadHandlerFile(localPath);
+            www.downloadHandler = new DownloadHandlerFile(localPath) { removeFileOnAbort = true };
             yield return www.SendWebRequest();
 
             if (!www.isNetworkError && !www.isHttpError)
@@ -90,6 +90,10 @@ public class Class_CategorySongItem : MonoBehaviour
                 texture01.LoadImage(File.ReadAllBytes(localPath), true);
 
                 target.GetComponent<UnityEngine.UI.ProceduralImage.ProceduralImage>().sprite = texture01.ToSprite();
+            }
+            else if (File.Exists(localPath))
+            {
+                File.Delete(localPath);
             }
         }
     }
