@@ -19,6 +19,9 @@ public class Class_CategoryStoryItem : MonoBehaviour
     [SerializeField]
     private GameObject finishedIndicator;
 
+    private Texture2D thumbTexture;
+    private Sprite thumbSprite;
+
     /// <summary>
     /// A null item leaves the object inactive and keeps no data, so OnEnable draws nothing; id is
     /// not used.
@@ -56,8 +59,17 @@ public class Class_CategoryStoryItem : MonoBehaviour
         finishedIndicator.SetActive(false);
 
         GetComponent<UnityEngine.UI.ProceduralImage.ProceduralImage>().sprite = null;
+        ReleaseThumb();
 
         currentData = null;
+    }
+
+    private void ReleaseThumb()
+    {
+        if (thumbSprite != null) Destroy(thumbSprite);
+        if (thumbTexture != null) Destroy(thumbTexture);
+        thumbSprite = null;
+        thumbTexture = null;
     }
 
     private void GetThumb()
@@ -83,11 +95,14 @@ public class Class_CategoryStoryItem : MonoBehaviour
             Texture2D texture01 = new Texture2D(1, 1);
             texture01.LoadImage(File.ReadAllBytes(pathToFilenameThumb), true);
 
-            GetComponent<UnityEngine.UI.ProceduralImage.ProceduralImage>().sprite = texture01.ToSprite();
+            ReleaseThumb();
+            thumbTexture = texture01;
+            thumbSprite = texture01.ToSprite();
+            GetComponent<UnityEngine.UI.ProceduralImage.ProceduralImage>().sprite = thumbSprite;
         }
         else
         {
-            // On a cache miss the file is downloaded straight into the cache path, so the next
+            // On a cache miss the file is downloaded and moved into the cache path, so the next
             // enable reads it from disk.
             DownloadImage(urlThumb, pathToFilenameThumb, this.gameObject);
         }
@@ -134,15 +149,22 @@ public class Class_CategoryStoryItem : MonoBehaviour
             www.disposeDownloadHandlerOnDispose = true;
             // DownloadHandlerFile streams the response to disk, so the texture is read back from
             // the saved file afterwards.
-            www.downloadHandler = new DownloadHandlerFile(localPath);
+            string tempPath = localPath + ".tmp";
+            www.downloadHandler = new DownloadHandlerFile(tempPath);
             yield return www.SendWebRequest();
 
             if (!www.isNetworkError && !www.isHttpError)
             {
+                if (File.Exists(localPath)) File.Delete(localPath);
+                File.Move(tempPath, localPath);
+
                 Texture2D texture01 = new Texture2D(1, 1);
                 texture01.LoadImage(File.ReadAllBytes(localPath), true);
 
-                target.GetComponent<UnityEngine.UI.ProceduralImage.ProceduralImage>().sprite = texture01.ToSprite();
+                ReleaseThumb();
+                thumbTexture = texture01;
+                thumbSprite = texture01.ToSprite();
+                target.GetComponent<UnityEngine.UI.ProceduralImage.ProceduralImage>().sprite = thumbSprite;
             }           
         }      
     }
