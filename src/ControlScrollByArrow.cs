@@ -54,11 +54,11 @@ public class ControlScrollByArrow : MonoBehaviour
 
     private void MoveScrollUpDown(bool isUp)
     {
-        if (isUp)
+        if (!isUp)
         {
             if (scrollRect)
             {
-                // Up lowers the normalized position, so the guard stops it at the 0 end.
+                // Down lowers the normalized position, so the guard stops it at the 0 end.
                 if (scrollRect.verticalNormalizedPosition <= 0) return;
 
                 // Speed is one full scroll length per second; the custom rect moves ten times
