@@ -303,6 +303,10 @@ public class DataGameMapper
 	    {
 		    partIdentity.AddRange(LessonAndPartIdentity.partIdentityNgam);
 	    }
+        if (!isDownloadAgain)
+        {
+            ResetCounterFiles();
+        }
         var result = partIdentity.Find(a => a.partIdentity == id);
         _cancellationTokenSource = new CancellationTokenSource();
         PrepareResources(idLession, id, isDownloadAgain);
@@ -449,7 +453,8 @@ public class DataGameMapper
 		        AddKey_4(idLession + "", exerciseid.ToString()).Forget();
 		        return;
 	        case 7:
-		        CountingTotalFiles(exerciseid.ToString(), 7);
+		        // GetDataGameVideo fetches only the exercise video, which the platform 16 rule counts.
+		        CountingTotalFiles(exerciseid.ToString(), 16);
 		        GetDataGameVideo(idLession + "", exerciseid.ToString()).Forget();
 		        return;
 	        case 13:
@@ -551,10 +556,6 @@ public class DataGameMapper
 		    if (!String.IsNullOrEmpty(dataGame.questions[i].voice))
 		    {
 			    totalFileLoad ++;
-		    }
-		    if (!String.IsNullOrEmpty(dataGame.questions[i].image))
-		    {
-			    totalFileLoad++;
 		    }
 	    }
 	    for (int i = 0; i < dataGame.answers.Count; i++)
@@ -838,7 +839,7 @@ public class DataGameMapper
 			    {
 				    totalFileLoad++;
 			    }
-			    if (!String.IsNullOrEmpty(dataGame.answers[i].resource[j].voice_path))
+			    if (!String.IsNullOrEmpty(dataGame.answers[i].resource[j].voice_path) && dataGame.answers[i].resource[j].value)
 			    {
 				    totalFileLoad++;
 			    }
@@ -1079,7 +1080,7 @@ public class DataGameMapper
                 // Recorded so later LoadVideoPlayer calls for this exercise return at once.
                 if (!keyLoadedFiles.ContainsKey(exerciseid))
                     keyLoadedFiles.Add(exerciseid, true);
-                var url = LocalPathUtils.GetVideoInGame(DataManager.Instance.jalnenixKeyInt.idLesson.ToString(), exerciseid);
+                var url = LocalPathUtils.GetVideoInGame(idLesson, exerciseid);
                 List<Video_Details> list = new List<Video_Details>();
                 list.Add(new Video_Details()
                 {
@@ -1214,7 +1215,7 @@ public class DataGameMapper
                 {
                     if (!keyLoadedFiles.ContainsKey(exerciseid))
                         keyLoadedFiles.Add(exerciseid, true);
-                    var url = LocalPathUtils.GetVideoInGame(DataManager.Instance.jalnenixKeyInt.idLesson.ToString(), exerciseid);
+                    var url = LocalPathUtils.GetVideoInGame(lessonid, exerciseid);
                     List<Video_Details> list = new List<Video_Details>();
                     list.Add(new Video_Details(){url_Video=url,isDownloadDone=true, resourceName = "video"});
                     resourceUni.allVideo.Add("videoBg", list);
@@ -1343,7 +1344,7 @@ public class DataGameMapper
                 {
                     if (!keyLoadedFiles.ContainsKey(exerciseid))
                         keyLoadedFiles.Add(exerciseid, true);
-                    var url = LocalPathUtils.GetVideoInGame(DataManager.Instance.jalnenixKeyInt.idLesson.ToString(), exerciseid);
+                    var url = LocalPathUtils.GetVideoInGame(idLesson, exerciseid);
                     List<Video_Details> list = new List<Video_Details>();
                     list.Add(new Video_Details() {
 	                    resourceName = "video",
@@ -1519,7 +1520,7 @@ public class DataGameMapper
                     {
                         if (!keyLoadedFiles.ContainsKey(exerciseid))
                             keyLoadedFiles.Add(exerciseid, true);
-                        var url = LocalPathUtils.GetVideoInGame(DataManager.Instance.jalnenixKeyInt.idLesson.ToString(), exerciseid);
+                        var url = LocalPathUtils.GetVideoInGame(idLesson, exerciseid);
                         List<Video_Details> list = new List<Video_Details>();
                         list.Add(new Video_Details(){url_Video=url,isDownloadDone=true, resourceName = "video"});
                         resourceUni.allVideo.Add("videoBg", list);
@@ -1633,7 +1634,7 @@ public class DataGameMapper
                 {
                     if (!keyLoadedFiles.ContainsKey(exerciseid))
                         keyLoadedFiles.Add(exerciseid, true);
-                    var url = LocalPathUtils.GetVideoInGame(DataManager.Instance.jalnenixKeyInt.idLesson.ToString(), exerciseid);
+                    var url = LocalPathUtils.GetVideoInGame(idLesson, exerciseid);
                     List<Video_Details> list = new List<Video_Details>();
                     list.Add(new Video_Details(){url_Video=url,isDownloadDone=true, resourceName = "video"});
                     resourceUni.allVideo.Add("videoBg", list);
@@ -1879,7 +1880,7 @@ public class DataGameMapper
 	              {
 		              if (!keyLoadedFiles.ContainsKey(exerciseid))
 			              keyLoadedFiles.Add(exerciseid, true);
-		              var url = LocalPathUtils.GetVideoInGame(DataManager.Instance.jalnenixKeyInt.idLesson.ToString(),
+		              var url = LocalPathUtils.GetVideoInGame(idLesson,
 			              exerciseid);
 		              List<Video_Details> list = new List<Video_Details>();
 		              list.Add(new Video_Details() {resourceName = "video", url_Video = url, isDownloadDone = true});
@@ -1921,7 +1922,7 @@ public class DataGameMapper
                 {
                     if (!keyLoadedFiles.ContainsKey(exerciseid))
                         keyLoadedFiles.Add(exerciseid, true);
-                    var url = LocalPathUtils.GetVideoInGame(DataManager.Instance.jalnenixKeyInt.idLesson.ToString(), exerciseid);
+                    var url = LocalPathUtils.GetVideoInGame(idLesson, exerciseid);
                     List<Video_Details> list = new List<Video_Details>();
                     list.Add(new Video_Details(){url_Video=url,isDownloadDone=true, resourceName = "video"});
                     resourceUni.allVideo.Add("videoBg", list);
@@ -2063,7 +2064,7 @@ public class DataGameMapper
                 {
                     if (!keyLoadedFiles.ContainsKey(exerciseid))
                         keyLoadedFiles.Add(exerciseid, true);
-                    var url = LocalPathUtils.GetVideoInGame(DataManager.Instance.jalnenixKeyInt.idLesson.ToString(), exerciseid);
+                    var url = LocalPathUtils.GetVideoInGame(idLesson, exerciseid);
                     List<Video_Details> list = new List<Video_Details>();
                     list.Add(new Video_Details(){url_Video=url,isDownloadDone=true, resourceName = "video"});
                     resourceUni.allVideo.Add("videoBg", list);
@@ -2155,7 +2156,7 @@ public class DataGameMapper
                 {
                     if (!keyLoadedFiles.ContainsKey(exerciseid))
                         keyLoadedFiles.Add(exerciseid, true);
-                    var url = LocalPathUtils.GetVideoInGame(DataManager.Instance.jalnenixKeyInt.idLesson.ToString(), exerciseid);
+                    var url = LocalPathUtils.GetVideoInGame(idLesson, exerciseid);
                     List<Video_Details> list = new List<Video_Details>();
                     list.Add(new Video_Details(){url_Video=url,isDownloadDone=true, resourceName = "video"});
                     resourceUni.allVideo.Add("videoBg", list);
@@ -2314,7 +2315,7 @@ public class DataGameMapper
                 // DOWNLOAD_ERROR.
                 if (result > 0)
                 {
-                    var url = LocalPathUtils.GetVideoInGame(DataManager.Instance.jalnenixKeyInt.idLesson.ToString(), exerciseid);
+                    var url = LocalPathUtils.GetVideoInGame(idLesson, exerciseid);
                     if (result == 1)
                     {
                         url = LocalPathUtils.GetVideoTrial("VideoGame1", exerciseid);
@@ -2563,6 +2564,7 @@ public class DataGameMapper
 					Debug.Log("error URL:" + url);
 					errorTimesDownload++;
 					www.Dispose();
+					if (File.Exists(localPath)) File.Delete(localPath);
 					DeliverDownloadError(url, -1, e.Message);
 					return false;
 				}
@@ -2573,6 +2575,7 @@ public class DataGameMapper
 					errorTimesDownload++;
 					DeliverDownloadError(url, -1, www.error.ToString());
 					www.Dispose();
+					if (File.Exists(localPath)) File.Delete(localPath);
 					return false;
 				}
 				else
