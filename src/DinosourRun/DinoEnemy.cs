@@ -70,6 +70,7 @@ namespace DinosourRun
             {
                 dead = true;
                 myAnimator.Play("snail die");
+                transform.DOKill();
                 // Lands rangeFlipDead right and rangeFlipDead down from where it was hit, with one
                 // hop.
                 transform.DOJump(new Vector3(transform.position.x + rangeFlipDead, transform.position.y - rangeFlipDead, 0), jumpPowerFlipDead, 1, timeDead, false);
