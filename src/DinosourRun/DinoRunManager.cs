@@ -117,6 +117,7 @@ namespace DinosourRun
         [SerializeField] private Transform answearContainer = default;
         [SerializeField] private List<DinoRunAnswear> listAswear = default;
         private int numberOfContentTurn;
+        private bool turnFinished;
 
         [SerializeField] private GameObject popupIntro = default;
         [SerializeField] private GameObject popupImage = default;
@@ -436,6 +437,7 @@ namespace DinosourRun
                     }
 
                     StartCoroutine(BoxcollectionUpdate(index));
+                    listAswear.Remove(info);
                 }
                 else
                 {
@@ -561,8 +563,9 @@ namespace DinosourRun
 
             yield return new WaitForSeconds(0.5f);
             // Checked after the animation so the ending waits for the last letter to be shown.
-            if (numberOfContentTurn == 0)
+            if (numberOfContentTurn == 0 && !turnFinished)
             {
+                turnFinished = true;
                 NextTurn(false);
             }
         }
