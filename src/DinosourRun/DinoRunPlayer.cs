@@ -61,9 +61,9 @@ namespace DinosourRun
             {
                 gameManager = GetComponentInParent<DinoRunManager>();
             }
-            // This only runs when an Animator is already assigned, so an unassigned field stays
-            // null until ChangeAnimData sets it; PlayAnim before that would throw.
-            if (myAnimator)
+            // This only runs when no Animator is assigned, so an unassigned field is filled from
+            // the children before PlayAnim or ChangeAnimData use it.
+            if (!myAnimator)
             {
                 myAnimator = GetComponentInChildren<Animator>();
             }
