@@ -174,7 +174,7 @@ namespace DinosourRun
                     if (i == 1)
                     {
                         playerStart[i].myRect.anchoredPosition = leaderboardRects[i - 1];
-                        playerStart[i].coinText.text = (countCoin += randomCoin).ToString();
+                        playerStart[i].coinText.text = (countCoin + randomCoin).ToString();
                     }
                     else
                     {
