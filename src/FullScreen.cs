@@ -63,9 +63,12 @@ public class FullScreen : MonoBehaviour
 
     private void OnDestroy()
     {
-        // Destroys the component held in the static field, not the reference; the field still
-        // points to the destroyed object.
-        Destroy(instance);
+        // When this is the registered instance, destroys the component held in the static field,
+        // not the reference; the field still points to the destroyed object.
+        if (instance == this)
+        {
+            Destroy(instance);
+        }
     }
 
     // Use this for initialization
