@@ -52,6 +52,8 @@ namespace GameLiveClass {
 		private UnityAction<int, Sprite> actionCallback;
 		private Coroutine coroutineLoadImage;
 		private float minutesCountDownLiveClass;
+		private Texture2D loadedTexture;
+		private Sprite loadedSprite;
 		void Awake() {
 		}
 		/// <summary>
@@ -86,6 +88,9 @@ namespace GameLiveClass {
 			}
 			if (groupNotify) {
 				groupNotify.SetActive(false);
+			}
+			for (int i = 0; i < listStar.Length; i++) {
+				listStar[i].transform.GetChild(0).gameObject.SetActive(false);
 			}
 
 		}
@@ -173,8 +178,8 @@ namespace GameLiveClass {
 							.ContainsKey(dataInfo.id.ToString())) {
 							if (APIRequest.instance.profileUser.data.liveClassInfo.avgPoints[
 								    dataInfo.id.ToString()] < 30) {
-								// Stars are only switched on here and never reset, so a reused
-								// cell can keep stars from an earlier topic.
+								// Stars are switched on here; InitItem switches them off first, so a
+								// reused cell does not keep stars from an earlier topic.
 								listStar[0].transform.GetChild(0).gameObject.SetActive(true);
 							} else if (30 <= APIRequest.instance.profileUser.data.liveClassInfo.avgPoints[
 								               dataInfo.id.ToString()]
@@ -255,6 +260,7 @@ namespace GameLiveClass {
 			} else {
 				if (ImgTitle != null) {
 					byte[] avatarByte = File.ReadAllBytes(pathFile);
+					ReleaseLoadedImage();
 					// The 8x8 size is a placeholder. LoadImage resizes the texture to the decoded
 					// file.
 					Texture2D texture = new Texture2D(8, 8);
@@ -262,6 +268,8 @@ namespace GameLiveClass {
 
 					Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
 					img.sprite = sprite;
+					loadedTexture = texture;
+					loadedSprite = sprite;
 				}
 			}
 			
@@ -284,6 +292,18 @@ namespace GameLiveClass {
 				StopCoroutine(coroutineLoadImage);
 			}
 			StopAllCoroutines();
+			ReleaseLoadedImage();
+		}
+
+		private void ReleaseLoadedImage() {
+			if (loadedSprite != null) {
+				Destroy(loadedSprite);
+			}
+			if (loadedTexture != null) {
+				Destroy(loadedTexture);
+			}
+			loadedSprite = null;
+			loadedTexture = null;
 		}
 
 	}
