@@ -86,6 +86,7 @@ public class GameSpeechController : MonoBehaviour
     private Coroutine cortinWaiting;
     private bool isUsingVoiceKidsAPI = false;
     private bool isChamDiemLuon = false;
+    private int luotChoi = 0;
 
     #region LiveClass
     private bool isLiveClassGame = false;
@@ -157,8 +158,9 @@ public class GameSpeechController : MonoBehaviour
         // does nothing.
         btnVoice.onClick.AddListener(() =>
         {
-            if (_diem > 0)
+            if (_diem > 0 && isChamDiemLuon == false)
             {
+                isChamDiemLuon = true;
                 StartCoroutine(nameof(ChamDiemLuon));
             }
         });
@@ -192,6 +194,8 @@ public class GameSpeechController : MonoBehaviour
         // Score must start at 0 for each attempt because CalculatePointOnReceiveText only ever
         // raises it.
         _diem = 0;
+        isChamDiemLuon = false;
+        luotChoi++;
         if (!checkConHayManhDanDocToVaRoRangHonNhe)
         {
             // Resets the low-score retry counter only for a new prompt, so a prompt gets at most
@@ -339,7 +343,6 @@ public class GameSpeechController : MonoBehaviour
         if (isLiveClassGame == false)
         {
             Panel100Diem.SetActive(true);
-            isChamDiemLuon = false;
             if (star != 0)
             {
                 ParticleStarPrefab.GetComponent<starFxController>().ea = star;
@@ -368,7 +371,6 @@ public class GameSpeechController : MonoBehaviour
         {
             btnVoice.interactable = true;
 
-            isChamDiemLuon = false;
             if (star != 0)
             {
                 GameObject particleObj = Instantiate(ParticlePhaoGiay, _pointStarObj.transform);
@@ -490,6 +492,7 @@ public class GameSpeechController : MonoBehaviour
         // Remote recording length defaults to 4 s when the step sets no timeout; the same default
         // is used in recordAudio.
         int timeout = data.answers[indexCauHoi].resource[0].timeout != null ? int.Parse(data.answers[indexCauHoi].resource[0].timeout.ToString()) : 4;
+        int luot = luotChoi;
 
         if (true == await FileRecord.AfterStartRecord(timeout))
         {
@@ -509,14 +512,18 @@ public class GameSpeechController : MonoBehaviour
                 VoiceKidsAPIData dataJson = JsonConvert.DeserializeObject<VoiceKidsAPIData>(structResultJson, setting);
                 if (dataJson.status == VoiceKidsStatus.Succes)
                 {
-                    isReceivedResult = true;
                     // Remote score is a 0..1 fraction, scaled to 0..100; 0.834 becomes 83. It
                     // overwrites any locally raised score.
-                    _diem = (int)Math.Round(dataJson.total_score * 100);
+                    int diemRemote = (int)Math.Round(dataJson.total_score * 100);
+                    if (luot == luotChoi)
+                    {
+                        isReceivedResult = true;
+                        _diem = diemRemote;
+                    }
 
                     int point_raw_processsd = (int)Math.Round(dataJson.total_score_raw * 100);
 
-                    SendResultLogVoiceKidsAPI(string.IsNullOrEmpty(dataJson.audio_url) ? "Not a url" : dataJson.audio_url, _diem, point_raw_processsd, dataJson.id, (object)dataJson.result);
+                    SendResultLogVoiceKidsAPI(string.IsNullOrEmpty(dataJson.audio_url) ? "Not a url" : dataJson.audio_url, diemRemote, point_raw_processsd, dataJson.id, (object)dataJson.result);
                 }
                 else
                 {
@@ -638,6 +645,7 @@ public class GameSpeechController : MonoBehaviour
         ConHayDocTo.SetActive(true);
         ConHayDocTo.GetComponent<Text>().text = LeanLocalization.GetTranslationText("iSpeak/speakAgain");
         yield return new WaitForSeconds(_timeOut - 1);
+        isChamDiemLuon = true;
         ConHayDocTo.SetActive(false);
         DOTween.Kill(Voice.transform.GetChild(2));
         DOTween.Kill(Voice.transform.GetChild(2).GetComponent<ProceduralImage.ProceduralImage>());
