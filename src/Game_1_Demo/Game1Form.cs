@@ -45,9 +45,8 @@ namespace Game_1_Demo
             for(int i = 0; i < btn.Count; i++)
             {
                 btn[i].gameObject.SetActive(false);
-                // The Button components are disabled here and never re-enabled below, so a shown
-                // button keeps enabled set to false.
-                btn[i].enabled = false;
+                // The Button components are enabled here, so a shown button accepts clicks.
+                btn[i].enabled = true;
             }
 
             if(ClickButton_0 != null)
