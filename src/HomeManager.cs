@@ -805,8 +805,8 @@ public class HomeManager : MonoBehaviour
     public void CheckShowPopupJalnenixProLineAlert()
     {
         MHBLJalnenixPro.popupFrom = POPUP_FROM.LINE_ALERT;
-        Instantiate(objJalnenixPopup, canvas2.transform);
-        objJalnenixPopup.transform.localScale = Vector3.zero;
+        GameObject goLineAlertPopup = Instantiate(objJalnenixPopup, canvas2.transform);
+        goLineAlertPopup.transform.localScale = Vector3.zero;
     }
 
     public void CheckShowLineAlert()
@@ -1946,8 +1946,7 @@ public class HomeManager : MonoBehaviour
 
     void ShowCarLoadingFake(bool _isShow)
     {
-        // Hiding destroys the first placeholder and then clears the list, which ends the loop
-        // after one pass. Any other placeholders are left as they are.
+        // Hiding destroys every placeholder and then clears the list.
         for (int i = 0; i < listCarLoadingFake.Count; i++)
         {
             if (listCarLoadingFake[i] != null)
@@ -1959,9 +1958,12 @@ public class HomeManager : MonoBehaviour
                 else
                 {
                     Destroy(listCarLoadingFake[i]);
-                    listCarLoadingFake.Clear();
                 }
             }
+        }
+        if (!_isShow)
+        {
+            listCarLoadingFake.Clear();
         }
     }
 
@@ -3099,9 +3101,9 @@ public class HomeManager : MonoBehaviour
                         string unitName = listLesson[i].transform.parent.parent.parent.GetChild(1).GetComponent<Text>().text;
                         UsingFirebaseAnalytic.instance.CompletedUnit(unitName, DataManager.Instance.jalnenixKeyString.lesson_Code);
                     }
-                    // Unlike the VIP branch, this branch has no check that i is before the last
-                    // lesson, so listLesson[i + 1] needs a following lesson to exist.
-                    if (listLesson[i + 1].GetLessonStatusValue() == 3)
+                    // The following lesson is only read when one exists; the last lesson goes
+                    // on to the bookkeeping below.
+                    if (i < listLesson.Count - 1 && listLesson[i + 1].GetLessonStatusValue() == 3)
                     {
                         break;
                     }
