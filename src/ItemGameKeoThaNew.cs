@@ -62,7 +62,7 @@ public class ItemGameKeoThaNew : MonoBehaviour, IDragHandler, IEndDragHandler
         }
         else
         {
-            pos = transform.localPosition;
+            transform.localPosition = pos;
         }
         GetComponent<Image>().DOFade(1f, 0);
     }
