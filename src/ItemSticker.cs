@@ -250,6 +250,10 @@ public class ItemSticker : MonoBehaviour, IDragHandler, IEndDragHandler, IPointe
 					StartCoroutine(LoadAudio(localPath));
 				}
 			}
+			else if (File.Exists(localPath))
+			{
+				File.Delete(localPath);
+			}
 		}
 	}
 
