@@ -152,13 +152,13 @@ namespace IxtaNix
                 {
                     PlayerPrefs.SetString(KEY_RESET_LOGIN, DataInfo.YES);
                     PlayerPrefs.SetString(DEFINE.KEY_SHOW_POPUP_FULL, DataInfo.NO);
-                    PlayerPrefs.SetString(DEFINE.KEY_TIME_LOGIN, timeOpen.ToString("MM/dd/yyyy"));
+                    PlayerPrefs.SetString(DEFINE.KEY_TIME_LOGIN, timeOpen.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture));
                 }
             }
             else
             {
                 PlayerPrefs.SetString(DEFINE.KEY_SHOW_POPUP_FULL, DataInfo.NO);
-                PlayerPrefs.SetString(DEFINE.KEY_TIME_LOGIN, timeOpen.ToString("MM/dd/yyyy"));
+                PlayerPrefs.SetString(DEFINE.KEY_TIME_LOGIN, timeOpen.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture));
                 PlayerPrefs.SetString(KEY_RESET_LOGIN, DataInfo.YES);
             }
         }
@@ -229,8 +229,8 @@ namespace IxtaNix
             {
                 return false;
             }
-            // profileUser is dereferenced here without a null check, unlike in isCompleteL1.
-            if (APIRequest.instance.profileUser.data != null)
+            // profileUser is checked for null here, as in isCompleteL1.
+            if (APIRequest.instance.profileUser != null && APIRequest.instance.profileUser.data != null)
             {
                 if (APIRequest.instance.profileUser.data.levelInfosClass != null)
                 {
