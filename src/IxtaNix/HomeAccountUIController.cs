@@ -115,7 +115,7 @@ namespace IxtaNix
                     _txtDayvip.gameObject.SetActive(false);
                 }
                 _txtId.text = "ID:" + DataManager.Instance.jalnenixKeyProfile.userId;
-                string _name = APIRequest.instance.userInfo.info.full_name;
+                string _name = APIRequest.instance.userInfo?.info?.full_name;
                 if (string.IsNullOrEmpty(_name))
                 {
                     // With no full name on file a localized generic parent label is shown.
