@@ -97,9 +97,9 @@ namespace IxtaNix
                 _loading.SetActive(false);
                 return;
             }
-            // Iterates over the scene's Level slots, not the data, so the data list needs at least
-            // as many entries as _level or indexing throws.
-            for(int i = 0; i < _level.Count; i++)
+            // Iterates over the scene's Level slots, stopping early when the data list has fewer
+            // entries than _level.
+            for(int i = 0; i < _level.Count && i < APIRequest.instance.dataHome.data.Count; i++)
             {
                 LevelInfo info = new();
                 // The fields are crossed on purpose in effect: info._id takes levelId and
