@@ -15,13 +15,18 @@ namespace IxtaNix
 
 
         /// <summary>
-        /// These four paths are shared by the regular and flash-sale flows, so running both at once
-        /// lets the later callback overwrite the paths the earlier one is still using.
+        /// These four paths are used by the regular flow; the flash-sale flow keeps its own four
+        /// below, so running both at once does not mix their folders.
         /// </summary>
         string PATH_BANNER_SMALL = string.Empty;
         string PATH_BANNER_BIG = string.Empty;
         string PATH_DELETE_FOLDER_SMALL = string.Empty;
         string PATH_DELETE_FOLDER_BIG = string.Empty;
+
+        string PATH_BANNER_SMALL_FLASH_SALE = string.Empty;
+        string PATH_BANNER_BIG_FLASH_SALE = string.Empty;
+        string PATH_DELETE_FOLDER_SMALL_FLASH_SALE = string.Empty;
+        string PATH_DELETE_FOLDER_BIG_FLASH_SALE = string.Empty;
 
         public void InitData()
         {
@@ -127,8 +132,8 @@ namespace IxtaNix
             }
         }
         /// <summary>
-        /// Returns without continuing to the big set when the data is null or the small list is
-        /// empty, so the big banners are then never downloaded in this run.
+        /// Returns without continuing to the big set when the data is null, so the big banners are
+        /// then never downloaded in this run; an empty small list moves straight on to the big set.
         /// </summary>
         private async UniTaskVoid DownloadBannerSmall()
         {
@@ -140,6 +145,7 @@ namespace IxtaNix
             }
             else if (APIRequest.instance.bannerIxtaNix.dataBanner.bannerSmall.Count == 0)
             {
+                CheckFolderAvailableBannerBig(PATH_BANNER_BIG, PATH_DELETE_FOLDER_BIG).Forget();
                 return;
             }
             else
@@ -237,13 +243,13 @@ namespace IxtaNix
                     string nameBig = string.Format("{0}-{1}-{2}", dayEditBig.Year, dayEditBig.Month, dayEditBig.Day);
 
 
-                    PATH_BANNER_SMALL = string.Format("{0}/{1}/{2}", Application.persistentDataPath, "BannerSmallFlashSale", nameSmall);
-                    PATH_BANNER_BIG = string.Format("{0}/{1}/{2}", Application.persistentDataPath, "BannerBigFlashSale", nameBig);
+                    PATH_BANNER_SMALL_FLASH_SALE = string.Format("{0}/{1}/{2}", Application.persistentDataPath, "BannerSmallFlashSale", nameSmall);
+                    PATH_BANNER_BIG_FLASH_SALE = string.Format("{0}/{1}/{2}", Application.persistentDataPath, "BannerBigFlashSale", nameBig);
 
-                    PATH_DELETE_FOLDER_SMALL = string.Format("{0}/{1}", Application.persistentDataPath, "BannerSmallFlashSale");
-                    PATH_DELETE_FOLDER_BIG = string.Format("{0}/{1}", Application.persistentDataPath, "BannerBigFlashSale");
+                    PATH_DELETE_FOLDER_SMALL_FLASH_SALE = string.Format("{0}/{1}", Application.persistentDataPath, "BannerSmallFlashSale");
+                    PATH_DELETE_FOLDER_BIG_FLASH_SALE = string.Format("{0}/{1}", Application.persistentDataPath, "BannerBigFlashSale");
 
-                    CheckFolderAvailableBannerSmallFlashSale(PATH_BANNER_SMALL, PATH_DELETE_FOLDER_SMALL);
+                    CheckFolderAvailableBannerSmallFlashSale(PATH_BANNER_SMALL_FLASH_SALE, PATH_DELETE_FOLDER_SMALL_FLASH_SALE);
                 }
             }).Forget();
         }
@@ -265,7 +271,7 @@ namespace IxtaNix
                 }
                 else
                 {
-                    CheckFolderAvailableBannerBigFlashSale(PATH_BANNER_BIG, PATH_DELETE_FOLDER_BIG).Forget();
+                    CheckFolderAvailableBannerBigFlashSale(PATH_BANNER_BIG_FLASH_SALE, PATH_DELETE_FOLDER_BIG_FLASH_SALE).Forget();
                 }
             }
             else
@@ -310,7 +316,8 @@ namespace IxtaNix
             }
         }
         /// <summary>
-        /// Returns on null data or an empty list, which also skips the flash-sale big banners.
+        /// Returns on null data, which also skips the flash-sale big banners; an empty list moves
+        /// straight on to the flash-sale big banners.
         /// </summary>
         private async UniTaskVoid DownloadBannerSmallFlashSale()
         {
@@ -322,6 +329,7 @@ namespace IxtaNix
             }
             else if (APIRequest.instance.bannerIxtaNixFlashSale.dataBanner.bannerSmall.Count == 0)
             {
+                CheckFolderAvailableBannerBigFlashSale(PATH_BANNER_BIG_FLASH_SALE, PATH_DELETE_FOLDER_BIG_FLASH_SALE).Forget();
                 return;
             }
             else
@@ -335,11 +343,11 @@ namespace IxtaNix
 
                     if (url.EndsWith(".png"))
                     {
-                        temp = string.Format("{0}/{1}.{2}", PATH_BANNER_SMALL, i + 1, "png");
+                        temp = string.Format("{0}/{1}.{2}", PATH_BANNER_SMALL_FLASH_SALE, i + 1, "png");
                     }
                     else
                     {
-                        temp = string.Format("{0}/{1}.{2}", PATH_BANNER_SMALL, i + 1, "jpg");
+                        temp = string.Format("{0}/{1}.{2}", PATH_BANNER_SMALL_FLASH_SALE, i + 1, "jpg");
                     }
 
                     if (!File.Exists(temp))
@@ -348,7 +356,7 @@ namespace IxtaNix
                     }
                 }
 
-                CheckFolderAvailableBannerBigFlashSale(PATH_BANNER_BIG, PATH_DELETE_FOLDER_BIG).Forget();
+                CheckFolderAvailableBannerBigFlashSale(PATH_BANNER_BIG_FLASH_SALE, PATH_DELETE_FOLDER_BIG_FLASH_SALE).Forget();
             }
         }
         private async UniTaskVoid DownloadBannerBigFlashSale()
@@ -374,11 +382,11 @@ namespace IxtaNix
 
                     if (url.EndsWith(".png"))
                     {
-                        temp = string.Format("{0}/{1}.{2}", PATH_BANNER_BIG, i + 1, "png");
+                        temp = string.Format("{0}/{1}.{2}", PATH_BANNER_BIG_FLASH_SALE, i + 1, "png");
                     }
                     else
                     {
-                        temp = string.Format("{0}/{1}.{2}", PATH_BANNER_BIG, i + 1, "jpg");
+                        temp = string.Format("{0}/{1}.{2}", PATH_BANNER_BIG_FLASH_SALE, i + 1, "jpg");
                     }
 
                     if (!File.Exists(temp))
