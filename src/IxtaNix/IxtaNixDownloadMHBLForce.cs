@@ -130,13 +130,15 @@ namespace IxtaNix
                 {
                     Debug.LogError(error);
                     www.Dispose();
+                    File.Delete(localPath);
                     return false;
                 }
 
-                // HTTP or network errors return false without deleting the written file.
+                // HTTP or network errors delete the written file and return false.
                 if (www.isNetworkError || www.isHttpError)
                 {
                     www.Dispose();
+                    File.Delete(localPath);
                     return false;
                 }
 
