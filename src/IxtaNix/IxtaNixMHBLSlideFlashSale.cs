@@ -124,6 +124,8 @@ namespace IxtaNix
                     {
                         horizontalScroll.CurrentPage = 0;
                         horizontalScroll.GoToScreen(0);
+                        InitButton();
+                        InitPagination();
                     }
                     
                 },4f);
