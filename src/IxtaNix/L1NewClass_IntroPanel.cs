@@ -70,7 +70,7 @@ namespace IxtaNix
         {
             if (genderList != null && genderList.Count > 0)
             {
-                int genderSelected = (int)(APIRequest.instance.profileUser?.gender_class_info?.gender);
+                int genderSelected = (int?)(APIRequest.instance.profileUser?.gender_class_info?.gender) ?? -1;
                 if (genderSelected >= 0 && genderSelected < genderList.Count && genderList[genderSelected])
                 {
                     genderList[genderSelected].SetActive(true);
