@@ -298,9 +298,19 @@ namespace IxtaNix
                 // The timeout is in seconds. A slow request fails after 2 s and the thumb keeps
                 // its default picture.
                 _request.timeout = 2;
-                await _request.SendWebRequest();
+                try
+                {
+                    await _request.SendWebRequest();
+                }
+                catch (UnityWebRequestException)
+                {
+                }
                 if (_request.isNetworkError || _request.isHttpError)
                 {
+                    if (File.Exists(localPath))
+                    {
+                        File.Delete(localPath);
+                    }
                     return false;
                 }
                 else
