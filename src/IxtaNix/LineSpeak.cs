@@ -73,7 +73,7 @@ namespace IxtaNix {
                 Debug.Log("download done");
             }
             else {
-                if (typeAudio == TYPE_SPEAK_AUDIO.USER && speakAlert) {
+                if (type == TYPE_SPEAK_AUDIO.USER && speakAlert) {
                     _txtAlert.text = "Đã xảy ra lỗi. Vui lòng thử lại sau.";
                     speakAlert.SetActive(true);
                     _cb?.Invoke(null);
@@ -127,6 +127,7 @@ namespace IxtaNix {
             var isMp3 = urlClip.EndsWith(".mp3");
             var isWav = urlClip.EndsWith(".wav");
             AudioType adioType = AudioType.WAV;
+            var type = typeAudio;
 
             if (urlClip.EndsWith(".mp3")) {
                 adioType = AudioType.MPEG;
@@ -138,19 +139,25 @@ namespace IxtaNix {
 
             UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip(urlClip, adioType);
             yield return www.SendWebRequest();
-            // The clip is stored according to typeAudio when the download ends, not when it
-            // starts. A click on the other button in between files the clip under the other type.
-            if (typeAudio == TYPE_SPEAK_AUDIO.USER) {
+            if (!string.IsNullOrEmpty(www.error)) {
+                www.Dispose();
+                callback?.Invoke(false, type);
+                yield break;
+            }
+
+            // The clip is stored according to typeAudio as it was when the download started.
+            if (type == TYPE_SPEAK_AUDIO.USER) {
                 audioClipUser = DownloadHandlerAudioClip.GetContent(www);
                 _cb?.Invoke(audioClipUser);
             }
 
-            if (typeAudio == TYPE_SPEAK_AUDIO.DEFAULT) {
+            if (type == TYPE_SPEAK_AUDIO.DEFAULT) {
                 audioClipDefault = DownloadHandlerAudioClip.GetContent(www);
                 _cb?.Invoke(audioClipDefault);
             }
 
             www.Dispose();
+            callback?.Invoke(true, type);
         }
     }
 }
