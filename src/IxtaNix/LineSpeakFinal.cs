@@ -145,6 +145,13 @@ namespace IxtaNix {
 
             UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip(urlClip, adioType);
             yield return www.SendWebRequest();
+            if (!string.IsNullOrEmpty(www.error)) {
+                callback?.Invoke(false, typeAudio);
+                www.Dispose();
+                yield break;
+            }
+
+            callback?.Invoke(true, typeAudio);
             // The clip is stored according to typeAudio at completion. Switching buttons
             // mid-download files the clip under the type chosen last.
             if (typeAudio == TYPE_SPEAK_AUDIO.USER) {
