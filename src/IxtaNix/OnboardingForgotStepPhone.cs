@@ -188,8 +188,14 @@ namespace IxtaNix
 
         void AuthenticateDone(bool res, string res1)
         {
-            // The result is ignored, so home loads even when phone login fails.
-            DEFINE.LoadScene(DEFINE.SCENE_HOME);
+            // Home loads only when phone login succeeds; otherwise the error shows on the OTP input.
+            if (res)
+            {
+                DEFINE.LoadScene(DEFINE.SCENE_HOME);
+                return;
+            }
+            ShowErrorOTPInput(res1);
+            WaitingCycle.HideCycle();
         }
     }
 }
