@@ -39,7 +39,7 @@ namespace IxtaNix
             {
                 this.PostEvent(EventID.HOME_SHOW_TUTORIAL);
             }
-            DataManager.Instance.ixtaNixConfig.sourceMHBL = SOURCE_MHBL.NONE;
+            DataManager.Instance.ixtaNixConfig.sourceMHBLFlashSale = SOURCE_MHBL_FLASHSALE.NONE;
             Destroy (gameObject);
 		}
 	}
