@@ -22,15 +22,20 @@ namespace IxtaNix {
         private string PATH_DELETE_FOLDER_BANNER_SHOP = string.Empty;
         private string PATH_ITEM_SHOP = string.Empty;
         private string PATH_DELETE_FOLDER_ITEM_SHOP = string.Empty;
+        private Action<object> _onClickShopItem;
 
         private void Start() {
             InitData();
             // Item clicks arrive as events posted by ShopItem, so the payload must be a
             // ShopItemData.
-            this.RegisterListener(EventID.SHOP_CLICK_ITEM, (param) => OnClickShopItem((ShopItemData) param));
+            _onClickShopItem = (param) => OnClickShopItem((ShopItemData) param);
+            this.RegisterListener(EventID.SHOP_CLICK_ITEM, _onClickShopItem);
         }
 
         private void OnDestroy() {
+            if (_onClickShopItem != null) {
+                this.RemoveListener(EventID.SHOP_CLICK_ITEM, _onClickShopItem);
+            }
             _shopBannerPrefab = null;
             _shopItemPrefab = null;
             _networkErrorPrefab = null;
