@@ -15,10 +15,20 @@ public class KeepUserPopupCtrl : AdjustMKTPopup.MarketingPopup
     public bool isIgnorePopupMKT;
     private string mAB_Key;
     private RegisterPanelCtrl mParentPanle;
+    private bool mStarted;
 
     private void Start()
     {
+        mStarted = true;
         InitData();
+    }
+
+    private void OnEnable()
+    {
+        if (mStarted)
+        {
+            InitData();
+        }
     }
 
     private void InitData()
