@@ -90,7 +90,7 @@ namespace L1
             }
             else
             {
-                if (typeAudio == TYPE_SPEAK_AUDIO.USER)
+                if (type == TYPE_SPEAK_AUDIO.USER)
                 {
                     if (speakAlert)
                     {
@@ -185,22 +185,26 @@ namespace L1
 		/// </summary>
 		private IEnumerator LoadAudioClip(string urlClip, System.Action<bool, TYPE_SPEAK_AUDIO> callback)
         {
+            TYPE_SPEAK_AUDIO requestType = typeAudio;
             // Load it with UnityWebRequest
             using UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip(urlClip, urlClip.EndsWith(".mp3") ? AudioType.MPEG : AudioType.WAV);
             yield return www.SendWebRequest();
 
-            // The clip is stored by the current typeAudio, not by the URL that was requested. If
-            // another button is clicked during the download, the result can land in the other
-            // slot.
-            if (typeAudio == TYPE_SPEAK_AUDIO.USER)
+            if (www.result != UnityWebRequest.Result.Success)
             {
-                // This does not check the request result and never calls the callback parameter,
-                // so the error path in CallbackDownloadAudio is not reached from here.
+                callback?.Invoke(false, requestType);
+                yield break;
+            }
+            callback?.Invoke(true, requestType);
+
+            // The clip is stored by the type that was current when the request started.
+            if (requestType == TYPE_SPEAK_AUDIO.USER)
+            {
                 audioClipUser = DownloadHandlerAudioClip.GetContent(www);
                 if (PanelLessonReportL1.actionSpeakOnClick != null) PanelLessonReportL1.actionSpeakOnClick.Invoke(audioClipUser);
             }
             
-            if (typeAudio == TYPE_SPEAK_AUDIO.DEFAULT)
+            if (requestType == TYPE_SPEAK_AUDIO.DEFAULT)
             {
                 audioClipDefault = DownloadHandlerAudioClip.GetContent(www);
                 if (PanelLessonReportL1.actionSpeakOnClick != null) PanelLessonReportL1.actionSpeakOnClick.Invoke(audioClipDefault);
