@@ -600,7 +600,10 @@ public class L1GameManager : StatusManagerWhilePlayingGame
 				else if (gameType == 101)
 				{
 					GameObject prefabGame = LoadStoryLvl3Game((eGamePlatform)gameType, currentPartAllStep.listStepsId[i], bundleDatapath, gameRoot.transform);
-					listGame.Add(prefabGame);
+					if (prefabGame != null)
+					{
+						listGame.Add(prefabGame);
+					}
 				}
 				else if (gameType >= 200)
 				{
