@@ -63,14 +63,17 @@ public class L1LoadingGameController : MonoBehaviour
 
     void Update()
     {
-        // The timer only grows while offline with the panel shown and is never reset, so short
-        // drops add up; once past 30 s the popup and scene reload fire again on every frame until
-        // the scene changes.
+        // The timer counts continuous offline time while the panel is shown; once past 30 s the
+        // popup and scene reload are requested a single time.
         if (!CheckInternetConnection.CheckConnectionNow() && panelLoading.gameObject.activeSelf){
             timerNetworkError += Time.deltaTime;
-            if (timerNetworkError >= 30f){
+            if (timerNetworkError >= 30f && !isStopDownload){
+                isStopDownload = true;
                 ShowMessageLostInternetConnection();
             }
+        }
+        else{
+            timerNetworkError = 0;
         }
 
         if (currentDownloadGames != null && isStartGetResourcesGame && currentDownloadGames.CheckTotalFiles()){
