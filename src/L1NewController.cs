@@ -72,7 +72,8 @@ public class L1NewController : MonoBehaviour
         }
         // Passes show command 3 to the Win32 ShowWindow for the active window. user32.dll exists
         // only on Windows, so this P/Invoke can run only in a Windows build.
-        ShowWindow(GetActiveWindow(), 3);
+        if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)
+            ShowWindow(GetActiveWindow(), 3);
     }
 
     /// <summary>
@@ -86,7 +87,8 @@ public class L1NewController : MonoBehaviour
         mLessonReportPanel = null;
         listPart.Clear();
         listPart = null;
-        instance = null;
+        if (instance == this)
+            instance = null;
     }
 
     void Start()
