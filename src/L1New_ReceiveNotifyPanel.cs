@@ -113,12 +113,12 @@ public class L1New_ReceiveNotifyPanel : MonoBehaviour
         {
             for (int i = 0; i < L1NewController.instance.listPart.Count; i++)
             {
-                // No break, so the last unfinished part's image and name win, which may differ
-                // from the first one GoToLearn opens.
+                // Stops at the first unfinished part, the same one GoToLearn opens.
                 if (L1NewController.instance.listPart[i].scorePart <= 0)
                 {
                     imgPart.sprite = L1NewController.instance.listPart[i].imgPart.sprite;
                     namePart.text = L1NewController.instance.listPart[i].GetPartName();
+                    break;
                 }
             }
         }
