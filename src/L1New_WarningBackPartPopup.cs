@@ -143,7 +143,8 @@ public class L1New_WarningBackPartPopup : MonoBehaviour
         // Waits for layout so the main item's world position is final; mainTransform is null if no
         // part has status 1.
         yield return new WaitForSeconds(0.1f);
-        CenterChildOnScreen(partChildList.GetComponent<RectTransform>(), mainTransform);
+        if (mainTransform != null)
+            CenterChildOnScreen(partChildList.GetComponent<RectTransform>(), mainTransform);
         yield return new WaitForSeconds(0.2f);
         loadingObj.SetActive(false);
     }
