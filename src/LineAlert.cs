@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Scrolling banner line: each line replays its own slide, and on its first run starts the next
-/// line 4 s later.
+/// line 4 s later unless that line has already started.
 /// </summary>
 public class LineAlert : MonoBehaviour
 {
@@ -36,7 +36,8 @@ public class LineAlert : MonoBehaviour
 
             TaskUtil.Delay(this, () =>
             {
-                objNext.StartRun();
+                if (objNext.mTween == null)
+                    objNext.StartRun();
             }, 4.0f);
             
             return;
