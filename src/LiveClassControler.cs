@@ -172,7 +172,7 @@ public class LiveClassControler : MonoBehaviour
                 {
                     // Playback jumped past this game's ranking time, so every game up to the
                     // current step is hidden and the step moves on. With 3 games at step 2, it
-                    // clamps to 2, so the last game is never passed.
+                    // moves to 3, past the last game, and the ranking step moves with it.
                     int gameCount = listGame.Count;
                     for (int i = 0; i <= mStepGameIndex; i++)
                     {
@@ -183,9 +183,10 @@ public class LiveClassControler : MonoBehaviour
                     }
 
                     mStepGameIndex++;
-                    // The clamp keeps the index valid for listGame, but it also holds the index on
-                    // the last game instead of moving past it.
-                    mStepGameIndex = Mathf.Clamp(mStepGameIndex, 0, gameCount - 1);
+                    // The clamp keeps the index at most the game count, so it can move past the
+                    // last game.
+                    mStepGameIndex = Mathf.Clamp(mStepGameIndex, 0, gameCount);
+                    mStepRankIndex++;
                     return;
                 }
             }
@@ -490,12 +491,14 @@ public class LiveClassControler : MonoBehaviour
                 PanelXepHang.GetComponent<PanelXepHangLiveClass>().ListSao[2].transform.GetChild(0).gameObject.SetActive(true);
             }
         }
-        // The ranking request runs alongside this coroutine. The 3 s wait is what gives it time to
-        // fill rankingLiveClass before step2 reads it.
-        StartCoroutine(APIRequest.instance.ApiGetRankingGameLiveClass(DataManager.Instance.ixtaNixConfig.mIdTopicLiveClass,      
+        // The ranking request runs alongside this coroutine. After the 3 s wait, step1 also waits
+        // for the request to finish before step2 reads rankingLiveClass.
+        mRankingReady = false;
+        var rankingRequest = StartCoroutine(APIRequest.instance.ApiGetRankingGameLiveClass(DataManager.Instance.ixtaNixConfig.mIdTopicLiveClass,      
             DataManager.Instance.ixtaNixConfig.GameIdLiveClass.ToString(), 
             DataManager.Instance.jalnenixKeyProfile.profileid, CallbackApiGetRankingLiveClass));
         yield return new WaitForSeconds(3f);
+        yield return rankingRequest;
         PanelXepHang.GetComponent<PanelXepHangLiveClass>().step1.SetActive(false);
 
         foreach (Transform item in listGameObject.transform)
@@ -507,7 +510,7 @@ public class LiveClassControler : MonoBehaviour
         PanelXepHang.GetComponent<PanelXepHangLiveClass>().step2.SetActive(true);
 
         // Assumes the server returns no more rows than the panel has avatar and name slots.
-        for (int i = 0; i < APIRequest.instance.rankingLiveClass.data.Count; i++)
+        for (int i = 0; mRankingReady && i < APIRequest.instance.rankingLiveClass.data.Count; i++)
         {
             if (APIRequest.instance.rankingLiveClass.data[i].image != null)
             {
@@ -529,8 +532,11 @@ public class LiveClassControler : MonoBehaviour
     {
     }
 
+    private bool mRankingReady;
+
     private void CallbackApiGetRankingLiveClass(bool callback)
     {
+        mRankingReady = callback;
         if (callback == true)
         {
             for (int i = 0; i < APIRequest.instance.rankingLiveClass.data.Count; i++)
