@@ -62,6 +62,7 @@ public class LiveClassController : MonoBehaviour
     private GameObject mPanelDetailTopicLiveClass;
     private DateTime current_time_server;
     private bool _isGetNewListLiveClass;
+    private Coroutine updateTimeServerCoroutine;
 
     private List<InfolLiveClass> lstLiveClassView = new List<InfolLiveClass>();
     /// <summary>
@@ -617,7 +618,11 @@ public class LiveClassController : MonoBehaviour
                 // The server time comes from the first item only; every item is assumed to carry
                 // the same current_time.
                 current_time_server = Convert.ToDateTime(APIRequest.instance.dataListInfoLiveClass.data[0].current_time);
-                StartCoroutine(UpdateTimeServer());
+                if (updateTimeServerCoroutine != null)
+                {
+                    StopCoroutine(updateTimeServerCoroutine);
+                }
+                updateTimeServerCoroutine = StartCoroutine(UpdateTimeServer());
                 BgNotLiveClass.SetActive(false);
                 // Ceiling division: 25 items with PAGE_SIZE 10 give 2, then the remainder 5 bumps
                 // it to 3 pages.
@@ -881,7 +886,7 @@ public class LiveClassController : MonoBehaviour
     /// <summary>
     /// Advances the server clock locally by one second per WaitForSeconds(1) so countdowns need no
     /// further server calls. It runs until the object is destroyed; each successful list reload
-    /// starts another copy, and each copy adds its own second.
+    /// stops the previous copy before starting a new one.
     /// </summary>
     IEnumerator UpdateTimeServer()
     {
@@ -1097,13 +1102,20 @@ public class LiveClassController : MonoBehaviour
     }
 
     /// <summary>
-    /// async void runs the write on a thread-pool task; the request is disposed only after the
-    /// bytes are written, because the handler's data must stay alive until then. Exceptions here
+    /// async void runs the write on a thread-pool task; the handler's data is read on the main
+    /// thread first, and the request is disposed once the write ends. Exceptions here
     /// are not observed by the caller.
     /// </summary>
     private async void SaveImageToDisk(string savePath, UnityWebRequest www)
     {
-        await Task.Run(() => File.WriteAllBytes(savePath, www.downloadHandler.data));
-        www.Dispose();
+        try
+        {
+            byte[] data = www.downloadHandler.data;
+            await Task.Run(() => File.WriteAllBytes(savePath, data));
+        }
+        finally
+        {
+            www.Dispose();
+        }
     }
 }
