@@ -8,6 +8,21 @@ public class LoadImageOnDemand : MonoBehaviour
 
     UnityEngine.UI.ProceduralImage.ProceduralImage proceduralImage;
     UnityEngine.UI.Image image;
+    Texture2D loadedTexture;
+    Sprite loadedSprite;
+
+    private void OnDestroy()
+    {
+        ReleaseLoaded();
+    }
+
+    private void ReleaseLoaded()
+    {
+        if (loadedSprite) Destroy(loadedSprite);
+        if (loadedTexture) Destroy(loadedTexture);
+        loadedSprite = null;
+        loadedTexture = null;
+    }
 
     void OnEnable()
     {
@@ -33,16 +48,20 @@ public class LoadImageOnDemand : MonoBehaviour
         {
             // LoadImage resizes the 1x1 texture, and passing true drops its CPU copy after upload.
             // ReadAllBytes throws if the file is missing.
+            ReleaseLoaded();
             Texture2D tex = new Texture2D(1, 1);
+            loadedTexture = tex;
             tex.LoadImage(System.IO.File.ReadAllBytes(path), true);
 
             if(TryGetComponent(out image))
             {
-                image.sprite = tex.ToSprite();
+                loadedSprite = tex.ToSprite();
+                image.sprite = loadedSprite;
             }
             else if(TryGetComponent(out proceduralImage))
             {
-                proceduralImage.sprite = tex.ToSprite();
+                loadedSprite = tex.ToSprite();
+                proceduralImage.sprite = loadedSprite;
             }
 
             Debug.Log("Load done");
