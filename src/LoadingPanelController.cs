@@ -43,7 +43,9 @@ public class LoadingPanelController : MonoBehaviour
     {
         // Calls user32.dll, so this only works on Windows; 3 is passed as the show command for the
         // active window.
+#if UNITY_STANDALONE_WIN || UNITY_EDITOR_WIN
         ShowWindow(GetActiveWindow(), 3);
+#endif
         mCurrentPartID = DataManager.Instance.getIdPart();
         // Find returns null when the current part id is absent, which makes this line throw.
         if (LessonAndPartIdentity.partIdentity.Find((a) => a.partIdentity == mCurrentPartID).statusDoneResources) {
@@ -80,16 +82,21 @@ public class LoadingPanelController : MonoBehaviour
         if (!CheckInternetConnection.CheckConnectionNow() && panelLoading.gameObject.activeSelf)
         {
             timerNetworkError += Time.deltaTime;
-            // Counts only while the panel is visible and offline; once past 30 s the warning and
-            // failure callback fire again every frame until the connection returns.
+            // Counts only while the panel is visible and offline; each 30 s offline the warning and
+            // failure callback fire once and the timer restarts.
             if (timerNetworkError >= 30f) //Nếu trong 30s không có mạng
             {
+                timerNetworkError = 0;
                 ShowMessageLostInternetConnection();
                 if (gameplayController)
                 {
                     gameplayController.OnDownloadFail_NoInternet(timerLoading);
                 }
             }
+        }
+        else
+        {
+            timerNetworkError = 0;
         }
         // Load timing starts only after the mapper is set, fetching has begun and CheckTotalFiles
         // passes.
@@ -165,8 +172,7 @@ public class LoadingPanelController : MonoBehaviour
     }
 
     /// <summary>
-    /// The loop does not yield between steps, so all tweens are issued in the same frame and the
-    /// last target wins.
+    /// The loop waits for each step's tween to finish before issuing the next one.
     /// </summary>
     protected IEnumerator FakeLoading(bool isSlowNetworkSpeed)
     {
@@ -193,8 +199,9 @@ public class LoadingPanelController : MonoBehaviour
                         value += .01f;
                     }
 
-                    panelLoading._slider.DOValue(value, 2.5f);
+                    Tween stepTween = panelLoading._slider.DOValue(value, 2.5f);
                     panelLoading.FillFake.GetComponent<Image>().DOFillAmount(value, 2.5f);
+                    yield return stepTween.WaitForCompletion();
                 }
             }
             else
@@ -210,8 +217,9 @@ public class LoadingPanelController : MonoBehaviour
                     value += .004f;
                    
 
-                    panelLoading._slider.DOValue(value, 2.5f);
+                    Tween stepTween = panelLoading._slider.DOValue(value, 2.5f);
                     panelLoading.FillFake.GetComponent<Image>().DOFillAmount(value, 2.5f);
+                    yield return stepTween.WaitForCompletion();
                 }
             }
         }
