@@ -534,8 +534,14 @@ public class MGMBannerManager : MonoBehaviour
         using (var www = UnityWebRequestTexture.GetTexture(urlImage))
         {
 
-            await www.SendWebRequest().WithCancellation(cancellationToken);
-            if (www.isDone && !www.isHttpError)
+            try
+            {
+                await www.SendWebRequest().WithCancellation(cancellationToken);
+            }
+            catch (UnityWebRequestException)
+            {
+            }
+            if (www.isDone && !www.isHttpError && !www.isNetworkError)
             {
                 // set texture to 2d sprite
                 Texture myTexture = ((DownloadHandlerTexture)www.downloadHandler).texture;
