@@ -177,6 +177,11 @@ public class MHBLDownloadForce : MonoBehaviour
 
                 StopTrackingDownload();
             }
+            else
+            {
+                MHBLClass.stateDownload = MHBLClass.MHBL_STATE_DOWNLOAD.ERROR;
+                isTrackingTime = false;
+            }
         }
     }
 
@@ -199,12 +204,14 @@ public class MHBLDownloadForce : MonoBehaviour
             {
                 Debug.LogError(e);
                 www.Dispose();
+                if (File.Exists(localPath)) File.Delete(localPath);
                 return false;
             }
 
             if (www.isNetworkError || www.isHttpError)
             {
                 www.Dispose();
+                if (File.Exists(localPath)) File.Delete(localPath);
                 return false;
             }
             else
