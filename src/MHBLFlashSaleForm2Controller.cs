@@ -57,9 +57,9 @@ public class MHBLFlashSaleForm2Controller : MonoBehaviour
         string address = PlayerPrefs.GetString(DataInfo.ADDRESS_MHBL);
         var userId = PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1);
         var token = PlayerPrefs.GetString(DataInfo.KEY_TOKEN, "");
-        // The request is started on this object before it is deactivated on the next lines; Unity
-        // stops coroutines of an inactive object, so the request may not finish.
-        StartCoroutine(APIRequest.instance.ApiBuyPackageV2SaveParent(name, phone, address, "1", "", "", "1",  userId.ToString(), token, "", "", "", "", "yes", UploadAPISuccess));
+        // The request runs on the API object, so deactivating this object on the next lines does
+        // not stop it.
+        APIRequest.instance.StartCoroutine(APIRequest.instance.ApiBuyPackageV2SaveParent(name, phone, address, "1", "", "", "1",  userId.ToString(), token, "", "", "", "", "yes", UploadAPISuccess));
 
         gameObject.SetActive(false);
         onClickCallBackPH?.Invoke(true);
@@ -88,7 +88,7 @@ public class MHBLFlashSaleForm2Controller : MonoBehaviour
         string address = PlayerPrefs.GetString(DataInfo.ADDRESS_MHBL);
         var userId = PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1);
         var token = PlayerPrefs.GetString(DataInfo.KEY_TOKEN, "");
-        StartCoroutine(APIRequest.instance.ApiBuyPackageV2SaveParent(name, phone, address, "1", "", "", "1", userId.ToString(), token, "", "", "", "", "no", UploadAPISuccess));
+        APIRequest.instance.StartCoroutine(APIRequest.instance.ApiBuyPackageV2SaveParent(name, phone, address, "1", "", "", "1", userId.ToString(), token, "", "", "", "", "no", UploadAPISuccess));
         // Order differs from OnChoosePH: here the callback runs before deactivation.
         onClickCallBackPH?.Invoke(false);
         gameObject.SetActive(false);
