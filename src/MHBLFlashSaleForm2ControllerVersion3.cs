@@ -298,7 +298,7 @@ public class MHBLFlashSaleForm2ControllerVersion3 : MonoBehaviour
             string _addressUser = PlayerPrefs.GetString(DataInfo.ADDRESS_MHBL);
             int user_id_string = PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1);
             string token = PlayerPrefs.GetString(DataInfo.KEY_TOKEN, "");
-            // Shows the waiting indicator first; only the success path in the callback hides it.
+            // Shows the waiting indicator first; the callback hides it.
             DataManager.Instance.SendRegisterApiBuyPackageV2(_nameUser, _phoneUser, _addressUser, _age,
                 user_id_string.ToString(),
                 token,
@@ -312,7 +312,7 @@ public class MHBLFlashSaleForm2ControllerVersion3 : MonoBehaviour
     }
 
     /// <summary>
-    /// On failure the waiting indicator stays and no step is shown.
+    /// On failure the waiting indicator is hidden and the confirm step stays open for another try.
     /// </summary>
     void UploadSucessCallBack(bool isSuccess)
     {
@@ -326,6 +326,10 @@ public class MHBLFlashSaleForm2ControllerVersion3 : MonoBehaviour
             NavigateStep(false, false, false, false);
             WaitingCycle.HideCycle();
             PopupSuccess.SetActive(true);
+        }
+        else
+        {
+            WaitingCycle.HideCycle();
         }
     }
 
