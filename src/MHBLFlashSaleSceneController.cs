@@ -166,6 +166,10 @@ public class MHBLFlashSaleSceneController : MonoBehaviour
             {
                 StartCoroutine(LoadBundleMHBL(filePath));
             }
+            else
+            {
+                LoadBackUpFromLocal();
+            }
         }
         else
         {
