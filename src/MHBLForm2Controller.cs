@@ -422,6 +422,12 @@ public class MHBLForm2Controller : MonoBehaviour
                 {
                     DataManager.Instance.SendRegisterApiBuyPackageV2(nameRegister, phoneRegister, addressRegister, age, idUser.ToString(), tokenUser, UploadSucessCallBack);
                 }
+                else
+                {
+                    NavigateStep(false, false, false, false);
+                    WaitingCycle.HideCycle();
+                    PopupSuccess.SetActive(true);
+                }
 
             }
         }
@@ -445,6 +451,12 @@ public class MHBLForm2Controller : MonoBehaviour
                 if (FlashSale.isFlashSale() || NonVipInstall.isNone() || Define.isUserVip())
                 {
                     DataManager.Instance.SendRegisterApiBuyPackageV2(nameRegister, phoneRegister, addressRegister, age, idUser.ToString(), tokenUser, UploadSucessCallBack);
+                }
+                else
+                {
+                    NavigateStep(false, false, false, false);
+                    WaitingCycle.HideCycle();
+                    PopupSuccess.SetActive(true);
                 }
             }
             else
