@@ -27,8 +27,16 @@ public class MHBLForm2MathController : MonoBehaviour
 
     string ageInput;
     int numInput;
+    Vector3 formScale;
+
+    private void Awake()
+    {
+        formScale = this.transform.localScale;
+    }
+
     private void OnEnable()
     {
+        this.transform.localScale = formScale;
         PopupSuccess.SetActive(false);
 
         // Every enable starts again at the type-user step.
@@ -108,6 +116,10 @@ public class MHBLForm2MathController : MonoBehaviour
         if (isSuccess)
         {
             this.gameObject.SetActive(false);
+        }
+        else
+        {
+            this.transform.localScale = formScale;
         }
     }
 
