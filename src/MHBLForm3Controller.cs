@@ -116,11 +116,11 @@ public class MHBLForm3Controller : MonoBehaviour
         }
 
         System.DateTime currentDate = System.DateTime.Now;
-        // These are complements and do not borrow: at 10:30:15 they show 14:30:45, not 13:29:45,
-        // and at the start of a minute seconds shows 60.
-        int hour = 24 - currentDate.Hour;
-        int minutes = 60 - currentDate.Minute;
-        int seconds = 60 - currentDate.Second;
+        // Time left until local midnight: at 10:30:15 this shows 13:29:45.
+        System.TimeSpan left = currentDate.Date.AddDays(1) - currentDate;
+        int hour = (int)left.TotalHours;
+        int minutes = left.Minutes;
+        int seconds = left.Seconds;
         if (txtHour)
         {
             txtHour.text = hour.ToString("00");
