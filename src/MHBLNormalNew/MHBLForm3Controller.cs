@@ -31,6 +31,7 @@ namespace MHBLNormalNew
         private string ageInput;
         private int numInput;
         private int ageFinal;
+        private int _pendingCheckId;
         /// <summary>
         /// Replaced from config in ReadConfigAge on each enable; an unparsable part becomes 0.
         /// </summary>
@@ -128,7 +129,9 @@ namespace MHBLNormalNew
                 {
                     // All checks run after 0.5 seconds, so input typed in that time still counts.
                     // BlockInput is only set inside the delay.
+                    int checkId = ++_pendingCheckId;
                     TaskUtil.Delay(this, () => {
+                        if (checkId != _pendingCheckId) return;
                         MHBLClass.mhbl2Form23 = MHBLClass.MHBL2_FORM23.Form3_finish;
                         MHBLClass.Tracking_Normal_MHBL2_Form23();
 
