@@ -267,10 +267,8 @@ namespace MHBLNormalNew
                 return;
             }
 
-            // Address is required here even when the address panel is hidden;
-            // CheckShowInputKeyBoard clears it in that mode, so a hidden empty address blocks
-            // submission.
-            if (string.IsNullOrEmpty(_ipfAddress.text))
+            // Address is required only when the address panel is shown.
+            if (MHBLClass.IS_ON_MHBL2_FORM1_ADDRESS && string.IsNullOrEmpty(_ipfAddress.text))
             {
                 OpenInputKeyBoardDevice(false, false, true);
                 _errorName.SetActive(false);
@@ -524,8 +522,8 @@ namespace MHBLNormalNew
                 }
                 else
                 {
-                    // With the address flag off, the address is forced empty; OnRegister still
-                    // requires it.
+                    // With the address flag off, the address is forced empty; OnRegister does not
+                    // require it.
                     _ipfAddress.text = string.Empty;
                 }
             }
