@@ -275,11 +275,14 @@ namespace MHBLNormalNew
                 _cancellationTokenSource = new CancellationTokenSource();
                 var isSave = await SaveFile(bundleURL, pathBundle).AttachExternalCancellation(_cancellationTokenSource.Token);
 
-                // On a failed download nothing loads, so the loading screen remains and no backup
-                // is shown.
+                // On a failed download the built-in backup is loaded instead.
                 if (isSave)
                 {
                     StartCoroutine(LoadBundleMHBL(pathBundle));
+                }
+                else
+                {
+                    LoadBackUpFromLocal();
                 }
             }
             else
