@@ -148,6 +148,7 @@ public class MarketGamesLoader : MonoBehaviour
             timerNetworkError += Time.deltaTime;
             if (timerNetworkError >= 30.0f)
             {
+                timerNetworkError = 0.0f;
                 ShowMessageLostInternetConnection();
             }
         }
@@ -196,9 +197,11 @@ public class MarketGamesLoader : MonoBehaviour
                         tmpFakeSlider += 0.01f;
                     }
 
-                    panelLoading._slider.DOValue(tmpFakeSlider, 2.5f);
+                    Tween sliderTween = panelLoading._slider.DOValue(tmpFakeSlider, 2.5f);
 
                     panelLoading.FillFake.GetComponent<Image>().DOFillAmount(tmpFakeSlider, 2.5f);
+
+                    yield return sliderTween.WaitForCompletion();
                 }
             }
             else
