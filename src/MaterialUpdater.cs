@@ -40,9 +40,9 @@ public struct MaterialUpdater
                 }
                 if (particleSystem.trailMaterial != null)
                 {
-                    // This looks up the trail shader by the material name rather than the shader
+                    // This looks up the trail shader by the shader
                     // name.
-                    particleSystem.trailMaterial.shader = Shader.Find(particleSystem.trailMaterial.name);
+                    particleSystem.trailMaterial.shader = Shader.Find(particleSystem.trailMaterial.shader.name);
                 }
             }
             else if (Shader.Find(renderer.sharedMaterial.shader.name))
