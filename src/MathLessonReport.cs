@@ -387,6 +387,8 @@ public class MathLessonReport : MonoBehaviour
                             // the gate after 15 seconds.
                             StopCoroutine(showReportVideo);
                         }
+                        PopupSeeMore.SetActive(false);
+                        PopupSeeMore.transform.localScale = Vector3.one;
                         MathManager.instance.ShowFreeUserGateToMHBL();
                         Instance.jalnenixMathConfig.sourceToMathMHBL = SOURCE_TO_MATH_MHBL.reportMathCTA;
                         UsingFirebaseAnalytic.instance.FreeUserMathPopupClick(Instance.jalnenixMathConfig.sourceToMathMHBL.ToString());
