@@ -149,7 +149,10 @@ public class MathManager : MonoBehaviour
         ScreenRotate();
 
         SoundManager.instance.ChangeMusicEn();
-        ShowWindow(GetActiveWindow(), 3);
+        if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)
+        {
+            ShowWindow(GetActiveWindow(), 3);
+        }
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
         // Unity ignores targetFrameRate while vSyncCount is non-zero. A value of 2 presents every
         // second vertical blank.
@@ -723,7 +726,7 @@ public class MathManager : MonoBehaviour
         {
             // Second pass: a lesson whose predecessor is finished while it is not gets unlocked
             // and becomes current. If several match, the last one wins.
-            for (int i = 0; i < APIRequest.instance.dataUnitMath.data[0].lessons.Count - 1; i++)
+            for (int i = 0; i < count - 1; i++)
             {
                 int idLesson = APIRequest.instance.dataUnitMath.data[0].lessons[i].id;
                 int idLessonNext = APIRequest.instance.dataUnitMath.data[0].lessons[i + 1].id;
@@ -760,7 +763,7 @@ public class MathManager : MonoBehaviour
             // lesson had no slot on the map.
             MathLesson _lesson = mathLessons.Find(x => x.idLesson.Equals(DataManager.Instance.getIdLesson()));
 
-            if (!PlayerPrefs.HasKey(DataInfo.KEY_ID_LEVEL_START_WEEK_MATH))
+            if (_lesson != null && !PlayerPrefs.HasKey(DataInfo.KEY_ID_LEVEL_START_WEEK_MATH))
             {
                 if (!(DataManager.Instance.jalnenixMathConfig.isLevel1Lesson1
                         && DataManager.Instance.jalnenixMathConfig.isLesson1))
