@@ -45,8 +45,8 @@ public class MathVideoPlayer : MonoBehaviour
         }
 
         ShowControlButton(false);
-        // Cached once here. If frameCount or frameRate are not known yet, this is 0, and Update
-        // then leaves the slider alone.
+        // Cached here. If frameCount or frameRate are not known yet, this is 0, and Update
+        // reads it again once the player is prepared.
         video_duration = Duration;
         btnPlayVideo.sprite = spVideoPause;
         isPlaying = false;
@@ -144,6 +144,10 @@ public class MathVideoPlayer : MonoBehaviour
     }
     private void Update()
     {
+        if (video_duration == 0 && videoPlayer.isPrepared)
+        {
+            video_duration = Duration;
+        }
 
         if (video_duration != 0)
         {
