@@ -56,7 +56,12 @@ public class MathVocabularyReport : MonoBehaviour
         {
             yield return www.SendWebRequest();
 
-            // This runs even if the request failed. No result check is made before GetContent.
+            // Stop here when the request failed, so no clip is read, cached or handed on.
+            if (!string.IsNullOrEmpty(www.error))
+            {
+                Debug.LogWarning("Audio clip could not be loaded: " + www.error);
+                yield break;
+            }
             audioClip = DownloadHandlerAudioClip.GetContent(www);
             MathLessonReport.actionVocabularyOnClick?.Invoke(audioClip);
         }
