@@ -60,11 +60,15 @@ public class MiniGamePart : MonoBehaviour, ILessionPart
         mDownloadResult = new NativeArray<int>(1, Allocator.Persistent);
 
         mDownloadJob.mResult = mDownloadResult;
+        mDownloadJob.inStr = new NativeArray<byte>(System.Text.Encoding.ASCII.GetBytes(dataUrl), Allocator.TempJob);
+        mDownloadJob.outStr = new NativeArray<byte>(mDownloadJob.inStr.Length, Allocator.TempJob);
 
         JobHandle handle = mDownloadJob.Schedule();
         handle.Complete();
 
         mDownloadResult.Dispose();
+        mDownloadJob.inStr.Dispose();
+        mDownloadJob.outStr.Dispose();
     }
 
     IEnumerator DownLoadData()
