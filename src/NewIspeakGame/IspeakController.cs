@@ -257,7 +257,8 @@ namespace NewIspeakGame {
 						Debug.Log("Btn Record is Null");
                     }
 				}
-				MiniGameFrameWork.EduMiniGame gameMinigame = GameObject.Find("MiniGame").GetComponent<MiniGameFrameWork.EduMiniGame>();
+				GameObject miniGameObj = GameObject.Find("MiniGame");
+				MiniGameFrameWork.EduMiniGame gameMinigame = miniGameObj != null ? miniGameObj.GetComponent<MiniGameFrameWork.EduMiniGame>() : null;
 				// When no EduMiniGame is found, -1 is passed as the game id.
 				voiceKids.InitDataVoiceKid(mRecordBtn, this.mIspeakText, gameMinigame == null ? -1 : gameMinigame.GetGameID());
 				// Recording length is 7 s, matching the 7 s wait below that ends in Timeout.
