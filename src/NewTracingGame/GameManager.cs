@@ -97,9 +97,9 @@ namespace NewTracingGame
             pathWay = new List<Vector3>();
             
             // Counter-scales the path object by the canvas scale so path lengths and arrow spacing
-            // are measured in world units; the y axis is divided by the scale squared.
+            // are measured in world units; both axes are divided by the same scale.
             float parentCanvasScale = GetParentCanvas().GetComponent<RectTransform>().transform.localScale.x;
-            pathCreator.GetComponent<RectTransform>().transform.localScale = new Vector3(1f / parentCanvasScale, 1f / (parentCanvasScale * parentCanvasScale), 1f);
+            pathCreator.GetComponent<RectTransform>().transform.localScale = new Vector3(1f / parentCanvasScale, 1f / parentCanvasScale, 1f);
 
             space = new GameObject();
             space.AddComponent<RectTransform>();
