@@ -73,7 +73,7 @@ public class ObjectPooler : MonoBehaviour {
         {
             if (!pooledObjects[i].activeInHierarchy)
             {
-                if (pooledObjects[i].name == name)
+                if (pooledObjects[i].name == name || pooledObjects[i].name == name + "(Clone)")
                 {
                     return pooledObjects[i];
                 }
@@ -81,7 +81,7 @@ public class ObjectPooler : MonoBehaviour {
         }
         foreach (ObjectPoolItem item in itemsToPool)
         {
-            if (item.objectToPool.name == name)
+            if (item.objectToPool.name == name || item.objectToPool.name + "(Clone)" == name)
             {
                 if (item.shouldExpand)
                 {
