@@ -365,6 +365,10 @@ public class PanelAccountDetail : MonoBehaviour
         }
         else if (DataManager.Instance.jalnenixKeyBool.isReview)
         {
+                TaskUtil.Delay(this, () =>
+                {
+                    ShowLoading(false);
+                }, 0.5f);
                 Instantiate(PanelDangKyMuaPrefabIsReview, gameObject.transform);
                 UsingFirebaseAnalytic.instance.IAP(chanel);
         }
@@ -925,12 +929,12 @@ public class PanelAccountDetail : MonoBehaviour
 
     /// <summary>
     /// The buy button and the Pro button are mutually exclusive. This runs after InitData's Indo
-    /// check, so it can show btnBuyRegister again on Indo builds.
+    /// check and keeps btnBuyRegister hidden on Indo builds.
     /// </summary>
     private void ShowJalnenixPro()
     {
         btnJalnenixPro.SetActive(ZalleBex.MHBLJalnenixPro.isShowOnParentSetting());
-        btnBuyRegister.SetActive(!btnJalnenixPro.activeSelf);
+        btnBuyRegister.SetActive(!btnJalnenixPro.activeSelf && !Define.isIndoVersion());
     }
 
     public void BackToHome()
