@@ -97,6 +97,11 @@ public class PanelLoading : MonoBehaviour, IPointerDownHandler
 
     public void OnPointerDown(PointerEventData eventData)
     {
+        if (!_HeartParent)
+        {
+            _HeartParent = new GameObject("HeartParent");
+        }
+
         var clone = Instantiate(HeartFrefab, _HeartParent.transform);
         // Z of 10 places the heart 10 units in front of the main camera, which is needed for
         // ScreenToWorldPoint to give a visible position with a perspective camera.
