@@ -168,9 +168,12 @@ public class PanelSticker : MonoBehaviour
                 }
             }
 
-            // Runs only after the list succeeded, so a failed request leaves the loading overlay
-            // on.
+            // Runs only after the list succeeded; a failed request just hides the loading overlay.
             InitData();
+        }
+        else
+        {
+            EnableLoading(false);
         }
     }
     private void InitData()
