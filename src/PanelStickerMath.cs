@@ -48,8 +48,8 @@ public class PanelStickerMath : MonoBehaviour
         instance = this;
     }
     /// <summary>
-    /// The loading overlay stays on until InitData, so it is never hidden if the topic request
-    /// fails.
+    /// The loading overlay stays on until InitData, or until the topic request reports a
+    /// failure.
     /// </summary>
     void Start()
     {
@@ -96,6 +96,10 @@ public class PanelStickerMath : MonoBehaviour
                 }
             }
             InitData();
+        }
+        else
+        {
+            EnableLoading(false);
         }
     }
 
