@@ -155,9 +155,14 @@ public class PanelUnitIconsController : MonoBehaviour {
         if(string.IsNullOrEmpty(DataManager.Instance.jalnenixKeyString.verisonSuggestApp))
             return;
 
-        // This is an ordinal string comparison, not a numeric one: "1.10" sorts below "1.9", so
-        // multi-digit parts can compare the wrong way.
-        int isHigherVer = DataManager.Instance.jalnenixKeyString.verisonSuggestApp.CompareTo(Application.version);
+        // When both versions parse they are compared part by part as numbers, so "1.10" is above
+        // "1.9"; otherwise it falls back to a string comparison.
+        int isHigherVer;
+        Version suggestVer, appVer;
+        if(Version.TryParse(DataManager.Instance.jalnenixKeyString.verisonSuggestApp, out suggestVer) && Version.TryParse(Application.version, out appVer))
+            isHigherVer = suggestVer.CompareTo(appVer);
+        else
+            isHigherVer = DataManager.Instance.jalnenixKeyString.verisonSuggestApp.CompareTo(Application.version);
         iconUpdateApp.SetActive(isHigherVer > 0 ? true : false);
     }
 
