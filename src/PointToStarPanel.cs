@@ -99,6 +99,7 @@ public class PointToStarPanel : MonoBehaviour
 
     private void GetPointAndCalculate()
     {
+        currentStarsNumber = 0;
         if (APIRequest.instance.profileUser != null && APIRequest.instance.profileUser.data != null)
         {
             var levelID = DataManager.Instance.getIdLevel();
@@ -142,8 +143,7 @@ public class PointToStarPanel : MonoBehaviour
                         }
                     }
 
-                    // If nothing is found, currentStarsNumber keeps its previous value and is not
-                    // reset to 0.
+                    // If nothing is found, currentStarsNumber stays at 0.
                     if (starsCollection.Count > 0)
                     {
                         currentStarsNumber = starsCollection.Values.Sum();
