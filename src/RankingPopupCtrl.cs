@@ -22,6 +22,7 @@ public class RankingPopupCtrl : MonoBehaviour
     public void OnEnter(int rank,int star)
     {
         int totalRank = mRankingPanel.transform.childCount;
+        fakeRankCounter = 0;
         for (int i = 1; i < totalRank; i++)
         {
             GameObject rankItem = mRankingPanel.gameObject.transform.GetChild(i).gameObject;
@@ -38,8 +39,8 @@ public class RankingPopupCtrl : MonoBehaviour
             {
                 rankItem.transform.Find("RankTxt").gameObject.GetComponent<Text>().text = i.ToString();
                 rankItem.transform.Find("RankTxt").gameObject.GetComponent<Text>().color = Color.white;
-                // The counter is never reset, so only the first three other rows get a name and
-                // icon; on a second call those rows keep whatever text they already had.
+                // The counter restarts on each call, so only the first three other rows get a name
+                // and icon.
                 switch (fakeRankCounter)
                 {
                     case 0:
