@@ -139,7 +139,7 @@ namespace ReferralSocial
             // finished or the capture can come out incomplete.
             yield return new WaitForEndOfFrame();
             // RGB24 has no alpha channel, so the PNG written below is always opaque.
-            Texture2D ss = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
+            ss = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
             ss.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
             // Apply uploads the read pixels to the GPU; the sprite built from this texture below
             // would not show them without it.
@@ -169,7 +169,7 @@ namespace ReferralSocial
         #region NativeShareForAll
         public static void ReleaseMemory()
         {
-            // Destroys the static ss texture, not the local one created in TakeScreenshotAndShare.
+            // Destroys the static ss texture created in TakeScreenshotAndShare.
             UnityEngine.Object.Destroy(ss);
 
             // The path is left as it is after deletion, so a second call tries to delete the same
