@@ -836,6 +836,7 @@ namespace ReferralSocial{
             // Only the direct-list pop-up is destroyed here. It is not destroyed in the callback,
             // so on iOS with source 0 the callback may try to destroy it as well.
             if(Referral.isOpenListAndroidNow){
+                Referral.isOpenListAndroidNow = false;
                 Destroy(this.gameObject);
             }
 
