@@ -34,6 +34,7 @@ public class ReportPopupForFreeUserMath : MonoBehaviour
         {
             DataManager.Instance.jalnenixState.channelMHBLFromAnother = CHANNEL_TO_MHBL_FROM_SCENE.MATH;
         }
+        Vector3 shownScale = transform.localScale;
         transform.localScale = Vector3.zero;
         UsingFirebaseAnalytic.instance.FreeUserMathPopupClick(DataManager.Instance.jalnenixMathConfig.sourceToMathMHBL.ToString());
         WaitingCycle.WaitingForResponse(null);
@@ -43,6 +44,7 @@ public class ReportPopupForFreeUserMath : MonoBehaviour
             WaitingCycle.HideCycle();
             // Hidden only after the gate is shown, keeping the object around for reuse.
             gameObject.SetActive(false);
+            transform.localScale = shownScale;
         },.5f);
     }
 
