@@ -190,7 +190,7 @@ public class SongPanelController : MonoBehaviour
 
     /// <summary>
     /// Only the first group being non-empty hides tabs; a single empty group also hides them. With
-    /// more groups, tabs stay only when another group has items and the first tab is selected.
+    /// more groups, tabs stay when another group has items or a later tab is selected.
     /// </summary>
     private bool CanHideTabs()
     {
@@ -219,6 +219,10 @@ public class SongPanelController : MonoBehaviour
                         return false;
                     }
                 }
+            }
+            else
+            {
+                return false;
             }
         }
 
