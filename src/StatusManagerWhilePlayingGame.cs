@@ -1878,9 +1878,14 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
         SoundManager.instance.StopfxSource();
         Caching.ClearCache();
         StartCoroutine(DelayTime());
-        DataManager.Instance.jalnenixState.stateGame = STATE_GAME.QUIT;
-        OnUserQuitPart();
-        FullScreen.instance.ShowPortraid();
+        // Only the base OnClickQuitGame moves on to the next step of an extra game; L1GameManager's
+        // always leaves the scene.
+        if (!IsUpPointExtraGames() || this is L1GameManager)
+        {
+            DataManager.Instance.jalnenixState.stateGame = STATE_GAME.QUIT;
+            OnUserQuitPart();
+            FullScreen.instance.ShowPortraid();
+        }
     }
 
     private IEnumerator DelayTime()
