@@ -253,13 +253,14 @@ public class StickerManager
     }
 
     /// <summary>
-    /// Returns null when no topic contains the id; a topic with a null stickers list throws here,
-    /// unlike GetTopicDetail.
+    /// Returns null when no topic contains the id; a topic with a null stickers list is skipped,
+    /// as in GetTopicDetail.
     /// </summary>
     public string GetStickerUrlById(int id)
     {
         foreach (DataListStickerTopic item in APIRequest.instance.dataListStickerTopic)
         {
+            if (item.stickers == null) continue;
             foreach (Sticker sticker in item.stickers)
             {
                 if (sticker.id == id)
@@ -299,6 +300,7 @@ public class StickerManager
     {
         foreach (DataListStickerTopic item in APIRequest.instance.listStickerTopicsMath)
         {
+            if (item.stickers == null) continue;
             foreach (Sticker sticker in item.stickers)
             {
                 if (sticker.id == id)
