@@ -150,6 +150,10 @@ public class StickerPanelController : MonoBehaviour
 
             ShowPopupFullSticker();
         }
+        else
+        {
+            EnableLoading(false);
+        }
     }
 
     private void GetItemFromPooling(int sizeOfItems)
