@@ -52,10 +52,13 @@ public class StickerParentGate : MonoBehaviour
         int _randomText_3 = UnityEngine.Random.Range(0, 10);
         listDA.Add(_randomText_3);
         TextNum_3.text = ChangeNumToText(_randomText_3);
-        // Keypad buttons are matched by GameObject name. Listeners are added on every OnEnable and
-        // never removed, so re-enabling the gate adds another listener to each button.
+        // Keypad buttons are matched by GameObject name. Runtime listeners are cleared before being
+        // added on every OnEnable, so re-enabling the gate does not add another listener to each button.
         foreach (Transform item in Input.transform)
         {
+            Button _btn = item.GetComponent<Button>();
+            if (_btn != null)
+                _btn.onClick.RemoveAllListeners();
             if (item.name == "1")
                 item.GetComponent<Button>().onClick.AddListener(() => { UserInput(1); });
             if (item.name == "2")
@@ -81,6 +84,7 @@ public class StickerParentGate : MonoBehaviour
             if (item.name == "OK")
                 item.GetComponent<Button>().onClick.AddListener(() => { Oke(); });
         }
+        btnBack.onClick.RemoveAllListeners();
         btnBack.onClick.AddListener(() =>
         {
             SoundManager.instance.musicSource.clip = null;
