@@ -50,7 +50,10 @@ public class StoryDetailPanel : MonoBehaviour
     {
         // Win32 calls on the active window with show-command 3 (maximize); user32.dll exists only
         // on Windows.
-        ShowWindow(GetActiveWindow(), 3);
+        if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)
+        {
+            ShowWindow(GetActiveWindow(), 3);
+        }
     }
     void Start()
     {
