@@ -451,6 +451,8 @@ namespace StoryGame
 		private void HandlerScoreVoidKidsAPI(VoiceKidsAPIData voiceKidsAPIData)
         {
 			mAudioClipRecord = null;
+			if (mReceivedPoint) return;
+			mReceivedPoint = true;
 			if (voiceKidsAPIData != null)
             {
 				Debug.Log($"HandlerScoreVoidKidsAPI: {JsonUtility.ToJson(voiceKidsAPIData)}");
@@ -463,9 +465,9 @@ namespace StoryGame
 				mScore = 0;
             }
 
-			// On this path mReceivedPoint is not set and the coroutine handle is not kept, so
-			// CancleAllTask cannot stop this coroutine.
-			StartCoroutine(CaculateResult());
+			// On this path mReceivedPoint marks the result as taken and the coroutine handle is
+			// kept, so CancleAllTask can stop this coroutine.
+			mCaculatePointSlave = StartCoroutine(CaculateResult());
 		}
 		#endregion
 		private void StopSpeaking()
@@ -539,7 +541,7 @@ namespace StoryGame
 					ShowStarEffect(2);
 					resultNum = 2;
 				}
-				StartCoroutine(EndReadingPart(resultNum));
+				mCaculatePointSlave = StartCoroutine(EndReadingPart(resultNum));
 			}
 			else
 			{
@@ -558,11 +560,11 @@ namespace StoryGame
 				if (mNumOfRetry == 0)
 				{
 					mNumOfRetry = mNumOfRetry + 1;
-					StartCoroutine(RetryTurn());
+					mCaculatePointSlave = StartCoroutine(RetryTurn());
 				}
 				else
 				{
-					StartCoroutine(EndReadingPart(resultNum));
+					mCaculatePointSlave = StartCoroutine(EndReadingPart(resultNum));
 				}
 			}
 		}
@@ -849,6 +851,7 @@ namespace StoryGame
 				mSmartTeacher?.StopListion();
 			}
 			mTextFocusCtrl.ClearFocus();
+			mReceivedPoint = true;
 			if (mCaculatePointSlave != null)
 			{
 				StopCoroutine(mCaculatePointSlave);
