@@ -80,10 +80,17 @@ namespace StoryGame
                 att.mWord = mListWords[i];
                 if (usingManual)
                 {
-                    // Start times are spread evenly over 80% of the audio. For example, 5 words
-                    // over 10 s start at 0, 1.6, 3.2, 4.8 and 6.4 s. The parsed FocusTimeConfig is
-                    // not read here.
-                    att.mPlayTime = (((float)i / (float)numOfCount) * audioLengh) * 0.8f;
+                    // Start times come from the parsed FocusTimeConfig. Words without an entry are
+                    // spread evenly over 80% of the audio. For example, 5 words over 10 s start at
+                    // 0, 1.6, 3.2, 4.8 and 6.4 s.
+                    if (mFocusData != null && mFocusData.FocusTimeConfig != null && i < mFocusData.FocusTimeConfig.Count)
+                    {
+                        att.mPlayTime = mFocusData.FocusTimeConfig[i];
+                    }
+                    else
+                    {
+                        att.mPlayTime = (((float)i / (float)numOfCount) * audioLengh) * 0.8f;
+                    }
                 }
                 else
                 {
@@ -109,7 +116,7 @@ namespace StoryGame
                 {
                     if (listFocus[i] == false)
                     {
-                        buildString = buildString + "<color=#13c6f8>" + mListAttribute[i].mWord + "</color> ";
+                        buildString = buildString + mListAttribute[i].mWord + " ";
                     }
                     else
                     {
