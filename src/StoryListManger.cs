@@ -34,6 +34,7 @@ public class StoryListManger : MonoBehaviour, ICategory
     public int maxPoolSize = 16;
     private int currentActivePool = 0;
     private List<GameObject> itemPool;
+    private readonly Dictionary<GameObject, string> thumbnailPaths = new Dictionary<GameObject, string>();
     private int currentPage = 1;
 
     // this variable stores the index of current LevelPage
@@ -200,6 +201,7 @@ public class StoryListManger : MonoBehaviour, ICategory
         UsingFirebaseAnalytic.instance.JalnenixCategoryStoryList();
         dataIndex = index; //Cache to use later
         ctgType = type;
+        initialized = false;
         levelButtonsParent.DestroyAllChildren();
 
         OnOffButtonsGroup levelButtonsGroup = levelButtonsParent.GetComponent<OnOffButtonsGroup>();
@@ -236,6 +238,7 @@ public class StoryListManger : MonoBehaviour, ICategory
                 levelButtonsParent.GetChild(i).SetSiblingIndex(levelButtonsParent.GetChild(i).GetComponent<LevelButton>().levelID);
             }
             // Press the saved level's button to activate that level
+            if (startLevel >= levelsInCategory.Count) startLevel = 0;
             levelButtonsParent.GetChild(startLevel).GetComponent<Button>().onClick.Invoke();
             // Delayed 0.1 s of unscaled time so the content load follows the button-group switch.
             StartCoroutine(DelayLoadLevel(startLevel));
@@ -296,8 +299,10 @@ public class StoryListManger : MonoBehaviour, ICategory
                     localPath = Application.persistentDataPath + fn;
                 }
 
+                thumbnailPaths[item] = localPath;
                 if (File.Exists(localPath))
                 {
+                    if (item.GetComponent<ProceduralImage>().sprite != null) Destroy(item.GetComponent<ProceduralImage>().sprite.texture);
                     var thumbnailTexture = new Texture2D(1, 1);
                     thumbnailTexture.LoadImage(File.ReadAllBytes(localPath));
                     item.GetComponent<ProceduralImage>().sprite = thumbnailTexture.ToSprite();
@@ -343,8 +348,10 @@ public class StoryListManger : MonoBehaviour, ICategory
                 {
                     localPath = Application.persistentDataPath + fn;
                 }
+                thumbnailPaths[item] = localPath;
                 if (File.Exists(localPath))
                 {
+                    if (item.GetComponent<ProceduralImage>().sprite != null) Destroy(item.GetComponent<ProceduralImage>().sprite.texture);
                     var thumbnailTexture = new Texture2D(1, 1);
                     thumbnailTexture.LoadImage(File.ReadAllBytes(localPath));
                     item.GetComponent<ProceduralImage>().sprite = thumbnailTexture.ToSprite();
@@ -373,7 +380,7 @@ public class StoryListManger : MonoBehaviour, ICategory
             {
                 itemPool[i].SetActive(false);
                 // Hidden cells free their thumbnail texture, since each fill creates a new one.
-                Destroy(itemPool[i].GetComponent<ProceduralImage>().sprite.texture);
+                if (itemPool[i].GetComponent<ProceduralImage>().sprite != null) Destroy(itemPool[i].GetComponent<ProceduralImage>().sprite.texture);
                 itemPool[i].GetComponent<ProceduralImage>().sprite = null;
             }
         }
@@ -404,9 +411,16 @@ public class StoryListManger : MonoBehaviour, ICategory
             // On failure the cell keeps its previous sprite.
             if (!www.isNetworkError && !www.isHttpError)
             {
+                if (!thumbnailPaths.ContainsKey(target) || thumbnailPaths[target] != localPath) yield break;
+                if (target.GetComponent<ProceduralImage>().sprite != null) Destroy(target.GetComponent<ProceduralImage>().sprite.texture);
                 var thumbnailTexture = new Texture2D(1, 1);
                 thumbnailTexture.LoadImage(File.ReadAllBytes(localPath));
                 target.GetComponent<ProceduralImage>().sprite = thumbnailTexture.ToSprite();
+            }
+            else
+            {
+                www.downloadHandler.Dispose();
+                if (File.Exists(localPath)) File.Delete(localPath);
             }
         }
     }
