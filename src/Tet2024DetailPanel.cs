@@ -108,9 +108,9 @@ public class Tet2024DetailPanel : MonoBehaviour
 				int id = item.GetStickerID();
 				if (id >= 0)
 				{
-					// The server returns a dictionary keyed by the id as a string, so an id
-					// missing from the data throws here.
-					float[] positions = dataSetting.data[id.ToString()]; // Đặt giá trị theo chuỗi vì không biết các đặt trường tương tác từ backend
+					// The server returns a dictionary keyed by the id as a string; an id
+					// missing from the data is skipped here.
+					if (!dataSetting.data.TryGetValue(id.ToString(), out float[] positions)) continue; // Đặt giá trị theo chuỗi vì không biết các đặt trường tương tác từ backend
 					// Entries need at least x and y; the saved format also carries a third value
 					// of 0.
 					if (positions.Length >= 2)
