@@ -227,7 +227,7 @@ public class Tet2024EventManager
             // owned there are 13 candidates and randomPos is 0 to 12.
             var subList = originalListID.Except(localProfile.dataEvent).ToList();
             int randomPos = Random.Range(0, subList.Count);
-            unlockedId = subList[randomPos];
+            unlockedId = subList.Count > 0 ? subList[randomPos] : 99;
         }
 
         Sub1Value();
