@@ -125,11 +125,12 @@ public class ThemeController
     }
     
     /// <summary>
-    /// The completed URL is saved and the bundle is loaded without checking result, so a failed
-    /// download still marks the URL as done.
+    /// The completed URL is saved and the bundle is loaded only when result is true, so a failed
+    /// download is not marked as done.
     /// </summary>
     private void FinishedDownloading(bool result, string fileLocalPath, int assetID)
     {
+        if (!result) return;
         string bundleURL = SetURLBundle(APIRequest.instance.themeInApp.data.themeUrl);
         FileBasedPrefs.SetString(DataInfo.KEY_GET_THEME_DONE, bundleURL);
         
