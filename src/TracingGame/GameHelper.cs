@@ -174,6 +174,7 @@ namespace TracingGame
             while (Points.Count % 4 != 0)
             {
                 GameObject emptyObj = new GameObject();
+                emptyObj.AddComponent<RectTransform>();
                 emptyObj.transform.SetParent(this.transform.parent);
                 emptyObj.transform.localPosition = Vector2.zero;
                 Points.Add(emptyObj);
@@ -185,6 +186,7 @@ namespace TracingGame
                 if (Points[i] == null)
                 {
                     GameObject emptyObj = new GameObject();
+                    emptyObj.AddComponent<RectTransform>();
                     emptyObj.transform.SetParent(this.transform.parent);
                     emptyObj.transform.localPosition = Vector2.zero;
                     Points[i] = emptyObj;
