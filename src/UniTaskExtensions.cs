@@ -10,15 +10,15 @@ public static class UniTaskExtensions {
     }
 
     /// <summary>
-    /// On failure the same task is awaited a second time; a UniTask may not be awaited twice, so
-    /// this path does not retry the work.
+    /// On failure the error is logged and the default value of T is returned; the work is not
+    /// retried.
     /// </summary>
     public static async UniTask<T> RunTaskHandlingErrorAsync<T>(this UniTask<T> task) {
         try {
             return await task;
         } catch (System.Exception e) {
             Debug.Log(e.Message);
-            return await task;
+            return default(T);
         }
     }
 }
