@@ -69,6 +69,7 @@ public class UpdateProfileOffline : MonoBehaviour
     {
         if (!string.IsNullOrEmpty(this.fullName.text)
             && !string.IsNullOrEmpty(this.inputPhone.text)
+            && this.inputPhone.text.Length >= 7
             && !string.IsNullOrEmpty(this.gradeNum.Text))
         {
             createProfile.interactable = true;
