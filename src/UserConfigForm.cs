@@ -463,16 +463,16 @@ public class UserConfigForm : MonoBehaviour
     {
         int id = PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID, -1);
         string token = PlayerPrefs.GetString(DataInfo.KEY_TOKEN, "");
-        // This reads and flips the OnOffPhuDe child, not GioiTinh, so the subtitle checkmark
-        // changes while gender is sent.
-        if (OnOffPhuDe.transform.GetChild(0).gameObject.activeSelf)
+        // This reads and flips the GioiTinh child, so the gender checkmark changes while gender
+        // is sent.
+        if (GioiTinh.transform.GetChild(0).gameObject.activeSelf)
         {
-            OnOffPhuDe.transform.GetChild(0).gameObject.SetActive(false);
+            GioiTinh.transform.GetChild(0).gameObject.SetActive(false);
             StartCoroutine(APIRequest.instance.ApiUpdateProfileInfo(APIRequest.instance.userInfo.users[0].profile_name, APIRequest.instance.userInfo.users[0].birthday, 0, new byte[0], id, token, Callbackgender));
         }
         else
         {
-            OnOffPhuDe.transform.GetChild(0).gameObject.SetActive(true);
+            GioiTinh.transform.GetChild(0).gameObject.SetActive(true);
             StartCoroutine(APIRequest.instance.ApiUpdateProfileInfo(APIRequest.instance.userInfo.users[0].profile_name, APIRequest.instance.userInfo.users[0].birthday, 1, new byte[0], id, token, Callbackgender));
         }
     }
