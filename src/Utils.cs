@@ -1263,9 +1263,18 @@ public class JalnenixTask
         }
 
         using UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip(urlClip, audioType1);
-        // This request has no timeout and no try/catch, unlike the image download, so a thrown
-        // error goes to the caller instead of onErrorCallback.
-        await www.SendWebRequest();
+        // This request has no timeout, unlike the image download. An exception from the request
+        // reaches onErrorCallback and is never rethrown.
+        try
+        {
+            await www.SendWebRequest();
+        }
+        catch (Exception)
+        {
+            Debug.Log(www.error);
+            onErrorCallback?.Invoke();
+            return;
+        }
 
         if (www.isNetworkError || www.isHttpError)
         {
