@@ -162,6 +162,7 @@ public class VideoBabiCall : MonoBehaviour
         }
         else
         {
+            mIsVideoStuck = false;
             if (reloadCoroutine != null)
             {
                 StopCoroutine(reloadCoroutine);
