@@ -281,6 +281,8 @@ public class VideoCallDownloadCtrl
 
                 // The index is written only after a successful download, so a failed download
                 // never leaves an entry that points at a missing or partial file.
+                if (mProfileData == null)
+                    mProfileData = new VideoCallSaveData();
                 mProfileData.mDataSaveList[url] = "VideoCall_"+ lessonId.ToString() + ".mp4";
                 SaveConfigFile();
                 Dictionary<string, string> param = new Dictionary<string, string>();
