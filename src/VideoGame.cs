@@ -358,6 +358,7 @@ public class VideoGame : MonoBehaviour
     #region setup function
     void OnMovieFinished(VideoPlayer player)
     {
+        if (vp.isLooping) return;
         vp.Stop();
         gameManager.HideSkipVideoButton();
         vp.targetTexture.DiscardContents();
