@@ -48,8 +48,15 @@ public class VideoGameTT : MonoBehaviour
 
     void OnMovieFinished(VideoPlayer player)
     {
+        if (player.isLooping)
+        {
+            return;
+        }
         player.Stop();
-        gameManager.btnBack.SetActive(true);
+        if (gameManager)
+        {
+            gameManager.btnBack.SetActive(true);
+        }
         vp.targetTexture.DiscardContents();
         vp.targetTexture.Release();
         // The back button is restored before the object goes away.
