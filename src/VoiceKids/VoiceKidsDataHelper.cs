@@ -117,7 +117,7 @@ namespace VoiceKids
             string idLevel = DataManager.Instance.getIdLevel().ToString();
             string idLesson = DataManager.Instance.getIdLesson().ToString();
             string idPart = DataManager.Instance.getIdPart().ToString();
-            APIRequest.instance.ApiSaveInfoISpeak(question, url, idLevel, idLesson, idPart, gameId, point, point_raw,id,data.ToString()).Forget();
+            APIRequest.instance.ApiSaveInfoISpeak(question, url, idLevel, idLesson, idPart, gameId, point, point_raw,id,data?.ToString() ?? string.Empty).Forget();
         }
 
         /// <summary>
