@@ -53,7 +53,7 @@ public class WheelRotatingManager : MonoBehaviour
             }
             // Angle in degrees is the normalized position times 15000. 0.5 gives 7500.
             rotateJob.delta = scroll.horizontalNormalizedPosition * 15000;
-            rotateJob.Schedule(wheelsArray);
+            rotateJob.Schedule(wheelsArray).Complete();
         }
     }
 
