@@ -27,6 +27,8 @@ namespace ZalleBex
 
         private CancellationTokenSource _cancellationTokenSource;
 
+        private GameObject _backupInstance;
+
         private void Start()
         {
             ShowLoading(true);
@@ -52,6 +54,7 @@ namespace ZalleBex
         private void LoadBackUpFromLocal()
         {
             var _go = Instantiate(_mhblBackup, transform);
+            _backupInstance = _go;
             _go.transform.localScale = Vector3.one;
             _go.transform.localRotation = Quaternion.identity;
             ShowLoading(false);
@@ -268,6 +271,11 @@ namespace ZalleBex
                 if (_mhblPrefab != null)
                 {
                     var _mhbl = Instantiate<GameObject>(_mhblPrefab, this.transform);
+                    if (_backupInstance != null)
+                    {
+                        Destroy(_backupInstance);
+                        _backupInstance = null;
+                    }
                     _mhbl.transform.localScale = Vector3.one;
                     _mhbl.transform.localRotation = Quaternion.identity;
                     foreach (var item in _mhbl.GetComponentsInChildren<TextMeshProUGUI>(true))
