@@ -125,9 +125,10 @@ namespace buyToy
 
         void OnDestroy()
         {
-            // Destroys the component still held in Instance, so a duplicate that was destroyed in
-            // Awake also destroys the live controller.
-            Destroy(Instance);
+            // Destroys the component held in Instance only when it is this one, so a duplicate that
+            // was destroyed in Awake leaves the live controller alone.
+            if (Instance == this)
+                Destroy(Instance);
         }
 
         private void Start()
