@@ -229,7 +229,12 @@ public class iSpeekAttribute : MonoBehaviour
         {
             mIspeakHandler = FindObjectOfType<LorrorixSmartTeacherCtrl>();
             if (mIspeakHandler == null)
+            {
                 Debug.Log("nuillllllllllllllllllllllllllllll");
+                mScore = 0;
+                StartCoroutine(CalulateResult());
+                yield break;
+            }
 
             mIspeakHandler.RegisterReceiveResult(OnReceiveResult);
             mIspeakHandler.SetCorrectString(mIspeakText);
