@@ -80,7 +80,7 @@ public partial class APIRequest : MonoBehaviour {
         
         uwr.SetRequestHeader("devicetype", deviceOS);
         
-        await uwr.SendWebRequest();
+        try { await uwr.SendWebRequest(); } catch (UnityWebRequestException) { }
         
         if (uwr.isNetworkError || uwr.isHttpError)
         {
@@ -277,7 +277,7 @@ public partial class APIRequest : MonoBehaviour {
         WWWForm form = new WWWForm();
         using var uwr = UnityWebRequest.Post(LocalPathUtils.API_GET_BUNDLE_MHBL, form);
         uwr.timeout = 5;
-        await uwr.SendWebRequest();
+        try { await uwr.SendWebRequest(); } catch (UnityWebRequestException) { }
         if (uwr.isNetworkError || uwr.isHttpError)
         {
             Debug.Log(uwr.error + LocalPathUtils.API_GET_BUNDLE_MHBL);
@@ -326,7 +326,7 @@ public partial class APIRequest : MonoBehaviour {
         WWWForm form = new WWWForm();
         using var uwr = UnityWebRequest.Post(LocalPathUtils.API_GET_BUNDLE_MHBL_CLASS, form);
         uwr.timeout = 5;
-        await uwr.SendWebRequest();
+        try { await uwr.SendWebRequest(); } catch (UnityWebRequestException) { }
         if (uwr.isNetworkError || uwr.isHttpError)
         {
             Debug.Log(uwr.error + LocalPathUtils.API_GET_BUNDLE_MHBL_CLASS);
