@@ -279,7 +279,7 @@ public partial class APIRequest : MonoBehaviour
         {          
             www.timeout = 5;
             var operation = www.SendWebRequest();
-            await operation;
+            try { await operation; } catch (UnityWebRequestException) { }
 
             if (www.isNetworkError || www.isHttpError)
             {
@@ -329,7 +329,7 @@ public partial class APIRequest : MonoBehaviour
         using (var www = UnityWebRequest.Post(LocalPathUtils.API_UPDATE_GENDER_L1NEW, form))
         {
             var operation = www.SendWebRequest();
-            await operation;
+            try { await operation; } catch (UnityWebRequestException) { }
 
             if (www.isNetworkError || www.isHttpError)
             {
