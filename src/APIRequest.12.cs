@@ -285,7 +285,7 @@ public partial class APIRequest : MonoBehaviour
     public async UniTaskVoid GetIxtaNixBanner(Action<bool> callback)
     {
         using var request = UnityWebRequest.Post(LocalPathUtils.API_GET_BANNER_IXTANIX, new WWWForm());
-        await request.SendWebRequest();
+        try { await request.SendWebRequest(); } catch (UnityWebRequestException) { }
         if (request.isNetworkError || request.isHttpError)
         {
             Debug.Log(request.error + LocalPathUtils.API_GET_BANNER_IXTANIX);
@@ -321,7 +321,7 @@ public partial class APIRequest : MonoBehaviour
     public async UniTaskVoid GetShopIxtaNix(Action<bool> callback)
     {
         using var request = UnityWebRequest.Post(LocalPathUtils.API_GET_SHOP_IXTANIX, new WWWForm());
-        await request.SendWebRequest();
+        try { await request.SendWebRequest(); } catch (UnityWebRequestException) { }
         if (request.isNetworkError || request.isHttpError)
         {
             Debug.Log(request.error + LocalPathUtils.API_GET_SHOP_IXTANIX);
