@@ -47,7 +47,7 @@ public partial class APIRequest : MonoBehaviour
         using (UnityWebRequest www =
                UnityWebRequest.Post(LocalPathUtils.API_GET_SHOP_IXTANIX_FLASHSALE, wwwForm))
         {
-            await www.SendWebRequest();
+            try { await www.SendWebRequest(); } catch (UnityWebRequestException) { }
 
             if (www.isNetworkError || www.isHttpError)
             {
