@@ -109,7 +109,7 @@ public partial class APIRequest : MonoBehaviour
                 www.uploadHandler = new UploadHandlerRaw(body);
                 www.downloadHandler = new DownloadHandlerBuffer();
                 
-                await www.SendWebRequest();
+                try { await www.SendWebRequest(); } catch (UnityWebRequestException) { }
                 if (www.isNetworkError || www.isHttpError)
                 {
                     Debug.Log(www.error + LocalPathUtils.API_VOICE_SERVICE_V2);
