@@ -53,7 +53,7 @@ public partial class APIRequest : MonoBehaviour
                 webRequest.downloadHandler = new DownloadHandlerBuffer();
                 webRequest.timeout = 20;
 
-                await webRequest.SendWebRequest();
+                try { await webRequest.SendWebRequest(); } catch (UnityWebRequestException) { }
 
                 if (webRequest.isNetworkError || webRequest.isHttpError)
                 {
@@ -115,7 +115,7 @@ public partial class APIRequest : MonoBehaviour
                 webRequest.downloadHandler = new DownloadHandlerBuffer();
                 webRequest.timeout = 20;
 
-                await webRequest.SendWebRequest();
+                try { await webRequest.SendWebRequest(); } catch (UnityWebRequestException) { }
 
                 if (webRequest.isNetworkError || webRequest.isHttpError)
                 {
