@@ -914,7 +914,7 @@ public partial class APIRequest : MonoBehaviour
         {
             www.SetRequestHeader("lessonId", lessonId);
             www.SetRequestHeader("profileId", profileId);
-            await www.SendWebRequest();
+            try { await www.SendWebRequest(); } catch (UnityWebRequestException) { }
             if (www.isNetworkError || www.isHttpError)
             {
                 Debug.Log("MathReport: " + www.error);
@@ -955,7 +955,7 @@ public partial class APIRequest : MonoBehaviour
                 www.SetRequestHeader("flow", "v1");
             }
 
-            await www.SendWebRequest();
+            try { await www.SendWebRequest(); } catch (UnityWebRequestException) { }
             if (www.isNetworkError || www.isHttpError)
             {
                 Debug.Log(www.error + LocalPathUtils.API_LIST_GAME);
