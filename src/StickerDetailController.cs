@@ -69,7 +69,10 @@ public class StickerDetailController : MonoBehaviour
     void Awake()
     {
         // Passes 3 to ShowWindow for the active window on Awake, before any UI is built.
-        ShowWindow(GetActiveWindow(), 3);
+        if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)
+        {
+            ShowWindow(GetActiveWindow(), 3);
+        }
     }
     void Start()
     {
