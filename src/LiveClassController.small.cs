@@ -37,7 +37,10 @@ public class LiveClassController : MonoBehaviour
     void Awake()
     {
         // nCmdShow 3 maximizes the active window on Windows.
-        ShowWindow(GetActiveWindow(), 3); // 3 = maximize
+        if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)
+        {
+            ShowWindow(GetActiveWindow(), 3); // 3 = maximize
+        }
     }
     private int typeFollow = -1;
     private readonly int PAGE_SIZE = 10;
