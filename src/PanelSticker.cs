@@ -75,7 +75,10 @@ public class PanelSticker : MonoBehaviour
         instance = this;
         // ShowWindow with command 3 maximizes the active window through user32.dll, which exists
         // only on Windows.
-        ShowWindow(GetActiveWindow(), 3);
+        if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)
+        {
+            ShowWindow(GetActiveWindow(), 3);
+        }
     }
 
     // Use this for initialization
