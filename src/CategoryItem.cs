@@ -91,6 +91,10 @@ public class CategoryItem : MonoBehaviour
             {
                 LoadImageLocal(localPath);
             }
+            else if (File.Exists(localPath))
+            {
+                File.Delete(localPath);
+            }
         }
     }
 
