@@ -44,6 +44,7 @@ public class Downloader
             {
                 Debug.LogError(ex);
                 www.Dispose();
+                if (File.Exists(localPath)) File.Delete(localPath);
                 if (cb != null) cb(false, ex.ToString(), assetID);
                 return false;
             }            
@@ -52,6 +53,7 @@ public class Downloader
             {
                 Debug.LogError(www.error);
                 www.Dispose();
+                if (File.Exists(localPath)) File.Delete(localPath);
                 if (cb != null) cb(false, www.error, assetID);
                 return false;
             }
