@@ -183,7 +183,7 @@ namespace IxtaNix
             {
                 // A gender value of 0 maps to FEMALE and anything else to MALE. The same rule is
                 // used as the key for the thumbnail table.
-                string gender = (int)(APIRequest.instance.profileUser?.gender_class_info?.gender) == 0 ? L1New.GENDER_PROFILE.FEMALE.ToString() : L1New.GENDER_PROFILE.MALE.ToString();
+                string gender = APIRequest.instance.profileUser?.gender_class_info?.gender == 0 ? L1New.GENDER_PROFILE.FEMALE.ToString() : L1New.GENDER_PROFILE.MALE.ToString();
                 if (APIRequest.instance.thumbsByFlow.data[curPart].ContainsKey(gender))
                 {
                     Dictionary<string, PartDetailByFlow> thumbs = APIRequest.instance.thumbsByFlow.data[curPart][gender];
@@ -352,7 +352,7 @@ namespace IxtaNix
             {
                 if (genderList != null && genderList.Count > 0)
                 {
-                    int genderSelected = (int)(APIRequest.instance.profileUser?.gender_class_info?.gender);
+                    int genderSelected = (int?)(APIRequest.instance.profileUser?.gender_class_info?.gender) ?? -1;
                     if (genderSelected >= 0 && genderSelected < genderList.Count && genderList[genderSelected])
                     {
                         genderList[genderSelected].SetActive(true);
