@@ -80,7 +80,7 @@ namespace IxtaNix {
                 Debug.Log("download done");
             }
             else {
-                if (typeAudio == TYPE_SPEAK_AUDIO.USER && speakAlert) {
+                if (type == TYPE_SPEAK_AUDIO.USER && speakAlert) {
                     _txtAlert.text = "Đã xảy ra lỗi. Vui lòng thử lại sau.";
                     speakAlert.SetActive(true);
                     _cb?.Invoke(null);
@@ -134,6 +134,7 @@ namespace IxtaNix {
             var isMp3 = urlClip.EndsWith(".mp3");
             var isWav = urlClip.EndsWith(".wav");
             AudioType adioType = AudioType.WAV;
+            var type = typeAudio;
 
             if (urlClip.EndsWith(".mp3")) {
                 adioType = AudioType.MPEG;
@@ -146,20 +147,19 @@ namespace IxtaNix {
             UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip(urlClip, adioType);
             yield return www.SendWebRequest();
             if (!string.IsNullOrEmpty(www.error)) {
-                callback?.Invoke(false, typeAudio);
+                callback?.Invoke(false, type);
                 www.Dispose();
                 yield break;
             }
 
-            callback?.Invoke(true, typeAudio);
-            // The clip is stored according to typeAudio at completion. Switching buttons
-            // mid-download files the clip under the type chosen last.
-            if (typeAudio == TYPE_SPEAK_AUDIO.USER) {
+            callback?.Invoke(true, type);
+            // The clip is stored according to typeAudio as it was when the download started.
+            if (type == TYPE_SPEAK_AUDIO.USER) {
                 audioClipUser = DownloadHandlerAudioClip.GetContent(www);
                 _cb?.Invoke(audioClipUser);
             }
 
-            if (typeAudio == TYPE_SPEAK_AUDIO.DEFAULT) {
+            if (type == TYPE_SPEAK_AUDIO.DEFAULT) {
                 audioClipDefault = DownloadHandlerAudioClip.GetContent(www);
                 _cb?.Invoke(audioClipDefault);
             }
