@@ -913,7 +913,10 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
                 else if (GameTypeId == 101)
                 {
                     GameObject storyGame = LoadStoryLvl3Game((eGamePlatform)GameTypeId, partResouces.listStepsId[i], assetBundleName, gameRoot);
-                    listGame.Add(storyGame);
+                    if (storyGame != null)
+                    {
+                        listGame.Add(storyGame);
+                    }
                 }
                 else if (GameTypeId >= 200)
                 {
