@@ -126,7 +126,10 @@ public class CategoryDetailController : StatusManagerWhilePlayingGame
                 if (exerciseType == (int)eGamePlatform.G_PLATFORM_STORY_LVL3)
                 {
                     gamePlayHolder = LoadStoryLvl3Game((eGamePlatform)exerciseType, exercisesId, bundleDataPath, gameRoot.transform);
-                    listGame.Add(gamePlayHolder);
+                    if (gamePlayHolder != null)
+                    {
+                        listGame.Add(gamePlayHolder);
+                    }
                 }
                 else
                 {
