@@ -138,6 +138,7 @@ public class MHBLFlashSaleSceneController : MonoBehaviour
         {
             Debug.LogError(e);
             www.Dispose();
+            if (File.Exists(localPath)) File.Delete(localPath);
             return false;
         }
 
