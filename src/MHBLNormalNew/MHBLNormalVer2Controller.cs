@@ -253,6 +253,7 @@ namespace MHBLNormalNew
             catch (Exception)
             {
                 www.Dispose();
+                if (File.Exists(localPath)) File.Delete(localPath);
                 return false;
             }
             if (www.isNetworkError || www.isHttpError)
