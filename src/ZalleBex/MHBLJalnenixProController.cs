@@ -178,6 +178,7 @@ namespace ZalleBex
                 catch (System.Exception)
                 {
                     www.Dispose();
+                    if (File.Exists(localPath)) File.Delete(localPath);
                     return false;
                 }
                 if (www.isNetworkError || www.isHttpError)
