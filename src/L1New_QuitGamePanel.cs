@@ -310,6 +310,11 @@ public class L1New_QuitGamePanel : MonoBehaviour
 
             return true;
         }
+        catch (UnityWebRequestException)
+        {
+            if (File.Exists(localPath)) File.Delete(localPath);
+            return false;
+        }
         finally
         {
             web.Dispose();
