@@ -151,6 +151,8 @@ public class MHBLFlashSaleSlideController : MonoBehaviour,IEndDragHandler
                 {
                     horizontalScroll.CurrentPage = 0;
                     horizontalScroll.GoToScreen(0);
+                    InitButton();
+                    InitPagination();
                 }
             }, 4f);
         }
