@@ -145,6 +145,8 @@ namespace MHBLNormalNew
                     {
                         horizontalScroll.CurrentPage = 0;
                         horizontalScroll.GoToScreen(0);        
+                        InitButton();
+                        InitPagination();
                     }
                 },4f);
             }
