@@ -164,6 +164,8 @@ namespace ZalleBex
                     {
                         horizontalScroll.CurrentPage = 0;
                         horizontalScroll.GoToScreen(0);
+                        InitButton();
+                        InitPagination();
                         InvokeRepeating(nameof(OnNextPageAutomatic), 4, 4);
                     }
                 }, 4);
