@@ -120,6 +120,7 @@ public class NewDayPopupForFreeUser : MonoBehaviour
                     return;
                 horizontalScroll.CurrentPage = 0;
                 horizontalScroll.GoToScreen(0);
+                InitPagination();
                 InvokeRepeating(nameof(OnNextPageAutomatic), 4,4);
             }, 4);
         }
