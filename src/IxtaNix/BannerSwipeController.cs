@@ -440,6 +440,7 @@ namespace IxtaNix
                     {
                         horizontalScroll.CurrentPage = 0;
                         horizontalScroll.GoToScreen(0);
+                        InitButton();
                     }
                 }, 4);
             }
