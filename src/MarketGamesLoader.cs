@@ -50,7 +50,10 @@ public class MarketGamesLoader : MonoBehaviour
     void DelayFullScreen()
     {
         // 3 is SW_MAXIMIZE, which maximizes the active window.
-        ShowWindow(GetActiveWindow(), 3);
+        if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)
+        {
+            ShowWindow(GetActiveWindow(), 3);
+        }
     }
 
     private void Awake()
@@ -151,6 +154,10 @@ public class MarketGamesLoader : MonoBehaviour
                 timerNetworkError = 0.0f;
                 ShowMessageLostInternetConnection();
             }
+        }
+        else
+        {
+            timerNetworkError = 0.0f;
         }
 
         if (isStartGetResourcesGame)
