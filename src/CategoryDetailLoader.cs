@@ -22,7 +22,10 @@ public class CategoryDetailLoader : LoadingPanelController
     void Start()
     {
         // Command 3 maximizes the active window through user32.
-        ShowWindow(GetActiveWindow(), 3);
+        if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)
+        {
+            ShowWindow(GetActiveWindow(), 3);
+        }
 
         DownloadAsset(APIRequest.instance.CategoryExerciseID, APIRequest.instance.CategoryURL).Forget();
         timerNetworkError = 0;
@@ -41,8 +44,13 @@ public class CategoryDetailLoader : LoadingPanelController
                 timerNetworkError += Time.deltaTime;
                 if (timerNetworkError >= 30)
                 {
+                    timerNetworkError = 0;
                     ShowMessageLostInternetConnection();
                 }
+            }
+            else
+            {
+                timerNetworkError = 0;
             }
 
             //Slow or Very Slow NetWork
