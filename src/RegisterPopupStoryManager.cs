@@ -121,12 +121,12 @@ public class RegisterPopupStoryManager : MonoBehaviour
 
     private void Update()
     {
-        // Shows a countdown toward midnight. For example at 10:15:20 it shows 00:14:45:40. Each
-        // part counts from 1 to its full value, for example 60 instead of 00.
+        // Shows a countdown toward midnight. For example at 10:15:20 it shows 00:13:44:40.
         var x = System.DateTime.Now;
-        var h = 24 - x.Hour;
-        var m = 60 - x.Minute;
-        var s = 60 - x.Second;
+        var left = x.Date.AddDays(1) - x;
+        var h = (int)left.TotalHours;
+        var m = left.Minutes;
+        var s = left.Seconds;
 
         textTime.text = "00:" + h.ToString("00") + ":" + m.ToString("00") + ":" + s.ToString("00");
 
