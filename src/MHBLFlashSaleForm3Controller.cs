@@ -36,6 +36,7 @@ public class MHBLFlashSaleForm3Controller : MonoBehaviour
     private string ageInput;
     private int numInput;
     private int ageFinal;
+    private int _pendingCheckId;
     /// <summary>
     /// Defaults used until ReadConfigAge overwrites them; a range is inclusive at both ends.
     /// </summary>
@@ -147,8 +148,10 @@ public class MHBLFlashSaleForm3Controller : MonoBehaviour
             if (this.numInput == this.textAges.Count)
             {
                 // Half-second delay lets the last digit show before the result is judged.
+                int checkId = ++_pendingCheckId;
                 TaskUtil.Delay(this, () =>
                 {
+                    if (checkId != _pendingCheckId) return;
                     FlashSale.mhblForm23 = FlashSale.MHBLFlashSale_FORM23.Form3_finish;
                     FlashSale.Tracking_FlashSale_MHBL2_Form23();
 
