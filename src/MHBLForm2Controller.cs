@@ -494,6 +494,10 @@ public class MHBLForm2Controller : MonoBehaviour
                 PopupSuccess.SetActive(true);
             }
         }
+        else
+        {
+            WaitingCycle.HideCycle();
+        }
     }
 
     //Change age
