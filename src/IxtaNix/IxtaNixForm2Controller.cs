@@ -347,8 +347,7 @@ namespace IxtaNix
         }
 
         /// <summary>
-        /// On failure the waiting indicator is not hidden here, and the form stays on the confirm
-        /// step.
+        /// On failure the waiting indicator is hidden, and the form stays on the confirm step.
         /// </summary>
         private void UploadSucessCallBack(bool isSuccess)
         {
@@ -360,6 +359,7 @@ namespace IxtaNix
                 PopupSuccess.SetActive(true);
                 return;
             }
+            WaitingCycle.HideCycle();
         }
 
         public void ChangeAge()
