@@ -346,14 +346,17 @@ namespace IxtaNix
 
 		private void UploadSucessCallBack(bool isSuccess)
 		{
-			// On failure nothing is done here, so the waiting indicator stays until something else
-			// hides it.
+			// On failure only the waiting indicator is hidden.
 			if (isSuccess)
 			{
 				PlayerPrefs.SetString(DataInfo.REGISTER_FORM_V3_SUCCESS, DataInfo.YES);
 				NavigateStep(isOpenTypeUser: false, isOpenParentAge: false, isOpenAgeConfirm: false, isOpenV2: false);
 				WaitingCycle.HideCycle();
 				PopupSuccess.SetActive(value: true);
+			}
+			else
+			{
+				WaitingCycle.HideCycle();
 			}
 		}
 
