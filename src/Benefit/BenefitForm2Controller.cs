@@ -273,6 +273,10 @@ namespace Benefit
                 WaitingCycle.HideCycle();
                 PopupSuccess.SetActive(true);
             }
+            else
+            {
+                WaitingCycle.HideCycle();
+            }
 
         }
 
