@@ -325,6 +325,10 @@ namespace MHBLNormalNew
                 PopupSuccess.SetActive(true);
                 FinishForm3FromNotifyTracking();
             }
+            else
+            {
+                WaitingCycle.HideCycle();
+            }
         }
 
         public void ChangeAge()
