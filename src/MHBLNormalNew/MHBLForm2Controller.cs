@@ -61,9 +61,9 @@ namespace MHBLNormalNew
             string _Token = PlayerPrefs.GetString(DataInfo.KEY_TOKEN, "");
 
 
-            // The coroutine runs on this MonoBehaviour, and the SetActive(false) just after it
-            // stops it; the callback only logs a message.
-            StartCoroutine(APIRequest.instance.ApiBuyPackageV2SaveParent(name, phone, address, "1", "", "", "1", userId.ToString(), _Token, "", "", "", "", "yes", UploadAPISuccess));
+            // The coroutine runs on the API object, so the SetActive(false) just after it does
+            // not stop it; the callback only logs a message.
+            APIRequest.instance.StartCoroutine(APIRequest.instance.ApiBuyPackageV2SaveParent(name, phone, address, "1", "", "", "1", userId.ToString(), _Token, "", "", "", "", "yes", UploadAPISuccess));
 
             gameObject.SetActive(false);
             // The notify log is only sent on the PH path and only when a notify code exists.
@@ -94,7 +94,7 @@ namespace MHBLNormalNew
 
             // Uses onClickCallBackPH with false; a close goes through onClickCallBackClose
             // instead.
-            StartCoroutine(APIRequest.instance.ApiBuyPackageV2SaveParent(name, phone, address, "1", "", "", "1", userId.ToString(), _Token, "", "", "", "", "no", UploadAPISuccess));
+            APIRequest.instance.StartCoroutine(APIRequest.instance.ApiBuyPackageV2SaveParent(name, phone, address, "1", "", "", "1", userId.ToString(), _Token, "", "", "", "", "no", UploadAPISuccess));
           
             onClickCallBackPH?.Invoke(false);
             gameObject.SetActive(false);
