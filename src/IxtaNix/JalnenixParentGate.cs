@@ -72,10 +72,11 @@ namespace IxtaNix
 			listDA.Add(valueNum3);
 			TextNum_3.text = ChangeNumToText(valueNum3);
 
-			// Keypad buttons are matched by child name. Listeners accumulate if the object is
-			// enabled more than once, and each tap then adds the digit several times.
+			// Keypad buttons are matched by child name. Runtime listeners are cleared first, so a
+			// gate enabled more than once does not add the digit several times per tap.
 			foreach (Transform child in Input.transform)
 			{
+				if (child.GetComponent<Button>()) child.GetComponent<Button>().onClick.RemoveAllListeners();
 				if (child.name == "1") child.GetComponent<Button>().onClick.AddListener(() => { UserInput(1); });
 				if (child.name == "2") child.GetComponent<Button>().onClick.AddListener(() => { UserInput(2); });
 				if (child.name == "3") child.GetComponent<Button>().onClick.AddListener(() => { UserInput(3); });
@@ -90,6 +91,7 @@ namespace IxtaNix
 				if (child.name == "OK") child.GetComponent<Button>().onClick.AddListener(() => { Oke(); });
 			}
 
+			btnBack.onClick.RemoveAllListeners();
 			btnBack.onClick.AddListener(() =>
 			{
 				transform.GetChild(0).DOScale(new Vector3(0, 0, 0), .3f).OnComplete(() => { Destroy(gameObject); });
