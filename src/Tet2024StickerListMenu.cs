@@ -76,9 +76,8 @@ public class Tet2024StickerListMenu : MonoBehaviour
                     int stickerId = f.GetStickerID();
                     if (stickerId >= 0)
                     {
-                        // The settings data must hold a key for every item id that is not
-                        // negative.
-                        var objPos = dataSetting.data[stickerId.ToString()];
+                        // An item id missing from the settings data is skipped.
+                        if (!dataSetting.data.TryGetValue(stickerId.ToString(), out var objPos)) continue;
                         if (objPos.Length >= 2)
                         {
                             Vector2 pos = new Vector2(objPos[0], objPos[1]);
