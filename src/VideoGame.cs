@@ -181,6 +181,7 @@ public class VideoGame : MonoBehaviour
         }
         else
         {
+            mIsVideoStuck = false;
             if (reloadCoroutine != null) StopCoroutine(reloadCoroutine);
         }
     }
