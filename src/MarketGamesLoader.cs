@@ -81,7 +81,7 @@ public class MarketGamesLoader : MonoBehaviour
         List<string> paths = new List<string>();
         using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_MARKET_GAMES, new WWWForm()))
         {
-            await www.SendWebRequest();
+            try { await www.SendWebRequest(); } catch (UnityWebRequestException) { }
             if (www.isNetworkError || www.isHttpError)
             {
                 Debug.Log(www.error + LocalPathUtils.API_MARKET_GAMES);
