@@ -13,7 +13,8 @@ namespace Tests.Games
         /// the server's list, hands them to the lobby, starts it and finishes loading. A stall tapped in
         /// the lobby opens its game (one at a time): a wrong pick is refused, the right one fills the
         /// cart and the checklist ends the game, whose point reaches the server, and the child is back
-        /// in the lobby.
+        /// in the lobby; the game opened again and closed with a second tap while its quit voice plays
+        /// ends once.
         /// </summary>
         [Fact]
         public void Supermarket_AStallTappedInTheLobbyOpensItsGameBoughtToItsEndThenBackInTheLobby()
@@ -61,6 +62,15 @@ namespace Tests.Games
             stall.onClick.Invoke();
             World.Frames(2);
             Assert.NotNull(Object.FindObjectOfType<CheckNote>());
+            var again = Object.FindObjectOfType<BuyItemsGame>();
+            int ends = 0;
+            again.BindEndGameCallback((id, time, isDone) => ends++);
+            again.OnCloseButtionPressed();
+            World.Frames(5);
+            again.OnCloseButtionPressed();
+            World.RunUntil(() => ends > 0, 300, "the close");
+            World.Frames(300);
+            Assert.Equal(1, ends);
             Assert.Empty(w.Faults);
         }
     }
