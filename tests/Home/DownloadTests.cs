@@ -50,5 +50,18 @@ namespace Tests.Home
             Assert.False(again);
             Assert.Equal(new[] { false }, calls2);
         }
+
+        [Fact]
+        public void CachedDownload_FailedDownloadLeavesNoFileToBeTakenAsCached()
+        {
+            using var w = new World();
+            var local = Path.Combine(w.DataFolder, "market", "missing.png");
+
+            var task = Downloader.Instance.DownloadFile(Media + "missing.png", local, new CancellationTokenSource(), null, 7, true);
+            World.RunUntil(() => task.Status != UniTaskStatus.Pending, 3000, "the download");
+
+            Assert.False(task.GetAwaiter().GetResult());
+            Assert.False(File.Exists(local));
+        }
     }
 }
