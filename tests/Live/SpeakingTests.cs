@@ -42,5 +42,32 @@ namespace Tests.Live
             Assert.True(System.IO.File.Exists(System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "sample1.wav")));
             Assert.Empty(w.Faults);
         }
+
+        /// <summary>A tap on the mic after the timer has scored the step's last prompt scores nothing again.</summary>
+        [Fact]
+        public void ATapAfterTheTimerScoredTheLastPromptDoesNotScoreItAgain()
+        {
+            using var w = new World();
+            var u = World.User("week3kid");
+            var state = World.Server.State;
+            var home = LiveClassTests.Home(w, u);
+            home._lessonClassCurrent.OnClickLesson();
+            var parts = (List<IxtaNix.HomePart>)World.Get(home, "_partList");
+            World.RunUntil(() => parts.Count > 0, 300, "the lesson's parts");
+            int partsBefore;
+            lock (state.Lock) partsBefore = state.Points.Count(p => p.Kind == "class");
+
+            parts.Single(p => p._data._idPart == 6011).OnClickPart();
+            World.Reach(IxtaNix.DEFINE.SCENE_GAME);
+            GameISpeakManager step = null;
+            World.RunUntil(() => (step = World.Find<GameISpeakManager>()) != null && step.guide && step.guide.activeInHierarchy, 600, "the speaking step's guide");
+            step.guide.GetComponentInChildren<Button>().OnPointerClick(null);
+            var game = step.gameplay.GetComponent<GameSpeechController>();
+            World.RunUntil(() => game.Panel100Diem.activeInHierarchy, 3000, "the prompt's score");
+            game.btnVoice.OnPointerClick(null);
+            World.RunUntil(() => { lock (state.Lock) return state.Points.Count(p => p.Kind == "class") > partsBefore; }, 3000, "the part's point");
+
+            Assert.Empty(w.Faults);
+        }
     }
 }
