@@ -169,6 +169,27 @@ namespace Tests.Accounts
             Clean(w);
         }
 
+        [Fact]
+        public void LoginByPhone_AnUnregisteredPhoneWithItsRightOtpIsRefusedAndStaysOnTheForm()
+        {
+            using var w = new World();
+            var phone = NewPhone();
+            Login(w).OnClickByPhone();
+            World.Frames(2);
+            var form = World.Find<OnboardingForgotStepPhone>();
+
+            Enter(form, "inputPhone", phone);
+            form.OnClickNext();
+            World.RunUntil(() => Shown(form, "inputOTPStep"), 300, "the OTP request");
+            Enter(form, "inputOTP", LastOtp(phone));
+            form.OnVerifyOTP();
+            World.RunUntil(() => Shown(form, "errorOTP"), 300, "the refusal");
+            World.Frames(10);
+            Assert.Equal(DEFINE.SCENE_FIRST_SCENE, Scene());
+            Assert.False(PlayerPrefs.HasKey(DataInfo.KEY_TOKEN));
+            Clean(w);
+        }
+
         /// <summary>The trial sign-up's phone entry, as "learn for free" opens it with a new trial account.</summary>
         static TrialPhoneInputValidateController TrialPhone(World w)
         {
