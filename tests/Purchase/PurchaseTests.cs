@@ -463,6 +463,41 @@ namespace Tests.Purchase
             Assert.Equal(before, Orders());
         }
 
+        // The same page's first form orders with the name, phone and address and opens the third form, where a year whose
+        // last digit is retyped at once is sent once.
+        [Fact]
+        public void TheFirstFormOrders_AndARetypedYearIsSentOnce()
+        {
+            using var w = new World();
+            var u = World.User("buyer-retyped");
+            w.Start("HomeIxtaNix", u);
+            MHBLClass.NORMAL_MHBL2_FORM3_WARNING_AGE = "18-100";
+            MHBLClass.NORMAL_MHBL2_FORM3_VERIFY_AGE = "21-50";
+            Define.loadScene(Define.SCENE_MHBL_NORMAL_VER_2);
+            Reach(Define.SCENE_MHBL_NORMAL_VER_2);
+            RunUntil(() => Find<MHBLNormalNew.MHBLFormRegisterController>() != null, what: "the page");
+            var form = Find<MHBLNormalNew.MHBLFormRegisterController>();
+            var year = Find<MHBLNormalNew.MHBLForm3Controller>();
+            Frames(2);
+            int before = Orders();
+
+            ((InputField)Get(form, "_ipfName")).text = "Le G";
+            ((InputField)Get(form, "_ipfPhone")).text = u.Phone;
+            ((InputField)Get(form, "_ipfAddress")).text = "5 Hang Bai";
+            form.OnRegister();
+            RunUntil(() => year.gameObject.activeSelf, what: "the first form's order");
+            var first = OrdersSince(before)[0];
+            Assert.Equal(("Le G", u.Phone, "5 Hang Bai"), (first["name"], first["phone"], first["address"]));
+
+            var digits = (DateTime.Now.Year - 30).ToString();
+            foreach (var d in digits) year.ChooseNumber(d - '0');
+            year.DeleteNumber();
+            year.ChooseNumber(digits[3] - '0');
+            RunUntil(() => Shown(year, "PopupSuccess"), what: "the year's order");
+            Frames(60);
+            Assert.Equal(2, OrdersSince(before).Count);
+        }
+
         // The sales page from the account when the bundle list is refused (the config's default is to use a bundle): the page builds from its
         // built-in copy and drops its loading view.
         [Fact]
