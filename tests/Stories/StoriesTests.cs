@@ -189,6 +189,24 @@ namespace Tests.Stories
             Assert.Empty(w.Faults);
         }
 
+        /// <summary>The songs left on a later tab and opened again: the tabs stay, so the other groups can still be picked.</summary>
+        [Fact]
+        public void Song_ReopenedAfterALaterTab_StillShowsTheTabs()
+        {
+            using var w = new World();
+            var categories = Categories(w, World.User("song-tab-kid"));
+            categories.ShowCategorySong();
+            World.Frames(2);
+            var songs = World.Find<SongPanelController>();
+            ((List<Class_StoryLevelButton>)World.Get(songs, "tab"))[1].OnClickCurrent();
+            World.Frames(2);
+            songs.OnClickBackBtn();
+            categories.ShowCategorySong();
+            World.Frames(2);
+            Assert.True(((GameObject)World.Get(songs, "tabParent")).activeSelf);
+            Assert.Empty(w.Faults);
+        }
+
         [Fact]
         public void CategoryGame_TheHorseRaceTakesAPlay_ARightBoardWinsIt_TheRatingSendsThePoint()
         {
