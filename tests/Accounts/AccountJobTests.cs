@@ -577,6 +577,21 @@ namespace Tests.Accounts
             Clean(w);
         }
 
+        [Fact]
+        public void OlderSettings_TheGenderToggleFlipsTheGenderMarkAndSendsIt_TheSubtitleMarkStays()
+        {
+            using var w = new World();
+            var u = NewUser();
+            var settings = OlderSettings(w, u);
+            var gender = settings.GioiTinh.transform.GetChild(0).gameObject;
+            var subtitle = settings.OnOffPhuDe.transform.GetChild(0).gameObject;
+            Assert.Equal((false, false), (gender.activeSelf, subtitle.activeSelf));
+            settings.OnClickButonGioiTinh();
+            Assert.Equal((true, false), (gender.activeSelf, subtitle.activeSelf));
+            World.RunUntil(() => { lock (World.Server.State.Lock) return u.Gender == 1; }, 300, "the gender's update");
+            Clean(w);
+        }
+
         /// <summary>The older account's settings, as its button opens them.</summary>
         static UserConfigForm OlderSettings(World w, Server.ServerUser u)
         {
