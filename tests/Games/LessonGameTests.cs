@@ -337,5 +337,23 @@ namespace Tests.Games
             Assert.Equal((100f, "100"), GameLesson.Result(kid, 4015));
             Assert.Empty(w.Faults);
         }
+
+        [Fact]
+        public void Karaoke_LoopedTheVideoPlaysOnPastItsEnd_UnloopedItEndsTheStep()
+        {
+            using var w = new World();
+            var video = GameLesson.Play<VideoGame>(w, 4015, out var kid);
+            World.RunUntil(() => video.IsPlaying, 60, "the karaoke's video");
+            var vp = (UnityEngine.Video.VideoPlayer)World.Get(video, "vp");
+            int ends = 0;
+            vp.loopPointReached += _ => ends++;
+            video.LoopVideo();
+            World.RunUntil(() => ends >= 2, 600, "the looped video's second end");
+            Assert.True(video.IsPlaying);
+            Assert.DoesNotContain(GameLesson.Sent(kid), p => p.Kind == "class" && p["partid"] == "4015");
+            video.LoopVideo();
+            Assert.Equal((100f, "100"), GameLesson.Result(kid, 4015));
+            Assert.Empty(w.Faults);
+        }
     }
 }
