@@ -1,6 +1,7 @@
 using System.Linq;
 using Tests.Support;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.UI;
 using Xunit;
 
@@ -72,6 +73,27 @@ namespace Tests.Games
             World.Frames(300);
             Assert.Equal(1, ends);
             Assert.Empty(w.Faults);
+        }
+
+        /// <summary>
+        /// Opened offline, the supermarket's loader gets no game list: it still starts the lobby, with no
+        /// stall games, and finishes loading instead of staying on its loading screen.
+        /// </summary>
+        [Fact]
+        public void Supermarket_OpenedOfflineStartsItsLobbyWithoutStallGames()
+        {
+            using var w = new World();
+            var kid = World.User("market-" + System.Guid.NewGuid().ToString("N").Substring(0, 6));
+            w.Start("HomeIxtaNix", kid);
+            World.RunUntil(() => Object.FindObjectsOfType<IxtaNix.LessonClass>().Any(l => l._lessonData != null), 600, "the home's lessons");
+            World.Find<IxtaNix.MenuBottomController>().OnClickCategory();
+            World.Reach("Class_Categories");
+            UnityWebRequest.ServerOverride = null;
+            World.Find<CategoriesManager>().ShowSuperMarket();
+            World.Reach("SupperMarketGame");
+            var loader = World.Find<MarketGamesLoader>();
+            World.RunUntil(() => !loader.panelLoading.gameObject.activeSelf, 300, "the market's loading");
+            Assert.True((bool)World.Get(World.Find<SupermarketLobyGame>(), "_isGameStarted"));
         }
     }
 }
