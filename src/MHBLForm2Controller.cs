@@ -422,6 +422,12 @@ public class MHBLForm2Controller : MonoBehaviour
                 {
                     DataManager.Instance.SendRegisterApiBuyPackageV2(nameRegister, phoneRegister, addressRegister, age, idUser.ToString(), tokenUser, UploadSucessCallBack);
                 }
+                else
+                {
+                    NavigateStep(false, false, false, false);
+                    WaitingCycle.HideCycle();
+                    PopupSuccess.SetActive(true);
+                }
 
             }
         }
@@ -445,6 +451,12 @@ public class MHBLForm2Controller : MonoBehaviour
                 if (FlashSale.isFlashSale() || NonVipInstall.isNone() || Define.isUserVip())
                 {
                     DataManager.Instance.SendRegisterApiBuyPackageV2(nameRegister, phoneRegister, addressRegister, age, idUser.ToString(), tokenUser, UploadSucessCallBack);
+                }
+                else
+                {
+                    NavigateStep(false, false, false, false);
+                    WaitingCycle.HideCycle();
+                    PopupSuccess.SetActive(true);
                 }
             }
             else
@@ -481,6 +493,10 @@ public class MHBLForm2Controller : MonoBehaviour
                 PlayerPrefs.SetString(DataInfo.KEY_SAVE_DATE_NORMAL_MHBL_VERIFY, DateTime.Now.ToShortDateString());
                 PopupSuccess.SetActive(true);
             }
+        }
+        else
+        {
+            WaitingCycle.HideCycle();
         }
     }
 

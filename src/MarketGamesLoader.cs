@@ -50,7 +50,10 @@ public class MarketGamesLoader : MonoBehaviour
     void DelayFullScreen()
     {
         // 3 is SW_MAXIMIZE, which maximizes the active window.
-        ShowWindow(GetActiveWindow(), 3);
+        if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)
+        {
+            ShowWindow(GetActiveWindow(), 3);
+        }
     }
 
     private void Awake()
@@ -78,7 +81,7 @@ public class MarketGamesLoader : MonoBehaviour
         List<string> paths = new List<string>();
         using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_MARKET_GAMES, new WWWForm()))
         {
-            await www.SendWebRequest();
+            try { await www.SendWebRequest(); } catch (UnityWebRequestException) { }
             if (www.isNetworkError || www.isHttpError)
             {
                 Debug.Log(www.error + LocalPathUtils.API_MARKET_GAMES);
@@ -148,8 +151,13 @@ public class MarketGamesLoader : MonoBehaviour
             timerNetworkError += Time.deltaTime;
             if (timerNetworkError >= 30.0f)
             {
+                timerNetworkError = 0.0f;
                 ShowMessageLostInternetConnection();
             }
+        }
+        else
+        {
+            timerNetworkError = 0.0f;
         }
 
         if (isStartGetResourcesGame)
@@ -196,9 +204,11 @@ public class MarketGamesLoader : MonoBehaviour
                         tmpFakeSlider += 0.01f;
                     }
 
-                    panelLoading._slider.DOValue(tmpFakeSlider, 2.5f);
+                    Tween sliderTween = panelLoading._slider.DOValue(tmpFakeSlider, 2.5f);
 
                     panelLoading.FillFake.GetComponent<Image>().DOFillAmount(tmpFakeSlider, 2.5f);
+
+                    yield return sliderTween.WaitForCompletion();
                 }
             }
             else

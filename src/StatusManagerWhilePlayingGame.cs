@@ -913,7 +913,10 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
                 else if (GameTypeId == 101)
                 {
                     GameObject storyGame = LoadStoryLvl3Game((eGamePlatform)GameTypeId, partResouces.listStepsId[i], assetBundleName, gameRoot);
-                    listGame.Add(storyGame);
+                    if (storyGame != null)
+                    {
+                        listGame.Add(storyGame);
+                    }
                 }
                 else if (GameTypeId >= 200)
                 {
@@ -1878,9 +1881,14 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
         SoundManager.instance.StopfxSource();
         Caching.ClearCache();
         StartCoroutine(DelayTime());
-        DataManager.Instance.jalnenixState.stateGame = STATE_GAME.QUIT;
-        OnUserQuitPart();
-        FullScreen.instance.ShowPortraid();
+        // Only the base OnClickQuitGame moves on to the next step of an extra game; L1GameManager's
+        // always leaves the scene.
+        if (!IsUpPointExtraGames() || this is L1GameManager)
+        {
+            DataManager.Instance.jalnenixState.stateGame = STATE_GAME.QUIT;
+            OnUserQuitPart();
+            FullScreen.instance.ShowPortraid();
+        }
     }
 
     private IEnumerator DelayTime()

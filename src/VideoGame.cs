@@ -181,6 +181,7 @@ public class VideoGame : MonoBehaviour
         }
         else
         {
+            mIsVideoStuck = false;
             if (reloadCoroutine != null) StopCoroutine(reloadCoroutine);
         }
     }
@@ -358,6 +359,7 @@ public class VideoGame : MonoBehaviour
     #region setup function
     void OnMovieFinished(VideoPlayer player)
     {
+        if (vp.isLooping) return;
         vp.Stop();
         gameManager.HideSkipVideoButton();
         vp.targetTexture.DiscardContents();

@@ -183,7 +183,7 @@ namespace IxtaNix
             {
                 // A gender value of 0 maps to FEMALE and anything else to MALE. The same rule is
                 // used as the key for the thumbnail table.
-                string gender = (int)(APIRequest.instance.profileUser?.gender_class_info?.gender) == 0 ? L1New.GENDER_PROFILE.FEMALE.ToString() : L1New.GENDER_PROFILE.MALE.ToString();
+                string gender = APIRequest.instance.profileUser?.gender_class_info?.gender == 0 ? L1New.GENDER_PROFILE.FEMALE.ToString() : L1New.GENDER_PROFILE.MALE.ToString();
                 if (APIRequest.instance.thumbsByFlow.data[curPart].ContainsKey(gender))
                 {
                     Dictionary<string, PartDetailByFlow> thumbs = APIRequest.instance.thumbsByFlow.data[curPart][gender];
@@ -298,9 +298,19 @@ namespace IxtaNix
                 // The timeout is in seconds. A slow request fails after 2 s and the thumb keeps
                 // its default picture.
                 _request.timeout = 2;
-                await _request.SendWebRequest();
+                try
+                {
+                    await _request.SendWebRequest();
+                }
+                catch (UnityWebRequestException)
+                {
+                }
                 if (_request.isNetworkError || _request.isHttpError)
                 {
+                    if (File.Exists(localPath))
+                    {
+                        File.Delete(localPath);
+                    }
                     return false;
                 }
                 else
@@ -342,7 +352,7 @@ namespace IxtaNix
             {
                 if (genderList != null && genderList.Count > 0)
                 {
-                    int genderSelected = (int)(APIRequest.instance.profileUser?.gender_class_info?.gender);
+                    int genderSelected = (int?)(APIRequest.instance.profileUser?.gender_class_info?.gender) ?? -1;
                     if (genderSelected >= 0 && genderSelected < genderList.Count && genderList[genderSelected])
                     {
                         genderList[genderSelected].SetActive(true);

@@ -253,6 +253,7 @@ namespace MHBLNormalNew
             catch (Exception)
             {
                 www.Dispose();
+                if (File.Exists(localPath)) File.Delete(localPath);
                 return false;
             }
             if (www.isNetworkError || www.isHttpError)
@@ -275,11 +276,14 @@ namespace MHBLNormalNew
                 _cancellationTokenSource = new CancellationTokenSource();
                 var isSave = await SaveFile(bundleURL, pathBundle).AttachExternalCancellation(_cancellationTokenSource.Token);
 
-                // On a failed download nothing loads, so the loading screen remains and no backup
-                // is shown.
+                // On a failed download the built-in backup is loaded instead.
                 if (isSave)
                 {
                     StartCoroutine(LoadBundleMHBL(pathBundle));
+                }
+                else
+                {
+                    LoadBackUpFromLocal();
                 }
             }
             else

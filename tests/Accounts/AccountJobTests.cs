@@ -169,6 +169,27 @@ namespace Tests.Accounts
             Clean(w);
         }
 
+        [Fact]
+        public void LoginByPhone_AnUnregisteredPhoneWithItsRightOtpIsRefusedAndStaysOnTheForm()
+        {
+            using var w = new World();
+            var phone = NewPhone();
+            Login(w).OnClickByPhone();
+            World.Frames(2);
+            var form = World.Find<OnboardingForgotStepPhone>();
+
+            Enter(form, "inputPhone", phone);
+            form.OnClickNext();
+            World.RunUntil(() => Shown(form, "inputOTPStep"), 300, "the OTP request");
+            Enter(form, "inputOTP", LastOtp(phone));
+            form.OnVerifyOTP();
+            World.RunUntil(() => Shown(form, "errorOTP"), 300, "the refusal");
+            World.Frames(10);
+            Assert.Equal(DEFINE.SCENE_FIRST_SCENE, Scene());
+            Assert.False(PlayerPrefs.HasKey(DataInfo.KEY_TOKEN));
+            Clean(w);
+        }
+
         /// <summary>The trial sign-up's phone entry, as "learn for free" opens it with a new trial account.</summary>
         static TrialPhoneInputValidateController TrialPhone(World w)
         {
@@ -553,6 +574,21 @@ namespace Tests.Accounts
             panel.OnClickNext();
             Assert.True(((global::Home.ParentGade.ParentGateView)World.Get(panel, "step_2")).gameObject.activeSelf);
             Assert.False(Shown(panel, "step_1"));
+            Clean(w);
+        }
+
+        [Fact]
+        public void OlderSettings_TheGenderToggleFlipsTheGenderMarkAndSendsIt_TheSubtitleMarkStays()
+        {
+            using var w = new World();
+            var u = NewUser();
+            var settings = OlderSettings(w, u);
+            var gender = settings.GioiTinh.transform.GetChild(0).gameObject;
+            var subtitle = settings.OnOffPhuDe.transform.GetChild(0).gameObject;
+            Assert.Equal((false, false), (gender.activeSelf, subtitle.activeSelf));
+            settings.OnClickButonGioiTinh();
+            Assert.Equal((true, false), (gender.activeSelf, subtitle.activeSelf));
+            World.RunUntil(() => { lock (World.Server.State.Lock) return u.Gender == 1; }, 300, "the gender's update");
             Clean(w);
         }
 

@@ -1,6 +1,7 @@
 using System.Linq;
 using Tests.Support;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.UI;
 using Xunit;
 
@@ -13,7 +14,8 @@ namespace Tests.Games
         /// the server's list, hands them to the lobby, starts it and finishes loading. A stall tapped in
         /// the lobby opens its game (one at a time): a wrong pick is refused, the right one fills the
         /// cart and the checklist ends the game, whose point reaches the server, and the child is back
-        /// in the lobby.
+        /// in the lobby; the game opened again and closed with a second tap while its quit voice plays
+        /// ends once.
         /// </summary>
         [Fact]
         public void Supermarket_AStallTappedInTheLobbyOpensItsGameBoughtToItsEndThenBackInTheLobby()
@@ -61,7 +63,37 @@ namespace Tests.Games
             stall.onClick.Invoke();
             World.Frames(2);
             Assert.NotNull(Object.FindObjectOfType<CheckNote>());
+            var again = Object.FindObjectOfType<BuyItemsGame>();
+            int ends = 0;
+            again.BindEndGameCallback((id, time, isDone) => ends++);
+            again.OnCloseButtionPressed();
+            World.Frames(5);
+            again.OnCloseButtionPressed();
+            World.RunUntil(() => ends > 0, 300, "the close");
+            World.Frames(300);
+            Assert.Equal(1, ends);
             Assert.Empty(w.Faults);
+        }
+
+        /// <summary>
+        /// Opened offline, the supermarket's loader gets no game list: it still starts the lobby, with no
+        /// stall games, and finishes loading instead of staying on its loading screen.
+        /// </summary>
+        [Fact]
+        public void Supermarket_OpenedOfflineStartsItsLobbyWithoutStallGames()
+        {
+            using var w = new World();
+            var kid = World.User("market-" + System.Guid.NewGuid().ToString("N").Substring(0, 6));
+            w.Start("HomeIxtaNix", kid);
+            World.RunUntil(() => Object.FindObjectsOfType<IxtaNix.LessonClass>().Any(l => l._lessonData != null), 600, "the home's lessons");
+            World.Find<IxtaNix.MenuBottomController>().OnClickCategory();
+            World.Reach("Class_Categories");
+            UnityWebRequest.ServerOverride = null;
+            World.Find<CategoriesManager>().ShowSuperMarket();
+            World.Reach("SupperMarketGame");
+            var loader = World.Find<MarketGamesLoader>();
+            World.RunUntil(() => !loader.panelLoading.gameObject.activeSelf, 300, "the market's loading");
+            Assert.True((bool)World.Get(World.Find<SupermarketLobyGame>(), "_isGameStarted"));
         }
     }
 }
