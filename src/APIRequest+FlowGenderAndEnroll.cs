@@ -155,7 +155,7 @@ public partial class APIRequest : MonoBehaviour
                 www.SetRequestHeader(item.Key, item.Value);
             }
             // -1 is sent as the profile id when no profile id has been stored in PlayerPrefs.
-            var profileId = ((int)PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID, -1)).ToString();
+            var profileId = PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID, -1).ToString();
             www.SetRequestHeader("version", Application.version);
             www.SetRequestHeader("profileid", profileId);
             www.SetRequestHeader("os", osSystem);
@@ -312,7 +312,7 @@ public partial class APIRequest : MonoBehaviour
     public async UniTask<bool> UpdateGender(int idPart, int gender, string flow)
     {
         // With no stored profile id, -1 is sent.
-        var profileid = ((int)PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID, -1)).ToString();
+        var profileid = PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID, -1).ToString();
         var form = new WWWForm();
         form.AddField("profileid", profileid);
         // A negative gender leaves the field out, so only the flow can be updated; an empty or

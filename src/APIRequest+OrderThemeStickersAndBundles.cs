@@ -52,7 +52,7 @@ public partial class APIRequest : MonoBehaviour {
             {
                 var jsonResult = uwr.downloadHandler.text;
                 Response result = new Response();
-                result = Newtonsoft.Json.JsonConvert.DeserializeObject<Response>((string)jsonResult);
+                result = Newtonsoft.Json.JsonConvert.DeserializeObject<Response>(jsonResult);
                 if (result.resultCode == 1)
                 {
                     callback(true, result.message);
@@ -97,7 +97,7 @@ public partial class APIRequest : MonoBehaviour {
             MissingMemberHandling = Newtonsoft.Json.MissingMemberHandling.Ignore
         };
         themeInApp = new ThemeResponse();
-        themeInApp = Newtonsoft.Json.JsonConvert.DeserializeObject<ThemeResponse>((string)jsonResult, settings);
+        themeInApp = Newtonsoft.Json.JsonConvert.DeserializeObject<ThemeResponse>(jsonResult, settings);
         if (themeInApp.resultCode == 1)
         {
             return true;
@@ -137,7 +137,7 @@ public partial class APIRequest : MonoBehaviour {
 
         Response result = new Response();
         var jsonResult = uwr.downloadHandler.text;
-        result = Newtonsoft.Json.JsonConvert.DeserializeObject<Response>((string)jsonResult);
+        result = Newtonsoft.Json.JsonConvert.DeserializeObject<Response>(jsonResult);
         if (result.resultCode == 1)
         {
             return true;
@@ -190,7 +190,7 @@ public partial class APIRequest : MonoBehaviour {
 
         ResponseMessage result;
         var jsonResult = uwr.downloadHandler.text;
-        result = Newtonsoft.Json.JsonConvert.DeserializeObject<ResponseMessage>((string)jsonResult);
+        result = Newtonsoft.Json.JsonConvert.DeserializeObject<ResponseMessage>(jsonResult);
         if (result.resultCode == 1)
         {
             return true;
@@ -225,7 +225,7 @@ public partial class APIRequest : MonoBehaviour {
 
         Response result = new Response();
         var jsonResult = uwr.downloadHandler.text;
-        result = Newtonsoft.Json.JsonConvert.DeserializeObject<Response>((string)jsonResult);
+        result = Newtonsoft.Json.JsonConvert.DeserializeObject<Response>(jsonResult);
         if (result.resultCode == 1)
         {
             return true;
@@ -256,7 +256,7 @@ public partial class APIRequest : MonoBehaviour {
 
         Response result = new Response();
         var jsonResult = uwr.downloadHandler.text;
-        result = Newtonsoft.Json.JsonConvert.DeserializeObject<Response>((string)jsonResult);
+        result = Newtonsoft.Json.JsonConvert.DeserializeObject<Response>(jsonResult);
         if (result.resultCode == 1)
         {
             return true;
@@ -286,14 +286,14 @@ public partial class APIRequest : MonoBehaviour {
 
         Response result;
         var jsonResult = uwr.downloadHandler.text;
-        result = Newtonsoft.Json.JsonConvert.DeserializeObject<Response>((string)jsonResult);
+        result = Newtonsoft.Json.JsonConvert.DeserializeObject<Response>(jsonResult);
         
         if (result.resultCode == 1)
         {
             // Flash sale takes priority. When it is active, only FlashSale.bundleMHBL is filled.
             if (FlashSale.isFlashSale())
             {
-                FlashSale.bundleMHBL = Newtonsoft.Json.JsonConvert.DeserializeObject<FlashSale.BundleMHBL>((string)jsonResult);
+                FlashSale.bundleMHBL = Newtonsoft.Json.JsonConvert.DeserializeObject<FlashSale.BundleMHBL>(jsonResult);
                 return true;
             }
             else if (NonVipInstall.isNone())
@@ -302,11 +302,11 @@ public partial class APIRequest : MonoBehaviour {
                 // both on or both off, nothing is written, yet the method still returns true.
                 if (MHBLClass.IS_ON_MHBL_VER2 && !MHBLClass.IS_ON_MHBL_NORMAL_VER3)
                 {
-                    MHBLClass.bundleMHBL = Newtonsoft.Json.JsonConvert.DeserializeObject<MHBLClass.BundleMHBL>((string)jsonResult);
+                    MHBLClass.bundleMHBL = Newtonsoft.Json.JsonConvert.DeserializeObject<MHBLClass.BundleMHBL>(jsonResult);
                 }
                 else if (!MHBLClass.IS_ON_MHBL_VER2 && MHBLClass.IS_ON_MHBL_NORMAL_VER3)
                 {
-                    MHBLClass.bundleMHBLVersion3 = Newtonsoft.Json.JsonConvert.DeserializeObject<MHBLClass.BundleMHBL>((string)jsonResult);
+                    MHBLClass.bundleMHBLVersion3 = Newtonsoft.Json.JsonConvert.DeserializeObject<MHBLClass.BundleMHBL>(jsonResult);
                 }
 
                 return true;
@@ -335,7 +335,7 @@ public partial class APIRequest : MonoBehaviour {
 
         Response result;
         var jsonResult = uwr.downloadHandler.text;
-        result = Newtonsoft.Json.JsonConvert.DeserializeObject<Response>((string)jsonResult);
+        result = Newtonsoft.Json.JsonConvert.DeserializeObject<Response>(jsonResult);
         
         if (result.resultCode == 1)
         {
@@ -343,7 +343,7 @@ public partial class APIRequest : MonoBehaviour {
             // resultCode 1 either way.
             if (IxtaNix.JalnenixMHBLClass.CYROTO_USING_BUNDLE_MHBL_NORMAL)
             {
-                IxtaNix.JalnenixMHBLClass.bundleMHBL = Newtonsoft.Json.JsonConvert.DeserializeObject<IxtaNix.BundleMHBL>((string)jsonResult);
+                IxtaNix.JalnenixMHBLClass.bundleMHBL = Newtonsoft.Json.JsonConvert.DeserializeObject<IxtaNix.BundleMHBL>(jsonResult);
             }
 
             return true;

@@ -382,7 +382,7 @@ public class LiveClassController : MonoBehaviour
                 CheckShowPopupLiveClass();
                 return;
             }
-            mPanelDetailTopicLiveClass = Instantiate(PanelDetailTopicLiveClassPrefab, this.transform) as GameObject;
+            mPanelDetailTopicLiveClass = Instantiate(PanelDetailTopicLiveClassPrefab, this.transform);
             PanelDetailTopicLiveClass component = mPanelDetailTopicLiveClass.GetComponent<PanelDetailTopicLiveClass>();
             component.Title.GetComponent<Text>().text = info.name;
             component.Description.GetComponent<Text>().text = info.description;
@@ -494,7 +494,7 @@ public class LiveClassController : MonoBehaviour
         rect.localPosition = x;
         for (int i = index; i < endInt; i++)
         {
-            GameObject pItemListLiveClass = Instantiate(ItemListLiveClassPrefab, TopicLiveClassParent.transform) as GameObject;
+            GameObject pItemListLiveClass = Instantiate(ItemListLiveClassPrefab, TopicLiveClassParent.transform);
             ItemTopicLiveClass itemTopicLiveClass = pItemListLiveClass.GetComponent<ItemTopicLiveClass>();
 
             pItemListLiveClass.GetComponent<Button>().onClick.AddListener(delegate
@@ -662,7 +662,7 @@ public class LiveClassController : MonoBehaviour
             CheckShowPopupLiveClass();
             return;
         }
-        mPanelDetailTopicLiveClass = Instantiate(PanelDetailTopicLiveClassPrefab, this.transform) as GameObject;
+        mPanelDetailTopicLiveClass = Instantiate(PanelDetailTopicLiveClassPrefab, this.transform);
         PanelDetailTopicLiveClass component = mPanelDetailTopicLiveClass.GetComponent<PanelDetailTopicLiveClass>();
         component.Title.GetComponent<Text>().text = pItemListClass.GetComponent<ItemTopicLiveClass>().textTitle.text;
         component.Description.GetComponent<Text>().text = pItemListClass.GetComponent<ItemTopicLiveClass>().description;

@@ -33,7 +33,7 @@ public class ObjectPooler : MonoBehaviour {
         {
             for (int i = 0; i < item.amountToPool; i++)
             {
-                GameObject obj = (GameObject)Instantiate(item.objectToPool, transform);
+                GameObject obj = Instantiate(item.objectToPool, transform);
                 obj.SetActive(false);
                 pooledObjects.Add(obj);
             }
@@ -87,7 +87,7 @@ public class ObjectPooler : MonoBehaviour {
                 {
                     // Expanded objects are created without a parent, unlike the initial copies
                     // placed under the pooler.
-                    GameObject obj = (GameObject)Instantiate(item.objectToPool);
+                    GameObject obj = Instantiate(item.objectToPool);
                     obj.SetActive(false);
                     pooledObjects.Add(obj);
                     return obj;

@@ -1150,7 +1150,7 @@ public class JalnenixTask
         {
             var loadedData = ES3.LoadImage(filePath);
 
-            var spr = Sprite.Create((Texture2D)loadedData, new Rect(0f, 0f, loadedData.width, loadedData.height), Vector2.one / 2f);
+            var spr = Sprite.Create(loadedData, new Rect(0f, 0f, loadedData.width, loadedData.height), Vector2.one / 2f);
             onSuccessCallBack?.Invoke(spr);
         }
         else
@@ -1174,7 +1174,7 @@ public class JalnenixTask
         {
             var loadedData = ES3.LoadImage(filePath);
 
-            var spr = Sprite.Create((Texture2D)loadedData, new Rect(0f, 0f, loadedData.width, loadedData.height), Vector2.one / 2f);
+            var spr = Sprite.Create(loadedData, new Rect(0f, 0f, loadedData.width, loadedData.height), Vector2.one / 2f);
 
             onSuccessCallBack?.Invoke(spr);
         }
@@ -1202,13 +1202,13 @@ public class JalnenixTask
             }
 
             var loadedData = DownloadHandlerTexture.GetContent(www);
-            var spr = Sprite.Create((Texture2D)loadedData, new Rect(0f, 0f, loadedData.width, loadedData.height), Vector2.one / 2f);
+            var spr = Sprite.Create(loadedData, new Rect(0f, 0f, loadedData.width, loadedData.height), Vector2.one / 2f);
 
             // The sprite is made before saving, so the callback still gets the image even when
             // isSaveImage is false.
             if (isSaveImage)
             {
-                ES3.SaveImage((Texture2D)loadedData, filePath);
+                ES3.SaveImage(loadedData, filePath);
             }
 
             onSuccessCallBack?.Invoke(spr);

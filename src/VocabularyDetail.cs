@@ -75,7 +75,7 @@ public class VocabularyDetail : MonoBehaviour
             foreach (var item in vocabularies)
             {
 
-                var go = Instantiate(vocabPairPrefab, vocabPairsParent) as GameObject;
+                var go = Instantiate(vocabPairPrefab, vocabPairsParent);
                 go.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = item;
                 // Assumes at least as many translations as words; a shorter list throws here.
                 go.transform.GetChild(1).GetComponent<TextMeshProUGUI>().text = translation[index];

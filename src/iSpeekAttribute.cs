@@ -285,19 +285,19 @@ public class iSpeekAttribute : MonoBehaviour
                 mRecordBtn.StopRecording();
                 if (mScore <= 50)
                 {
-                    EventDispatcherExtensionISpeak.PostEvent(this, EventISpeakID.OnGoodjob, (int)0);
+                    EventDispatcherExtensionISpeak.PostEvent(this, EventISpeakID.OnGoodjob, 0);
                     ShowStarEffect(1);
                     star = 1;
                 }
                 else if (mScore <= 80)
                 {
-                    EventDispatcherExtensionISpeak.PostEvent(this, EventISpeakID.OnGoodjob, (int)0);
+                    EventDispatcherExtensionISpeak.PostEvent(this, EventISpeakID.OnGoodjob, 0);
                     ShowStarEffect(2);
                     star = 2;
                 }
                 else
                 {
-                    EventDispatcherExtensionISpeak.PostEvent(this, EventISpeakID.OnExcellent, (int)0);
+                    EventDispatcherExtensionISpeak.PostEvent(this, EventISpeakID.OnExcellent, 0);
                     ShowStarEffect(3);
                     star = 3;
                 }
@@ -397,7 +397,7 @@ public class iSpeekAttribute : MonoBehaviour
     public void ShowStarEffect(int numOfStar)
     {
         ParticleStarPrefab.GetComponent<starFxController>().ea = numOfStar;
-        _pointStarObj = UnityEngine.Object.Instantiate(ParticleStarPrefab, mStartPlaceHolder.transform) as GameObject;
+        _pointStarObj = UnityEngine.Object.Instantiate(ParticleStarPrefab, mStartPlaceHolder.transform);
     }
 
     private void InitVoiceKids()

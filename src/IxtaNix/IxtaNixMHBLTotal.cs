@@ -89,7 +89,7 @@ namespace IxtaNix {
                 GameObject _gameLoading = gameLoadingRequest.asset as GameObject;
                 if (_gameLoading != null)
                 {
-                    GameObject _loadingObj = Instantiate(_gameLoading, _transParent) as GameObject;
+                    GameObject _loadingObj = Instantiate(_gameLoading, _transParent);
 
                     _loadingObj.transform.localScale = Vector3.one;
                     _loadingObj.transform.localRotation = Quaternion.identity;
@@ -125,7 +125,7 @@ namespace IxtaNix {
 
         void LoadBackUpFromLocal()
         {
-            GameObject _loadingObj = Instantiate(_mhblBackup, _transParent) as GameObject;
+            GameObject _loadingObj = Instantiate(_mhblBackup, _transParent);
 
             _loadingObj.transform.localScale = Vector3.one;
             _loadingObj.transform.localRotation = Quaternion.identity;

@@ -351,7 +351,7 @@ namespace L1
                     count++;
                     // Rows are appended to the existing children; calling this twice would add a
                     // second set.
-                    GameObject g = Instantiate(listenReportPrefab, listeningReportTransform.transform) as GameObject;
+                    GameObject g = Instantiate(listenReportPrefab, listeningReportTransform.transform);
                     scoreTotal += item.Value;
                     var listenReportL1 = g.GetComponent<ListenReportL1>();
                     listenReportL1.SetContent(item.Key);
@@ -464,7 +464,7 @@ namespace L1
                 foreach (KeyValuePair<string, float> item in dictAveragePointByContent)
                 {
                     count++;
-                    GameObject g = Instantiate(speakingReportPrefab, speakingReportTransform.transform) as GameObject;
+                    GameObject g = Instantiate(speakingReportPrefab, speakingReportTransform.transform);
                     scoreTotal += item.Value;
                     var speakReportL1 = g.GetComponent<SpeakReportL1>();
                     speakReportL1.SetContent(item.Key);

@@ -346,7 +346,7 @@ namespace NewIspeakGame {
 					}
 					
 					yield return new WaitForSeconds(3.5f);
-					this.PostEvent(EventISpeakID.OnFinishSuccess, (object)star);
+					this.PostEvent(EventISpeakID.OnFinishSuccess, star);
 					this.HideAllObject();
 				}
 				else

@@ -343,7 +343,7 @@ namespace StoryGame
 			// Sets the star count on the prefab asset itself before cloning it, so the clone gets
 			// the same value.
 			ParticleStarPrefab.GetComponent<starFxController>().ea = numOfStar;
-			_pointStarObj = (GameObject)Instantiate(ParticleStarPrefab, mReadingPartObjs.transform);
+			_pointStarObj = Instantiate(ParticleStarPrefab, mReadingPartObjs.transform);
 		}
 
 		public void OnReceiveFinalResult(int totalScore, Dictionary<string, int> mListWordScore)
