@@ -3542,8 +3542,7 @@ public class HomeManager : MonoBehaviour
             url = "/gamekid/lesson/2022/03/19/test.png";
         }
         string[] str = url.Split('/');
-        string name = str[str.Length - 1].Replace(".png", "");
-        return name;
+        return str[str.Length - 1].Replace(".png", "");
     }
 
     int RandomNum(int min, int max)

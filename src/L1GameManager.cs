@@ -1255,16 +1255,14 @@ public class L1GameManager : StatusManagerWhilePlayingGame
 		string partPrefix = "P";
 		// Pads to two digits below 10: 3 gives "P03" and 12 gives "P12".
 		string indexPartTempString = indexPartTemp < 10 ? string.Format("0{0}", indexPartTemp) : indexPartTemp.ToString();
-		string result = string.Format("{0}{1}", partPrefix.ToUpper(), indexPartTempString);
-		return result;
+		return string.Format("{0}{1}", partPrefix.ToUpper(), indexPartTempString);
 	}
 
 	private string GetStepStringByIndex(int indexStepTemp)
 	{
 		string stepPrefix = "S";
 		string indexStepTempString = indexStepTemp < 10 ? string.Format("0{0}", indexStepTemp) : indexStepTemp.ToString();
-		string result = string.Format("{0}{1}", stepPrefix.ToUpper(), indexStepTempString);
-		return result;
+		return string.Format("{0}{1}", stepPrefix.ToUpper(), indexStepTempString);
 	}
 
 	public void SetGameFlow(string actionType, string flow)

@@ -41,8 +41,7 @@ public class L1New
     public static string GetGender()
     {
         // A missing value returns the enum name "MALE", not a number.
-        string tempVal = PlayerPrefs.GetString(KEY_GENDER, $"{GENDER_PROFILE.MALE}");
-        return tempVal;
+        return PlayerPrefs.GetString(KEY_GENDER, $"{GENDER_PROFILE.MALE}");
     }
 
     public static async UniTaskVoid SaveGender(bool isMale = true)

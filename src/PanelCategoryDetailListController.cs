@@ -274,8 +274,7 @@ public class PanelCategoryDetailListController : MonoBehaviour
         if (skipItems < totalList)
         {
             SetTextPagesToLabel(inputList);
-            var result = inputList.Skip(skipItems).Take(pageSize).ToList();
-            return result;
+            return inputList.Skip(skipItems).Take(pageSize).ToList();
         }
         return new List<CategoryChildItem>();
     }

@@ -314,8 +314,7 @@ public class RegisterPopupPackage : MonoBehaviour
 
     public int GetKeyboardHeight()
     {
-        int keyboardHeight = 0;
-        return keyboardHeight;
+        return 0;
     }
     bool mIsFocusedCheck = false;
     int mNumOfTry = 0;

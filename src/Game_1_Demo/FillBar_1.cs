@@ -69,8 +69,7 @@ namespace Game_1_Demo
         {
             // Result runs from 1 at full time to 0 at the end, because timeRemaining is clamped at
             // 0 before the bar is hidden.
-            float _sliderValue = (float)(timeRemaining / timeMax);
-            return _sliderValue;
+            return (float)(timeRemaining / timeMax);
         }
 
         /// <summary>

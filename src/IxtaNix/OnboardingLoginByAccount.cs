@@ -117,8 +117,7 @@ namespace IxtaNix
         string getPassword()
         {
             // Only the ends are trimmed, so spaces inside the password are kept.
-            string temp = _ipfPassword.text.Trim();
-            return temp;
+            return _ipfPassword.text.Trim();
         }
 
         public void OnClickLogin()

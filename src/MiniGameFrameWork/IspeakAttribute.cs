@@ -88,8 +88,7 @@ namespace MiniGameFrameWork
         private string RemoveSpecChars(string inputString)
         {
             Regex pattern = new Regex("[/.,?!]");
-            string convertedString = pattern.Replace(inputString, string.Empty).Trim().ToLower();
-            return convertedString;
+            return pattern.Replace(inputString, string.Empty).Trim().ToLower();
         }
         
         /// <summary>

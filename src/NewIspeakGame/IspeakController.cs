@@ -141,8 +141,7 @@ namespace NewIspeakGame {
 		{
 			// Strips slashes, dots, commas, question and exclamation marks, then trims and
 			// lowercases.
-			var result = Regex.Replace(inputString, @"[\/.,?!]", string.Empty).Trim().ToLower();
-			return result;
+			return Regex.Replace(inputString, @"[\/.,?!]", string.Empty).Trim().ToLower();
 		}
 
 		public IEnumerator StartSpeechSession()
