@@ -156,12 +156,12 @@ public class PanelLessonReport : MonoBehaviour
         {
             textTitleLesson.text = HomeManager.instance.NameLesson.text;
         }
-        int num = APIRequest.instance.lessonReport.data.rank;
+        int rank = APIRequest.instance.lessonReport.data.rank;
         // A rank of zero is replaced by 28 in the praise sentence only. The comparison percentage
         // below still shows the raw rank, so it reads "0%".
-        if (num == 0)
+        if (rank == 0)
         {
-            num = 28;
+            rank = 28;
         }
         // Any star count other than 1 or 2, including 0, falls through to the three-star branch.
         if (DataManager.Instance.jalnenixKeyInt.numberStarPartReport == 1)
@@ -169,28 +169,28 @@ public class PanelLessonReport : MonoBehaviour
             listStar[0].SetActive(value: true);
             listStar[1].SetActive(value: false);
             listStar[2].SetActive(value: false);
-            textKhen.text = LeanLocalization.GetTranslationText("lessonReport/1_star") + " " + num + LeanLocalization.GetTranslationText("lessonReport/end_star");
+            textKhen.text = LeanLocalization.GetTranslationText("lessonReport/1_star") + " " + rank + LeanLocalization.GetTranslationText("lessonReport/end_star");
         }
         else if (DataManager.Instance.jalnenixKeyInt.numberStarPartReport == 2)
         {
             listStar[0].SetActive(value: true);
             listStar[1].SetActive(value: true);
             listStar[2].SetActive(value: false);
-            textKhen.text = LeanLocalization.GetTranslationText("lessonReport/2_star") + " " + num + LeanLocalization.GetTranslationText("lessonReport/end_star");
+            textKhen.text = LeanLocalization.GetTranslationText("lessonReport/2_star") + " " + rank + LeanLocalization.GetTranslationText("lessonReport/end_star");
         }
         else
         {
             listStar[0].SetActive(value: true);
             listStar[1].SetActive(value: true);
             listStar[2].SetActive(value: true);
-            textKhen.text = LeanLocalization.GetTranslationText("lessonReport/3_star") + " " + num + LeanLocalization.GetTranslationText("lessonReport/end_star");
+            textKhen.text = LeanLocalization.GetTranslationText("lessonReport/3_star") + " " + rank + LeanLocalization.GetTranslationText("lessonReport/end_star");
         }
         textNumberTuVung.text = APIRequest.instance.lessonReport.data.totalWord.ToString();
         textNumberMauCau.text = APIRequest.instance.lessonReport.data.totalSentence.ToString();
         textNumberSoSanh.text = APIRequest.instance.lessonReport.data.rank + "%";
         // The stored level is 1-based and the home data list is 0-based, so level 1 reads index 0.
         // When no level has been saved, the default of "1" makes this index 0.
-        int num2 = int.Parse(PlayerPrefs.GetString("TextLevel", "1")) - 1;
+        int levelIndex = int.Parse(PlayerPrefs.GetString("TextLevel", "1")) - 1;
         // The lesson's word total is added only when this flag is set. Otherwise, opening the
         // report again would count the same words a second time.
         if (DataManager.Instance.jalnenixKeyBool.isStartParUnlockNew)
@@ -199,12 +199,12 @@ public class PanelLessonReport : MonoBehaviour
         }
         if (APIRequest.instance?.dataHome?.data?.Count > 0)
         {
-            textDaHoc.text = LeanLocalization.GetTranslationText("lessonReport/haveLearned") + " " + HomeManager.instance.totalWordLearned + "/" + APIRequest.instance.dataHome.data[num2].vocabulary + " " + LeanLocalization.GetTranslationText("lessonReport/haveLearned_end");
+            textDaHoc.text = LeanLocalization.GetTranslationText("lessonReport/haveLearned") + " " + HomeManager.instance.totalWordLearned + "/" + APIRequest.instance.dataHome.data[levelIndex].vocabulary + " " + LeanLocalization.GetTranslationText("lessonReport/haveLearned_end");
             // The fill ratio is total words learned divided by the vocabulary count of the current
             // level. For example, 45 / 150 gives 0.3. float.Parse throws if the vocabulary string
             // is not numeric.
-            float num3 = (float)HomeManager.instance.totalWordLearned / float.Parse(APIRequest.instance.dataHome.data[num2].vocabulary);
-            sliderHoc.transform.GetChild(0).GetComponent<UnityEngine.UI.ProceduralImage.ProceduralImage>().fillAmount = num3;
+            float wordsLearnedRatio = (float)HomeManager.instance.totalWordLearned / float.Parse(APIRequest.instance.dataHome.data[levelIndex].vocabulary);
+            sliderHoc.transform.GetChild(0).GetComponent<UnityEngine.UI.ProceduralImage.ProceduralImage>().fillAmount = wordsLearnedRatio;
         }
         textLevel.text = "Level " + HomeManager.instance.TextLevel.text;
     }
@@ -216,74 +216,74 @@ public class PanelLessonReport : MonoBehaviour
             return;
         }
         Listen.SetActive(value: true);
-        float num = 0f;
-        Dictionary<string, List<float>> dictionary = new Dictionary<string, List<float>>();
+        float totalPoints = 0f;
+        Dictionary<string, List<float>> pointsByContent = new Dictionary<string, List<float>>();
         // Repeated attempts at the same content are grouped so each content shows once, with the
         // mean of its points.
         for (int i = 0; i < APIRequest.instance.lessonReport.data.listens.Count; i++)
         {
-            List<float> list = new List<float>();
-            if (dictionary.ContainsKey(APIRequest.instance.lessonReport.data.listens[i].content))
+            List<float> points = new List<float>();
+            if (pointsByContent.ContainsKey(APIRequest.instance.lessonReport.data.listens[i].content))
             {
-                list = dictionary[APIRequest.instance.lessonReport.data.listens[i].content];
-                list.Add(APIRequest.instance.lessonReport.data.listens[i].point);
-                dictionary[APIRequest.instance.lessonReport.data.listens[i].content] = list;
+                points = pointsByContent[APIRequest.instance.lessonReport.data.listens[i].content];
+                points.Add(APIRequest.instance.lessonReport.data.listens[i].point);
+                pointsByContent[APIRequest.instance.lessonReport.data.listens[i].content] = points;
             }
             else
             {
-                list = new List<float>();
-                list.Add(APIRequest.instance.lessonReport.data.listens[i].point);
-                dictionary.Add(APIRequest.instance.lessonReport.data.listens[i].content, list);
+                points = new List<float>();
+                points.Add(APIRequest.instance.lessonReport.data.listens[i].point);
+                pointsByContent.Add(APIRequest.instance.lessonReport.data.listens[i].content, points);
             }
         }
-        Dictionary<string, float> dictionary2 = new Dictionary<string, float>();
-        foreach (KeyValuePair<string, List<float>> item in dictionary)
+        Dictionary<string, float> averageByContent = new Dictionary<string, float>();
+        foreach (KeyValuePair<string, List<float>> contentPoints in pointsByContent)
         {
-            float num2 = 0f;
-            for (int j = 0; j < item.Value.Count; j++)
+            float sum = 0f;
+            for (int j = 0; j < contentPoints.Value.Count; j++)
             {
-                num2 += item.Value[j];
+                sum += contentPoints.Value[j];
             }
             // The average is truncated to a whole number, so points 70 and 75 for the same content
             // give 72 rather than 72.5.
-            int value = (int)(num2 / (float)item.Value.Count);
-            dictionary2.Add(item.Key, value);
+            int average = (int)(sum / (float)contentPoints.Value.Count);
+            averageByContent.Add(contentPoints.Key, average);
         }
-        foreach (KeyValuePair<string, float> item2 in dictionary2)
+        foreach (KeyValuePair<string, float> contentAverage in averageByContent)
         {
-            GameObject obj = UnityEngine.Object.Instantiate(LineListenReport, ListenParent.transform);
-            Debug.Log("AA" + num);
-            num += item2.Value;
-            obj.transform.GetChild(0).GetComponent<Text>().text = item2.Key;
-            obj.transform.GetChild(1).GetComponent<Text>().text = item2.Value.ToString();
+            GameObject line = UnityEngine.Object.Instantiate(LineListenReport, ListenParent.transform);
+            Debug.Log("AA" + totalPoints);
+            totalPoints += contentAverage.Value;
+            line.transform.GetChild(0).GetComponent<Text>().text = contentAverage.Key;
+            line.transform.GetChild(1).GetComponent<Text>().text = contentAverage.Value.ToString();
         }
         LayoutRebuilder.ForceRebuildLayoutImmediate(ListenParent.GetComponent<RectTransform>());
         // The skill average is taken over the per-content averages, not over every attempt. With
         // contents A at 90 and 90 and B at 30, the result is (90 + 30) / 2 = 60, not 70. The
         // caller returns early on an empty list, so the count here is at least one.
-        float num3 = num / (float)dictionary2.Count;
+        float averagePoint = totalPoints / (float)averageByContent.Count;
         // Star bands are 0 to below 20 for one star, then one more star per 20 points, and 80 or
         // above for five. A mean of 60 falls in the 60 to 80 band and shows four stars. Stars are
         // only switched on here, so any star left active in the prefab stays visible.
-        if (num3 < 20f)
+        if (averagePoint < 20f)
         {
             listStarListen[0].SetActive(value: true);
             return;
         }
-        if (num3 >= 20f && num3 < 40f)
+        if (averagePoint >= 20f && averagePoint < 40f)
         {
             listStarListen[0].SetActive(value: true);
             listStarListen[1].SetActive(value: true);
             return;
         }
-        if (num3 >= 40f && num3 < 60f)
+        if (averagePoint >= 40f && averagePoint < 60f)
         {
             listStarListen[0].SetActive(value: true);
             listStarListen[1].SetActive(value: true);
             listStarListen[2].SetActive(value: true);
             return;
         }
-        if (num3 >= 60f && num3 < 80f)
+        if (averagePoint >= 60f && averagePoint < 80f)
         {
             listStarListen[0].SetActive(value: true);
             listStarListen[1].SetActive(value: true);
@@ -305,81 +305,81 @@ public class PanelLessonReport : MonoBehaviour
             return;
         }
         Speaking.SetActive(value: true);
-        float num = 0f;
-        Dictionary<string, List<float>> dictionary = new Dictionary<string, List<float>>();
-        List<string> list = new List<string>();
-        List<string> list2 = new List<string>();
+        float totalPoints = 0f;
+        Dictionary<string, List<float>> pointsByContent = new Dictionary<string, List<float>>();
+        List<string> systemAudioUrls = new List<string>();
+        List<string> userAudioUrls = new List<string>();
         // The system and user audio URLs are stored only for the first attempt at each content, so
-        // list and list2 hold one entry per distinct content, in first-seen order.
+        // systemAudioUrls and userAudioUrls hold one entry per distinct content, in first-seen order.
         for (int i = 0; i < APIRequest.instance.lessonReport.data.speaks.Count; i++)
         {
-            List<float> list3 = new List<float>();
-            if (dictionary.ContainsKey(APIRequest.instance.lessonReport.data.speaks[i].content))
+            List<float> points = new List<float>();
+            if (pointsByContent.ContainsKey(APIRequest.instance.lessonReport.data.speaks[i].content))
             {
-                list3 = dictionary[APIRequest.instance.lessonReport.data.speaks[i].content];
-                list3.Add(APIRequest.instance.lessonReport.data.speaks[i].point);
-                dictionary[APIRequest.instance.lessonReport.data.speaks[i].content] = list3;
+                points = pointsByContent[APIRequest.instance.lessonReport.data.speaks[i].content];
+                points.Add(APIRequest.instance.lessonReport.data.speaks[i].point);
+                pointsByContent[APIRequest.instance.lessonReport.data.speaks[i].content] = points;
                 continue;
             }
-            list3 = new List<float>();
-            list3.Add(APIRequest.instance.lessonReport.data.speaks[i].point);
-            dictionary.Add(APIRequest.instance.lessonReport.data.speaks[i].content, list3);
-            list.Add(APIRequest.instance.lessonReport.data.speaks[i].mp3OfSystem);
-            list2.Add(APIRequest.instance.lessonReport.data.speaks[i].mp3OfUser);
+            points = new List<float>();
+            points.Add(APIRequest.instance.lessonReport.data.speaks[i].point);
+            pointsByContent.Add(APIRequest.instance.lessonReport.data.speaks[i].content, points);
+            systemAudioUrls.Add(APIRequest.instance.lessonReport.data.speaks[i].mp3OfSystem);
+            userAudioUrls.Add(APIRequest.instance.lessonReport.data.speaks[i].mp3OfUser);
         }
-        Dictionary<string, float> dictionary2 = new Dictionary<string, float>();
-        foreach (KeyValuePair<string, List<float>> item in dictionary)
+        Dictionary<string, float> averageByContent = new Dictionary<string, float>();
+        foreach (KeyValuePair<string, List<float>> contentPoints in pointsByContent)
         {
-            float num2 = 0f;
-            for (int j = 0; j < item.Value.Count; j++)
+            float sum = 0f;
+            for (int j = 0; j < contentPoints.Value.Count; j++)
             {
-                num2 += item.Value[j];
+                sum += contentPoints.Value[j];
             }
-            int value = (int)(num2 / (float)item.Value.Count);
-            dictionary2.Add(item.Key, value);
+            int average = (int)(sum / (float)contentPoints.Value.Count);
+            averageByContent.Add(contentPoints.Key, average);
         }
-        int num3 = 0;
-        foreach (KeyValuePair<string, float> item2 in dictionary2)
+        int row = 0;
+        foreach (KeyValuePair<string, float> contentAverage in averageByContent)
         {
-            GameObject obj = UnityEngine.Object.Instantiate(LineSpeakReport, Speaking.transform);
-            Debug.Log("AA" + num);
-            num += item2.Value;
-            obj.transform.GetChild(0).GetComponent<Text>().text = item2.Key;
-            obj.transform.GetChild(1).GetComponent<Text>().text = item2.Value.ToString();
+            GameObject line = UnityEngine.Object.Instantiate(LineSpeakReport, Speaking.transform);
+            Debug.Log("AA" + totalPoints);
+            totalPoints += contentAverage.Value;
+            line.transform.GetChild(0).GetComponent<Text>().text = contentAverage.Key;
+            line.transform.GetChild(1).GetComponent<Text>().text = contentAverage.Value.ToString();
             // Only the content label is tinted, and only when the truncated mean is strictly above
             // 60. A score of exactly 60 keeps the default colour.
-            if (item2.Value > 60f)
+            if (contentAverage.Value > 60f)
             {
-                obj.transform.GetChild(0).GetComponent<Text>().color = new Color32(63, 212, 63, byte.MaxValue);
+                line.transform.GetChild(0).GetComponent<Text>().color = new Color32(63, 212, 63, byte.MaxValue);
             }
-            // num3 counts rows in the order dictionary2 is walked, and it indexes the audio lists
+            // row counts rows in the order averageByContent is walked, and it indexes the audio lists
             // built in first-seen order. The two sequences must stay in step for each row to play
             // its own recordings.
-            obj.transform.GetChild(2).GetComponent<ButtonPhatAmCuaBe>().SetURLAudio(list2[num3]);
-            obj.transform.GetChild(3).GetComponent<ButtonPhatAmChuan>().urlAudio = list[num3];
-            num3++;
+            line.transform.GetChild(2).GetComponent<ButtonPhatAmCuaBe>().SetURLAudio(userAudioUrls[row]);
+            line.transform.GetChild(3).GetComponent<ButtonPhatAmChuan>().urlAudio = systemAudioUrls[row];
+            row++;
         }
         LayoutRebuilder.ForceRebuildLayoutImmediate(Speaking.GetComponent<RectTransform>());
-        float num4 = num / (float)dictionary2.Count;
-        if (num4 < 20f)
+        float averagePoint = totalPoints / (float)averageByContent.Count;
+        if (averagePoint < 20f)
         {
             listStarSpeak[0].SetActive(value: true);
             return;
         }
-        if (num4 >= 20f && num4 < 40f)
+        if (averagePoint >= 20f && averagePoint < 40f)
         {
             listStarSpeak[0].SetActive(value: true);
             listStarSpeak[1].SetActive(value: true);
             return;
         }
-        if (num4 >= 40f && num4 < 60f)
+        if (averagePoint >= 40f && averagePoint < 60f)
         {
             listStarSpeak[0].SetActive(value: true);
             listStarSpeak[1].SetActive(value: true);
             listStarSpeak[2].SetActive(value: true);
             return;
         }
-        if (num4 >= 60f && num4 < 80f)
+        if (averagePoint >= 60f && averagePoint < 80f)
         {
             listStarSpeak[0].SetActive(value: true);
             listStarSpeak[1].SetActive(value: true);
@@ -401,64 +401,64 @@ public class PanelLessonReport : MonoBehaviour
             return;
         }
         Reading.SetActive(value: true);
-        float num = 0f;
-        Dictionary<string, List<float>> dictionary = new Dictionary<string, List<float>>();
+        float totalPoints = 0f;
+        Dictionary<string, List<float>> pointsByContent = new Dictionary<string, List<float>>();
         for (int i = 0; i < APIRequest.instance.lessonReport.data.reads.Count; i++)
         {
-            List<float> list = new List<float>();
-            if (dictionary.ContainsKey(APIRequest.instance.lessonReport.data.reads[i].content))
+            List<float> points = new List<float>();
+            if (pointsByContent.ContainsKey(APIRequest.instance.lessonReport.data.reads[i].content))
             {
-                list = dictionary[APIRequest.instance.lessonReport.data.reads[i].content];
-                list.Add(APIRequest.instance.lessonReport.data.reads[i].point);
-                dictionary[APIRequest.instance.lessonReport.data.reads[i].content] = list;
+                points = pointsByContent[APIRequest.instance.lessonReport.data.reads[i].content];
+                points.Add(APIRequest.instance.lessonReport.data.reads[i].point);
+                pointsByContent[APIRequest.instance.lessonReport.data.reads[i].content] = points;
             }
             else
             {
-                list = new List<float>();
-                list.Add(APIRequest.instance.lessonReport.data.reads[i].point);
-                dictionary.Add(APIRequest.instance.lessonReport.data.reads[i].content, list);
+                points = new List<float>();
+                points.Add(APIRequest.instance.lessonReport.data.reads[i].point);
+                pointsByContent.Add(APIRequest.instance.lessonReport.data.reads[i].content, points);
             }
         }
-        Dictionary<string, float> dictionary2 = new Dictionary<string, float>();
-        foreach (KeyValuePair<string, List<float>> item in dictionary)
+        Dictionary<string, float> averageByContent = new Dictionary<string, float>();
+        foreach (KeyValuePair<string, List<float>> contentPoints in pointsByContent)
         {
-            float num2 = 0f;
-            for (int j = 0; j < item.Value.Count; j++)
+            float sum = 0f;
+            for (int j = 0; j < contentPoints.Value.Count; j++)
             {
-                num2 += item.Value[j];
+                sum += contentPoints.Value[j];
             }
-            int value = (int)(num2 / (float)item.Value.Count);
-            dictionary2.Add(item.Key, value);
+            int average = (int)(sum / (float)contentPoints.Value.Count);
+            averageByContent.Add(contentPoints.Key, average);
         }
-        foreach (KeyValuePair<string, float> item2 in dictionary2)
+        foreach (KeyValuePair<string, float> contentAverage in averageByContent)
         {
-            GameObject obj = UnityEngine.Object.Instantiate(LineListenReport, ReadParent.transform);
-            Debug.Log("AA" + num);
-            num += item2.Value;
-            obj.transform.GetChild(0).GetComponent<Text>().text = item2.Key;
-            obj.transform.GetChild(1).GetComponent<Text>().text = item2.Value.ToString();
+            GameObject line = UnityEngine.Object.Instantiate(LineListenReport, ReadParent.transform);
+            Debug.Log("AA" + totalPoints);
+            totalPoints += contentAverage.Value;
+            line.transform.GetChild(0).GetComponent<Text>().text = contentAverage.Key;
+            line.transform.GetChild(1).GetComponent<Text>().text = contentAverage.Value.ToString();
         }
         LayoutRebuilder.ForceRebuildLayoutImmediate(ReadParent.GetComponent<RectTransform>());
-        float num3 = num / (float)dictionary2.Count;
-        if (num3 < 20f)
+        float averagePoint = totalPoints / (float)averageByContent.Count;
+        if (averagePoint < 20f)
         {
             listStarRead[0].SetActive(value: true);
             return;
         }
-        if (num3 >= 20f && num3 < 40f)
+        if (averagePoint >= 20f && averagePoint < 40f)
         {
             listStarRead[0].SetActive(value: true);
             listStarRead[1].SetActive(value: true);
             return;
         }
-        if (num3 >= 40f && num3 < 60f)
+        if (averagePoint >= 40f && averagePoint < 60f)
         {
             listStarRead[0].SetActive(value: true);
             listStarRead[1].SetActive(value: true);
             listStarRead[2].SetActive(value: true);
             return;
         }
-        if (num3 >= 60f && num3 < 80f)
+        if (averagePoint >= 60f && averagePoint < 80f)
         {
             listStarRead[0].SetActive(value: true);
             listStarRead[1].SetActive(value: true);
@@ -480,63 +480,63 @@ public class PanelLessonReport : MonoBehaviour
             return;
         }
         Writing.SetActive(value: true);
-        float num = 0f;
-        Dictionary<string, List<float>> dictionary = new Dictionary<string, List<float>>();
+        float totalPoints = 0f;
+        Dictionary<string, List<float>> pointsByContent = new Dictionary<string, List<float>>();
         for (int i = 0; i < APIRequest.instance.lessonReport.data.writes.Count; i++)
         {
-            List<float> list = new List<float>();
-            if (dictionary.ContainsKey(APIRequest.instance.lessonReport.data.writes[i].content))
+            List<float> points = new List<float>();
+            if (pointsByContent.ContainsKey(APIRequest.instance.lessonReport.data.writes[i].content))
             {
-                list = dictionary[APIRequest.instance.lessonReport.data.writes[i].content];
-                list.Add(APIRequest.instance.lessonReport.data.writes[i].point);
-                dictionary[APIRequest.instance.lessonReport.data.writes[i].content] = list;
+                points = pointsByContent[APIRequest.instance.lessonReport.data.writes[i].content];
+                points.Add(APIRequest.instance.lessonReport.data.writes[i].point);
+                pointsByContent[APIRequest.instance.lessonReport.data.writes[i].content] = points;
                 continue;
             }
-            list = new List<float>();
-            list.Add(APIRequest.instance.lessonReport.data.writes[i].point);
-            dictionary.Add(APIRequest.instance.lessonReport.data.writes[i].content, list);
+            points = new List<float>();
+            points.Add(APIRequest.instance.lessonReport.data.writes[i].point);
+            pointsByContent.Add(APIRequest.instance.lessonReport.data.writes[i].content, points);
         }
-        Dictionary<string, float> dictionary2 = new Dictionary<string, float>();
-        foreach (KeyValuePair<string, List<float>> item in dictionary)
+        Dictionary<string, float> averageByContent = new Dictionary<string, float>();
+        foreach (KeyValuePair<string, List<float>> contentPoints in pointsByContent)
         {
-            float num2 = 0f;
-            for (int j = 0; j < item.Value.Count; j++)
+            float sum = 0f;
+            for (int j = 0; j < contentPoints.Value.Count; j++)
             {
-                num2 += item.Value[j];
+                sum += contentPoints.Value[j];
             }
-            int value = (int)(num2 / (float)item.Value.Count);
-            dictionary2.Add(item.Key, value);
+            int average = (int)(sum / (float)contentPoints.Value.Count);
+            averageByContent.Add(contentPoints.Key, average);
         }
-        foreach (KeyValuePair<string, float> item2 in dictionary2)
+        foreach (KeyValuePair<string, float> contentAverage in averageByContent)
         {
-            GameObject obj = UnityEngine.Object.Instantiate(LineListenReport, WriteParent.transform);
-            Debug.Log("AA" + num);
-            num += item2.Value;
-            obj.transform.GetChild(0).GetComponent<Text>().text = item2.Key;
-            obj.transform.GetChild(1).GetComponent<Text>().text = item2.Value.ToString();
+            GameObject line = UnityEngine.Object.Instantiate(LineListenReport, WriteParent.transform);
+            Debug.Log("AA" + totalPoints);
+            totalPoints += contentAverage.Value;
+            line.transform.GetChild(0).GetComponent<Text>().text = contentAverage.Key;
+            line.transform.GetChild(1).GetComponent<Text>().text = contentAverage.Value.ToString();
         }
         LayoutRebuilder.ForceRebuildLayoutImmediate(WriteParent.GetComponent<RectTransform>());
-        float num3 = num / (float)dictionary2.Count;
-        Debug.Log("Point Wirite :" + num3);
-        if (num3 < 20f)
+        float averagePoint = totalPoints / (float)averageByContent.Count;
+        Debug.Log("Point Wirite :" + averagePoint);
+        if (averagePoint < 20f)
         {
             listStarWrite[0].SetActive(value: true);
             return;
         }
-        if (num3 >= 20f && num3 < 40f)
+        if (averagePoint >= 20f && averagePoint < 40f)
         {
             listStarWrite[0].SetActive(value: true);
             listStarWrite[1].SetActive(value: true);
             return;
         }
-        if (num3 >= 40f && num3 < 60f)
+        if (averagePoint >= 40f && averagePoint < 60f)
         {
             listStarWrite[0].SetActive(value: true);
             listStarWrite[1].SetActive(value: true);
             listStarWrite[2].SetActive(value: true);
             return;
         }
-        if (num3 >= 60f && num3 < 80f)
+        if (averagePoint >= 60f && averagePoint < 80f)
         {
             listStarWrite[0].SetActive(value: true);
             listStarWrite[1].SetActive(value: true);
@@ -577,25 +577,25 @@ public class PanelLessonReport : MonoBehaviour
             btnBatDauKhoaHoc.SetActive(value: false);
             return;
         }
-        string text = keyLockReport = DataInfo.SHOW_LOCK_REPORT_LESSON + DataManager.Instance.jalnenixKeyInt.idLesson;
-        string key = PlayerPrefs.GetString(text, DataInfo.NO);
+        string lockKey = keyLockReport = DataInfo.SHOW_LOCK_REPORT_LESSON + DataManager.Instance.jalnenixKeyInt.idLesson;
+        string shownValue = PlayerPrefs.GetString(lockKey, DataInfo.NO);
         // A completed version-3 registration form counts as already shown for every lesson, so the
         // overlay never appears for that user.
         if (PlayerPrefs.GetString(DataInfo.REGISTER_FORM_V3_SUCCESS, DataInfo.NO).Equals(DataInfo.YES))
         {
             Debug.LogError("has register form 3");
-            key = DataInfo.YES;
+            shownValue = DataInfo.YES;
         }
-        Debug.LogError("keyLock: " + text + " --val showed: " + key);
+        Debug.LogError("keyLock: " + lockKey + " --val showed: " + shownValue);
         // A VIP user skips the overlay even when the per-lesson flag is still NO. The flag is not
         // written in that case.
-        if (key.Equals(DataInfo.NO) && !Define.isUserVip())
+        if (shownValue.Equals(DataInfo.NO) && !Define.isUserVip())
         {
             objRemoteTrue.SetActive(value: true);
             btnKhoeNgay.SetActive(value: false);
             btnBatDauKhoaHoc.SetActive(value: false);
             btnInvite.SetActive(value: false);
-            PlayerPrefs.SetString(text, DataInfo.YES);
+            PlayerPrefs.SetString(lockKey, DataInfo.YES);
             return;
         }
         SoundManager.instance.PlayFxSound(SoundManager.instance.XEM_KQHT);
@@ -666,26 +666,26 @@ public class PanelLessonReport : MonoBehaviour
     /// </summary>
     private void GetURLReport()
     {
-        string arg = PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID, -1).ToString();
-        string text = DataManager.Instance.jalnenixKeyInt.idLesson.ToString();
+        string profileId = PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID, -1).ToString();
+        string lessonId = DataManager.Instance.jalnenixKeyInt.idLesson.ToString();
         // The analytics label has the form L<level>U<unit>B<lesson>. For example, level 2, unit 3
         // and lesson 15 give "L2U3B15".
-        UsingFirebaseAnalytic.instance.LessonReportShare("L" + DataManager.Instance.getLevel() + "U" + DataManager.Instance.jalnenixKeyInt.idUnit + "B" + text);
-        string text2 = "";
+        UsingFirebaseAnalytic.instance.LessonReportShare("L" + DataManager.Instance.getLevel() + "U" + DataManager.Instance.jalnenixKeyInt.idUnit + "B" + lessonId);
+        string url = "";
         if (Define.isVietNamVersion())
         {
-            text2 = $"https://app.lessonapp.example/lessonReport.html?profileid={arg}&lessonid={text}&lang=vi";
-            urlReport = text2 + Define.EndPointJalnenixExist();
+            url = $"https://app.lessonapp.example/lessonReport.html?profileid={profileId}&lessonid={lessonId}&lang=vi";
+            urlReport = url + Define.EndPointJalnenixExist();
         }
         else if (Define.isIndoVersion())
         {
-            text2 = $"https://app.lessonapp-id.example/LessonReport.html?profileid={arg}&lessonid={text}&lang=id";
-            urlReport = text2;
+            url = $"https://app.lessonapp-id.example/LessonReport.html?profileid={profileId}&lessonid={lessonId}&lang=id";
+            urlReport = url;
         }
         else
         {
-            text2 = $"https://app.lessonapp.example/lessonReport.html?profileid={arg}&lessonid={text}&lang=en";
-            urlReport = text2 + Define.EndPointJalnenixExist();
+            url = $"https://app.lessonapp.example/lessonReport.html?profileid={profileId}&lessonid={lessonId}&lang=en";
+            urlReport = url + Define.EndPointJalnenixExist();
         }
         Referral.urlShare = urlReport;
     }
@@ -710,25 +710,25 @@ public class PanelLessonReport : MonoBehaviour
     /// </summary>
     public void OnClickKhoeNgay()
     {
-        string arg = PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID, -1).ToString();
-        string text = DataManager.Instance.jalnenixKeyInt.idLesson.ToString();
-        UsingFirebaseAnalytic.instance.LessonReportShare("L" + DataManager.Instance.getLevel() + "U" + DataManager.Instance.jalnenixKeyInt.idUnit + "B" + text);
-        string text2;
+        string profileId = PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID, -1).ToString();
+        string lessonId = DataManager.Instance.jalnenixKeyInt.idLesson.ToString();
+        UsingFirebaseAnalytic.instance.LessonReportShare("L" + DataManager.Instance.getLevel() + "U" + DataManager.Instance.jalnenixKeyInt.idUnit + "B" + lessonId);
+        string url;
         if (Define.isVietNamVersion())
         {
-            text2 = $"https://app.lessonapp.example/lessonReport.html?profileid={arg}&lessonid={text}&lang=vi" + Define.EndPointJalnenixExist();
+            url = $"https://app.lessonapp.example/lessonReport.html?profileid={profileId}&lessonid={lessonId}&lang=vi" + Define.EndPointJalnenixExist();
         }
         else if (Define.isIndoVersion())
         {
-            text2 = $"https://app.lessonapp-id.example/LessonReport.html?profileid={arg}&lessonid={text}&lang=id";
+            url = $"https://app.lessonapp-id.example/LessonReport.html?profileid={profileId}&lessonid={lessonId}&lang=id";
         }
         else
         {
-            text2 = $"https://app.lessonapp.example/lessonReport.html?profileid={arg}&lessonid={text}&lang=en" + Define.EndPointJalnenixExist();
+            url = $"https://app.lessonapp.example/lessonReport.html?profileid={profileId}&lessonid={lessonId}&lang=en" + Define.EndPointJalnenixExist();
         }
-        if (!string.IsNullOrEmpty(text2))
+        if (!string.IsNullOrEmpty(url))
         {
-            Application.OpenURL(text2);
+            Application.OpenURL(url);
         }
     }
 
