@@ -254,18 +254,18 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
                 switch (DataManager.Instance.jalnenixState.stateGameThread)
                 {
                     case STATE_DOWNLOAD_THREAD.ENGLISH:
-                        Dictionary<string, string> value = new Dictionary<string, string>
+                        Dictionary<string, string> partEvent = new Dictionary<string, string>
                         {
                             { "PartId", mCurrentPartId.ToString() }
                         };
-                        UsingFirebaseAnalytic.instance.TriggerPartStartDownloaded(value);
+                        UsingFirebaseAnalytic.instance.TriggerPartStartDownloaded(partEvent);
                         break;
                     case STATE_DOWNLOAD_THREAD.MATH:
-                        Dictionary<string, string> value2 = new Dictionary<string, string>
+                        Dictionary<string, string> mathEvent = new Dictionary<string, string>
                         {
                             { "PartId", mCurrentPartId.ToString() }
                         };
-                        UsingFirebaseAnalytic.instance.TriggerMathStartDownloaded(value2);
+                        UsingFirebaseAnalytic.instance.TriggerMathStartDownloaded(mathEvent);
                         break;
                 }
                 // Resources were already downloaded, so none of the new-download events fire later
@@ -274,11 +274,11 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
             }
             else
             {
-                Dictionary<string, string> value3 = new Dictionary<string, string>
+                Dictionary<string, string> liveClassEvent = new Dictionary<string, string>
                 {
                     { "PartId", mCurrentPartId.ToString() }
                 };
-                UsingFirebaseAnalytic.instance.TriggerLiveClassStartDownloaded(value3);
+                UsingFirebaseAnalytic.instance.TriggerLiveClassStartDownloaded(liveClassEvent);
                 mIsNewDownloadPart = false;
             }
         }
@@ -296,18 +296,18 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
                 switch (DataManager.Instance.jalnenixState.stateGameThread)
                 {
                     case STATE_DOWNLOAD_THREAD.ENGLISH:
-                        Dictionary<string, string> value4 = new Dictionary<string, string>
+                        Dictionary<string, string> partEvent = new Dictionary<string, string>
                         {
                             { "PartId", mCurrentPartId.ToString() }
                         };
-                        UsingFirebaseAnalytic.instance.TriggerPartStartNewDownload(value4);
+                        UsingFirebaseAnalytic.instance.TriggerPartStartNewDownload(partEvent);
                         break;
                     case STATE_DOWNLOAD_THREAD.MATH:
-                        Dictionary<string, string> value5 = new Dictionary<string, string>
+                        Dictionary<string, string> mathEvent = new Dictionary<string, string>
                         {
                             { "PartId", mCurrentPartId.ToString() }
                         };
-                        UsingFirebaseAnalytic.instance.TriggerMathStartNewDownload(value5);
+                        UsingFirebaseAnalytic.instance.TriggerMathStartNewDownload(mathEvent);
                         break;
                 }
                 mIsNewDownloadPart = true;
@@ -315,11 +315,11 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
             else
             {
                 mIsNewDownloadPart = true;
-                Dictionary<string, string> value6 = new Dictionary<string, string>
+                Dictionary<string, string> liveClassEvent = new Dictionary<string, string>
                 {
                     { "PartId", mCurrentPartId.ToString() }
                 };
-                UsingFirebaseAnalytic.instance.TriggerLiveClassStartNewDownload(value6);
+                UsingFirebaseAnalytic.instance.TriggerLiveClassStartNewDownload(liveClassEvent);
             }
             // Resets the download clock, which Update increases every frame. Every timing event
             // and the cancel buckets read this value.
@@ -444,28 +444,28 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
             }
             return;
         }
-        List<int> obj = new List<int>();
+        List<int> partIds = new List<int>();
         List<PartResourcesStatus> list = LessonAndPartIdentity.partIdentity;
-        int num = 0;
-        // If the current part is not in the list, num stays 0, and the part at index 1 gets
+        int currentIndex = 0;
+        // If the current part is not in the list, currentIndex stays 0, and the part at index 1 gets
         // prefetched.
         for (int i = 0; i < list.Count; i++)
         {
             if (list[i].partIdentity == mCurrentPartId)
             {
-                num = i;
+                currentIndex = i;
                 break;
             }
         }
-        int num2 = num + 1;
+        int nextIndex = currentIndex + 1;
         // Nothing is added when the current part is the last entry, and DownloadNgam then runs
         // over an empty list.
-        if (num2 < list.Count)
+        if (nextIndex < list.Count)
         {
-            obj.Add(list[num2].partIdentity);
+            partIds.Add(list[nextIndex].partIdentity);
         }
         bool downForCurrentLevel = true;
-        StartCoroutine(DownloadNgam(DataManager.Instance.jalnenixKeyInt.idLesson, obj, downForCurrentLevel));
+        StartCoroutine(DownloadNgam(DataManager.Instance.jalnenixKeyInt.idLesson, partIds, downForCurrentLevel));
     }
 
     /// <summary>
@@ -500,10 +500,10 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
         if (callack && LessonAndPartIdentity.partIdentityNgam.Count > 0)
         {
             int partIdentity = LessonAndPartIdentity.partIdentityNgam[0].partIdentity;
-            List<int> obj = new List<int>();
-            obj.Add(partIdentity);
+            List<int> partIds = new List<int>();
+            partIds.Add(partIdentity);
             bool downForCurrentLevel = false;
-            StartCoroutine(DownloadNgam(idLesson, obj, downForCurrentLevel));
+            StartCoroutine(DownloadNgam(idLesson, partIds, downForCurrentLevel));
         }
     }
 
@@ -541,19 +541,19 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
             string timeTracking = getTimeTracking(mDownloadTime, false);
             string timeTracking2 = getTimeTracking(mDownloadTime, true);
             timeEnd = System.DateTime.UtcNow;
-            string value = mCurrentPartId.ToString();
-            Dictionary<string, string> obj = new Dictionary<string, string>
+            string partId = mCurrentPartId.ToString();
+            Dictionary<string, string> partFirebase = new Dictionary<string, string>
             {
-                { "PartId", value },
+                { "PartId", partId },
                 { "DownloadTime", timeTracking }
             };
-            UsingFirebaseAnalytic.instance.TriggerTimeOnlyDownloadPartFirebase(obj);
-            Dictionary<string, string> obj2 = new Dictionary<string, string>
+            UsingFirebaseAnalytic.instance.TriggerTimeOnlyDownloadPartFirebase(partFirebase);
+            Dictionary<string, string> partForJalnenix = new Dictionary<string, string>
             {
-                { "PartId", value },
+                { "PartId", partId },
                 { "DownloadTime", timeTracking2 }
             };
-            UsingFirebaseAnalytic.instance.TriggerTimeOnlyDownloadPartJalnenix(obj2, timeStart.ToString(), timeEnd.ToString());
+            UsingFirebaseAnalytic.instance.TriggerTimeOnlyDownloadPartJalnenix(partForJalnenix, timeStart.ToString(), timeEnd.ToString());
         }
         DownloadNgamAll();
     }
@@ -1092,18 +1092,18 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
                 switch (DataManager.Instance.jalnenixState.stateGameThread)
                 {
                     case STATE_DOWNLOAD_THREAD.ENGLISH:
-                        Dictionary<string, string> obj2 = new Dictionary<string, string>
+                        Dictionary<string, string> partFirebase = new Dictionary<string, string>
                         {
                             { "PartId", partIdStr },
                             { "DownloadTime", TimeTracking }
                         };
-                        UsingFirebaseAnalytic.instance.TriggerTimeDownloadPartFirebase(obj2);
-                        Dictionary<string, string> obj3 = new Dictionary<string, string>
+                        UsingFirebaseAnalytic.instance.TriggerTimeDownloadPartFirebase(partFirebase);
+                        Dictionary<string, string> partForJalnenix = new Dictionary<string, string>
                         {
                             { "PartId", partIdStr },
                             { "DownloadTime", TimeTrackingForJalnenix }
                         };
-                        UsingFirebaseAnalytic.instance.TriggerTimeDownloadPartJalnenix(obj3, timeStart.ToString(), timeEnd.ToString());
+                        UsingFirebaseAnalytic.instance.TriggerTimeDownloadPartJalnenix(partForJalnenix, timeStart.ToString(), timeEnd.ToString());
                         break;
                     case STATE_DOWNLOAD_THREAD.MATH:
                         string mathPartId = mCurrentPartId.ToString();
@@ -1132,20 +1132,20 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
             string partIdStr2 = mCurrentPartId.ToString();
             string TimeTracking2 = getTimeTracking(mDownloadTime, false);
             string TimeTrackingForJalnenix2 = getTimeTracking(mDownloadTime, true);
-            Dictionary<string, string> obj4 = new Dictionary<string, string>
+            Dictionary<string, string> liveClassFirebase = new Dictionary<string, string>
             {
                 { "PartId", partIdStr2 },
                 { "DownloadTime", TimeTracking2 }
             };
-            UsingFirebaseAnalytic.instance.TriggerTimeDownloadLiveClassFirebase(obj4);
-            Dictionary<string, string> obj5 = new Dictionary<string, string>
+            UsingFirebaseAnalytic.instance.TriggerTimeDownloadLiveClassFirebase(liveClassFirebase);
+            Dictionary<string, string> liveClassForJalnenix = new Dictionary<string, string>
             {
                 { "PartId", partIdStr2 },
                 { "DownloadTime", TimeTrackingForJalnenix2 }
             };
             // timeEnd is only set on the non-live path or in OnDownloadFirstSuccess. Here it may
             // still be its default value.
-            UsingFirebaseAnalytic.instance.TriggerTimeDownloadLiveClassJalnenix(obj5, timeStart.ToString(), timeEnd.ToString());
+            UsingFirebaseAnalytic.instance.TriggerTimeDownloadLiveClassJalnenix(liveClassForJalnenix, timeStart.ToString(), timeEnd.ToString());
             PanelLiveClass.SetActive(value: true);
             loadingPanelController.panelLoading.gameObject.SetActive(value: false);
             Destroy(loadingPanelController.panelLoading.gameObject);
@@ -1160,28 +1160,28 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
                 switch (DataManager.Instance.jalnenixState.stateGameThread)
                 {
                     case STATE_DOWNLOAD_THREAD.ENGLISH:
-                        Dictionary<string, string> value = new Dictionary<string, string>
+                        Dictionary<string, string> partEvent = new Dictionary<string, string>
                         {
                             { "PartId", mCurrentPartId.ToString() }
                         };
-                        UsingFirebaseAnalytic.instance.TriggerPartLoadDoneNewDownloaded(value);
+                        UsingFirebaseAnalytic.instance.TriggerPartLoadDoneNewDownloaded(partEvent);
                         break;
                     case STATE_DOWNLOAD_THREAD.MATH:
-                        Dictionary<string, string> value2 = new Dictionary<string, string>
+                        Dictionary<string, string> mathEvent = new Dictionary<string, string>
                         {
                             { "PartId", mCurrentPartId.ToString() }
                         };
-                        UsingFirebaseAnalytic.instance.TriggerMathLoadDoneNewdownloaded(value2);
+                        UsingFirebaseAnalytic.instance.TriggerMathLoadDoneNewdownloaded(mathEvent);
                         break;
                 }
             }
             else
             {
-                Dictionary<string, string> value3 = new Dictionary<string, string>
+                Dictionary<string, string> liveClassEvent = new Dictionary<string, string>
                 {
                     { "PartId", mCurrentPartId.ToString() }
                 };
-                UsingFirebaseAnalytic.instance.TriggerLiveClassLoadDoneNewdownloaded(value3);
+                UsingFirebaseAnalytic.instance.TriggerLiveClassLoadDoneNewdownloaded(liveClassEvent);
             }
         }
         MaterialUpdater materialUpdater = default(MaterialUpdater);
