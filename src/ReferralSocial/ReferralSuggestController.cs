@@ -369,14 +369,14 @@ namespace ReferralSocial{
         }
 
         /// <summary>
-        /// Outcome of the system share sheet. On iOS with source value 0, every result ends the
+        /// Outcome of the system share sheet. On iOS with source BCHT, every result ends the
         /// flow and destroys the pop-up. On other platforms the pop-up stays.
         /// </summary>
         private void ShareNativeCallBack(NativeShare.ShareResult result, string shareTarget)
         {
             if(result == NativeShare.ShareResult.Unknown){
 
-                    if ((int)Referral.sourceShare == 0 && Define.isiOS())
+                    if (Referral.sourceShare == SHARE_SOURCE.BCHT && Define.isiOS())
                     {
                         Referral.isStartingShare = false;
                         Referral.isOpenListAndroidNow = false;
@@ -392,7 +392,7 @@ namespace ReferralSocial{
                 if (!string.IsNullOrEmpty(shareTarget))
                 {
 
-                    if ((int)Referral.sourceShare == 0)
+                    if (Referral.sourceShare == SHARE_SOURCE.BCHT)
                     {
                         PlayerPrefs.SetString(Referral.KEY_SAVE_SHARE_LESSON, DataInfo.YES);
                     }
@@ -543,7 +543,7 @@ namespace ReferralSocial{
                 }
 
                 // The destroy happens even when the target was empty and nothing was tracked.
-                if ((int)Referral.sourceShare == 0 && Define.isiOS())
+                if (Referral.sourceShare == SHARE_SOURCE.BCHT && Define.isiOS())
                 {
 
                     Referral.isStartingShare = false;
@@ -554,7 +554,7 @@ namespace ReferralSocial{
                 return;
             }else if(result == NativeShare.ShareResult.NotShared){
 
-                if ((int)Referral.sourceShare == 0 && Define.isiOS())
+                if (Referral.sourceShare == SHARE_SOURCE.BCHT && Define.isiOS())
                 {
                     Referral.isStartingShare = false;
                     Referral.isOpenListAndroidNow = false;
@@ -582,10 +582,10 @@ namespace ReferralSocial{
 
             btnShare?.SetActive(true);
 
-            // Source value 0 is treated as the lesson source, as in the PlayerPrefs write in
+            // Source BCHT is treated as the lesson source, as in the PlayerPrefs write in
             // ShareNativeCallBack. The lesson is marked as shared on the tap, before the share
             // finishes.
-            if ((int)Referral.sourceShare == 0)
+            if (Referral.sourceShare == SHARE_SOURCE.BCHT)
             {
                 PlayerPrefs.SetString(Referral.KEY_SAVE_SHARE_LESSON, DataInfo.YES);
             }
@@ -623,7 +623,7 @@ namespace ReferralSocial{
 
 
 
-            if ((int)Referral.sourceShare == 0)
+            if (Referral.sourceShare == SHARE_SOURCE.BCHT)
             {
 
 

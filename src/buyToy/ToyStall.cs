@@ -22,7 +22,7 @@ namespace buyToy
         private List<ToySelling> toySelected;
 
         public const float HINT_TIMER = 30;
-        float timeRemainToHint = 30;
+        float timeRemainToHint = HINT_TIMER;
         bool isShowHint;
         bool canRunHint;
 
