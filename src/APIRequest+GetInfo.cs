@@ -438,8 +438,7 @@ public partial class APIRequest : MonoBehaviour {
 			int? currentLevelIdValue = currentLevelAndWeek.data.currentLevel;
 			if (currentLevelIdValue.HasValue)
 			{
-				var currentLevelIdValue2 = currentLevelIdValue.Value; 
-				return Define.getLevelByLevelId(currentLevelIdValue2);
+				return Define.getLevelByLevelId(currentLevelIdValue.Value);
 			}            
 		}
 		return 1;

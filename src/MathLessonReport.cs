@@ -266,8 +266,7 @@ public class MathLessonReport : MonoBehaviour
             sliderScore.color = colorScorePerfect;
             Instance.jalnenixMathConfig.numStarLesson = 3;
         }
-        float _value = score /100f;
-        sliderScore.fillAmount = _value;
+        sliderScore.fillAmount = score /100f;
     }
 
     private void ShowDayLearn()

@@ -252,8 +252,7 @@ public class PhoneForm : MonoBehaviour
     public void SetTime(float _time)
     {
         // Only the seconds part is shown, so any value of 60 or more wraps: 60 shows "00:00s".
-        string text = "00:" + (_time % 60f).ToString("00") + "s";
-        timer.text = text;
+        timer.text = "00:" + (_time % 60f).ToString("00") + "s";
     }
 
     /// <summary>
@@ -285,8 +284,7 @@ public class PhoneForm : MonoBehaviour
 
     public void SetTextToPhoneNumbers(string input)
     {
-        string text = PhoneForm.PhoneNumberFormatter(input);
-        toPhoneNumbers.text = string.Format("{0} <b>{1}</b>.", LeanLocalization.GetTranslationText("OTP_content"), text);
+        toPhoneNumbers.text = string.Format("{0} <b>{1}</b>.", LeanLocalization.GetTranslationText("OTP_content"), PhoneForm.PhoneNumberFormatter(input));
     }
 
     public void OnclickWhyPhone(bool type)

@@ -415,10 +415,9 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
             {
                 if (unit.lessons[j].id == DataManager.Instance.jalnenixKeyInt.idLesson)
                 {
-                    int num = j;
-                    if (num < unit.lessons.Count - 1)
+                    if (j < unit.lessons.Count - 1)
                     {
-                        int index = num + 1;
+                        int index = j + 1;
                         result = unit.lessons[index].id;
                         return result;
                     }
