@@ -83,7 +83,7 @@ namespace IxtaNix
         [SerializeField]
         AudioClip _clipFree;
         int _rank;
-        private int _currentWorld;
+        private int _learnedWord;
         private int _totalWord;
         bool isQuitReport;
         private void Start()
@@ -134,7 +134,7 @@ namespace IxtaNix
             {
                 // The learned-word count is looked up by the current level id as a string key;
                 // when levelInfosClass is null the count stays 0.
-                _currentWorld = APIRequest.instance.profileUser.data.levelInfosClass[DataManager.Instance.getIdLevel().ToString()].totalWordLearned;
+                _learnedWord = APIRequest.instance.profileUser.data.levelInfosClass[DataManager.Instance.getIdLevel().ToString()].totalWordLearned;
             }
 
             // The flag is cleared here so the words from this lesson are added to the learned
@@ -144,7 +144,7 @@ namespace IxtaNix
                 DataManager.Instance.ixtaNixConfig.isAutoNextPartReport = false;              
                 // Example: 40 words learned before plus 12 in this lesson shows 52 in the progress
                 // text and fills the slider to 52/totalWord.
-                _currentWorld += APIRequest.instance.lessonReport.data.totalWord;
+                _learnedWord += APIRequest.instance.lessonReport.data.totalWord;
             }
             ShowSkill_1(APIRequest.instance.lessonReport.data.totalWord.ToString());
             ShowSkill_2(APIRequest.instance.lessonReport.data.totalSentence.ToString());
@@ -268,7 +268,7 @@ namespace IxtaNix
         }
         void ShowWorkProgress()
         {
-            _txtWorkProgress.text = string.Format("{0}{1}/{2}{3}", Define.isVietNamVersion() ? "Bé đã học " : "Baby has learned ", _currentWorld, _totalWord, Define.isVietNamVersion() ? " từ vựng" : " words");
+            _txtWorkProgress.text = string.Format("{0}{1}/{2}{3}", Define.isVietNamVersion() ? "Bé đã học " : "Baby has learned ", _learnedWord, _totalWord, Define.isVietNamVersion() ? " từ vựng" : " words");
         }
         public void ShowAvatar()
         {
@@ -462,11 +462,11 @@ namespace IxtaNix
         {
             // Float division keeps the fraction, for example 52 of 200 words fills to 0.26; a
             // _totalWord of 0 gives an infinite or NaN fill.
-            var _temp = (float)_currentWorld / (float)_totalWord;
+            var fill = (float)_learnedWord / (float)_totalWord;
             // The fill is reset to 0 before the tween so the bar always animates up from empty
             // over one second.
             _slider.fillAmount = 0;
-            _slider.DOFillAmount(_temp, 1);
+            _slider.DOFillAmount(fill, 1);
         }
         void ShowReading()
         {
