@@ -526,22 +526,22 @@ namespace IxtaNix
                 }
                 // The star rating uses the plain mean of the row averages, so a sentence tried
                 // many times counts the same as one tried once.
-                var _temp = _totalStart / _dataResult.Count;
+                var _averagePoint = _totalStart / _dataResult.Count;
                 // Bands of 20 points: below 20 gives 1 star, 20 to 39.9 gives 2, up to 5 stars at
                 // 80 or more; a mean of exactly 40 gives 3.
-                if (_temp < 20)
+                if (_averagePoint < 20)
                 {
                     ShowStarReading(1);
                 }
-                else if (_temp >= 20 && _temp < 40)
+                else if (_averagePoint >= 20 && _averagePoint < 40)
                 {
                     ShowStarReading(2);
                 }
-                else if (_temp >= 40 && _temp < 60)
+                else if (_averagePoint >= 40 && _averagePoint < 60)
                 {
                     ShowStarReading(3);
                 }
-                else if (_temp >= 60 && _temp < 80)
+                else if (_averagePoint >= 60 && _averagePoint < 80)
                 {
                     ShowStarReading(4);
                 }
@@ -599,20 +599,20 @@ namespace IxtaNix
                     _speakRespon.SetContent(_kvp.Key);
                     _speakRespon.SetPoint(Mathf.RoundToInt(_kvp.Value).ToString());                  
                 }
-                var _temp = _totalStart / _dataResult.Count;
-                if (_temp < 20)
+                var _averagePoint = _totalStart / _dataResult.Count;
+                if (_averagePoint < 20)
                 {
                     ShowStarListening(1);
                 }
-                else if (_temp >= 20 && _temp < 40)
+                else if (_averagePoint >= 20 && _averagePoint < 40)
                 {
                     ShowStarListening(2);
                 }
-                else if (_temp >= 40 && _temp < 60)
+                else if (_averagePoint >= 40 && _averagePoint < 60)
                 {
                     ShowStarListening(3);
                 }
-                else if (_temp >= 60 && _temp < 80)
+                else if (_averagePoint >= 60 && _averagePoint < 80)
                 {
                     ShowStarListening(4);
                 }
@@ -668,23 +668,23 @@ namespace IxtaNix
                     _speakRespon.SetContent(_kvp.Key);
                     _speakRespon.SetPoint(Mathf.RoundToInt(_kvp.Value).ToString());
                 }
-                var _temp = _totalStart / _dataResult.Count;
+                var _averagePoint = _totalStart / _dataResult.Count;
 
-                Debug.Log("Point Wirite :" + _temp);
+                Debug.Log("Point Wirite :" + _averagePoint);
 
-                if (_temp < 20)
+                if (_averagePoint < 20)
                 {
                     ShowStarWriting(1);
                 }
-                else if (_temp >= 20 && _temp < 40)
+                else if (_averagePoint >= 20 && _averagePoint < 40)
                 {
                     ShowStarWriting(2);
                 }
-                else if (_temp >= 40 && _temp < 60)
+                else if (_averagePoint >= 40 && _averagePoint < 60)
                 {
                     ShowStarWriting(3);
                 }
-                else if (_temp >= 60 && _temp < 80)
+                else if (_averagePoint >= 60 && _averagePoint < 80)
                 {
                     ShowStarWriting(4);
                 }
@@ -758,20 +758,20 @@ namespace IxtaNix
                     // playing.
                     _speakRespon.RegisterAction(DoActionClickSpeak);
                 }
-                var _temp = _totalStart / _dataResult.Count;
-                if (_temp < 20)
+                var _averagePoint = _totalStart / _dataResult.Count;
+                if (_averagePoint < 20)
                 {
                     ShowStarSpeaking(1);
                 }
-                else if (_temp >= 20 && _temp < 40)
+                else if (_averagePoint >= 20 && _averagePoint < 40)
                 {
                     ShowStarSpeaking(2);
                 }
-                else if (_temp >= 40 && _temp < 60)
+                else if (_averagePoint >= 40 && _averagePoint < 60)
                 {
                     ShowStarSpeaking(3);
                 }
-                else if (_temp >= 60 && _temp < 80)
+                else if (_averagePoint >= 60 && _averagePoint < 80)
                 {
                     ShowStarSpeaking(4);
                 }
