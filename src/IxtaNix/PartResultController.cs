@@ -294,7 +294,7 @@ namespace IxtaNix{
         /// </summary>
         private bool CheckIsNewPartPointFromProfile()
         {
-            float num = -1f;
+            float storedPoint = -1f;
 
             if (APIRequest.instance.profileUser != null && APIRequest.instance.profileUser.data != null &&
                 APIRequest.instance.profileUser.data.levelInfosClass != null &&
@@ -308,14 +308,14 @@ namespace IxtaNix{
 
                     if (APIRequest.instance.profileUser.data.levelInfosClass[leveID].partPoints.ContainsKey(partID))
                     {
-                        num = APIRequest.instance.profileUser.data.levelInfosClass[leveID].partPoints[partID];
+                        storedPoint = APIRequest.instance.profileUser.data.levelInfosClass[leveID].partPoints[partID];
                     }
                 }
 
             }
 
             // -1 means not found; a stored 0 also counts as a new part.
-            if (num > 0)
+            if (storedPoint > 0)
             {
                 return false;
             }
@@ -712,7 +712,7 @@ namespace IxtaNix{
         
         private bool CheckIsNewPartPointMathFromProfile()
         {
-            float num = -1f;
+            float storedPoint = -1f;
 
             if (APIRequest.instance.profileUser != null && APIRequest.instance.profileUser.data != null &&
                 APIRequest.instance.profileUser.data.levelInfosMath != null &&
@@ -728,13 +728,13 @@ namespace IxtaNix{
                     {
                         // The score is rounded first, so 0.4 becomes 0 and still counts as a new
                         // part.
-                        num = Mathf.RoundToInt(APIRequest.instance.profileUser.data.levelInfosMath[leveID].partPoints[partID]);
+                        storedPoint = Mathf.RoundToInt(APIRequest.instance.profileUser.data.levelInfosMath[leveID].partPoints[partID]);
                     }
                 }
 
             }
 
-            if (num > 0)
+            if (storedPoint > 0)
             {
                 return false;
             }
