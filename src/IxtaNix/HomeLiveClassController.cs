@@ -218,10 +218,8 @@ namespace IxtaNix
                 _txtDescriptions.text = DataManager.Instance._liveClassInfo._descriptions;
                 DEFINE.LoadImage(DataManager.Instance._liveClassInfo._urlImg, _imgLiveClass, DEFINE.PATH_LOCAL + "/" + DataManager.Instance._liveClassInfo._id + ".png");
 
-                var str1 = DataManager.Instance._liveClassInfo._timeStart1;
-                var str2 = DataManager.Instance._liveClassInfo._timeStart2;
-                var timeStart1 = Convert.ToDateTime(str1);
-                var timeStart2 = Convert.ToDateTime(str2);
+                var timeStart1 = Convert.ToDateTime(DataManager.Instance._liveClassInfo._timeStart1);
+                var timeStart2 = Convert.ToDateTime(DataManager.Instance._liveClassInfo._timeStart2);
                 string diff1 = timeStart1.ToString("HH:mm");
                 string diff2 = timeStart2.ToString("HH:mm");
 
