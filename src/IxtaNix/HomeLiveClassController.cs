@@ -220,8 +220,8 @@ namespace IxtaNix
 
                 var timeStart1 = Convert.ToDateTime(DataManager.Instance._liveClassInfo._timeStart1);
                 var timeStart2 = Convert.ToDateTime(DataManager.Instance._liveClassInfo._timeStart2);
-                string diff1 = timeStart1.ToString("HH:mm");
-                string diff2 = timeStart2.ToString("HH:mm");
+                string strTimeStart1 = timeStart1.ToString("HH:mm");
+                string strTimeStart2 = timeStart2.ToString("HH:mm");
 
                 switch (DataManager.Instance._liveClassInfo._status)
                 {
@@ -236,11 +236,11 @@ namespace IxtaNix
                             // branch, so neither text setter runs.
                             if (t1.TotalSeconds > 0 && t1.TotalSeconds < 10 * 60)
                             {
-                                SetDataSmaller(diff1, diff2, anouncementVoice[0]);
+                                SetDataSmaller(strTimeStart1, strTimeStart2, anouncementVoice[0]);
                             }
                             else if (t1.TotalSeconds > 10 * 60)
                             {
-                                SetDataBigger(diff1, diff2, anouncementVoice[0]);
+                                SetDataBigger(strTimeStart1, strTimeStart2, anouncementVoice[0]);
                             }
                         }
                         else if (DataManager.Instance._liveClassInfo._liveIndex == 2)
@@ -249,7 +249,7 @@ namespace IxtaNix
                             var t2 = timeStart2 - current_time_server;
                             // Passes true when more than 10 minutes remain before the second
                             // session.
-                            SetDataLiveIndex2(diff1, diff2, t2.TotalSeconds > 10 * 60, anouncementVoice[1]);
+                            SetDataLiveIndex2(strTimeStart1, strTimeStart2, t2.TotalSeconds > 10 * 60, anouncementVoice[1]);
                         }
 
                         if (DataManager.Instance.ixtaNixConfig.isLiveClassJoinImmediate) //join immediate
@@ -276,7 +276,7 @@ namespace IxtaNix
                             || (current_time_server > time_start2 && current_time_server < time_end2 && result_time_end2.TotalSeconds >= 60)
                             );
 
-                        SetDataStatus1(DataManager.Instance._liveClassInfo._liveIndex, diff1, diff2, isJoinLiveClass);
+                        SetDataStatus1(DataManager.Instance._liveClassInfo._liveIndex, strTimeStart1, strTimeStart2, isJoinLiveClass);
 
                         break;
                     case 2:
