@@ -65,13 +65,13 @@ namespace buyToy
         /// </summary>
         public bool IsBuyComplete()
         {
-            bool flag = false;
+            bool isComplete = false;
             if (buyToyList.Count == BuyToysGame.Instance.maxToyBuy && buyToyList.Last().GetComponent<ToyBuy>().IsBought())
             {
-                flag = true;
+                isComplete = true;
             }
 
-            return flag;
+            return isComplete;
         }
 
         public void ResetTimeRemainHint()
