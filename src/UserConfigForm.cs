@@ -477,9 +477,9 @@ public class UserConfigForm : MonoBehaviour
         }
     }
 
-    public void Callbackgender(bool b1, string s1)
+    public void Callbackgender(bool isSuccess, string message)
     {
-        if (b1)
+        if (isSuccess)
         {
             Debug.Log("UPDATE THANH CONG GENDER");
         }
