@@ -53,8 +53,7 @@ public class NotifyCardController : MonoBehaviour
 			if (!uwr.isNetworkError && !uwr.isHttpError)
 			{
 				var Tex2D = DownloadHandlerTexture.GetContent(uwr);
-				Sprite spriteTmp = Tex2D.ToSprite();
-				sprite.Invoke(spriteTmp);
+				sprite.Invoke(Tex2D.ToSprite());
 			}
 		}
 	}

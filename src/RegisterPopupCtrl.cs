@@ -67,9 +67,7 @@ public class RegisterPopupCtrl : MonoBehaviour
 		
 		// The phone field is prefilled from the account, and each enable clears any edit the user
 		// made to it.
-		var tempPhoneNumber = APIRequest.instance.userInfo.info.phone;
-
-		mInputPhone.text = tempPhoneNumber;
+		mInputPhone.text = APIRequest.instance.userInfo.info.phone;
 
 		for (int i = 0, j = mErrorText.transform.childCount; i < j; ++i)
 		{
@@ -166,9 +164,7 @@ public class RegisterPopupCtrl : MonoBehaviour
 			mErrorText.transform.GetChild(i).gameObject.SetActive(false);
 		}
 
-		var tempPhoneNumber = APIRequest.instance.userInfo.info.phone;
-
-		mInputPhone.text = tempPhoneNumber;
+		mInputPhone.text = APIRequest.instance.userInfo.info.phone;
 		
 		mInputName.text = "";
 		mInputAddress.text = "";

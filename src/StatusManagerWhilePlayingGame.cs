@@ -1928,8 +1928,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
                     currentIndex = TrialPartID.trialPartIDs.FindIndex(a => (a.partID == mCurrentPartId));
                     if (currentIndex >= 0 && currentIndex < totalPart)
                     {
-                        int tempPartIndex = currentIndex + 1;
-                        string partStr = GetPartStringByIndex(tempPartIndex);
+                        string partStr = GetPartStringByIndex(currentIndex + 1);
                         if (APIRequest.instance.swapPartConfig.data.ContainsKey(partStr))
                         {
                             swapActionInPart = APIRequest.instance.swapPartConfig.data[partStr];
@@ -1950,8 +1949,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
         {
             if (serialStep >= 0)
             {
-                int stepTemp = serialStep + 1;
-                string stepStr = GetStepStringByIndex(stepTemp);
+                string stepStr = GetStepStringByIndex(serialStep + 1);
                 if (swapActionInPart.ContainsKey(stepStr))
                 {
                     string currentFlow = APIRequest.instance.GetCurrentFlow();

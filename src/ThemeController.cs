@@ -138,8 +138,7 @@ public class ThemeController
         ReleaseLoadedBundle();
         //Load bundle mới
         mBundleData = AssetBundle.LoadFromFile(fileLocalPath);
-        var configTemp = mBundleData.LoadAsset<TextAsset>("themeConfig.json");
-        string jsonThemeConfig = configTemp.text;
+        string jsonThemeConfig = mBundleData.LoadAsset<TextAsset>("themeConfig.json").text;
         mConfigObject = JsonConvert.DeserializeObject<ThemeResources>(jsonThemeConfig);
         
         // This is set only after the config has parsed, so IsThemePrepare stays false if anything
