@@ -94,11 +94,11 @@ namespace buyToy
 
             // Searches two levels down, rows then their toys, and pulses every shelf copy whose
             // name matches the goal.
-            foreach (Transform transform1 in transform)
+            foreach (Transform row in transform)
             {
-                foreach (Transform transform2 in transform1.transform)
+                foreach (Transform shelfToy in row.transform)
                 {
-                    toyBeHint = transform2.GetComponentInChildren<ToySelling>();
+                    toyBeHint = shelfToy.GetComponentInChildren<ToySelling>();
                     if (toyBeHint != null)
                     {
                         if (toyBeHint.gameObject.name == goalToy)
