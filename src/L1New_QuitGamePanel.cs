@@ -257,7 +257,7 @@ public class L1New_QuitGamePanel : MonoBehaviour
             urlImg = $"/{urlImg}";
         }
 
-        return $"{Application.persistentDataPath}/{"L1New"}{urlImg}";
+        return $"{Application.persistentDataPath}/L1New{urlImg}";
     }
     
     void StartLoadResources(string urlImg, GameObject pItem)

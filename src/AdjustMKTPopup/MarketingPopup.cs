@@ -55,7 +55,7 @@ namespace AdjustMKTPopup
                     string dateTimeFolder = $"{dateTime.Year}_{dateTime.Month}_{dateTime.Day}";
                     
                     // remove folder cũ
-                    var folderTarget = $"{Application.persistentDataPath}/{"MKTPopup"}/{typePopup}";
+                    var folderTarget = $"{Application.persistentDataPath}/MKTPopup/{typePopup}";
                     var folderTarget1 = $"{folderTarget}/{dateTimeFolder}" ;
                     // When today's folder is missing, every dated subfolder of this popup type is
                     // removed. Only one day's assets stay cached per type.
@@ -75,7 +75,7 @@ namespace AdjustMKTPopup
 
                     // download voice
                     var pathAudio =
-                        $"{Application.persistentDataPath}/{"MKTPopup"}/{typePopup}/{dateTimeFolder}/voice";
+                        $"{Application.persistentDataPath}/MKTPopup/{typePopup}/{dateTimeFolder}/voice";
                     if (!string.IsNullOrEmpty(marketingPopupInfo.url_voice))
                     {
                         // The voice is fetched first, so the clip is already set when the
@@ -96,7 +96,7 @@ namespace AdjustMKTPopup
 
                     // download close
                     var pathImgClose =
-                        $"{Application.persistentDataPath}/{"MKTPopup"}/{typePopup}/{dateTimeFolder}/close.png";
+                        $"{Application.persistentDataPath}/MKTPopup/{typePopup}/{dateTimeFolder}/close.png";
                     if (!string.IsNullOrEmpty(marketingPopupInfo.url_btn_close))
                     {
                         await JalnenixTask.TaskDownloadImage(marketingPopupInfo.url_btn_close, pathImgClose, true,
@@ -117,7 +117,7 @@ namespace AdjustMKTPopup
 
                     // download img
                     string pathImgBackground =
-                        $"{Application.persistentDataPath}/{"MKTPopup"}/{typePopup}/{dateTimeFolder}/background.png";
+                        $"{Application.persistentDataPath}/MKTPopup/{typePopup}/{dateTimeFolder}/background.png";
                     if (!string.IsNullOrEmpty(marketingPopupInfo.url_background))
                     {
                         await JalnenixTask.TaskDownloadImage(marketingPopupInfo.url_background, pathImgBackground, true,

@@ -108,7 +108,7 @@ namespace IxtaNix
 						content.text = marketingPopupInfo.content;
 					}
 					string dateTimeFolder = $"{dateTime.Year}_{dateTime.Month}_{dateTime.Day}";
-					string pathDirCacheAll = $"{Application.persistentDataPath}/{"MKTPopup"}/{typePopup}";
+					string pathDirCacheAll = $"{Application.persistentDataPath}/MKTPopup/{typePopup}";
 					string pathDirCacheCurrentTime = $"{pathDirCacheAll}/{dateTimeFolder}";
 					// Entering a day for the first time deletes every older day's folder under
 					// this popup type, so at most one day of assets stays cached per type.
@@ -123,7 +123,7 @@ namespace IxtaNix
 						// downloaded and written.
 						await UniTask.Delay(500, delayTiming: PlayerLoopTiming.FixedUpdate);
 					}
-					string pathVoice = $"{Application.persistentDataPath}/{"MKTPopup"}/{typePopup}/{dateTimeFolder}/{"voice"}";
+					string pathVoice = $"{Application.persistentDataPath}/MKTPopup/{typePopup}/{dateTimeFolder}/voice";
 					if (!string.IsNullOrEmpty(marketingPopupInfo.url_voice))
 					{
 						// The voice is only stored here; it is played later by the background or
@@ -138,7 +138,7 @@ namespace IxtaNix
 							_clipDownloaded = clipDefault;
 						});
 					}
-					string pathCTA = $"{Application.persistentDataPath}/{"MKTPopup"}/{typePopup}/{dateTimeFolder}/{"cta.png"}";
+					string pathCTA = $"{Application.persistentDataPath}/MKTPopup/{typePopup}/{dateTimeFolder}/cta.png";
 					if (!string.IsNullOrEmpty(marketingPopupInfo.url_btn_cta) && imgCTA != null)
 					{
 						await JalnenixTask.TaskDownloadImage(marketingPopupInfo.url_btn_cta, pathCTA, true, delegate(Sprite sprite)
@@ -152,7 +152,7 @@ namespace IxtaNix
 						{
 						});
 					}
-					string pathClose = $"{Application.persistentDataPath}/{"MKTPopup"}/{typePopup}/{dateTimeFolder}/{"close.png"}";
+					string pathClose = $"{Application.persistentDataPath}/MKTPopup/{typePopup}/{dateTimeFolder}/close.png";
 					if (!string.IsNullOrEmpty(marketingPopupInfo.url_btn_close) && imgClose != null)
 					{
 						await JalnenixTask.TaskDownloadImage(marketingPopupInfo.url_btn_close, pathClose, true, delegate(Sprite sprite)
@@ -166,7 +166,7 @@ namespace IxtaNix
 						{
 						});
 					}
-					string pathBackground = $"{Application.persistentDataPath}/{"MKTPopup"}/{typePopup}/{dateTimeFolder}/{"background.png"}";
+					string pathBackground = $"{Application.persistentDataPath}/MKTPopup/{typePopup}/{dateTimeFolder}/background.png";
 					if (!string.IsNullOrEmpty(marketingPopupInfo.url_background) && imgBackground != null)
 					{
 						await JalnenixTask.TaskDownloadImage(marketingPopupInfo.url_background, pathBackground, true, delegate(Sprite sprite)
@@ -184,7 +184,7 @@ namespace IxtaNix
 						{
 						});
 					}
-					string pathIcon = $"{Application.persistentDataPath}/{"MKTPopup"}/{typePopup}/{dateTimeFolder}/{"icon.png"}";
+					string pathIcon = $"{Application.persistentDataPath}/MKTPopup/{typePopup}/{dateTimeFolder}/icon.png";
 					if (!string.IsNullOrEmpty(marketingPopupInfo.url_icon) && imgIcon != null)
 					{
 						// Only the icon result decides the fallback: if its download fails, or

@@ -225,9 +225,9 @@ namespace IxtaNix {
                 string urlItem = APIRequest.instance.shopIxtaNix.dataShop.itemShop[i].url;
                 string pathItem = string.Empty;
                 if (urlItem.EndsWith(".png"))
-                    pathItem = string.Format($"{PATH_ITEM_SHOP}/{i + 1}.{"png"}");
+                    pathItem = string.Format($"{PATH_ITEM_SHOP}/{i + 1}.png");
                 else
-                    pathItem = string.Format($"{PATH_ITEM_SHOP}/{i + 1}.{"jpg"}");
+                    pathItem = string.Format($"{PATH_ITEM_SHOP}/{i + 1}.jpg");
                 GameObject go = Instantiate(_shopItemPrefab, _transParent.transform);
                 ShopItem shopItem = go.GetComponent<ShopItem>();
                 shopItem.InitData(APIRequest.instance.shopIxtaNix.dataShop.itemShop[i]);
@@ -253,9 +253,9 @@ namespace IxtaNix {
                 string urlItem = APIRequest.instance.shopIxtaNixFlashSale.dataShop.itemShop[i].url;
                 string pathItem = string.Empty;
                 if (urlItem.EndsWith(".png"))
-                    pathItem = string.Format($"{PATH_ITEM_SHOP}/{i + 1}.{"png"}");
+                    pathItem = string.Format($"{PATH_ITEM_SHOP}/{i + 1}.png");
                 else
-                    pathItem = string.Format($"{PATH_ITEM_SHOP}/{i + 1}.{"jpg"}");
+                    pathItem = string.Format($"{PATH_ITEM_SHOP}/{i + 1}.jpg");
                 GameObject go = Instantiate(_shopItemPrefab, _transParent.transform);
                 ShopItem shopItem = go.GetComponent<ShopItem>();
                 shopItem.InitData(APIRequest.instance.shopIxtaNixFlashSale.dataShop.itemShop[i]);
@@ -275,15 +275,15 @@ namespace IxtaNix {
             // be parsed.
             DateTime date = Convert.ToDateTime(APIRequest.instance.shopIxtaNix.dataShop.dayEditBannerShop);
             string dayConvert = string.Format($"{date.Year}-{date.Month}-{date.Day}");
-            PATH_BANNER_SHOP = string.Format($"{Application.persistentDataPath}/{"BannerShop"}/{dayConvert}");
-            PATH_DELETE_FOLDER_BANNER_SHOP = string.Format($"{Application.persistentDataPath}/{"BannerShop"}");
+            PATH_BANNER_SHOP = string.Format($"{Application.persistentDataPath}/BannerShop/{dayConvert}");
+            PATH_DELETE_FOLDER_BANNER_SHOP = string.Format($"{Application.persistentDataPath}/BannerShop");
             CheckFolderAvailableBannerShop(PATH_BANNER_SHOP, PATH_DELETE_FOLDER_BANNER_SHOP);
         }
         private void InitDataBannerFlashSale() {
             DateTime date = Convert.ToDateTime(APIRequest.instance.shopIxtaNixFlashSale.dataShop.dayEditBannerShop);
             string dayConvert = string.Format($"{date.Year}-{date.Month}-{date.Day}");
-            PATH_BANNER_SHOP = string.Format($"{Application.persistentDataPath}/{"BannerShopFlashSale"}/{dayConvert}");
-            PATH_DELETE_FOLDER_BANNER_SHOP = string.Format($"{Application.persistentDataPath}/{"BannerShopFlashSale"}");
+            PATH_BANNER_SHOP = string.Format($"{Application.persistentDataPath}/BannerShopFlashSale/{dayConvert}");
+            PATH_DELETE_FOLDER_BANNER_SHOP = string.Format($"{Application.persistentDataPath}/BannerShopFlashSale");
             CheckFolderAvailableBannerShopFlashSale(PATH_BANNER_SHOP, PATH_DELETE_FOLDER_BANNER_SHOP);
         }
 
@@ -293,15 +293,15 @@ namespace IxtaNix {
         private void InitDataItem() {
             DateTime date = Convert.ToDateTime(APIRequest.instance.shopIxtaNix.dataShop.dayEditItemShop);
             string dayConvert = string.Format($"{date.Year}-{date.Month}-{date.Day}");
-            PATH_ITEM_SHOP = string.Format($"{Application.persistentDataPath}/{"ItemShop"}/{dayConvert}");
-            PATH_DELETE_FOLDER_ITEM_SHOP = string.Format($"{Application.persistentDataPath}/{"ItemShop"}");
+            PATH_ITEM_SHOP = string.Format($"{Application.persistentDataPath}/ItemShop/{dayConvert}");
+            PATH_DELETE_FOLDER_ITEM_SHOP = string.Format($"{Application.persistentDataPath}/ItemShop");
             CheckFolderAvailableItemShop(PATH_ITEM_SHOP, PATH_DELETE_FOLDER_ITEM_SHOP);
         }
         private void InitDataItemFlashSale() {
             DateTime date = Convert.ToDateTime(APIRequest.instance.shopIxtaNixFlashSale.dataShop.dayEditItemShop);
             string dayConvert = string.Format($"{date.Year}-{date.Month}-{date.Day}");
-            PATH_ITEM_SHOP = string.Format($"{Application.persistentDataPath}/{"ItemShopFlashSale"}/{dayConvert}");
-            PATH_DELETE_FOLDER_ITEM_SHOP = string.Format($"{Application.persistentDataPath}/{"ItemShopFlashSale"}");
+            PATH_ITEM_SHOP = string.Format($"{Application.persistentDataPath}/ItemShopFlashSale/{dayConvert}");
+            PATH_DELETE_FOLDER_ITEM_SHOP = string.Format($"{Application.persistentDataPath}/ItemShopFlashSale");
             CheckFolderAvailableItemShopFlashSale(PATH_ITEM_SHOP, PATH_DELETE_FOLDER_ITEM_SHOP);
         }
 
