@@ -539,8 +539,7 @@ namespace StoryGame
                 // After a backward turn, the page beyond the new spread is hidden. Auto-advance is
                 // rescheduled using the current page's mTimeToNext.
                 mListPage[pageIndex + 1].gameObject.SetActive(false);
-                float aaa = mListPage[mCurrentPageIndex].mTimeToNext;
-                Invoke("CheckAutoNextPage", aaa);
+                Invoke("CheckAutoNextPage", mListPage[mCurrentPageIndex].mTimeToNext);
             }
             else
             {
