@@ -62,10 +62,10 @@ public class CategoryItem : MonoBehaviour
             string requestURL = LocalPathUtils.domain + urlPart;    //domain + urlPart
             // Local copies sit under persistentDataPath with the same relative path as the URL.
             string savedPathForResourceFile = Application.persistentDataPath + urlPart;
-            string temp = CheckAndSetFileName(urlPart);
-            if (!string.IsNullOrEmpty(temp))
+            string itemFilePath = CheckAndSetFileName(urlPart);
+            if (!string.IsNullOrEmpty(itemFilePath))
             {
-                savedPathForResourceFile = Application.persistentDataPath + temp;
+                savedPathForResourceFile = Application.persistentDataPath + itemFilePath;
             }
 
             if (!File.Exists(savedPathForResourceFile))

@@ -42,10 +42,10 @@ public class CategoryItemGameUnit : MonoBehaviour
             string requestURL = LocalPathUtils.domain + urlPart;    //domain + urlPart
             // Stored under persistentDataPath mirroring the URL path.
             string savedPathForResourceFile = Application.persistentDataPath + (urlPart);
-            string temp = CheckAndSetFileName(urlPart);
-            if (!string.IsNullOrEmpty(temp))
+            string itemFilePath = CheckAndSetFileName(urlPart);
+            if (!string.IsNullOrEmpty(itemFilePath))
             {
-                savedPathForResourceFile = Application.persistentDataPath + temp;
+                savedPathForResourceFile = Application.persistentDataPath + itemFilePath;
             }
 
             if (!File.Exists(savedPathForResourceFile))

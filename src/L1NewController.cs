@@ -191,17 +191,17 @@ public class L1NewController : MonoBehaviour
     {
         if (callack)
         {
-            Lesson temp = APIRequest.instance.dataUnit?.data[0]?.lessons[0];
+            Lesson firstLesson = APIRequest.instance.dataUnit?.data[0]?.lessons[0];
             // Checks whether to reopen a part. It must run before idLesson is overwritten below,
             // but it reads listPart only after its delay.
             OpenPartOfLession();
-            DataManager.Instance.jalnenixKeyInt.mTypeLesson = temp.type;
-            currentLessonId = temp.id;
-            DataManager.Instance.jalnenixKeyInt.idLesson = temp.id;//ID lesson mở ra
-            DataManager.Instance.jalnenixKeyInt.idLevel = temp.unit.levelId;//ID level có lesson mở
-            DataManager.Instance.jalnenixKeyInt.idUnit = temp.unitId;//ID unit có lesson mở
-            DataManager.Instance.jalnenixKeyString.urlSticker = temp.sticker.filePath;
-            DataManager.Instance.jalnenixKeyInt.idSticker = temp.sticker.id;
+            DataManager.Instance.jalnenixKeyInt.mTypeLesson = firstLesson.type;
+            currentLessonId = firstLesson.id;
+            DataManager.Instance.jalnenixKeyInt.idLesson = firstLesson.id;//ID lesson mở ra
+            DataManager.Instance.jalnenixKeyInt.idLevel = firstLesson.unit.levelId;//ID level có lesson mở
+            DataManager.Instance.jalnenixKeyInt.idUnit = firstLesson.unitId;//ID unit có lesson mở
+            DataManager.Instance.jalnenixKeyString.urlSticker = firstLesson.sticker.filePath;
+            DataManager.Instance.jalnenixKeyInt.idSticker = firstLesson.sticker.id;
             DataManager.Instance.jalnenixKeyString.keyGetSticker = DataInfo.KEY_GET_STICKER_LESSION + currentLessonId;
             StartCoroutine(APIRequest.instance.ApiGetListPart(currentLessonId, CallbackListPart));
             VideoCallDownloadCtrl.Instance.TriggerPreDownloadDataL1New();
@@ -305,30 +305,30 @@ public class L1NewController : MonoBehaviour
         {
             return;
         }
-        var temp = APIRequest.instance.dataPart.parts[0];
-        if ("L1U01B01P01".Equals(temp.partCode) && CheckIsNewPartPointFromProfile(temp.id))
+        var firstPart = APIRequest.instance.dataPart.parts[0];
+        if ("L1U01B01P01".Equals(firstPart.partCode) && CheckIsNewPartPointFromProfile(firstPart.id))
         {
-            var identity = LessonAndPartIdentity.partIdentity.Find(a => a.partIdentity == temp.id);
-            if (identity != null && !identity.statusDoneResources && !DataGameMapper.IsInstanceExists(temp.id))
+            var identity = LessonAndPartIdentity.partIdentity.Find(a => a.partIdentity == firstPart.id);
+            if (identity != null && !identity.statusDoneResources && !DataGameMapper.IsInstanceExists(firstPart.id))
             {
                 // Fetches twice, first with variant 1 and then with the default. Each success
                 // starts its own background mapper, and the 500 ms delay spaces the two requests
                 // apart.
-                bool successL1 = await APIRequest.instance.GetPartDetail(temp.id, 1);
+                bool successL1 = await APIRequest.instance.GetPartDetail(firstPart.id, 1);
                 if (successL1)
                 {
                     DataGameMapper dataGameMapperL1 = new DataGameMapper();
                     dataGameMapperL1.AddInstance(dataGameMapperL1);
-                    UniTaskVoid taskL1 = dataGameMapperL1.StartNewDataOnBackground(temp.id, false, true, 1, APIRequest.instance.GetCurrentFlow(), "L1U01B01P01");
+                    UniTaskVoid taskL1 = dataGameMapperL1.StartNewDataOnBackground(firstPart.id, false, true, 1, APIRequest.instance.GetCurrentFlow(), "L1U01B01P01");
                     taskL1.Forget();
                 }
                 await UniTask.Delay(500);
-                bool success = await APIRequest.instance.GetPartDetail(temp.id, APIRequest.instance.GetGender());
+                bool success = await APIRequest.instance.GetPartDetail(firstPart.id, APIRequest.instance.GetGender());
                 if (success)
                 {
                     DataGameMapper dataGameMapper = new DataGameMapper();
                     dataGameMapper.AddInstance(dataGameMapper);
-                    UniTaskVoid task = dataGameMapper.StartNewDataOnBackground(temp.id, false, true, 0, APIRequest.instance.GetCurrentFlow(), "L1U01B01P01");
+                    UniTaskVoid task = dataGameMapper.StartNewDataOnBackground(firstPart.id, false, true, 0, APIRequest.instance.GetCurrentFlow(), "L1U01B01P01");
                     task.Forget();
                 }
 

@@ -420,10 +420,10 @@ public class L1New_Part : MonoBehaviour
 
     bool IsPartCanSkipMicroPermission(string currentPartCode)
     {
-        var temp = DataManager.Instance.jalnenixConfigL1.skipMicroPermissionPartsL1New;
-        if (temp != null && temp.Count > 0)
+        var skipParts = DataManager.Instance.jalnenixConfigL1.skipMicroPermissionPartsL1New;
+        if (skipParts != null && skipParts.Count > 0)
         {
-            foreach (var partCode in temp)
+            foreach (var partCode in skipParts)
             {
                 if (partCode.Equals(currentPartCode))
                 {

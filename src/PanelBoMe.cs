@@ -228,25 +228,25 @@ public class PanelBoMe : MonoBehaviour
                 {
                     // A value above -1 means a latest lesson report exists; otherwise the first
                     // lesson in listLesson is opened, which requires that list to be non-empty.
-                    var temp = HomeManager.instance.GetLastestLessonReportId();
-                    if (temp > -1)
+                    var latestReportId = HomeManager.instance.GetLastestLessonReportId();
+                    if (latestReportId > -1)
                     {
                         if (APIRequest.instance.profileUser.is_new_class_version_over_2025)
                         {
                             // For the newer class version the L1 and L2 lesson ids come from
                             // config entries 0 and 1, parsed with int.Parse, so non-numeric config
                             // throws.
-                            DataManager.Instance.jalnenixConfigL1.isL1 = temp == int.Parse(DataManager.Instance.jalnenixConfigL1.listLessonIDForL1New[0]);
-                            DataManager.Instance.jalnenixConfigL1.isL2 = temp == int.Parse(DataManager.Instance.jalnenixConfigL1.listLessonIDForL1New[1]);
+                            DataManager.Instance.jalnenixConfigL1.isL1 = latestReportId == int.Parse(DataManager.Instance.jalnenixConfigL1.listLessonIDForL1New[0]);
+                            DataManager.Instance.jalnenixConfigL1.isL2 = latestReportId == int.Parse(DataManager.Instance.jalnenixConfigL1.listLessonIDForL1New[1]);
                         }
                         else
                         {
-                            DataManager.Instance.jalnenixConfigL1.isL1 = temp == 243;
-                            DataManager.Instance.jalnenixConfigL1.isL2 = temp == 90;
+                            DataManager.Instance.jalnenixConfigL1.isL1 = latestReportId == 243;
+                            DataManager.Instance.jalnenixConfigL1.isL2 = latestReportId == 90;
                         }
-                        DataManager.Instance.jalnenixKeyInt.idLesson = temp;
+                        DataManager.Instance.jalnenixKeyInt.idLesson = latestReportId;
                         var isHaveRecord =
-                            HomeManager.instance.listLesson.Find(x => x.idLesson.Equals(temp));
+                            HomeManager.instance.listLesson.Find(x => x.idLesson.Equals(latestReportId));
                         if (isHaveRecord)
                         {
                             if (DataManager.Instance.jalnenixConfigL1.isL1)

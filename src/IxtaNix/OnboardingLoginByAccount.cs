@@ -107,11 +107,11 @@ namespace IxtaNix
 
         string getUserName()
         {
-            string temp = _ipfUsername.text;
+            string userName = _ipfUsername.text;
             // Removes all whitespace, including inside the name. For example, " a b " becomes
             // "ab".
-            temp = string.Concat(temp.Where(c => !char.IsWhiteSpace(c)));
-            return temp;
+            userName = string.Concat(userName.Where(c => !char.IsWhiteSpace(c)));
+            return userName;
         }
 
         string getPassword()

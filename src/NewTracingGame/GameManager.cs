@@ -517,13 +517,13 @@ namespace NewTracingGame
         {
             Collider2D[] hitColliders = Physics2D.OverlapCircleAll(pointer.transform.position, distanceBetweenNode);
 
-            int temp = -1;
+            int highestIndex = -1;
             
             foreach (Collider2D x in hitColliders)
             {
-                if (x.transform.GetSiblingIndex() > temp)
+                if (x.transform.GetSiblingIndex() > highestIndex)
                 {
-                    temp = x.transform.GetSiblingIndex();
+                    highestIndex = x.transform.GetSiblingIndex();
                     currentPointerPosition = x.transform.GetSiblingIndex();
                 }
             }

@@ -537,10 +537,10 @@ namespace RacingVer2
             // and ending in the last row's slot, since every rival has fewer coins.
             for (int i = 1; i < rankingOrder.transform.childCount; i++)
             {
-                float a = rankingOrder.transform.GetChild(0).GetComponent<RectTransform>().anchoredPosition.y;
+                float playerRowY = rankingOrder.transform.GetChild(0).GetComponent<RectTransform>().anchoredPosition.y;
                 rankingOrder.transform.GetChild(0).GetComponent<RectTransform>().DOAnchorPosY(
                     rankingOrder.transform.GetChild(i).GetComponent<RectTransform>().anchoredPosition.y, 0.7f);
-                rankingOrder.transform.GetChild(i).GetComponent<RectTransform>().DOAnchorPosY(a, 0.7f);
+                rankingOrder.transform.GetChild(i).GetComponent<RectTransform>().DOAnchorPosY(playerRowY, 0.7f);
                 audioSource.PlayOneShot(moveRankCharacterSound);
                 yield return new WaitForSeconds(0.7f);
             }

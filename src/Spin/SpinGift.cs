@@ -51,9 +51,9 @@ namespace Spin
                 {
                     // TryParse writes 0 on failure, so a non-numeric value sets the loop count to
                     // 0, not 3; the 3 seeded here is always overwritten.
-                    int temp = 3;
-                    int.TryParse(time_video_loop.value, out temp);
-                    TIME_LOOP_VIDEO = temp;
+                    int loopCount = 3;
+                    int.TryParse(time_video_loop.value, out loopCount);
+                    TIME_LOOP_VIDEO = loopCount;
                 }
             }
 
