@@ -27,20 +27,20 @@ public class GameLoader : MonoBehaviour
 	/// Instantiates the bundle's "IBabiGame" prefab under parent and hands the bundle to the game
 	/// so it can unload it later. Returns null if the file cannot be opened.
 	/// </summary>
-	public async UniTask<IBabiGame> LoadGame(string bundlePath, int gameId, eGamePlatform p, Transform parent)
+	public async UniTask<IBabiGame> LoadGame(string bundlePath, int gameId, eGamePlatform platform, Transform parent)
 	{
-		AssetBundle b = AssetBundle.LoadFromFile(bundlePath);
-		if (b == null)
+		AssetBundle bundle = AssetBundle.LoadFromFile(bundlePath);
+		if (bundle == null)
 		{
 			Debug.Log("Failed to load AssetBundle! : " + bundlePath);
 			return null;
 		}
-		var a = b.LoadAsset<GameObject>("IBabiGame");
-		var newGame = GameObject.Instantiate(a, parent);
-		IBabiGame i = newGame.GetComponent<IBabiGame>();
-		i.SetBundle(b);
+		var gamePrefab = bundle.LoadAsset<GameObject>("IBabiGame");
+		var newGame = GameObject.Instantiate(gamePrefab, parent);
+		IBabiGame game = newGame.GetComponent<IBabiGame>();
+		game.SetBundle(bundle);
 		
-		return i;
+		return game;
 	}
 
 	
@@ -62,8 +62,8 @@ public class GameLoader : MonoBehaviour
 	/// Instantiates the bundle's "IBabiGame" prefab under parent, as the lesson player loads a big
 	/// game (platform 200 and up); the caller hands it the bundle.
 	/// </summary>
-	public IBigGame LoadGame(AssetBundle b, eGamePlatform p, Transform parent)
+	public IBigGame LoadGame(AssetBundle bundle, eGamePlatform platform, Transform parent)
 	{
-		return GameObject.Instantiate(b.LoadAsset<GameObject>("IBabiGame"), parent).GetComponent<IBabiGame>();
+		return GameObject.Instantiate(bundle.LoadAsset<GameObject>("IBabiGame"), parent).GetComponent<IBabiGame>();
 	}
 }
