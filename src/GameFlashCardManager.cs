@@ -23,7 +23,7 @@ public class GameFlashCardManager : MonoBehaviour
 
     private float timer;
     private bool isNextQuestion;
-    private int temp;
+    private int currentCard;
 
     // Start is called before the first frame update
     void Start()
@@ -64,11 +64,11 @@ public class GameFlashCardManager : MonoBehaviour
         // and clip.
         for (int i = 0; i < data.questions.Count; i++)
         {
-            int t = data.questions[i].id;
+            int questionId = data.questions[i].id;
             var _newObj = Instantiate(imageContentPrefab, ParentImagesContent.transform);
-            _newObj.transform.GetChild(0).GetComponent<Image>().sprite = SetSpriteQuestionDirect(t);
+            _newObj.transform.GetChild(0).GetComponent<Image>().sprite = SetSpriteQuestionDirect(questionId);
             _newObj.transform.GetChild(0).GetComponent<Image>().SetNativeSize();
-            _newObj.transform.GetChild(0).GetComponent<AudioSource>().clip = SetQuestionAudioClip(t);
+            _newObj.transform.GetChild(0).GetComponent<AudioSource>().clip = SetQuestionAudioClip(questionId);
             listImageContent.Add(_newObj);
         }
         // With no questions this index throws, so the data must hold at least one question.
@@ -127,28 +127,28 @@ public class GameFlashCardManager : MonoBehaviour
     IEnumerator DelayTime()
     {
         timer = 0;
-        temp++;
-        if (temp < listImageContent.Count)
+        currentCard++;
+        if (currentCard < listImageContent.Count)
         {
             btnPrev.GetComponent<Button>().interactable = true;
             // Auto-advance stops once the last card is reached, so the show rests there until the
             // user moves.
-            if (temp == listImageContent.Count-1)
+            if (currentCard == listImageContent.Count-1)
             {
                 isNextQuestion = false;
             }
             ParentImagesContent.transform.parent.GetComponent<ScrollSnap>().NextScreen();
             yield return new WaitForSeconds(0.5f);
-            listImageContent[temp].transform.GetChild(0).GetComponent<AudioSource>().Play();
+            listImageContent[currentCard].transform.GetChild(0).GetComponent<AudioSource>().Play();
         }else
         {
             // Wrapping to the start turns auto-advance back on and disables Prev.
             isNextQuestion = true;
-            temp = 0;
+            currentCard = 0;
             btnPrev.GetComponent<Button>().interactable = false;
             ParentImagesContent.transform.parent.GetComponent<ScrollSnap>().ChangePage(0);
             yield return new WaitForSeconds(0.5f);
-            listImageContent[temp].transform.GetChild(0).GetComponent<AudioSource>().Play();
+            listImageContent[currentCard].transform.GetChild(0).GetComponent<AudioSource>().Play();
         }
     }
 
@@ -163,15 +163,15 @@ public class GameFlashCardManager : MonoBehaviour
     {
         timer = 0;
         isNextQuestion = true; 
-        if (temp > 0)
+        if (currentCard > 0)
         {
-            temp--;
+            currentCard--;
             ParentImagesContent.transform.parent.GetComponent<ScrollSnap>().PreviousScreen();
             yield return new WaitForSeconds(0.5f);
-            listImageContent[temp].transform.GetChild(0).GetComponent<AudioSource>().Play();
+            listImageContent[currentCard].transform.GetChild(0).GetComponent<AudioSource>().Play();
         }
         // Prev stays disabled on the first card, including when the call could not go back.
-        if (temp == 0)
+        if (currentCard == 0)
         {
             btnPrev.GetComponent<Button>().interactable = false;
         }
