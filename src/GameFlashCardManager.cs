@@ -118,13 +118,13 @@ public class GameFlashCardManager : MonoBehaviour
 
     public void OnClickNext()
     {
-        StartCoroutine(DelayTime());
+        StartCoroutine(ShowNextCard());
     }
     /// <summary>
     /// Moves forward one card, or wraps back to the first card after the last one; the audio starts
     /// 0.5 seconds later so the scroll can settle first.
     /// </summary>
-    IEnumerator DelayTime()
+    IEnumerator ShowNextCard()
     {
         timer = 0;
         currentCard++;
@@ -154,12 +154,12 @@ public class GameFlashCardManager : MonoBehaviour
 
     public void OnClickPrev()
     {
-        StartCoroutine(DelayTime1());
+        StartCoroutine(ShowPreviousCard());
     }
     /// <summary>
     /// Going back turns auto-advance back on, even when it was stopped at the last card.
     /// </summary>
-    IEnumerator DelayTime1()
+    IEnumerator ShowPreviousCard()
     {
         timer = 0;
         isNextQuestion = true; 
