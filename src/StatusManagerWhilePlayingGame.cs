@@ -956,32 +956,32 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
             }
             else
             {
-                GameObject temp = null;
+                GameObject stepGame = null;
                 // Type 6 is loaded from Resources. Every other bundle-less type is an index into
                 // the GameType prefab list, so that list has to cover every such id.
                 if (GameTypeId == 6)
                 {
-                    temp = Instantiate(Resources.Load<GameObject>("GameVietChuNew_Resource"), gameRoot);
+                    stepGame = Instantiate(Resources.Load<GameObject>("GameVietChuNew_Resource"), gameRoot);
                 }
                 else
                 {
-                    temp = Instantiate(GameType[GameTypeId], gameRoot);
+                    stepGame = Instantiate(GameType[GameTypeId], gameRoot);
                 }
                 switch (GameTypeId)
                 {
                     case 0:
                         break;
                     case 1:
-                        temp.GetComponent<Game_1_Demo.BindingDatasGame1>().gameID = partResouces.listStepsId[i];
+                        stepGame.GetComponent<Game_1_Demo.BindingDatasGame1>().gameID = partResouces.listStepsId[i];
                         break;
                     case 2:
-                        temp.GetComponent<Game_2.BindingDatasGame2>().gameID = partResouces.listStepsId[i];
+                        stepGame.GetComponent<Game_2.BindingDatasGame2>().gameID = partResouces.listStepsId[i];
                         break;
                     case 4:
-                        temp.GetComponent<Game_4.BindingDatasGame4>().gameID = partResouces.listStepsId[i];
+                        stepGame.GetComponent<Game_4.BindingDatasGame4>().gameID = partResouces.listStepsId[i];
                         break;
                     case 3:
-                        temp.GetComponent<GameKeoThaController>().gameId = partResouces.listStepsId[i];
+                        stepGame.GetComponent<GameKeoThaController>().gameId = partResouces.listStepsId[i];
                         break;
                     case 5:
                         break;
@@ -992,49 +992,49 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
                         {
                             int guidingISpeakCount = PlayerPrefs.GetInt("isShowGuidingISpeak", 0);
                             PlayerPrefs.SetInt("isShowGuidingISpeak", guidingISpeakCount + 1);
-                            temp.GetComponent<GameISpeakManager>().isShowGuide = true;
+                            stepGame.GetComponent<GameISpeakManager>().isShowGuide = true;
                         }
-                        temp.GetComponentInChildren<GameSpeechController>(true).gameId = partResouces.listStepsId[i];
-                        temp.GetComponentInChildren<GameSpeechController>(true).ISpeakLoai1 = true;
+                        stepGame.GetComponentInChildren<GameSpeechController>(true).gameId = partResouces.listStepsId[i];
+                        stepGame.GetComponentInChildren<GameSpeechController>(true).ISpeakLoai1 = true;
                         break;
                     case 11:
-                        temp.GetComponentInChildren<GameSpeechController>(true).gameId = partResouces.listStepsId[i];
-                        temp.GetComponentInChildren<GameSpeechController>(true).ISpeakLoai1 = false;
+                        stepGame.GetComponentInChildren<GameSpeechController>(true).gameId = partResouces.listStepsId[i];
+                        stepGame.GetComponentInChildren<GameSpeechController>(true).ISpeakLoai1 = false;
                         break;
                     case 7:
-                        temp.GetComponent<VideoGame>().gameId = partResouces.listStepsId[i];
-                        temp.GetComponent<VideoGame>().typeVideo = 1;
+                        stepGame.GetComponent<VideoGame>().gameId = partResouces.listStepsId[i];
+                        stepGame.GetComponent<VideoGame>().typeVideo = 1;
                         // Video type 0 is forced when remote config says "default" and for one
                         // fixed part code. In every other case it is type 1.
                         if ("default".Equals(FirebaseRemoteConfig.DefaultInstance.GetValue("VIDEONAMETYPE").StringValue)
                                 || "L1U01B01P01".Equals(DataManager.Instance.jalnenixKeyString.part_Code))
                         {
-                            temp.GetComponent<VideoGame>().typeVideo = 0;
+                            stepGame.GetComponent<VideoGame>().typeVideo = 0;
                         }
                         break;
                     case 6:
-                        temp.GetComponent<NumberController>().gameId = partResouces.listStepsId[i];
+                        stepGame.GetComponent<NumberController>().gameId = partResouces.listStepsId[i];
                         break;
                     case 13:
-                        temp.GetComponent<Game2NewController>().gameId = partResouces.listStepsId[i];
+                        stepGame.GetComponent<Game2NewController>().gameId = partResouces.listStepsId[i];
                         break;
                     case 12:
-                        temp.GetComponent<BindingDatasGame12>().gameID = partResouces.listStepsId[i];
+                        stepGame.GetComponent<BindingDatasGame12>().gameID = partResouces.listStepsId[i];
                         break;
                     case 14:
-                        temp.GetComponent<GameFlashCardManager>().gameID = partResouces.listStepsId[i];
+                        stepGame.GetComponent<GameFlashCardManager>().gameID = partResouces.listStepsId[i];
                         break;
                     case 15:
-                        temp.GetComponent<GameThuyetTrinhManager>().gameID = partResouces.listStepsId[i];
+                        stepGame.GetComponent<GameThuyetTrinhManager>().gameID = partResouces.listStepsId[i];
                         break;
                     case 16:
-                        temp.GetComponent<VideoGame>().gameId = partResouces.listStepsId[i];
-                        temp.GetComponent<VideoGame>().typeVideo = 2;
+                        stepGame.GetComponent<VideoGame>().gameId = partResouces.listStepsId[i];
+                        stepGame.GetComponent<VideoGame>().typeVideo = 2;
                         break;
                     default:
                         break;
                 }
-                listGame.Add(temp);
+                listGame.Add(stepGame);
             }
         }
         // Clears the shared video RenderTexture so the first video does not show the last frame
