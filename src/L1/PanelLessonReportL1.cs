@@ -334,14 +334,14 @@ namespace L1
                 Dictionary<string, float> dictAveragePointByContent = new Dictionary<string, float>();
                 foreach (KeyValuePair<string, List<float>> item in dictPointByContent)
                 {
-                    float d = 0f;
+                    float pointSum = 0f;
                     int averagePoint = 0;
                     for (int i = 0; i < item.Value.Count; i++)
                     {
-                        d += item.Value[i];
+                        pointSum += item.Value[i];
                     }
                     // Cast truncates, so points 70 and 75 average 72.5 and store 72.
-                    averagePoint = (int)(d / item.Value.Count);
+                    averagePoint = (int)(pointSum / item.Value.Count);
                     dictAveragePointByContent.Add(item.Key, averagePoint);
                 }
                 //tinh diem rate
@@ -450,13 +450,13 @@ namespace L1
                 Dictionary<string, float> dictAveragePointByContent = new Dictionary<string, float>();
                 foreach (KeyValuePair<string, List<float>> item in dictPointByContent)
                 {
-                    float d = 0f;
+                    float pointSum = 0f;
                     int averagePoint = 0;
                     for (int i = 0; i < item.Value.Count; i++)
                     {
-                        d += item.Value[i];
+                        pointSum += item.Value[i];
                     }
-                    averagePoint = (int)(d / item.Value.Count);
+                    averagePoint = (int)(pointSum / item.Value.Count);
                     dictAveragePointByContent.Add(item.Key, averagePoint);
                 }
                 //tinh diem rate
