@@ -577,25 +577,25 @@ public class PanelLessonReport : MonoBehaviour
             btnBatDauKhoaHoc.SetActive(value: false);
             return;
         }
-        string lockKey = keyLockReport = DataInfo.SHOW_LOCK_REPORT_LESSON + DataManager.Instance.jalnenixKeyInt.idLesson;
-        string shownValue = PlayerPrefs.GetString(lockKey, DataInfo.NO);
+        string text = keyLockReport = DataInfo.SHOW_LOCK_REPORT_LESSON + DataManager.Instance.jalnenixKeyInt.idLesson;
+        string key = PlayerPrefs.GetString(text, DataInfo.NO);
         // A completed version-3 registration form counts as already shown for every lesson, so the
         // overlay never appears for that user.
         if (PlayerPrefs.GetString(DataInfo.REGISTER_FORM_V3_SUCCESS, DataInfo.NO).Equals(DataInfo.YES))
         {
             Debug.LogError("has register form 3");
-            shownValue = DataInfo.YES;
+            key = DataInfo.YES;
         }
-        Debug.LogError("keyLock: " + lockKey + " --val showed: " + shownValue);
+        Debug.LogError("keyLock: " + text + " --val showed: " + key);
         // A VIP user skips the overlay even when the per-lesson flag is still NO. The flag is not
         // written in that case.
-        if (shownValue.Equals(DataInfo.NO) && !Define.isUserVip())
+        if (key.Equals(DataInfo.NO) && !Define.isUserVip())
         {
             objRemoteTrue.SetActive(value: true);
             btnKhoeNgay.SetActive(value: false);
             btnBatDauKhoaHoc.SetActive(value: false);
             btnInvite.SetActive(value: false);
-            PlayerPrefs.SetString(lockKey, DataInfo.YES);
+            PlayerPrefs.SetString(text, DataInfo.YES);
             return;
         }
         SoundManager.instance.PlayFxSound(SoundManager.instance.XEM_KQHT);
