@@ -21,11 +21,7 @@ namespace Tests.Games
         public void Supermarket_AStallTappedInTheLobbyOpensItsGameBoughtToItsEndThenBackInTheLobby()
         {
             using var w = new World();
-            var kid = World.User("market-" + System.Guid.NewGuid().ToString("N").Substring(0, 6));
-            w.Start("HomeIxtaNix", kid);
-            World.RunUntil(() => Object.FindObjectsOfType<IxtaNix.LessonClass>().Any(l => l._lessonData != null), 600, "the home's lessons");
-            World.Find<IxtaNix.MenuBottomController>().OnClickCategory();
-            World.Reach("Class_Categories");
+            var kid = OpenCategories(w);
             World.Find<CategoriesManager>().ShowSuperMarket();
             World.Reach("SupperMarketGame");
             w.Faults.Clear(); // the home's and the categories' own faults are their parts' tests' business
@@ -83,17 +79,24 @@ namespace Tests.Games
         public void Supermarket_OpenedOfflineStartsItsLobbyWithoutStallGames()
         {
             using var w = new World();
-            var kid = World.User("market-" + System.Guid.NewGuid().ToString("N").Substring(0, 6));
-            w.Start("HomeIxtaNix", kid);
-            World.RunUntil(() => Object.FindObjectsOfType<IxtaNix.LessonClass>().Any(l => l._lessonData != null), 600, "the home's lessons");
-            World.Find<IxtaNix.MenuBottomController>().OnClickCategory();
-            World.Reach("Class_Categories");
+            OpenCategories(w);
             UnityWebRequest.ServerOverride = null;
             World.Find<CategoriesManager>().ShowSuperMarket();
             World.Reach("SupperMarketGame");
             var loader = World.Find<MarketGamesLoader>();
             World.RunUntil(() => !loader.panelLoading.gameObject.activeSelf, 300, "the market's loading");
             Assert.True((bool)World.Get(World.Find<SupermarketLobyGame>(), "_isGameStarted"));
+        }
+
+        /// <summary>A new child signs in and opens the categories from the home's menu; the child is returned.</summary>
+        private static Server.ServerUser OpenCategories(World w)
+        {
+            var kid = World.User("market-" + System.Guid.NewGuid().ToString("N").Substring(0, 6));
+            w.Start("HomeIxtaNix", kid);
+            World.RunUntil(() => Object.FindObjectsOfType<IxtaNix.LessonClass>().Any(l => l._lessonData != null), 600, "the home's lessons");
+            World.Find<IxtaNix.MenuBottomController>().OnClickCategory();
+            World.Reach("Class_Categories");
+            return kid;
         }
     }
 }
