@@ -231,6 +231,10 @@ public partial class APIRequest : MonoBehaviour
                     dataHome.data = dataJalnenix;
                     callback(true);
                 }
+                else
+                {
+                    callback(false);
+                }
             }
         }
     }
