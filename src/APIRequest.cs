@@ -276,6 +276,10 @@ public partial class APIRequest : MonoBehaviour
                         .data = dataJalnenix;
                     callback(true);
                 }
+                else
+                {
+                    callback(false);
+                }
             }
         }
     }
