@@ -507,7 +507,8 @@ public partial class APIRequest : MonoBehaviour
             www.SetRequestHeader("lang", GetLanguageString());
             if (Define.isNetworkError())
             {
-                callback(false, idLevel + "");
+                callback(CanUseLevelInfoMathCache(idLevel), idLevel + "");
+                yield break;
             }
             yield return www.SendWebRequest();
 
