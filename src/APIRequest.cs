@@ -442,7 +442,7 @@ public partial class APIRequest : MonoBehaviour
 #if UNITY_EDITOR
             www.SetRequestHeader("bypassLevelId", PlayerPrefs.GetString(DataInfo.KEY_BYPASS_LEVEL_ID));
 #endif
-            await www.SendWebRequest();
+            try { await www.SendWebRequest(); } catch (UnityWebRequestException) { }
             if (www.isNetworkError || www.isHttpError)
             {
                 Debug.Log(www.error + LocalPathUtils.API_LIST_WEEKLY);
@@ -470,7 +470,7 @@ public partial class APIRequest : MonoBehaviour
 #if UNITY_EDITOR
             www.SetRequestHeader("bypassLevelId", PlayerPrefs.GetString(DataInfo.KEY_BYPASS_LEVEL_ID));
 #endif
-            await www.SendWebRequest();
+            try { await www.SendWebRequest(); } catch (UnityWebRequestException) { }
             if (www.isNetworkError || www.isHttpError)
             {
                 Debug.Log(www.error + LocalPathUtils.API_LIST_WEEKLY_BY_INDEX);
@@ -896,7 +896,7 @@ public partial class APIRequest : MonoBehaviour
             www.SetRequestHeader("userid", GetUserIdString());
             www.SetRequestHeader("devicetype", deviceOS);
             www.SetRequestHeader("version", Application.version);
-            await www.SendWebRequest();
+            try { await www.SendWebRequest(); } catch (UnityWebRequestException) { }
             if (www.isNetworkError || www.isHttpError)
             {
                 Debug.Log(www.error + LocalPathUtils.API_LIST_GAME);

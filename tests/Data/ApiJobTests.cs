@@ -124,5 +124,15 @@ namespace Tests.Data
             Assert.Equal(-1, PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1));
             Assert.False(PlayerPrefs.HasKey(DataInfo.KEY_TOKEN));
         }
+
+        /// <summary>Offline, the class's week requests answer false, not an exception.</summary>
+        [Fact]
+        public void WeeklyClass_OfflineAnswersFalse()
+        {
+            using var w = new World(online: false);
+            var (api, _) = w.Splash();
+            Assert.False(World.Await(api.ApiGetWeeklyClass(), "the week"));
+            Assert.False(World.Await(api.ApiGetWeeklyClassByIndex(), "the week by index"));
+        }
     }
 }
