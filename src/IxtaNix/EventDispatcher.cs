@@ -39,8 +39,10 @@ namespace IxtaNix
 
         void OnDestroy()
         {
-            // Clears Instance even when this object was not the registered one.
-            Instance = null;
+            if (Instance == this)
+            {
+                Instance = null;
+            }
         }
 
         /// <summary>

@@ -34,8 +34,8 @@ namespace MATH_JALNENIX
 
 		void OnDestroy()
 		{
-			// Clears Instance even when the destroyed object was not the registered one.
-			Instance = null;
+			if (Instance == this)
+				Instance = null;
 		}
 
 		//Register event with this dispatcher

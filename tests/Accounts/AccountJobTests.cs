@@ -592,6 +592,25 @@ namespace Tests.Accounts
             Clean(w);
         }
 
+        [Fact]
+        public void OlderSettings_TheDevicesOfAnUnverifiedPhoneOpenItsCheckOverTheAccount_CancelledTheAccountKeepsItsEventHubs()
+        {
+            using var w = new World();
+            var u = NewUser(NewPhone());
+            OlderSettings(w, u).OnClickBtnDevices();
+            PopupManager.Instance.DismissDialog(false);
+            World.RunUntil(() => World.Find<PhoneValidateController>() != null, 300, "the phone check");
+            World.RunUntil(() => { lock (World.Server.State.Lock) return World.Server.State.SentOtps.Any(o => o.Phone == u.Phone); }, 300, "the OTP");
+            World.Find<PhoneValidateController>().CancelValidatePhone();
+            World.Frames(5);
+
+            Assert.Null(World.Find<PhoneValidateController>());
+            Assert.Equal(Define.SCENE_HOME_ACCOUNT, Scene());
+            Assert.True(IxtaNix.EventDispatcher.HasInstance());
+            Assert.True(MATH_JALNENIX.EventDispatcher.HasInstance());
+            Clean(w);
+        }
+
         /// <summary>The older account's settings, as its button opens them.</summary>
         static UserConfigForm OlderSettings(World w, Server.ServerUser u)
         {
