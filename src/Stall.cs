@@ -89,7 +89,10 @@ public class Stall : MonoBehaviour
 
     private void OnDestroy()
     {
-        Destroy(Instance);
+        if (Instance == this)
+        {
+            Instance = null;
+        }
     }
           
 
