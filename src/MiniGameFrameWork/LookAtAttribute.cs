@@ -51,8 +51,8 @@ namespace MiniGameFrameWork
         private IEnumerator DoSmoothTranslate()
         {
             float step = 0;
-            // Stops at step 0.9, so a smooth turn ends short of the exact target direction.
-            while(step < 0.9f)
+            // Lerp clamps at step 1, so the last pass faces the target direction exactly.
+            while(step < 1f)
             {
                 step += TranslateSpeed*Time.deltaTime;
                 Target.up = Vector3.Lerp(_currentDirection, _targetDirection, step);
