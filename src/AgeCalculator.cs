@@ -81,8 +81,7 @@ public class AgeCalculator
         DateTime diff = DateTime.MinValue + span;
         int y = diff.Year - 1;
         int m = diff.Month - 1;
-        // Subtracts 2, so a span of less than two days never reports days.
-        int d = diff.Day - 2;
+        int d = diff.Day - 1;
         int hh = span.Hours;
         int mm = span.Minutes;
         int ss = span.Seconds;
@@ -133,7 +132,7 @@ public class AgeCalculator
             DateTime diff = DateTime.MinValue + span;
             int y = diff.Year - 1;
             int m = diff.Month - 1;
-            int d = diff.Day - 2;
+            int d = diff.Day - 1;
             int hh = span.Hours;
             int mm = span.Minutes;
             int ss = span.Seconds;
