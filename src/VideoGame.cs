@@ -29,8 +29,8 @@ public class VideoGame : MonoBehaviour
     bool mIsTryingReloadVid;
     float mTimer;
     /// <summary>
-    /// Seconds between progress samples in Update. An unchanged vp.time over one interval counts as
-    /// a stall.
+    /// Seconds between progress samples in Update. An unchanged vp.time over one interval of a playing
+    /// player counts as a stall; a paused one is not watched.
     /// </summary>
     double mTimeToCheckVideo = 2.5f;
     double mPreviousVidTime;
@@ -151,7 +151,7 @@ public class VideoGame : MonoBehaviour
                 if (mTimer >= mTimeToCheckVideo)
                 {
                     mTimer = 0;
-                    if (vp.time == mPreviousVidTime)
+                    if (vp.isPlaying && vp.time == mPreviousVidTime)
                     {
                         if (!mIsVideoStuck && mNumOfTryReloadWhilePlaying == 0)
                         {
@@ -557,7 +557,8 @@ public class VideoGame : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// A paused player leaves vp.time unchanged, which the Update check treats as a stall.
+    /// A paused player leaves vp.time unchanged, but the Update check watches only a playing player,
+    /// so this pause is not taken for a stall.
     /// </summary>
     public void FakeVideoStuck()
     {

@@ -339,6 +339,21 @@ namespace Tests.Games
         }
 
         [Fact]
+        public void Karaoke_PausedByItsPlayPauseButtonStaysPausedOnItsPlayer()
+        {
+            using var w = new World();
+            var video = GameLesson.Play<VideoGame>(w, 4015, out var kid);
+            World.RunUntil(() => video.IsPlaying, 60, "the karaoke's video");
+            var vp = World.Get(video, "vp");
+            video.ClickPlayPause();
+            var at = video.VideoTime;
+            World.Frames(300);
+            Assert.Equal((false, at), (video.IsPlaying, video.VideoTime));
+            Assert.Same(vp, World.Get(video, "vp"));
+            Assert.Empty(w.Faults);
+        }
+
+        [Fact]
         public void Karaoke_LoopedTheVideoPlaysOnPastItsEnd_UnloopedItEndsTheStep()
         {
             using var w = new World();
