@@ -115,9 +115,11 @@ namespace ZalleBex
         {
             try
             {
-                // Always reads bundleMHBL, even when only bundleMHBLVersion3 is loaded. A null
-                // there throws, which the catch turns into the fallback.
-                var _bundle_MHBL = MHBLClass.bundleMHBL.data.bundle.Find(x => x.name.ToLower().Equals("normal"));
+                // Reads the list loaded for the active flag: bundleMHBLVersion3 when only the
+                // version-3 flag is set, else bundleMHBL. A null list throws, which the catch turns
+                // into the fallback.
+                var _bundle_list = (!MHBLClass.IS_ON_MHBL_VER2 && MHBLClass.IS_ON_MHBL_NORMAL_VER3) ? MHBLClass.bundleMHBLVersion3 : MHBLClass.bundleMHBL;
+                var _bundle_MHBL = _bundle_list.data.bundle.Find(x => x.name.ToLower().Equals("normal"));
                 if (_bundle_MHBL != null)
                 {
                     string _url = string.Empty;
