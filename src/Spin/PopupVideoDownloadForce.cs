@@ -181,8 +181,11 @@ namespace Spin
                 },
                 () =>
                 {
-                    // The failure callback also sets SUCCESS but leaves VIDEO_PATH unchanged.
-                    SpinGift.stateDownload = STATE_DOWNLOAD.SUCCESS;
+                    // A failed download is not marked SUCCESS: the state stays DOWNLOADING, so the
+                    // popup shows its default art, and the video is marked FAILED, so the next
+                    // StartDownloadVideo fetches it again.
+                    SpinGift.stateDownload = STATE_DOWNLOAD.DOWNLOADING;
+                    SpinGift.stateVideo = STATE_VIDEO.FAILED;
                 });
 
         }
