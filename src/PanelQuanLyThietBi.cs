@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using System;
+using Lean.Localization;
 
 /// <summary>
 /// Device management panel: lists the devices signed in to the account and removes a chosen one
@@ -150,8 +151,14 @@ public class PanelQuanLyThietBi : MonoBehaviour
         {
             // SingleOrDefault expects at most one device with this id.
             Destroy(devices.SingleOrDefault(x => deviceIDRemove.Equals(x.deviceID)).gameObject);
-            WaitingCycle.HideCycle();
         }
+        else
+        {
+            // A network error comes with no message, so the generic one is shown.
+            PopupManager.PopUpDialog(LeanLocalization.GetTranslationText("common/notification"), string.IsNullOrEmpty(message) ? LeanLocalization.GetTranslationText("message/unknownError") : message,
+                LeanLocalization.GetTranslationText("common/close"), "", "", PopupManager.DialogType.OkDialog, null, () => { });
+        }
+        WaitingCycle.HideCycle();
     }
 
 	#endregion

@@ -376,7 +376,7 @@ namespace Tests.Accounts
         }
 
         [Fact]
-        public void Devices_TheParentVerifiesThePhoneByOtp_ThenRemovesAnotherDeviceButNotThisOne()
+        public void Devices_TheParentVerifiesThePhoneByOtp_ThenRemovesAnotherDeviceButNotThisOne_OfflineTheErrorShows()
         {
             var u = NewUser(NewPhone());
             u.UpdatedGender = true;
@@ -405,6 +405,16 @@ namespace Tests.Accounts
             World.RunUntil(() => rows.Count == 2, 300, "the device list");
             Assert.False(rows.Single(d => d.deviceID == SystemInfo.deviceUniqueIdentifier).ButtonDelete.gameObject.activeSelf);
             var other = rows.Single(d => d.deviceID == tablet);
+            // The network drops: the removal fails and says so; the device stays.
+            var online = UnityEngine.Networking.UnityWebRequest.ServerOverride;
+            UnityEngine.Networking.UnityWebRequest.ServerOverride = null;
+            other.ButtonDelete.onClick.Invoke();
+            panel.OnClickYes();
+            World.RunUntil(() => PopupManager.Instance.okLabel.text != "", 300, "the failed removal's message");
+            Assert.True(other);
+            PopupManager.Instance.DismissDialog(true);
+            UnityEngine.Networking.UnityWebRequest.ServerOverride = online;
+
             other.ButtonDelete.onClick.Invoke();
             Assert.True(Shown(panel, "confirmPopup"));
             panel.OnClickYes();
