@@ -200,12 +200,19 @@ public class MHBLForm2MathController : MonoBehaviour
     //confirm age
     public void ConfirmAge()
     {
-        // Only birth years 1950 to 2000 inclusive show the waiting spinner; any other year shows
-        // PopupSuccess.
+        // Only birth years 1950 to 2000 inclusive send the registration, behind the waiting
+        // spinner; any other year shows PopupSuccess at once.
         int age = int.Parse(ageInput);
         if (age >= 1950 && age <= 2000)
         {
             WaitingCycle.WaitingForResponse();
+
+            string nameRegister = PlayerPrefs.GetString(DataInfo.NAME_MHBL);
+            string phoneRegister = PlayerPrefs.GetString(DataInfo.PHONE_MHBL);
+            string addressRegister = PlayerPrefs.GetString(DataInfo.ADDRESS_MHBL);
+            int idUser = PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1);
+            string tokenUser = PlayerPrefs.GetString(DataInfo.KEY_TOKEN, "");
+            DataManager.Instance.SendRegisterApiBuyPackageV2(nameRegister, phoneRegister, addressRegister, age, idUser.ToString(), tokenUser, UploadSucessCallBack);
         }
         else
         {
@@ -213,6 +220,16 @@ public class MHBLForm2MathController : MonoBehaviour
             WaitingCycle.HideCycle();
             PopupSuccess.SetActive(true);
         }
+    }
+
+    void UploadSucessCallBack(bool isSuccess)
+    {
+        if (isSuccess)
+        {
+            NavigateStep(false, false, false, false);
+            PopupSuccess.SetActive(true);
+        }
+        WaitingCycle.HideCycle();
     }
 
     //Change age
