@@ -16,6 +16,11 @@ namespace IxtaNix
 
         public void OnClickRegister()
         {
+            // Scaling to zero hides the popup at once while the delayed scene load is still
+            // pending.
+            transform.localScale = Vector3.zero;
+
+            CategoriesData.isIgnoreCheckBack = true;
             Flashsale.TrackingIxtaNix_CTA_MHBL_Ver1_click();
             WaitingCycle.WaitingForResponse();
             // The short delay lets the waiting indicator show before the blocking scene load.
