@@ -269,6 +269,9 @@ namespace NewIspeakGame {
 				if (mIspeakHandler == null)
 				{
 					Debug.Log("Ispeak handler is null");
+					mScore = 0;
+					mCalculateResult = StartCoroutine(CalulateResult());
+					yield break;
 				}
 				
 				mIspeakHandler.RegisterReceiveResult(OnReceiveResult);
