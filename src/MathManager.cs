@@ -1792,8 +1792,8 @@ public class MathManager : MonoBehaviour
         }
 
         // When microphone access was denied and CheckQuyen equals 2, a settings prompt is shown.
-        // The part then opens only from its first button. With any other CheckQuyen value nothing
-        // opens here.
+        // The part then opens only from its first button. With any other CheckQuyen value the
+        // part opens at once.
         if (KKSpeech.SpeechRecognizer.GetAuthorizationStatus() == KKSpeech.AuthorizationStatus.Denied)
         {
             if (PlayerPrefs.GetInt("CheckQuyen", 0) == 2)
@@ -1815,6 +1815,10 @@ public class MathManager : MonoBehaviour
                 {
                     Destroy(_popup);
                 });
+            }
+            else
+            {
+                GoPart(id, title, partCode, isFinal, isCurrentActive, isPartCurrentComplete, idInlist);
             }
         }
         else
