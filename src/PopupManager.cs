@@ -134,6 +134,11 @@ public class PopupManager : MonoBehaviour
 
     public void DismissDialog(bool _answer)
     {
+        // These run before the callback, so a dialog the callback opens stays open.
+        okDialogObject.SetActive(false);
+        yesNoDialogObject.SetActive(false);
+        background.SetActive(false);
+
         if (_answer)
         {
             okAnswer?.Invoke();
@@ -151,11 +156,6 @@ public class PopupManager : MonoBehaviour
                 noAnswer?.Invoke();
             }
         }
-
-        // These run after the callback, so a dialog the callback opens is closed again at once.
-        okDialogObject.SetActive(false);
-        yesNoDialogObject.SetActive(false);
-        background.SetActive(false);
     }
 
     public static void HideAll()

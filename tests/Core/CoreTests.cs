@@ -97,7 +97,8 @@ namespace Tests.Core
         }
 
         // The shared dialog: a yes/no question shows its texts, the answer runs the caller's
-        // callback and closes the dialog; a "no" without a callback removes the manager.
+        // callback and closes the dialog (a follow-up dialog the callback opens stays open); a
+        // "no" without a callback removes the manager.
         [Fact]
         public void DialogAnswersRunTheirCallbacks()
         {
@@ -115,8 +116,10 @@ namespace Tests.Core
             Assert.Equal("no", answer);
             Assert.False(pm.background.activeSelf);
 
-            PopupManager.PopUpDialog("Info", "Done", "OK");
-            Assert.True(pm.okDialogObject.activeSelf);
+            PopupManager.PopUpDialog("Title", "Quit?", _yesText: "Yes", _noText: "No", _desiredDialog: PopupManager.DialogType.YesNoDialog,
+                _dialogAnswer: () => PopupManager.PopUpDialog("Info", "Done", "OK"));
+            pm.DismissDialog(true);
+            Assert.True(pm.okDialogObject.activeSelf && pm.background.activeSelf);
             Assert.Equal("OK", pm.okLabel.text);
             pm.DismissDialog(false);
             World.Frames();
