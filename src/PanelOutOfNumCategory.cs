@@ -42,7 +42,7 @@ public class PanelOutOfNumCategory : MonoBehaviour
             return;
         }
         // Math reminder is shown only to math VIP users; a VIP who has finished math today falls
-        // through and no panel is switched on here.
+        // through to the learned message, as a user without Math VIP does.
         if (Define.isUserVipMath())
         {
             if (hasLearnedMath.Equals(DataInfo.NO))
@@ -58,16 +58,13 @@ public class PanelOutOfNumCategory : MonoBehaviour
                 return;
             }
         }
-        else
+        NotLearnEnglish.SetActive(false);
+        NotLearnMath.SetActive(false);
+        Learned.SetActive(true);
+        if (source != null && clipLearn != null)
         {
-            NotLearnEnglish.SetActive(false);
-            NotLearnMath.SetActive(false);
-            Learned.SetActive(true);
-            if (source != null && clipLearn != null)
-            {
-                source.clip = clipLearn;
-                source.PlayOneShot(clipLearn);
-            }
+            source.clip = clipLearn;
+            source.PlayOneShot(clipLearn);
         }
     }
 
