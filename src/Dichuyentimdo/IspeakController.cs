@@ -226,6 +226,9 @@ public class IspeakController : MonoBehaviour
             if (mIspeakHandler == null)
             {
                 Debug.Log("Ispeak handler is null");
+                mScore = 0;
+                mCalculateResult = StartCoroutine(CalulateResult());
+                yield break;
             }
             mIspeakHandler.RegisterReceiveResult(OnReceiveResult);
             mIspeakHandler.SetCorrectString(mIspeakText);
