@@ -463,6 +463,8 @@ public class RegisterLoginController : MonoBehaviour
     {
         var userID = GetIntPlayerPref(DataInfo.KEY_USER_ID);
         var token = APIRequest.instance.userInfo.access_token[0].token;
+        DataManager.Instance.jalnenixKeyProfile.token = token;
+        StartCoroutine(APIRequest.instance.ApiCheckPhoneV2(phoneNumbers, ReceivedResultCheckPhone));
     }
 
     /// <summary>
@@ -656,6 +658,8 @@ public class RegisterLoginController : MonoBehaviour
                     {
                         var userID = GetIntPlayerPref(DataInfo.KEY_USER_ID);
                         var token = APIRequest.instance.userInfo.access_token[0].token;
+                        DataManager.Instance.jalnenixKeyProfile.token = token;
+                        StartCoroutine(APIRequest.instance.ApiUpdateUserPhone(phoneNumbers, 1, AuthenticateDone));
                     }
                     else
                     {

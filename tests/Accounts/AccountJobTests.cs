@@ -694,6 +694,28 @@ namespace Tests.Accounts
             Clean(w);
         }
 
+        [Fact]
+        public void OlderPhone_AnotherAccountsPhoneAsksItsOtp_TheRightOneSignsInToThatAccountAndGoesHome()
+        {
+            using var w = new World();
+            var c = OlderSignUp(w);
+            var owner = NewUser(NewPhone());
+            var phone = c.form.profile.phone;
+            phone.inputPhone.text = owner.Phone;
+
+            c.GetPhoneNumbers();
+            World.RunUntil(() => PopupManager.Instance.noLabel.text != "", 300, "the verify question");
+            PopupManager.Instance.DismissDialog(false);
+            World.RunUntil(() => { lock (World.Server.State.Lock) return World.Server.State.SentOtps.Any(o => o.Phone == owner.Phone); }, 300, "the OTP");
+            phone.inputOTP.text = LastOtp(owner.Phone);
+            c.AuthenticatePhoneNumbers();
+            World.Reach(DEFINE.SCENE_HOME);
+
+            Assert.Equal(owner.Id, PlayerPrefs.GetInt(DataInfo.KEY_USER_ID, -1));
+            Assert.Equal(1, owner.PhoneValidated);
+            Clean(w);
+        }
+
         /// <summary>The Indonesian first scene, as the older account's logout opens it once Indonesian is picked.</summary>
         static RegisterLoginController_Indo Indonesian(World w, Server.ServerUser u)
         {
