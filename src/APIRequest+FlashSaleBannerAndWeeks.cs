@@ -84,7 +84,7 @@ public partial class APIRequest : MonoBehaviour
             www.SetRequestHeader("userid", GetUserIdString());
             www.SetRequestHeader("product", "ixtanix");
             www.SetRequestHeader("lang", GetLanguageString());
-            await www.SendWebRequest();
+            try { await www.SendWebRequest(); } catch (UnityWebRequestException) { }
 
             if (www.isNetworkError || www.isHttpError)
             {
