@@ -127,7 +127,7 @@ public partial class APIRequest : MonoBehaviour {
         uwr.SetRequestHeader("token", token);
         uwr.SetRequestHeader("product", "ixtanix");
 
-        await uwr.SendWebRequest();
+        try { await uwr.SendWebRequest(); } catch (UnityWebRequestException) { }
             
         if (uwr.isNetworkError || uwr.isHttpError)
         {
@@ -180,7 +180,7 @@ public partial class APIRequest : MonoBehaviour {
         }
         uwr.SetRequestHeader("lang", GetLanguageString());
         
-        await uwr.SendWebRequest();
+        try { await uwr.SendWebRequest(); } catch (UnityWebRequestException) { }
             
         if (uwr.isNetworkError || uwr.isHttpError)
         {
@@ -215,7 +215,7 @@ public partial class APIRequest : MonoBehaviour {
 
         using var uwr = UnityWebRequest.Post(LocalPathUtils.API_SAVE_STICKER_TET_2024, form);
         
-        await uwr.SendWebRequest();
+        try { await uwr.SendWebRequest(); } catch (UnityWebRequestException) { }
         
         if (uwr.isNetworkError || uwr.isHttpError)
         {
@@ -246,7 +246,7 @@ public partial class APIRequest : MonoBehaviour {
 
         using var uwr = UnityWebRequest.Post(LocalPathUtils.API_SAVE_STICKER_TET_2025_IXTANIX, form);
         
-        await uwr.SendWebRequest();
+        try { await uwr.SendWebRequest(); } catch (UnityWebRequestException) { }
         
         if (uwr.isNetworkError || uwr.isHttpError)
         {

@@ -349,8 +349,11 @@ namespace Tests.Accounts
             Clean(w);
         }
 
-        [Fact]
-        public void DeleteAccount_AfterTheSumGateTheServerDeactivatesItAndTheDeviceForgetsIt()
+        /// <summary>Offline the server keeps the account, but the device still forgets it and nothing throws.</summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void DeleteAccount_AfterTheSumGateTheServerDeactivatesItAndTheDeviceForgetsIt(bool online)
         {
             using var w = new World();
             var u = NewUser();
@@ -367,9 +370,11 @@ namespace Tests.Accounts
             Assert.True(gate.gameObject.activeSelf);
             foreach (var digit in AccountFormTests.Answer(gate).ToString()) gate.OnValueChangeClicked(digit.ToString());
             Assert.True(Shown(panel, "step_3"));
+            if (!online) UnityEngine.Networking.UnityWebRequest.ServerOverride = null;
             panel.OnClickConfirm();
             World.Reach(DEFINE.SCENE_FIRST_SCENE);
-            World.RunUntil(() => World.Server.State.UserById(u.Id) == null, 300, "the deactivation");
+            if (online) World.RunUntil(() => World.Server.State.UserById(u.Id) == null, 300, "the deactivation");
+            else { World.Frames(60); Assert.NotNull(World.Server.State.UserById(u.Id)); }
 
             Assert.False(PlayerPrefs.HasKey(DataInfo.KEY_USER_ID));
             Clean(w);
