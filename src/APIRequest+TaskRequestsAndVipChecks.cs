@@ -872,7 +872,7 @@ public partial class APIRequest : MonoBehaviour
         using (UnityWebRequest www = UnityWebRequest.Post(LocalPathUtils.API_UPDATE_GENDER_L1NEW, form))
         {
             www.timeout = 10;
-            await www.SendWebRequest();
+            try { await www.SendWebRequest(); } catch (UnityWebRequestException) { }
             
             if (www.isNetworkError || www.isHttpError)
             {
@@ -997,7 +997,7 @@ public partial class APIRequest : MonoBehaviour
         {
             req.timeout = 10;
             Debug.Log($"api_config_swap {LocalPathUtils.API_GET_CONFIG_SWAP_L1NEW}");
-            await req.SendWebRequest();
+            try { await req.SendWebRequest(); } catch (UnityWebRequestException) { }
 
             if (!req.isNetworkError && !req.isHttpError)
             {
@@ -1456,7 +1456,7 @@ public partial class APIRequest : MonoBehaviour
         using (UnityWebRequest www = UnityWebRequest.Post(apiName, form))
         {
             www.timeout = 10;
-            await www.SendWebRequest();
+            try { await www.SendWebRequest(); } catch (UnityWebRequestException) { }
             
             if (www.isNetworkError || www.isHttpError)
             {
@@ -1603,7 +1603,7 @@ public partial class APIRequest : MonoBehaviour
         using (UnityWebRequest www = UnityWebRequest.Post(apiName, form))
         {
             www.timeout = 10;
-            await www.SendWebRequest();
+            try { await www.SendWebRequest(); } catch (UnityWebRequestException) { }
             
             if (www.isNetworkError || www.isHttpError)
             {
