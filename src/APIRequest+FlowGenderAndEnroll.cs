@@ -78,7 +78,7 @@ public partial class APIRequest : MonoBehaviour
         using (var www = UnityWebRequest.Post(LocalPathUtils.API_GET_LESSON_OVERVIEW, form))
         {
             var operation = www.SendWebRequest();
-            await operation;
+            try { await operation; } catch (UnityWebRequestException) { }
 
             if (www.isNetworkError || www.isHttpError)
             {
@@ -112,7 +112,7 @@ public partial class APIRequest : MonoBehaviour
         {
             www.SetRequestHeader("version", Application.version);
             var operation = www.SendWebRequest();
-            await operation;
+            try { await operation; } catch (UnityWebRequestException) { }
 
             if (www.isNetworkError || www.isHttpError)
             {
@@ -235,7 +235,7 @@ public partial class APIRequest : MonoBehaviour
         {
             www.timeout = 10;
             var operation = www.SendWebRequest();
-            await operation;
+            try { await operation; } catch (UnityWebRequestException) { }
 
             if (www.isNetworkError || www.isHttpError)
             {

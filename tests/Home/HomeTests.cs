@@ -42,6 +42,21 @@ namespace Tests.Home
             Assert.Empty(w.Faults);
         }
 
+        /// <summary>Offline, a lesson chosen in All lessons opens the home again, and its requests that fail throw nothing.</summary>
+        [Fact]
+        public void Home_OpenedOfflineFromAllLessons_NothingThrows()
+        {
+            using var w = new World();
+            Kid.Home(w, Kid.New("offline-home-kid")).OnClickTopicList();
+            var topic = AllLessons();
+            UnityEngine.Networking.UnityWebRequest.ServerOverride = null;
+            topic._topicUnitControllers[1]._items[1].OnClickTopic();
+            World.Reach("HomeIxtaNix");
+            World.Frames(300);
+            Assert.Equal(112, DataManager.Instance.jalnenixKeyInt.idLesson);
+            Assert.Empty(w.Faults);
+        }
+
         /// <summary>
         /// The level list shows the server's levels (the child's own open, the next locked); the locked level shows its offer, whose
         /// register opens the sales page.
