@@ -268,7 +268,7 @@ public partial class APIRequest : MonoBehaviour
         using (UnityWebRequest www = UnityWebRequest.Get(apiName))
         { 
 
-            await www.SendWebRequest().ToUniTask();
+            try { await www.SendWebRequest().ToUniTask(); } catch (UnityWebRequestException) { }
             
             if (www.isNetworkError || www.isHttpError)
             {
@@ -300,7 +300,7 @@ public partial class APIRequest : MonoBehaviour
         using (UnityWebRequest www = UnityWebRequest.Get(apiName))
         { 
 
-            await www.SendWebRequest().ToUniTask();
+            try { await www.SendWebRequest().ToUniTask(); } catch (UnityWebRequestException) { }
             
             if (www.isNetworkError || www.isHttpError)
             {
@@ -338,7 +338,7 @@ public partial class APIRequest : MonoBehaviour
         UnityWebRequest.ClearCookieCache(uri);
         
         using UnityWebRequest www = UnityWebRequest.Post(apiName, form);
-        await www.SendWebRequest().ToUniTask();
+        try { await www.SendWebRequest().ToUniTask(); } catch (UnityWebRequestException) { }
 
         if (www.isNetworkError || www.isHttpError)
         {
@@ -1669,7 +1669,7 @@ public partial class APIRequest : MonoBehaviour
         using (UnityWebRequest www = UnityWebRequest.Post(SongNguConstants.API_SONG_NGU_WEEKS ,form))
         { 
 
-            await www.SendWebRequest().ToUniTask();
+            try { await www.SendWebRequest().ToUniTask(); } catch (UnityWebRequestException) { }
             
             if (www.isNetworkError || www.isHttpError)
             {
